@@ -1,0 +1,102 @@
+using UnityEngine;
+using Message;
+using DraviLix;
+
+/// <summary>
+/// sLevelResult(chapterid:win):n1:n2
+/// </summary>
+public class LevelResultAck : SCNetMsgBaseAck
+{
+    public int chapterid;
+    public string info;
+    public int copyChapterFightId;
+	public int star;
+	
+	public LevelResultAck()
+    {
+        SetTag("sLevelResult");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        chapterid = int.Parse(_datas[0]);
+        // The win result is kept as text in the second field; two more numeric fields follow it.
+        info = _datas[1];
+        copyChapterFightId = int.Parse(_datas[2]);
+		star = int.Parse(_datas[3]);
+    }
+}
+
+public class CrossCrFightResultAck : SCNetMsgBaseAck
+{
+    public int win;
+    public int sumscore;
+    public int getscore;
+    public CrossCrFightResultAck()
+    {
+        SetTag("sCrossCrFightResult");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        // win is kept as an int flag rather than a bool.
+        win = int.Parse(_datas[0]);
+        sumscore = int.Parse(_datas[1]);
+        getscore = int.Parse(_datas[2]);
+    }
+}
+
+/// <summary>
+/// sLevel(c1star:h1star:allStar:info):n1:n2:n3:s4
+/// 关卡信息刷新
+/// 难度关卡的hardFightId标记为-1，表示还没有打过
+/// hardChapterStar表示难度关卡字信息中第一个章节的星星数
+/// allStar是对主线章节所获星星的计数，此数值*3之后参与排名计分
+/// allStar_hard是对难度关卡所有获得星星的计数
+/// allStar一旦计算，随后就不会变化，除非重置主界面
+/// 
+/// </summary>
+public class LevelAck : SCNetMsgBaseAck
+{
+    public int easyFightId;
+    public int easyChapterStar;
+    public int hardFightId;
+    public int hardChapterStar;
+    public int allStar;
+    public int allStar_hard;
+    public string info;
+
+    public LevelAck()
+    {
+        SetTag("sLevel");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        easyFightId = int.Parse(_datas[0]);
+        easyChapterStar = int.Parse(_datas[1]);
+        // -1 means the hard chapter has not been played yet.
+        hardFightId = int.Parse(_datas[2]);
+        hardChapterStar = int.Parse(_datas[3]);
+        // allStar counts main-chapter stars; multiplied by 3 it feeds the ranking score.
+        allStar = int.Parse(_datas[4]);
+        allStar_hard = int.Parse(_datas[5]);
+        info = _datas[6];
+    }
+}
+
+public class ArenaResultAck : SCNetMsgBaseAck
+{
+    public ArenaResultAck()
+    {
+        SetTag("sArenaResult");
+    }
+
+    /// <summary>
+    /// This reply carries no fields; only its arrival matters.
+    /// </summary>
+    public override void OnDeserialize(string[] _datas)
+    {
+        
+    }
+}

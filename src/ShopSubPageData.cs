@@ -1,0 +1,11 @@
+using System;
+/// <summary>
+/// One shop sub page, with its name and item count.
+/// </summary>
+[Serializable]
+public class ShopSubPageData
+{
+    public int id;
+    public int nameLid;
+    public int itemCount;
+}
