@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using DraviLix;
-using Logic;
 /// <summary>
 /// 双倍经验活动
 /// </summary>

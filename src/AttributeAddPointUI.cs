@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using DraviLix;
-using Logic;
 
 /// <summary>
 /// Panel for spreading a partner's free growth points over five attributes, previewing the result,

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DraviLix;
-using Logic;
 
 /// <summary>
 /// Attribute page modes.

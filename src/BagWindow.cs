@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using WinNetwork;
 using DraviLix;
 
 public class BagWindow : MyWindow

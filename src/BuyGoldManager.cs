@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System;
 using DraviLix;
-using Att;
 
 /// <summary>
 /// Holds purchase state for currency packs, bonus gifts, monthly cards and single-purchase events;

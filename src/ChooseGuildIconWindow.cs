@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using Logic;
 using UnityEngine;
-using WinCommand;
 
 public class ChooseGuildIconWindow : MyWindow
 {

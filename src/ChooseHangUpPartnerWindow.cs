@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Logic;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
-using WinCommand;
 
 /// <summary>
 /// 选择上阵伙伴

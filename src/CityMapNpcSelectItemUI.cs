@@ -1,7 +1,5 @@
 using System;
-using Logic;
 using UnityEngine;
-using WinCommand;
 
 public class CityMapNpcSelectItemUI : BetterScrollObject
 {

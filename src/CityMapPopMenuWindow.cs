@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Logic;
 using UnityEngine;
-using WinCommand;
 
 /// <summary>
 /// 点击npc弹出菜单

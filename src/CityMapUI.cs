@@ -1,8 +1,6 @@
 using System;
-using Logic;
 using UnityEngine;
 using UnityEngine.UI;
-using WinCommand;
 
 public class CityMapUI : MonoBehaviour
 {

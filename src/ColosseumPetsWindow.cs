@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using WinNetwork;
 
 /// <summary>
 /// Pet team view for the arena. Fills each slot under mTrGrid with a partner from the team list, or

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System;
-using WinNetwork;
-using WinResourceLoader;
 
 /// <summary>
 /// 乱斗场

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Debuger = Engine.Utility.Debuger;
 
 /// <summary>
 /// Runs one turn's command queue: the master partner first, then its current combat ctrl. Each

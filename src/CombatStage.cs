@@ -7,7 +7,6 @@ using UnityEngine;
 using fsm;
 using Ionic.Zlib;
 using DraviLix;
-using DraviLixRandom;
 
 public class CombatStage : PlayerStage
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using WinEventSystem;
 
 /// <summary>
 /// Result window shown after a battle; one of three panels (normal, autopet, autopetLevelUp) is

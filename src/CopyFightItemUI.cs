@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using WinEventSystem ;
 
 /// <summary>
 /// One reward slot: icon, quality frame and count; clicking it opens the matching tips window.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using WinEventSystem;
 
 /// <summary>
 /// Scroll list entry for one chapter fight; it shows a normal fight or an idle-farming (hang-up)

@@ -1,6 +1,5 @@
 using System.Collections.Generic; 
 using UnityEngine;
-using TableDataInfo;
 /// <summary>
 /// Lists every currency the top bar does not show (everything but gold, mallmoney and money), one
 /// row per remaining EasyBuyType.

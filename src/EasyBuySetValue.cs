@@ -1,5 +1,4 @@
 using UnityEngine;
-using TableDataInfo;
 
 /// <summary>
 /// One currency cell in the top bar; the buy button shows only for mallmoney and money.

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System;
-using WinProto;
 using DraviLix;
 using System.Linq;
 

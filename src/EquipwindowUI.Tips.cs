@@ -1,6 +1,5 @@
 using UnityEngine;
 using DraviLix;
-using WinLogic;
 
 /// <summary>
 /// Detail card for one equipment item; every refresh goes through SetTips, which stores the item

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DraviLix;
-using Net;
 
 /// <summary>
 /// One usable food item; a click uses one, and holding the icon down keeps using one every 0.25

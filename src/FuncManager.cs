@@ -1,4 +1,3 @@
-using Common.Base;
 using System;
 using System.Collections.Generic;
 using DraviLix;

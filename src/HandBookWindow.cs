@@ -1,12 +1,6 @@
-using Ghost.Utils;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using WinNetwork;
-using WinProtocol;
-using WinResource;
-using WinSDK;
-using WinStruct;
 using DraviLix;
 
 /// <summary>

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using WinData;
-using WinProtocol;
-using WinStruct;
 
 public class HangUpChapterAwardWindow : MyWindow
 {

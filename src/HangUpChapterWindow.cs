@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using WinData;
-using WinProtocol;
-using WinStruct;
 
 /// <summary>
 /// The values are sent to the server as LevelChallengeStarReq.type and used as page keys, so they

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DraviLix;
-using WinNet;
 
 public class LanguageManager
 {

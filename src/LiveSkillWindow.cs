@@ -1,8 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GameLoader.Utils;
-using GameLoader;
-using DordeTor.Pb;
 using DraviLix;
 
 public class LiveSkillWindow : MyWindow

@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
-using com.game.vo;
-using com.game.module.core;
 using DraviLix;
-using com.game.module.map;
-using com.game.data;
 
 //商城管理器
 public class MallManager : IGameData

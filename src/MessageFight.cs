@@ -199,3 +199,260 @@ public class PickBoxPlayerAck : Message.SCNetMsgBaseAck
         name = _datas[1];
     }
 }
+
+/// <summary>
+/// 其他玩家进入地图，pos 为坐标*10，无帮派时 guildname 为 "0"
+/// sPlayerEnter(id:level:career:partnerid:petid:name:guildId:guildname:guildidentity:teamid:teampos:teamstate:usetitle:x:y:z:weaponid:clothesid:headwearid:shieldid:mountid:combatid:countryid:petName:weaponStrengthenLevel):n1:n2:n3:n4:n5:s6:n7:s8:n9:n10:n11:n12:s13:n14:n15:n16:n17:n18:n19:n20:n21:n22:n23:s24:n25
+/// </summary>
+public class PlayerEnterAck : Message.SCNetMsgBaseAck
+{
+    public long id;
+    public int level;
+    public int career;
+    public int partnerid;
+    public int petid;
+    public string name;
+    public long guildId;
+    public string guildname;
+    public int guildidentity;
+    public long teamid;
+    public int teampos;
+    public int teamstate;
+    public string usetitle;
+    public Vector3 pos;
+    public int weaponid;
+    public int clothesid;
+    public int headwearid;
+    public int shieldid;
+    public int mountid;
+    public long combatid;
+    public int countryid;
+    public string petName;
+    public int weaponStrengthenLevel;
+
+    public PlayerEnterAck()
+    {
+        SetTag("sPlayerEnter");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        id = long.Parse(_datas[0]);
+        level = int.Parse(_datas[1]);
+        career = int.Parse(_datas[2]);
+        partnerid = int.Parse(_datas[3]);
+        petid = int.Parse(_datas[4]);
+        name = _datas[5];
+        guildId = long.Parse(_datas[6]);
+        // "0" stands for no guild name, since an empty field cannot be sent.
+        guildname = _datas[7] == "0" ? string.Empty : _datas[7];
+        guildidentity = int.Parse(_datas[8]);
+        teamid = long.Parse(_datas[9]);
+        teampos = int.Parse(_datas[10]);
+        teamstate = int.Parse(_datas[11]);
+        usetitle = _datas[12];
+        pos = new Vector3(int.Parse(_datas[13]) / 10f, int.Parse(_datas[14]) / 10f, int.Parse(_datas[15]) / 10f);
+        weaponid = int.Parse(_datas[16]);
+        clothesid = int.Parse(_datas[17]);
+        headwearid = int.Parse(_datas[18]);
+        shieldid = int.Parse(_datas[19]);
+        mountid = int.Parse(_datas[20]);
+        combatid = long.Parse(_datas[21]);
+        countryid = int.Parse(_datas[22]);
+        petName = _datas[23];
+        weaponStrengthenLevel = int.Parse(_datas[24]);
+    }
+}
+
+/// <summary>
+/// 其他玩家离开地图
+/// sPlayerLeave(id):n1
+/// </summary>
+public class PlayerLeaveAck : Message.SCNetMsgBaseAck
+{
+    public long id;
+
+    public PlayerLeaveAck()
+    {
+        SetTag("sPlayerLeave");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        id = long.Parse(_datas[0]);
+    }
+}
+
+/// <summary>
+/// 其他玩家移动，x,y,z 为坐标*10
+/// sMove(id:x:y:z):n1:n2:n3:n4
+/// </summary>
+public class MoveAck : Message.SCNetMsgBaseAck
+{
+    public long id;
+    public Vector3 pos;
+
+    public MoveAck()
+    {
+        SetTag("sMove");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        id = long.Parse(_datas[0]);
+        pos = new Vector3(int.Parse(_datas[1]) / 10f, int.Parse(_datas[2]) / 10f, int.Parse(_datas[3]) / 10f);
+    }
+}
+
+/// <summary>
+/// 一个回合的战斗结果，cmds 为各命令反馈 WinCommandRes.GetMsgString() 以 '#' 连接，无命令为 "0"
+/// sBattleTurnResult(turnCount:cmds):n1:s2
+/// </summary>
+public class BattleTurnResultAck : Message.SCNetMsgBaseAck
+{
+    public static readonly char[] defineCommandSplitChar = new char[] { '#' };
+
+    public int turnCount;
+    public string cmds;
+
+    public BattleTurnResultAck()
+    {
+        SetTag("sBattleTurnResult");
+    }
+
+    public WinTurnResult GetWinTurnResult()
+    {
+        WinTurnResult result = new WinTurnResult();
+        result.turnCount = turnCount;
+        result.turnList = new List<WinCommandRes>();
+        if (cmds != "0")
+        {
+            string[] list = cmds.Split(defineCommandSplitChar, StringSplitOptions.RemoveEmptyEntries);
+            foreach (string cmd in list)
+            {
+                WinCommandRes res = NewWinCommandRes(cmd);
+                if (res != null)
+                {
+                    result.turnList.Add(res);
+                }
+            }
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// "type&amp;body": the command type picks the reply class, which parses the body.
+    /// </summary>
+    public static WinCommandRes NewWinCommandRes(string _str)
+    {
+        int split = _str.IndexOf('&');
+        if (split <= 0)
+        {
+            return null;
+        }
+        WinCommandType type = (WinCommandType)int.Parse(_str.Substring(0, split));
+        string body = _str.Substring(split + 1);
+        switch (type)
+        {
+            case WinCommandType.defense:
+                return new WinDefenseCommandRes(body);
+            case WinCommandType.swap:
+                return new WinSwapCommandRes(body);
+            case WinCommandType.escape:
+                return new WinEscapeCommandRes(body);
+            case WinCommandType.item:
+                return new WinItemCommandRes(body);
+            case WinCommandType.summon:
+                return new WinSummonCommandRes(body);
+            case WinCommandType.grabpet:
+                return new WinGrabPetCommandRes(body);
+            case WinCommandType.attack:
+            case WinCommandType.skill:
+            case WinCommandType.noteskill:
+                return new WinSkillCommandRes(body);
+        }
+        return null;
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        turnCount = int.Parse(_datas[0]);
+        cmds = _datas[1];
+    }
+}
+
+/// <summary>
+/// 战斗结束结果，winids 为胜利方队伍ID以 ',' 连接，无为 "0"
+/// sCombatResult(battleType:resultType:extraCode:winids):n1:n2:n3:s4
+/// </summary>
+public class CombatResultAck : Message.SCNetMsgBaseAck
+{
+    public int battleType;
+    public int resultType;
+    public int extraCode;
+    public string winids;
+
+    public CombatResultAck()
+    {
+        SetTag("sCombatResult");
+    }
+
+    public WinCombatResult GetWinCombatResult()
+    {
+        WinCombatResult result = new WinCombatResult();
+        result.battleType = (WinBattleType)battleType;
+        result.wcResultType = (WinCombatResult.WCResultType)resultType;
+        result.wcResultExtraCode = (WinCombatResult.WCResultExtraCode)extraCode;
+        result.winidlist = new List<long>();
+        if (winids != "0")
+        {
+            string[] ids = winids.Split(WinUtils.defineCommaSplitChar, StringSplitOptions.RemoveEmptyEntries);
+            foreach (string id in ids)
+            {
+                result.winidlist.Add(long.Parse(id));
+            }
+        }
+        return result;
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        battleType = int.Parse(_datas[0]);
+        resultType = int.Parse(_datas[1]);
+        extraCode = int.Parse(_datas[2]);
+        winids = _datas[3];
+    }
+}
+
+/// <summary>
+/// 宠物自动战斗的全部过程，先是回合数n，再是n个回合(同 sBattleTurnResult 的两个字段)，最后是结果(同 sCombatResult 的四个字段)
+/// sAutoPetBattle(n:turnCount1:cmds1:...:battleType:resultType:extraCode:winids):n1:n2:s3:...
+/// </summary>
+public class AutoPetBattleAck : Message.SCNetMsgBaseAck
+{
+    public List<BattleTurnResultAck> turnResultList = new List<BattleTurnResultAck>();
+    public CombatResultAck combatResultAck;
+
+    public AutoPetBattleAck()
+    {
+        SetTag("sAutoPetBattle");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        int count = int.Parse(_datas[0]);
+        int index = 1;
+        turnResultList.Clear();
+        for (int i = 0; i < count; i++)
+        {
+            BattleTurnResultAck turn = new BattleTurnResultAck();
+            turn.OnDeserialize(new string[] { _datas[index], _datas[index + 1] });
+            turnResultList.Add(turn);
+            index += 2;
+        }
+        combatResultAck = new CombatResultAck();
+        string[] result = new string[4];
+        Array.Copy(_datas, index, result, 0, 4);
+        combatResultAck.OnDeserialize(result);
+    }
+}

@@ -312,3 +312,64 @@ public class BriefViewPlayerAck : Message.SCNetMsgBaseAck
 		guildName = _datas[5];
 	}
 }
+
+/// <summary>
+/// 查询玩家回应，type 为 PlayerQueryType，operateFromtype 为 OperateFrom，无帮派时 guildname 为 "0"
+/// sPlayerQuery(type:operateFromtype:id:name:level:career:partnerid:guildid:guildname:teamid:clotheid:country):n1:n2:n3:s4:n5:n6:n7:n8:s9:n10:n11:n12
+/// </summary>
+public class PlayerQueryAck : Message.SCNetMsgBaseAck
+{
+    public int type;
+    public int operateFromtype;
+    public long id;
+    public string name;
+    public int level;
+    public int career;
+    public int partnerid;
+    public long guildid;
+    public string guildname;
+    public long teamid;
+    public int clotheid;
+    public int country;
+
+    public PlayerQueryAck()
+    {
+        SetTag("sPlayerQuery");
+    }
+
+    /// <summary>
+    /// A new TeamInfo of the queried player, with the master partner built from partnerid.
+    /// </summary>
+    public TeamInfo GetTeamInfo()
+    {
+        TeamInfo info = new TeamInfo();
+        info.id = id;
+        info.name = name;
+        info.level = level;
+        info.SetCareer(career);
+        info.partnerID = partnerid;
+        info.SetTeamLongAttribute(TeamAttribute.guild_id, guildid);
+        info.guildName = guildname;
+        info.teamid = teamid;
+        info.SetTeamAttribute(TeamAttribute.country, country);
+        info.masterPartner = PartnerInfo.NewPartnerInfo(partnerid, info, id * GameUtils.masterPartnerIDParam);
+        info.clotheID = clotheid;
+        return info;
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        type = int.Parse(_datas[0]);
+        operateFromtype = int.Parse(_datas[1]);
+        id = long.Parse(_datas[2]);
+        name = _datas[3];
+        level = int.Parse(_datas[4]);
+        career = int.Parse(_datas[5]);
+        partnerid = int.Parse(_datas[6]);
+        guildid = long.Parse(_datas[7]);
+        guildname = _datas[8] == "0" ? string.Empty : _datas[8];
+        teamid = long.Parse(_datas[9]);
+        clotheid = int.Parse(_datas[10]);
+        country = int.Parse(_datas[11]);
+    }
+}

@@ -154,3 +154,109 @@ public class GuildLevelUpdateAck : Message.SCNetMsgBaseAck
         guildid = long.Parse(_datas[0]);
     }
 }      
+
+/// <summary>
+/// 帮派信息，notice 与 purpose 为空时为 "0"，purpose 在行尾
+/// sGuild(guildid:name:level:masterid:mastername:founds:prestige:numbercount:rank:bosslevel:createtime:guildLanguage:country:leftTopTime:guildIcon:needCombine:jion_State:sumtrophy:notice:purpose):n1:s2:n3:n4:s5:n6:n7:n8:n9:n10:n11:n12:n13:n14:n15:n16:n17:n18:s19:s20
+/// </summary>
+public class GuildAck : Message.SCNetMsgBaseAck
+{
+    public long guildid;
+    public string name;
+    public int level;
+    public long masterid;
+    public string mastername;
+    public int founds;
+    public int prestige;
+    public int numbercount;
+    public int rank;
+    public int bosslevel;
+    public long createtime;
+    public int guildLanguage;
+    public int country;
+    public long leftTopTime;
+    public int guildIcon;
+    public int needCombine;
+    public int jion_State;
+    public int sumtrophy;
+    public string notice;
+    public string purpose;
+
+    public GuildAck()
+    {
+        SetTag("sGuild");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        guildid = long.Parse(_datas[0]);
+        name = _datas[1];
+        level = int.Parse(_datas[2]);
+        masterid = long.Parse(_datas[3]);
+        mastername = _datas[4];
+        founds = int.Parse(_datas[5]);
+        prestige = int.Parse(_datas[6]);
+        numbercount = int.Parse(_datas[7]);
+        rank = int.Parse(_datas[8]);
+        bosslevel = int.Parse(_datas[9]);
+        createtime = long.Parse(_datas[10]);
+        guildLanguage = int.Parse(_datas[11]);
+        country = int.Parse(_datas[12]);
+        leftTopTime = long.Parse(_datas[13]);
+        guildIcon = int.Parse(_datas[14]);
+        needCombine = int.Parse(_datas[15]);
+        jion_State = int.Parse(_datas[16]);
+        sumtrophy = int.Parse(_datas[17]);
+        notice = _datas[18] == "0" ? string.Empty : _datas[18];
+        // The purpose is the free text at the end of the line.
+        purpose = string.Join(" ", _datas, 19, _datas.Length - 19);
+        if (purpose == "0")
+        {
+            purpose = string.Empty;
+        }
+    }
+}
+
+/// <summary>
+/// 帮派公告，notice 在行尾
+/// sGuildNotice(guildid:notice):n1:s2
+/// </summary>
+public class GuildNoticeAck : Message.SCNetMsgBaseAck
+{
+    public long guildid;
+    public string notice;
+
+    public GuildNoticeAck()
+    {
+        SetTag("sGuildNotice");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        guildid = long.Parse(_datas[0]);
+        notice = _datas.Length > 1 ? string.Join(" ", _datas, 1, _datas.Length - 1) : string.Empty;
+    }
+}
+
+/// <summary>
+/// 帮派邀请，name 为邀请人
+/// sGuildInvite(guild_id:guild_name:name):n1:s2:s3
+/// </summary>
+public class GuildInviteAck : Message.SCNetMsgBaseAck
+{
+    public long guild_id;
+    public string guild_name;
+    public string name;
+
+    public GuildInviteAck()
+    {
+        SetTag("sGuildInvite");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        guild_id = long.Parse(_datas[0]);
+        guild_name = _datas[1];
+        name = _datas[2];
+    }
+}

@@ -100,3 +100,68 @@ public class ArenaResultAck : SCNetMsgBaseAck
         
     }
 }
+
+/// <summary>
+/// 挂机状态，state 为 HangState，info 为战斗结果时的奖励(ServerAwardData 格式)，无为 "0"
+/// sHangState(state:chapterLevelid:info):n1:n2:s3
+/// </summary>
+public class HangStateAck : SCNetMsgBaseAck
+{
+    public int state;
+    public int chapterLevelid;
+    public string info;
+
+    public HangStateAck()
+    {
+        SetTag("sHangState");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        state = int.Parse(_datas[0]);
+        chapterLevelid = int.Parse(_datas[1]);
+        info = _datas[2];
+    }
+}
+
+/// <summary>
+/// 离线挂机结果，mintime 为挂机秒数，info 为奖励(ServerAwardData 格式)
+/// sHangResult(chapterid:info:mintime):n1:s2:n3
+/// </summary>
+public class HangResultAck : SCNetMsgBaseAck
+{
+    public int chapterid;
+    public string info;
+    public int mintime;
+
+    public HangResultAck()
+    {
+        SetTag("sHangResult");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        chapterid = int.Parse(_datas[0]);
+        info = _datas[1];
+        mintime = int.Parse(_datas[2]);
+    }
+}
+
+/// <summary>
+/// 封印区出现宝箱NPC
+/// sSealedToBox(npcid):n1
+/// </summary>
+public class SealedToBoxAck : SCNetMsgBaseAck
+{
+    public long npcid;
+
+    public SealedToBoxAck()
+    {
+        SetTag("sSealedToBox");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        npcid = long.Parse(_datas[0]);
+    }
+}

@@ -40,3 +40,48 @@ public class DisbandQueryAck : Message.SCNetMsgBaseAck
         mallmoney = int.Parse(_datas[3]);
     }
 }
+
+/// <summary>
+/// 获得宠物(抓宠)，type 为获得方式
+/// sPetTimes(id:type):n1:n2
+/// </summary>
+public class PetTimesAck : Message.SCNetMsgBaseAck
+{
+    public long id;
+    public int type;
+
+    public PetTimesAck()
+    {
+        SetTag("sPetTimes");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        id = long.Parse(_datas[0]);
+        type = int.Parse(_datas[1]);
+    }
+}
+
+/// <summary>
+/// 伙伴(宠物)完整数据，info 为 ServerPet 的格式
+/// sPet(info):s1
+/// </summary>
+public class PetAck : Message.SCNetMsgBaseAck
+{
+    public string info;
+
+    public PetAck()
+    {
+        SetTag("sPet");
+    }
+
+    public ServerPet GetServerPet()
+    {
+        return new ServerPet(info);
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        info = string.Join(" ", _datas);
+    }
+}

@@ -104,3 +104,43 @@ public class DepositPackageAck : SCNetMsgBaseAck
         buyCount = _datas[1];
     }
 }
+
+/// <summary>
+/// 月卡信息，month 为当前月份(0为关闭)，info 为月卡列表
+/// sMonthBuyGoldInfo(month:info):n1:s2
+/// </summary>
+public class MonthBuyGoldInfoAck : SCNetMsgBaseAck
+{
+    public int month;
+    public string info;
+
+    public MonthBuyGoldInfoAck()
+    {
+        SetTag("sMonthBuyGoldInfo");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        month = int.Parse(_datas[0]);
+        info = _datas[1];
+    }
+}
+
+/// <summary>
+/// 月卡开关，month 为0表示关闭
+/// sMonthBuySwitch(month):n1
+/// </summary>
+public class MonthBuySwitchAck : SCNetMsgBaseAck
+{
+    public int month;
+
+    public MonthBuySwitchAck()
+    {
+        SetTag("sMonthBuySwitch");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        month = int.Parse(_datas[0]);
+    }
+}

@@ -51,3 +51,253 @@ public class ShopRefreshAck : Message.SCNetMsgBaseAck
         info = _datas[1];
     }
 }
+
+/// <summary>
+/// 商城物品列表的解析: "mallid,id,configid,type,count,price,ownerid,endtime,quality,strengthenlevel,careerid;..." 无为 "0"
+/// </summary>
+public class ServerMallItemListParser
+{
+    public static List<ServerMallItemData> Parse(string _info)
+    {
+        List<ServerMallItemData> list = new List<ServerMallItemData>();
+        if (string.IsNullOrEmpty(_info) || _info == "0")
+        {
+            return list;
+        }
+        string[] items = _info.Split(WinUtils.defineSemicolonSplitChar, StringSplitOptions.RemoveEmptyEntries);
+        foreach (string item in items)
+        {
+            string[] f = item.Split(WinUtils.defineCommaSplitChar, StringSplitOptions.RemoveEmptyEntries);
+            // An entry with fewer than eleven fields is skipped.
+            if (f.Length < 11)
+            {
+                continue;
+            }
+            ServerMallItemData data = new ServerMallItemData();
+            data.mallid = long.Parse(f[0]);
+            data.id = long.Parse(f[1]);
+            data.configid = int.Parse(f[2]);
+            data.type = int.Parse(f[3]);
+            data.count = int.Parse(f[4]);
+            data.price = int.Parse(f[5]);
+            data.ownerid = long.Parse(f[6]);
+            data.endtime = long.Parse(f[7]);
+            data.quality = int.Parse(f[8]);
+            data.strengthenlevel = int.Parse(f[9]);
+            data.careerid = int.Parse(f[10]);
+            list.Add(data);
+        }
+        return list;
+    }
+}
+
+/// <summary>
+/// 商城查询回应，show 大于0为展示自己的摊位，info 为物品列表
+/// sMallQuery(pageID:pageIndex:show:sumCount:info):n1:n2:n3:n4:s5
+/// </summary>
+public class MallQueryAck : Message.SCNetMsgBaseAck
+{
+    public int pageID;
+    public int pageIndex;
+    public int show;
+    public int sumCount;
+    public string info;
+
+    public MallQueryAck()
+    {
+        SetTag("sMallQuery");
+    }
+
+    public List<ServerMallItemData> GetServerMallItemDataList()
+    {
+        return ServerMallItemListParser.Parse(info);
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        pageID = int.Parse(_datas[0]);
+        pageIndex = int.Parse(_datas[1]);
+        show = int.Parse(_datas[2]);
+        sumCount = int.Parse(_datas[3]);
+        info = _datas[4];
+    }
+}
+
+/// <summary>
+/// 同类物品比价回应
+/// sMallSame(pageID:price:info):n1:n2:s3
+/// </summary>
+public class MallSameAck : Message.SCNetMsgBaseAck
+{
+    public int pageID;
+    public int price;
+    public string info;
+
+    public MallSameAck()
+    {
+        SetTag("sMallSame");
+    }
+
+    public List<ServerMallItemData> GetServerMallItemDataList()
+    {
+        return ServerMallItemListParser.Parse(info);
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        pageID = int.Parse(_datas[0]);
+        price = int.Parse(_datas[1]);
+        info = _datas[2];
+    }
+}
+
+/// <summary>
+/// 宠物摊位信息，id 为摊主ID，x,y,z 为坐标*10，partnerid 为出售的伙伴，title 为空时为 "0"，content 在行尾
+/// sPetStallEnter(id:name:levelid:x:y:z:partnerid:partnerconfigid:stalltype:title:content):n1:s2:n3:n4:n5:n6:n7:n8:n9:s10:s11
+/// </summary>
+public class PetStallEnterAck : Message.SCNetMsgBaseAck
+{
+    public long id;
+    public string name;
+    public long levelid;
+    public Vector3 pos;
+    public long partnerid;
+    public int partnerconfigid;
+    public int stalltype;
+    public string title;
+    public string content;
+
+    public PetStallEnterAck()
+    {
+        SetTag("sPetStallEnter");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        id = long.Parse(_datas[0]);
+        name = _datas[1];
+        levelid = long.Parse(_datas[2]);
+        pos = new Vector3(int.Parse(_datas[3]) / 10f, int.Parse(_datas[4]) / 10f, int.Parse(_datas[5]) / 10f);
+        partnerid = long.Parse(_datas[6]);
+        partnerconfigid = int.Parse(_datas[7]);
+        stalltype = int.Parse(_datas[8]);
+        title = _datas[9] == "0" ? string.Empty : _datas[9];
+        content = string.Join(" ", _datas, 10, _datas.Length - 10);
+        if (content == "0")
+        {
+            content = string.Empty;
+        }
+    }
+}
+
+/// <summary>
+/// 自己的宠物摊位信息，格式同 sPetStallEnter
+/// sMyStall(id:name:levelid:x:y:z:partnerid:partnerconfigid:stalltype:title:content):n1:s2:n3:n4:n5:n6:n7:n8:n9:s10:s11
+/// </summary>
+public class MyStallAck : PetStallEnterAck
+{
+    public MyStallAck()
+    {
+        SetTag("sMyStall");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        base.OnDeserialize(_datas);
+    }
+}
+
+/// <summary>
+/// 宠物摊位离开
+/// sPetStallLeave(id):n1
+/// </summary>
+public class PetStallLeaveAck : Message.SCNetMsgBaseAck
+{
+    public long id;
+
+    public PetStallLeaveAck()
+    {
+        SetTag("sPetStallLeave");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        id = long.Parse(_datas[0]);
+    }
+}
+
+/// <summary>
+/// 摆摊回应，x,y,z 为坐标*10
+/// sPetStall(levelid:x:y:z:partnerid):n1:n2:n3:n4:n5
+/// </summary>
+public class PetStallAck : Message.SCNetMsgBaseAck
+{
+    public long levelid;
+    public Vector3 pos;
+    public long partnerid;
+
+    public PetStallAck()
+    {
+        SetTag("sPetStall");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        levelid = long.Parse(_datas[0]);
+        pos = new Vector3(int.Parse(_datas[1]) / 10f, int.Parse(_datas[2]) / 10f, int.Parse(_datas[3]) / 10f);
+        partnerid = long.Parse(_datas[4]);
+    }
+}
+
+/// <summary>
+/// 神秘商店信息，str 为 "configid,a,b;..." (见 MysteryShopManager.UpdateShopInfo)
+/// sMysteryShopInfo(str):s1
+/// </summary>
+public class MysteryShopInfoAck : Message.SCNetMsgBaseAck
+{
+    public string str;
+
+    public MysteryShopInfoAck()
+    {
+        SetTag("sMysteryShopInfo");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        str = _datas[0];
+    }
+}
+
+/// <summary>
+/// 物品详情查询回应，queryType 为 TipsQueryType，queryParam 为查询参数(商城为 mallid)，itemType 为 ItemType；
+/// 装备时后跟 sEquip 的12个字段，伙伴时后跟 ServerPet 的格式
+/// sTipsQuery(queryType:queryParam:itemType:info...):n1:n2:n3:s4
+/// </summary>
+public class TipsQueryAck : Message.SCNetMsgBaseAck
+{
+    public int queryType;
+    public long queryParam;
+    public int itemType;
+    public ServerEquip equip;
+    public ServerPet pet;
+
+    public TipsQueryAck()
+    {
+        SetTag("sTipsQuery");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        queryType = int.Parse(_datas[0]);
+        queryParam = long.Parse(_datas[1]);
+        itemType = int.Parse(_datas[2]);
+        if ((ItemType)itemType == ItemType.equip)
+        {
+            equip = EquipAck.ParseServerEquip(_datas, 3);
+        }
+        else if ((ItemType)itemType == ItemType.partner)
+        {
+            pet = new ServerPet(string.Join(" ", _datas, 3, _datas.Length - 3));
+        }
+    }
+}

@@ -130,3 +130,66 @@ public class TeamJoinAck : Message.SCNetMsgBaseAck
         teamid = long.Parse(_datas[0]);
     }
 }
+
+/// <summary>
+/// 队长召回，name 为队长名字
+/// sTeamCallBack(playerid:name):n1:s2
+/// </summary>
+public class TeamCallBackAck : Message.SCNetMsgBaseAck
+{
+    public long playerid;
+    public string name;
+
+    public TeamCallBackAck()
+    {
+        SetTag("sTeamCallBack");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        playerid = long.Parse(_datas[0]);
+        name = _datas[1];
+    }
+}
+
+/// <summary>
+/// 队长移交请求，playerid 为现任队长
+/// sTeamChargeLead(playerid:name):n1:s2
+/// </summary>
+public class TeamChargeLeadAck : Message.SCNetMsgBaseAck
+{
+    public long playerid;
+    public string name;
+
+    public TeamChargeLeadAck()
+    {
+        SetTag("sTeamChargeLead");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        playerid = long.Parse(_datas[0]);
+        name = _datas[1];
+    }
+}
+
+/// <summary>
+/// 队伍剧情对话同步，step 为当前对话序号
+/// sTeamTalk(storyid:step):n1:n2
+/// </summary>
+public class TeamTalkAck : Message.SCNetMsgBaseAck
+{
+    public int storyid;
+    public int step;
+
+    public TeamTalkAck()
+    {
+        SetTag("sTeamTalk");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        storyid = int.Parse(_datas[0]);
+        step = int.Parse(_datas[1]);
+    }
+}

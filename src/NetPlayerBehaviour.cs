@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using DraviLix;
-using WLCustomDataType;
 
 /// <summary>
 /// Shows another player's character in town; visibility is also capped through the shared dynamic

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using DraviLix;
-using WLCustomDataType;
 
 /// <summary>
 /// Townsperson: overhead name, title, health and quest markers, optional talk and wander AI, and a

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using WinMessage;
 
 /// <summary>
 /// One partner slot in a scroll list, in one of three states: filled with a partner, empty but

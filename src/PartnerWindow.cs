@@ -2,14 +2,6 @@ using System.Collections.Generic;
 using System;
 using UnityEngine;
 using DraviLix;
-using WinNetwork;
-using WinMessage;
-using WinProtocol;
-using WinData;
-using WinMessageHeads;
-using WinSerialize;
-using WinResourcesLoader;
-using WinFramework;
 
 public class PartnerWindow : MyWindow
 {

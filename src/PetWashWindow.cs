@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 using DraviLix;
-using Logic;
 
 /// <summary>
 /// Screen for rerolling a pet's growth with a consumable item, showing the current stats beside the

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using DraviLix;
-using Logic;
 
 /// <summary>
 /// PvP activity screen: team slots, match stats, history list and reward chests for one

@@ -1,14 +1,7 @@
 using System;
-using CampConfigID_Proto;
 using System.Collections.Generic;
 using UnityEngine;
 using DraviLix;
-using proto_enum;
-using system;
-using configid;
-using live_item;
-using equipment;
-using config_checker;
 
 public class RecicleWindow : MyWindow
 {

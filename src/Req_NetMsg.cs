@@ -1,5 +1,3 @@
-using Util;
-using Proto4z;
 using Message;
 
 /// <summary>
@@ -1710,3 +1708,2235 @@ public class HangBeginReq : CSNetMsgBaseReq
 		return GetTag()+" " + start + " " + configid;
 	}
 }  
+
+
+public class WinCombatCommandReq : CSNetMsgBaseReq
+{
+	public long combatid=0;
+	public long partnerid=0;
+	public int commandtype=0;		//WinCommandType
+	public string info="";		//命令内容 WinXxxCommand.ToString()
+
+	public WinCombatCommandReq()
+	{
+		SetTag("cWinCombatCommand");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + combatid + " " + partnerid + " " + commandtype + " " + info;
+	}
+}
+
+public class PetUpdateStarReq : CSNetMsgBaseReq
+{
+	public long idpet=0;
+
+	public PetUpdateStarReq()
+	{
+		SetTag("cPetUpdateStar");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + idpet;
+	}
+}
+
+public class CrWndReq : CSNetMsgBaseReq
+{
+	public int isentry=0;		//0:查询 1:进入
+
+	public CrWndReq()
+	{
+		SetTag("cCrWnd");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + isentry;
+	}
+}
+
+public class SkillUseReq : CSNetMsgBaseReq
+{
+	public long idpet=0;
+	public long idskilldown=0;		//卸下的技能ID,0为无
+	public long idskillup=0;		//学习的技能配置ID,0为无
+
+	public SkillUseReq()
+	{
+		SetTag("cSkillUse");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + idpet + " " + idskilldown + " " + idskillup;
+	}
+}
+
+public class MoveReq : CSNetMsgBaseReq
+{
+	public int levelid=0;
+	public int x=0;		//坐标*10
+	public int y=0;
+	public int z=0;
+
+	public MoveReq()
+	{
+		SetTag("cMove");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + levelid + " " + x + " " + y + " " + z;
+	}
+}
+
+public class ChooseCountryReq : CSNetMsgBaseReq
+{
+	public int id=0;
+
+	public ChooseCountryReq()
+	{
+		SetTag("cChooseCountry");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + id;
+	}
+}
+
+public class ClientPauseReq : CSNetMsgBaseReq
+{
+	public int pause=0;		//1:切到后台 0:回到前台
+
+	public ClientPauseReq()
+	{
+		SetTag("cClientPause");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + pause;
+	}
+}
+
+public class CrossLoginReq : CSNetMsgBaseReq
+{
+	public int type=0;		//1:同意 0:拒绝
+
+	public CrossLoginReq()
+	{
+		SetTag("cCrossLogin");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + type;
+	}
+}
+
+public class GuildJoinReq : CSNetMsgBaseReq
+{
+	public long guildid=0;
+	public int flag=0;		//GuildJoinType
+
+	public GuildJoinReq()
+	{
+		SetTag("cGuildJoin");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + guildid + " " + flag;
+	}
+}
+
+public class PetDisbandReq : CSNetMsgBaseReq
+{
+	public int type=0;		//0:查询 1:确认放生
+	public string petid="0";
+
+	public PetDisbandReq()
+	{
+		SetTag("cPetDisband");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + type + " " + petid;
+	}
+}
+
+public class TaskAcceptMatchReq : CSNetMsgBaseReq
+{
+	public long id=0;
+	public int type=0;		//0:拒绝 1:同意
+
+	public TaskAcceptMatchReq()
+	{
+		SetTag("cTaskAcceptMatch");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + id + " " + type;
+	}
+}
+
+public class UpdateFigureReq : CSNetMsgBaseReq
+{
+	public string type="cur";		//QueryFigureType
+	public string url="0";
+
+	public UpdateFigureReq()
+	{
+		SetTag("cUpdateFigure");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + (string.IsNullOrEmpty(type) ? "0" : type) + " " + url;
+	}
+}
+
+public class CrossChallengeReq : CSNetMsgBaseReq
+{
+	public long idActor=0;
+	public int levelid=0;
+
+	public CrossChallengeReq()
+	{
+		SetTag("cCrossChallenge");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + idActor + " " + levelid;
+	}
+}
+
+public class GuildModifyPurposeReq : CSNetMsgBaseReq
+{
+	public string purpose="";
+
+	public GuildModifyPurposeReq()
+	{
+		SetTag("cGuildModifyPurpose");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + purpose;
+	}
+}
+
+public class HeartReq : CSNetMsgBaseReq
+{
+	public ulong idx=0;
+
+	public HeartReq()
+	{
+		SetTag("cHeart");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + idx;
+	}
+}
+
+public class PetCombinReq : CSNetMsgBaseReq
+{
+	public int combinID=0;
+
+	public PetCombinReq()
+	{
+		SetTag("cPetCombin");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + combinID;
+	}
+}
+
+public class ChangeWuxingReq : CSNetMsgBaseReq
+{
+	public int num=0;
+
+	public ChangeWuxingReq()
+	{
+		SetTag("cChangeWuxing");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + num;
+	}
+}
+
+public class CrLoadingReq : CSNetMsgBaseReq
+{
+	public int rate=0;		//加载进度 0-100
+
+	public CrLoadingReq()
+	{
+		SetTag("cCrLoading");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + rate;
+	}
+}
+
+public class EnLargeBagCountReq : CSNetMsgBaseReq
+{
+	public int place=0;		//Place: 0道具背包 3装备背包
+
+	public EnLargeBagCountReq()
+	{
+		SetTag("cEnLargeBagCount");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + place;
+	}
+}
+
+public class FriendDisposeReq : CSNetMsgBaseReq
+{
+	public int type=0;		//0:全部拒绝 1:全部同意
+
+	public FriendDisposeReq()
+	{
+		SetTag("cFriendDispose");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + type;
+	}
+}
+
+public class GameTargetQueryReq : CSNetMsgBaseReq
+{
+
+	public GameTargetQueryReq()
+	{
+		SetTag("cGameTargetQuery");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag();
+	}
+}
+
+public class GuildClearApplyReq : CSNetMsgBaseReq
+{
+	public int type=0;		//1:全部清空 0:全部同意
+
+	public GuildClearApplyReq()
+	{
+		SetTag("cGuildClearApply");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + type;
+	}
+}
+
+public class ItemUseReq : CSNetMsgBaseReq
+{
+	public long id=0;		//道具ID
+	public int num=0;
+	public long partnerid=0;
+	public int type=0;		//1:伙伴 2:坐骑
+
+	public ItemUseReq()
+	{
+		SetTag("cItemUse");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + id + " " + num + " " + partnerid + " " + type;
+	}
+}
+
+public class PetResetGrowPointReq : CSNetMsgBaseReq
+{
+	public long petid=0;
+
+	public PetResetGrowPointReq()
+	{
+		SetTag("cPetResetGrowPoint");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + petid;
+	}
+}
+
+public class PetTameRefreshReq : CSNetMsgBaseReq
+{
+	public long petid=0;
+
+	public PetTameRefreshReq()
+	{
+		SetTag("cPetTameRefresh");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + petid;
+	}
+}
+
+public class TaskCancelMatchReq : CSNetMsgBaseReq
+{
+
+	public TaskCancelMatchReq()
+	{
+		SetTag("cTaskCancelMatch");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag();
+	}
+}
+
+public class ArenaKillBoxDelayReq : CSNetMsgBaseReq
+{
+	public int boxID=0;
+
+	public ArenaKillBoxDelayReq()
+	{
+		SetTag("cArenaKillBoxDelay");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + boxID;
+	}
+}
+
+public class CrossQueryRankReq : CSNetMsgBaseReq
+{
+
+	public CrossQueryRankReq()
+	{
+		SetTag("cCrossQueryRank");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag();
+	}
+}
+
+public class EnterMapReq : CSNetMsgBaseReq
+{
+	public int sceneid=0;
+	public int flag=1;		//1:切换地图 0:战斗后返回
+
+	public EnterMapReq()
+	{
+		SetTag("cEnterMap");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + sceneid + " " + flag;
+	}
+}
+
+public class EquipRecastReq : CSNetMsgBaseReq
+{
+	public long equipid=0;
+
+	public EquipRecastReq()
+	{
+		SetTag("cEquipRecast");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + equipid;
+	}
+}
+
+public class FriendApplyReq : CSNetMsgBaseReq
+{
+	public long id=0;
+	public string info="0";		//附言
+
+	public FriendApplyReq()
+	{
+		SetTag("cFriendApply");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + id + " " + info;
+	}
+}
+
+public class GuildContributionReq : CSNetMsgBaseReq
+{
+	public int typeid=0;
+
+	public GuildContributionReq()
+	{
+		SetTag("cGuildContribution");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + typeid;
+	}
+}
+
+public class GuildCreateReq : CSNetMsgBaseReq
+{
+	public int guildLanugage=0;
+	public string guildname="";
+
+	public GuildCreateReq()
+	{
+		SetTag("cGuildCreate");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + guildLanugage + " " + guildname;
+	}
+}
+
+public class LoadUserReq : CSNetMsgBaseReq
+{
+	public long idAcconut=0;
+
+	public LoadUserReq()
+	{
+		SetTag("cLoadUser");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + idAcconut;
+	}
+}
+
+public class PABattleHistoryReq : CSNetMsgBaseReq
+{
+
+	public PABattleHistoryReq()
+	{
+		SetTag("cPABattleHistory");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag();
+	}
+}
+
+public class PABattleReq : CSNetMsgBaseReq
+{
+	public long enemy_player_id=0;
+
+	public PABattleReq()
+	{
+		SetTag("cPABattle");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + enemy_player_id;
+	}
+}
+
+public class PAClearHatchingTimeReq : CSNetMsgBaseReq
+{
+	public long eggId=0;
+
+	public PAClearHatchingTimeReq()
+	{
+		SetTag("cPAClearHatchingTime");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + eggId;
+	}
+}
+
+public class PAGetEggAwardReq : CSNetMsgBaseReq
+{
+	public long eggId=0;
+
+	public PAGetEggAwardReq()
+	{
+		SetTag("cPAGetEggAward");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + eggId;
+	}
+}
+
+public class PAHatchEggReq : CSNetMsgBaseReq
+{
+	public long eggId=0;
+
+	public PAHatchEggReq()
+	{
+		SetTag("cPAHatchEgg");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + eggId;
+	}
+}
+
+public class PAPlayReq : CSNetMsgBaseReq
+{
+	public long battle_record_id=0;
+
+	public PAPlayReq()
+	{
+		SetTag("cPAPlay");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + battle_record_id;
+	}
+}
+
+public class PVPEnlistReq : CSNetMsgBaseReq
+{
+	public int npvpType=0;
+
+	public PVPEnlistReq()
+	{
+		SetTag("cPVPEnlist");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + npvpType;
+	}
+}
+
+public class PetExchangeReq : CSNetMsgBaseReq
+{
+	public int configid=0;
+	public int count=0;
+
+	public PetExchangeReq()
+	{
+		SetTag("cPetExchange");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + configid + " " + count;
+	}
+}
+
+public class SetGuildIconReq : CSNetMsgBaseReq
+{
+	public int iconId=0;
+
+	public SetGuildIconReq()
+	{
+		SetTag("cSetGuildIcon");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + iconId;
+	}
+}
+
+public class TreasureMapAwardReq : CSNetMsgBaseReq
+{
+
+	public TreasureMapAwardReq()
+	{
+		SetTag("cTreasureMapAward");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag();
+	}
+}
+
+public class BroadcastReq : CSNetMsgBaseReq
+{
+	public int channel=0;
+	public string info="";
+
+	public BroadcastReq()
+	{
+		SetTag("cBroadcast");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + channel + " " + info;
+	}
+}
+
+public class BuyVpReq : CSNetMsgBaseReq
+{
+
+	public BuyVpReq()
+	{
+		SetTag("cBuyVp");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag();
+	}
+}
+
+public class CRmatchCancelReq : CSNetMsgBaseReq
+{
+
+	public CRmatchCancelReq()
+	{
+		SetTag("cCRmatchCancel");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag();
+	}
+}
+
+public class ChangeGuildNameReq : CSNetMsgBaseReq
+{
+	public string name="";
+
+	public ChangeGuildNameReq()
+	{
+		SetTag("cChangeGuildName");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + name;
+	}
+}
+
+public class ChangeSeatReq : CSNetMsgBaseReq
+{
+
+	public ChangeSeatReq()
+	{
+		SetTag("cChangeSeat");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag();
+	}
+}
+
+public class ChooseGuildCountryReq : CSNetMsgBaseReq
+{
+	public int id=0;
+
+	public ChooseGuildCountryReq()
+	{
+		SetTag("cChooseGuildCountry");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + id;
+	}
+}
+
+public class CombatExitReq : CSNetMsgBaseReq
+{
+	public long combatid=0;
+
+	public CombatExitReq()
+	{
+		SetTag("cCombatExit");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + combatid;
+	}
+}
+
+public class CombatGiveUpReq : CSNetMsgBaseReq
+{
+	public long combatid=0;
+	public int turnCount=0;
+
+	public CombatGiveUpReq()
+	{
+		SetTag("cCombatGiveUp");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + combatid + " " + turnCount;
+	}
+}
+
+public class CombatOverTurnReq : CSNetMsgBaseReq
+{
+	public long combatid=0;
+	public int turnCount=0;
+
+	public CombatOverTurnReq()
+	{
+		SetTag("cCombatOverTurn");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + combatid + " " + turnCount;
+	}
+}
+
+public class CreateUserReq : CSNetMsgBaseReq
+{
+	public long idActor=0;
+	public long partnerid=0;
+	public int cloth=0;
+	public int countryId=0;
+	public string name="";
+
+	public CreateUserReq()
+	{
+		SetTag("cCreateUser");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + idActor + " " + partnerid + " " + cloth + " " + countryId + " " + name;
+	}
+}
+
+public class FBFriendsQueryReq : CSNetMsgBaseReq
+{
+	public string access_token="0";
+
+	public FBFriendsQueryReq()
+	{
+		SetTag("cFBFriendsQuery");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + access_token;
+	}
+}
+
+public class FBInviteAwardReq : CSNetMsgBaseReq
+{
+	public int isBinding=0;
+	public int awardId=0;
+
+	public FBInviteAwardReq()
+	{
+		SetTag("cFBInviteAward");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + isBinding + " " + awardId;
+	}
+}
+
+public class FBInviteQueryReq : CSNetMsgBaseReq
+{
+	public int isBinding=0;
+
+	public FBInviteQueryReq()
+	{
+		SetTag("cFBInviteQuery");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + isBinding;
+	}
+}
+
+public class FBInvitedByReq : CSNetMsgBaseReq
+{
+	public string token="0";
+
+	public FBInvitedByReq()
+	{
+		SetTag("cFBInvitedBy");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + token;
+	}
+}
+
+public class FBLikeAwardReq : CSNetMsgBaseReq
+{
+	public int awardId=0;
+
+	public FBLikeAwardReq()
+	{
+		SetTag("cFBLikeAward");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + awardId;
+	}
+}
+
+public class FBLikeQueryReq : CSNetMsgBaseReq
+{
+	public string access_token="0";
+
+	public FBLikeQueryReq()
+	{
+		SetTag("cFBLikeQuery");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + access_token;
+	}
+}
+
+public class FBPreciousAwardReq : CSNetMsgBaseReq
+{
+	public int isBinding=0;
+
+	public FBPreciousAwardReq()
+	{
+		SetTag("cFBPreciousAward");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + isBinding;
+	}
+}
+
+public class FBPreciousHelpReq : CSNetMsgBaseReq
+{
+	public string FBId="0";
+	public long friendGameId=0;
+
+	public FBPreciousHelpReq()
+	{
+		SetTag("cFBPreciousHelp");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + friendGameId + " " + FBId;
+	}
+}
+
+public class FBPreciousQueryReq : CSNetMsgBaseReq
+{
+	public string access_token="0";
+	public int isBinding=0;
+
+	public FBPreciousQueryReq()
+	{
+		SetTag("cFBPreciousQuery");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + isBinding + " " + access_token;
+	}
+}
+
+public class FirstReChanrgeTaskReq : CSNetMsgBaseReq
+{
+
+	public FirstReChanrgeTaskReq()
+	{
+		SetTag("cFirstReChanrgeTask");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag();
+	}
+}
+
+public class FriendSearchReq : CSNetMsgBaseReq
+{
+	public string key="";
+
+	public FriendSearchReq()
+	{
+		SetTag("cFriendSearch");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + key;
+	}
+}
+
+public class GameTargetAwardReq : CSNetMsgBaseReq
+{
+	public int configID=0;
+
+	public GameTargetAwardReq()
+	{
+		SetTag("cGameTargetAward");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + configID;
+	}
+}
+
+public class GiveupTaskReq : CSNetMsgBaseReq
+{
+	public long taskid=0;
+
+	public GiveupTaskReq()
+	{
+		SetTag("cGiveupTask");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + taskid;
+	}
+}
+
+public class GuildHistoryQueryReq : CSNetMsgBaseReq
+{
+
+	public GuildHistoryQueryReq()
+	{
+		SetTag("cGuildHistoryQuery");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag();
+	}
+}
+
+public class GuildJoinListReq : CSNetMsgBaseReq
+{
+
+	public GuildJoinListReq()
+	{
+		SetTag("cGuildJoinList");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag();
+	}
+}
+
+public class GuildLanguageReq : CSNetMsgBaseReq
+{
+	public int language=0;
+
+	public GuildLanguageReq()
+	{
+		SetTag("cGuildLanguage");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + language;
+	}
+}
+
+public class GuildLevelUpdateReq : CSNetMsgBaseReq
+{
+
+	public GuildLevelUpdateReq()
+	{
+		SetTag("cGuildLevelUpdate");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag();
+	}
+}
+
+public class GuildModifyNoticeReq : CSNetMsgBaseReq
+{
+	public string notice="";
+
+	public GuildModifyNoticeReq()
+	{
+		SetTag("cGuildModifyNotice");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + notice;
+	}
+}
+
+public class GuildSearchReq : CSNetMsgBaseReq
+{
+	public string key="";
+
+	public GuildSearchReq()
+	{
+		SetTag("cGuildSearch");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + key;
+	}
+}
+
+public class GuildSetAutoJoinReq : CSNetMsgBaseReq
+{
+	public int isOpen=0;
+
+	public GuildSetAutoJoinReq()
+	{
+		SetTag("cGuildSetAutoJoin");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + isOpen;
+	}
+}
+
+public class GuildTalentLevelUpReq : CSNetMsgBaseReq
+{
+	public int configid=0;
+
+	public GuildTalentLevelUpReq()
+	{
+		SetTag("cGuildTalentLevelUp");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + configid;
+	}
+}
+
+public class GuildTopReq : CSNetMsgBaseReq
+{
+
+	public GuildTopReq()
+	{
+		SetTag("cGuildTop");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag();
+	}
+}
+
+public class HorseGetReq : CSNetMsgBaseReq
+{
+	public int configid=0;
+
+	public HorseGetReq()
+	{
+		SetTag("cHorseGet");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + configid;
+	}
+}
+
+public class HouseCareerUpReq : CSNetMsgBaseReq
+{
+	public long id=0;
+
+	public HouseCareerUpReq()
+	{
+		SetTag("cHouseCareerUp");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + id;
+	}
+}
+
+public class KingCombatQueryReq : CSNetMsgBaseReq
+{
+
+	public KingCombatQueryReq()
+	{
+		SetTag("cKingCombatQuery");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag();
+	}
+}
+
+public class KingCombatWatchReq : CSNetMsgBaseReq
+{
+
+	public KingCombatWatchReq()
+	{
+		SetTag("cKingCombatWatch");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag();
+	}
+}
+
+public class LevelChallengeStarReq : CSNetMsgBaseReq
+{
+	public int type=0;		//CopyType
+
+	public LevelChallengeStarReq()
+	{
+		SetTag("cLevelChallengeStar");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + type;
+	}
+}
+
+public class LevelStarAwardReq : CSNetMsgBaseReq
+{
+	public int chapterId=0;
+	public int awardNum=0;
+
+	public LevelStarAwardReq()
+	{
+		SetTag("cLevelStarAward");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + chapterId + " " + awardNum;
+	}
+}
+
+public class MatrixQueryReq : CSNetMsgBaseReq
+{
+	public int type=0;
+
+	public MatrixQueryReq()
+	{
+		SetTag("cMatrixQuery");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + type;
+	}
+}
+
+public class MatrixSetReq : CSNetMsgBaseReq
+{
+	public int type=0;
+	public string first="";
+
+	public MatrixSetReq()
+	{
+		SetTag("cMatrixSet");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + type + " " + first;
+	}
+}
+
+public class MoneySDKCheckReq : CSNetMsgBaseReq
+{
+	public int platformOrderId=0;
+
+	public MoneySDKCheckReq()
+	{
+		SetTag("cMoneySDKCheck");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + platformOrderId;
+	}
+}
+
+public class MonthGiftAwardReq : CSNetMsgBaseReq
+{
+
+	public MonthGiftAwardReq()
+	{
+		SetTag("cMonthGiftAward");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag();
+	}
+}
+
+public class PADailyBonusReq : CSNetMsgBaseReq
+{
+
+	public PADailyBonusReq()
+	{
+		SetTag("cPADailyBonus");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag();
+	}
+}
+
+public class PAQueryReq : CSNetMsgBaseReq
+{
+
+	public PAQueryReq()
+	{
+		SetTag("cPAQuery");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag();
+	}
+}
+
+public class PVPAwardGetReq : CSNetMsgBaseReq
+{
+	public int npvpType=0;
+	public int idx=0;
+
+	public PVPAwardGetReq()
+	{
+		SetTag("cPVPAwardGet");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + npvpType + " " + idx;
+	}
+}
+
+public class PVPQueryReq : CSNetMsgBaseReq
+{
+	public int npvpType=0;
+
+	public PVPQueryReq()
+	{
+		SetTag("cPVPQuery");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + npvpType;
+	}
+}
+
+public class PartnerRenameReq : CSNetMsgBaseReq
+{
+	public long id=0;
+	public string name="";
+
+	public PartnerRenameReq()
+	{
+		SetTag("cPartnerRename");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + id + " " + name;
+	}
+}
+
+public class PetAddStarPointReq : CSNetMsgBaseReq
+{
+	public long petid=0;
+	public int type=0;		//0体 1力 2敏 3速 4精
+
+	public PetAddStarPointReq()
+	{
+		SetTag("cPetAddStarPoint");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + petid + " " + type;
+	}
+}
+
+public class PetCatchReq : CSNetMsgBaseReq
+{
+	public int npcid=0;
+	public int itemid=0;
+
+	public PetCatchReq()
+	{
+		SetTag("cPetCatch");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + npcid + " " + itemid;
+	}
+}
+
+public class PetExchangeQueryReq : CSNetMsgBaseReq
+{
+
+	public PetExchangeQueryReq()
+	{
+		SetTag("cPetExchangeQuery");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag();
+	}
+}
+
+public class PetTameReq : CSNetMsgBaseReq
+{
+	public long petid=0;
+	public int num=0;
+
+	public PetTameReq()
+	{
+		SetTag("cPetTame");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + petid + " " + num;
+	}
+}
+
+public class PokedexQueryReq : CSNetMsgBaseReq
+{
+
+	public PokedexQueryReq()
+	{
+		SetTag("cPokedexQuery");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag();
+	}
+}
+
+public class QueryDepositPackageReq : CSNetMsgBaseReq
+{
+
+	public QueryDepositPackageReq()
+	{
+		SetTag("cQueryDepositPackage");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag();
+	}
+}
+
+public class RenameReq : CSNetMsgBaseReq
+{
+	public string name="";
+
+	public RenameReq()
+	{
+		SetTag("cRename");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + name;
+	}
+}
+
+public class TeamTaskQueryReq : CSNetMsgBaseReq
+{
+	public long teamid=0;
+	public string teamTarget="";
+
+	public TeamTaskQueryReq()
+	{
+		SetTag("cTeamTaskQuery");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + teamid + " " + teamTarget;
+	}
+}
+
+public class TreasureKingAwardReq : CSNetMsgBaseReq
+{
+
+	public TreasureKingAwardReq()
+	{
+		SetTag("cTreasureKingAward");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag();
+	}
+}
+
+public class UseMonthCardReq : CSNetMsgBaseReq
+{
+	public int id=0;
+
+	public UseMonthCardReq()
+	{
+		SetTag("cUseMonthCard");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + id;
+	}
+}
+
+public class WinCombatStartReq : CSNetMsgBaseReq
+{
+	public long combatid=0;
+
+	public WinCombatStartReq()
+	{
+		SetTag("cWinCombatStart");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + combatid;
+	}
+}
+
+public class GuildFastJoinReq : CSNetMsgBaseReq
+{
+
+	public GuildFastJoinReq()
+	{
+		SetTag("cGuildFastJoin");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag();
+	}
+}
+
+public class AccountReq : CSNetMsgBaseReq
+{
+	public long accountId=0;
+	public string platform="";
+	public string token="";
+	public string accountName="";
+
+	public AccountReq()
+	{
+		SetTag("cAccount");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + accountId + " " + (string.IsNullOrEmpty(platform) ? "0" : platform) + " " + (string.IsNullOrEmpty(token) ? "0" : token) + " " + accountName;
+	}
+}
+
+public class BattleStartReq : CSNetMsgBaseReq
+{
+	public int levelid=0;
+	public long targetid=0;
+
+	public BattleStartReq()
+	{
+		SetTag("cBattleStart");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + levelid + " " + targetid;
+	}
+}
+
+public class BuyItemReq : CSNetMsgBaseReq
+{
+	public int configid=0;		//ShopItemData id
+	public int num=0;
+
+	public BuyItemReq()
+	{
+		SetTag("cBuyItem");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + configid + " " + num;
+	}
+}
+
+public class BuySalesGiftInfoReq : CSNetMsgBaseReq
+{
+
+	public BuySalesGiftInfoReq()
+	{
+		SetTag("cBuySalesGiftInfo");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag();
+	}
+}
+
+public class CancelDetectorReq : CSNetMsgBaseReq
+{
+
+	public CancelDetectorReq()
+	{
+		SetTag("cCancelDetector");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag();
+	}
+}
+
+public class ChangeLanguageReq : CSNetMsgBaseReq
+{
+	public int language=0;		//LanguageType
+
+	public ChangeLanguageReq()
+	{
+		SetTag("cChangeLanguage");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + language;
+	}
+}
+
+public class CloseBidiReq : CSNetMsgBaseReq
+{
+
+	public CloseBidiReq()
+	{
+		SetTag("cCloseBidi");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag();
+	}
+}
+
+public class CombatRecordReq : CSNetMsgBaseReq
+{
+	public int levelid=0;
+
+	public CombatRecordReq()
+	{
+		SetTag("cCombatRecord");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + levelid;
+	}
+}
+
+public class EquipFixReq : CSNetMsgBaseReq
+{
+	public long equipid=0;		//0:修理全部
+
+	public EquipFixReq()
+	{
+		SetTag("cEquipFix");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + equipid;
+	}
+}
+
+public class EquipStrengthenReq : CSNetMsgBaseReq
+{
+	public long equipid=0;
+	public int useProtect=0;		//0不使用保护，1保护
+
+	public EquipStrengthenReq()
+	{
+		SetTag("cEquipStrengthen");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + equipid + " " + useProtect;
+	}
+}
+
+public class EquipUseReq : CSNetMsgBaseReq
+{
+	public long equipid=0;
+	public long partnerid=0;
+	public int frombag=0;		//1:从背包穿上
+
+	public EquipUseReq()
+	{
+		SetTag("cEquipUse");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + equipid + " " + partnerid + " " + frombag;
+	}
+}
+
+public class FriendAddReq : CSNetMsgBaseReq
+{
+	public long id=0;
+	public int type=0;		//1:同意 0:拒绝
+
+	public FriendAddReq()
+	{
+		SetTag("cFriendAdd");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + id + " " + type;
+	}
+}
+
+public class GuildActivitiesReq : CSNetMsgBaseReq
+{
+	public int id=0;
+
+	public GuildActivitiesReq()
+	{
+		SetTag("cGuildActivities");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + id;
+	}
+}
+
+public class GuildCombineReq : CSNetMsgBaseReq
+{
+	public int type=0;		//1:申请合并 0:取消合并
+
+	public GuildCombineReq()
+	{
+		SetTag("cGuildCombine");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + type;
+	}
+}
+
+public class GuildGetPurposeReq : CSNetMsgBaseReq
+{
+	public long guildid=0;
+
+	public GuildGetPurposeReq()
+	{
+		SetTag("cGuildGetPurpose");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + guildid;
+	}
+}
+
+public class GuildIdentitySetReq : CSNetMsgBaseReq
+{
+	public long id=0;
+	public int identity=0;
+
+	public GuildIdentitySetReq()
+	{
+		SetTag("cGuildIdentitySet");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + id + " " + identity;
+	}
+}
+
+public class GuildLeaveReq : CSNetMsgBaseReq
+{
+	public long id=0;		//自己:退出 其他:踢出
+
+	public GuildLeaveReq()
+	{
+		SetTag("cGuildLeave");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + id;
+	}
+}
+
+public class GuildQueryReq : CSNetMsgBaseReq
+{
+	public long guildid=0;		//0:查询帮派列表
+
+	public GuildQueryReq()
+	{
+		SetTag("cGuildQuery");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + guildid;
+	}
+}
+
+public class HolidayGiftReq : CSNetMsgBaseReq
+{
+	public int id=0;
+
+	public HolidayGiftReq()
+	{
+		SetTag("cHolidayGift");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + id;
+	}
+}
+
+public class HorseUseReq : CSNetMsgBaseReq
+{
+	public long id=0;
+	public int ride=0;		//1:骑乘 0:下坐骑
+
+	public HorseUseReq()
+	{
+		SetTag("cHorseUse");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + id + " " + ride;
+	}
+}
+
+public class ItemCombinReq : CSNetMsgBaseReq
+{
+	public int skilllv=0;		//生活技能 configid*100+level, 0:无
+	public int configid=0;
+	public int bindtype=0;
+	public string info="0";		//宝石列表 "id,id,id", 0:无
+
+	public ItemCombinReq()
+	{
+		SetTag("cItemCombin");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + skilllv + " " + configid + " " + bindtype + " " + info;
+	}
+}
+
+public class ItemSaleReq : CSNetMsgBaseReq
+{
+	public string info="0";		//"itemtype,id,count;..."
+
+	public ItemSaleReq()
+	{
+		SetTag("cItemSale");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + info;
+	}
+}
+
+public class LevelChallengeReq : CSNetMsgBaseReq
+{
+	public int levelid=0;
+	public long npcid=0;
+	public int type=0;		//NpcFunType
+
+	public LevelChallengeReq()
+	{
+		SetTag("cLevelChallenge");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + levelid + " " + npcid + " " + type;
+	}
+}
+
+public class MonthBuyGoldInfoReq : CSNetMsgBaseReq
+{
+
+	public MonthBuyGoldInfoReq()
+	{
+		SetTag("cMonthBuyGoldInfo");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag();
+	}
+}
+
+public class PKKingFinishExitReq : CSNetMsgBaseReq
+{
+
+	public PKKingFinishExitReq()
+	{
+		SetTag("cPKKingFinishExit");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag();
+	}
+}
+
+public class PVPStartMatchReq : CSNetMsgBaseReq
+{
+	public int npvpType=0;
+	public int start=0;
+
+	public PVPStartMatchReq()
+	{
+		SetTag("cPVPStartMatch");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + npvpType + " " + start;
+	}
+}
+
+public class PetFollowReq : CSNetMsgBaseReq
+{
+	public long petid=0;		//0:取消跟随
+
+	public PetFollowReq()
+	{
+		SetTag("cPetFollow");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + petid;
+	}
+}
+
+public class PetSetStateReq : CSNetMsgBaseReq
+{
+	public long petid=0;
+	public int state=0;		//PartnerCombatState
+
+	public PetSetStateReq()
+	{
+		SetTag("cPetSetState");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + petid + " " + state;
+	}
+}
+
+public class PetStallFinishReq : CSNetMsgBaseReq
+{
+
+	public PetStallFinishReq()
+	{
+		SetTag("cPetStallFinish");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag();
+	}
+}
+
+public class PetStallReq : CSNetMsgBaseReq
+{
+	public long partnerid=0;
+	public int x=0;		//坐标*10
+	public int y=0;
+	public int z=0;
+	public string name="";
+
+	public PetStallReq()
+	{
+		SetTag("cPetStall");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + partnerid + " " + x + " " + y + " " + z + " " + name;
+	}
+}
+
+public class PetStallSetReq : CSNetMsgBaseReq
+{
+	public int type=0;		//PetStallAttribute
+	public string value="";
+
+	public PetStallSetReq()
+	{
+		SetTag("cPetStallSet");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + type + " " + value;
+	}
+}
+
+public class PkLoginReq : CSNetMsgBaseReq
+{
+	public long account=0;
+	public long idActor=0;
+	public int type=0;
+	public string idKey="0";
+	public string name="";
+
+	public PkLoginReq()
+	{
+		SetTag("cPkLogin");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + account + " " + idActor + " " + type + " " + (string.IsNullOrEmpty(idKey) ? "0" : idKey) + " " + name;
+	}
+}
+
+public class PvpActivityStartReq : CSNetMsgBaseReq
+{
+	public int npvpType=0;
+	public int start=0;
+
+	public PvpActivityStartReq()
+	{
+		SetTag("cPvpActivityStart");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + npvpType + " " + start;
+	}
+}
+
+public class QueryFigureReq : CSNetMsgBaseReq
+{
+	public string type="cur";		//QueryFigureType
+	public string ids="0";		//"id,id,..."
+
+	public QueryFigureReq()
+	{
+		SetTag("cQueryFigure");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + (string.IsNullOrEmpty(type) ? "0" : type) + " " + ids;
+	}
+}
+
+public class ShareReq : CSNetMsgBaseReq
+{
+
+	public ShareReq()
+	{
+		SetTag("cShare");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag();
+	}
+}
+
+public class TakeRechargeAwardReq : CSNetMsgBaseReq
+{
+	public int id=0;
+
+	public TakeRechargeAwardReq()
+	{
+		SetTag("cTakeRechargeAward");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + id;
+	}
+}
+
+public class TeamApplyReq : CSNetMsgBaseReq
+{
+	public long teamid=0;
+
+	public TeamApplyReq()
+	{
+		SetTag("cTeamApply");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + teamid;
+	}
+}
+
+public class TeamInfoReq : CSNetMsgBaseReq
+{
+
+	public TeamInfoReq()
+	{
+		SetTag("cTeamInfo");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag();
+	}
+}
+
+public class TeamMatchReq : CSNetMsgBaseReq
+{
+	public int tasktype=0;
+	public int match=0;		//1:开始匹配 0:取消
+	public string levelstr="0";
+
+	public TeamMatchReq()
+	{
+		SetTag("cTeamMatch");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + tasktype + " " + match + " " + levelstr;
+	}
+}
+
+public class TeamTalkReq : CSNetMsgBaseReq
+{
+	public int storyid=0;
+	public int step=0;
+
+	public TeamTalkReq()
+	{
+		SetTag("cTeamTalk");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + storyid + " " + step;
+	}
+}
+
+public class TitleGetReq : CSNetMsgBaseReq
+{
+	public int titleid=0;
+
+	public TitleGetReq()
+	{
+		SetTag("cTitleGet");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + titleid;
+	}
+}
+
+public class TriggerNpcReq : CSNetMsgBaseReq
+{
+	public long npcid=0;
+	public int funtype=0;		//NpcFunType
+
+	public TriggerNpcReq()
+	{
+		SetTag("cTriggerNpc");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + npcid + " " + funtype;
+	}
+}
+
+public class GuildConfirmJoinReq : CSNetMsgBaseReq
+{
+	public long id=0;
+	public int agree=0;		//1:同意 0:拒绝
+
+	public GuildConfirmJoinReq()
+	{
+		SetTag("cGuildConfirmJoin");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + id + " " + agree;
+	}
+}

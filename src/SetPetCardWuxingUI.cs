@@ -1,6 +1,5 @@
 using UnityEngine;
 using DraviLix;
-using Logic;
 
 /// <summary>
 /// Shows one element value with its icon.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using DraviLix;
-using WinProtocol;
 
 /// <summary>
 /// Daily sign-in window: renders a showcase NPC model to a texture, lists the day rewards and sends

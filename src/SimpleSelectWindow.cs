@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using DraviLix;
-using WinProtocol;
 
 /// <summary>
 /// Popup option list placed at a given position; picking an option calls actionSelect and closes

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using BrisaNiaServerMessagePacket;
 
 /// <summary>
 /// Task tracker entry: lays out name, description, optional countdown and optional auto button

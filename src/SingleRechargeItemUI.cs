@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using WinGUI;
-using BrisaNiaServerMessagePacket;
 
 /// <summary>
 /// 单笔充值活动礼包

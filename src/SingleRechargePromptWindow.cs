@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using WinGUI;
-using BrisaNiaServerMessagePacket;
 
 /// <summary>
 /// Pop-up that promotes the current package through a shared item UI and starts payment for it.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Ntc;
 using System;
 using DraviLix;
 

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DraviLix;
-using Debuger;
-using S2C2P;
-using S2C2C;
 
 public class TreasureManager : IGameData
 {

@@ -1,6 +1,4 @@
-using lx;
 using Ionic.Zlib;
-using WinProto;
 using ProtoBuf;
 using LitJson;
 

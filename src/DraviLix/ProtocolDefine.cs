@@ -1,7 +1,5 @@
 using System;
 using ProtoBuf;
-using lx;
-using WinProto;
 using LitJson;
 
 

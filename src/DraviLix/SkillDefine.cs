@@ -1,7 +1,5 @@
 using System;
-using lx;
 using Ionic.Zlib;
-using WinProto;
 using ProtoBuf;
 using LitJson;
 

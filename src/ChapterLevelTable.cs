@@ -1,0 +1,43 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Config asset holding ChapterLevelData rows in file order.
+/// Loaded from Config/ChapterLevelTable.unity3d; rows are keyed by id.
+/// </summary>
+[Serializable]
+public class ChapterLevelTable : ScriptableObject, IDataList
+{
+    public List<ChapterLevelData> itemList = new List<ChapterLevelData>();
+
+    /// <summary>
+    /// Hands back itemList itself, so callers iterate the live list.
+    /// </summary>
+    public IEnumerable GetEnumerator()
+    {
+        return itemList;
+    }
+
+    /// <summary>
+    /// Throws InvalidCastException for anything but a ChapterLevelData; a null row is added as is.
+    /// </summary>
+    public void AddDataObj(object _data)
+    {
+        itemList.Add((ChapterLevelData)_data);
+    }
+}
+
+/// <summary>
+/// One row of ChapterLevelTable.
+/// </summary>
+[Serializable]
+public class ChapterLevelData
+{
+    public int id;
+    public int showGold;
+    public int nameLid;
+    public int showExp;
+    public string showItem;
+}

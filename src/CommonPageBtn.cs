@@ -1,0 +1,20 @@
+using UnityEngine;
+
+/// <summary>
+/// One tab button of a page bar (see CommonPageCtrl). The button's GameObject name is the page it
+/// opens (an enum member name); the select mark is shown while its page is the current one.
+/// </summary>
+public class CommonPageBtn : MonoBehaviour
+{
+    public UILabel nameLab;
+
+    /// <summary>
+    /// Highlight shown while this tab is selected.
+    /// </summary>
+    public Transform select;
+
+    public void SetSelect(bool _select)
+    {
+        Utils.SetActive(select, _select);
+    }
+}

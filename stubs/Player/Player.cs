@@ -1,0 +1,107 @@
+// Stand-in for the Unity player (the host program): creates the start scene's root object, runs frames at
+// 35 a second through the engine stand-in, prints the game's log and turns typed lines into button presses.
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+
+public static class Player
+{
+    public static void Main(string[] args)
+    {
+        Application.persistentDataPath = Environment.GetEnvironmentVariable("GAME_DATA") ??
+            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "GameClient");
+        Directory.CreateDirectory(Application.persistentDataPath);
+        GameObject root = new GameObject("MainGame");
+        root.AddComponent<MainGame>();
+        root.AddComponent<PlatformAPI>();
+        root.AddComponent<AssetLoader>();
+
+        ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
+        new Thread(() => { string l; while ((l = Console.ReadLine()) != null) lines.Enqueue(l); lines.Enqueue("quit"); })
+            { IsBackground = true }.Start();
+        Stopwatch clock = Stopwatch.StartNew();
+        long frame = 0;
+        while (true)
+        {
+            string line;
+            while (lines.TryDequeue(out line))
+            {
+                if (line.Trim() == "quit") return;
+                try { Console.WriteLine(Commands.Run(line)); }
+                catch (Exception e) { Console.WriteLine("error: " + (e.InnerException ?? e).Message); }
+            }
+            EngineLoop.RunFrame();
+            frame++;
+            long wait = frame * 1000 / MainGame.FrameRate - clock.ElapsedMilliseconds;
+            if (wait > 0) Thread.Sleep((int)wait);
+        }
+    }
+}
+
+/// <summary>What a user does with the open windows: click a button, type into an input, read the labels.</summary>
+public static class Commands
+{
+    public static string Run(string line)
+    {
+        string[] parts = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+        if (parts.Length < 2) return "usage: click W.Method [args] | type W.field text | show W | quit";
+        string verb = parts[0], target = parts[1], rest = parts.Length > 2 ? parts[2] : "";
+        string wndName = target.Split('.')[0];
+        MyWindow wnd = UIManager.Instance.FindWindow(wndName);
+        if (wnd == null || !wnd.hasOpen) return wndName + " is not open";
+        switch (verb)
+        {
+            case "click": return Click(wnd, target.Substring(wndName.Length + 1), rest);
+            case "type":
+                FieldInfo f = Field(wnd.GetType(), target.Substring(wndName.Length + 1));
+                ((UIInput)f.GetValue(wnd)).value = rest;
+                return "ok";
+            case "show":
+                return string.Join("\n", wnd.GetComponentsInChildren<UILabel>(true)
+                    .Where(l => !string.IsNullOrEmpty(l.text)).Select(l => l.name + ": " + l.text));
+        }
+        return "unknown command " + verb;
+    }
+
+    static FieldInfo Field(Type t, string name)
+    {
+        for (; t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (f != null) return f;
+        }
+        throw new ArgumentException("no field " + name);
+    }
+
+    static string Click(MyWindow wnd, string method, string rest)
+    {
+        string[] args = rest.Length == 0 ? new string[0] : rest.Split(' ');
+        MethodInfo m = wnd.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+            .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length)
+            ?? wnd.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+            .First(x => x.Name == method);
+        ParameterInfo[] ps = m.GetParameters();
+        object[] values = new object[ps.Length];
+        for (int i = 0; i < ps.Length; i++)
+            values[i] = i < args.Length ? Arg(wnd, ps[i].ParameterType, args[i]) : null;
+        m.Invoke(wnd, values);
+        return "ok";
+    }
+
+    /// <summary>A GameObject or widget argument names the child that was pressed; other arguments are plain values.</summary>
+    static object Arg(MyWindow wnd, Type type, string text)
+    {
+        if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+        {
+            Transform t = wnd.transform.Find(text) ?? wnd.GetComponentsInChildren<Transform>(true).First(x => x.name == text);
+            return type == typeof(GameObject) ? (object)t.gameObject : t.GetComponent(type);
+        }
+        if (type.IsEnum) return Enum.Parse(type, text, true);
+        return Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
+    }
+}

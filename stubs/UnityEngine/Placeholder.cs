@@ -1,0 +1,136 @@
+// Stands in for missing art: blank placeholder prefabs and scene objects whose lookups (Find, GetComponent) hand back blanks.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    internal static class Placeholder
+    {
+        const int MaxDepth = 4;
+        static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
+
+        /// <summary>An asset placeholder prefab named name; it carries the game MonoBehaviour of that name, if there is one.</summary>
+        internal static GameObject Prefab(string name)
+        {
+            name = name ?? "";
+            GameObject go;
+            if (prefabs.TryGetValue(name, out go) && go != null) return go;
+            go = new GameObject(name, false);
+            go.isAsset = true;
+            go.isPlaceholder = true;
+            Type t = Serialized.FindType(name, typeof(MonoBehaviour));
+            if (t != null) AddBlank(go, t, 0);
+            prefabs[name] = go;
+            return go;
+        }
+
+        /// <summary>A blank live placeholder standing for scene content ("a/b" gives root a with child b). A path under an
+        /// object the program built itself gives null: those lookups stay exact.</summary>
+        internal static GameObject SceneObject(string name)
+        {
+            string path = (name ?? "").Trim('/');
+            int slash = path.IndexOf('/');
+            string rootName = slash < 0 ? path : path.Substring(0, slash);
+            GameObject root = null;
+            foreach (GameObject g in GameObject.live.ToArray())
+                if (g != null && g.name == rootName && g.transform.parent == null && g.activeInHierarchy && (root == null || g.isPlaceholder)) root = g;
+            if (root != null && !root.isPlaceholder) return slash < 0 ? root : null;
+            if (root == null)
+            {
+                root = new GameObject(rootName);
+                root.isPlaceholder = true;
+            }
+            return slash < 0 ? root : Child(root.transform, path.Substring(slash + 1)).gameObject;
+        }
+
+        /// <summary>The child at path under parent, making blank placeholder children for the segments that don't exist.</summary>
+        internal static Transform Child(Transform parent, string path)
+        {
+            Transform t = parent;
+            foreach (string seg in (path ?? "").Split('/'))
+            {
+                if (seg.Length == 0) continue;
+                Transform next = null;
+                foreach (Transform c in t.children) if (c != null && c.name == seg) { next = c; break; }
+                if (next == null)
+                {
+                    var go = new GameObject(seg, false);
+                    go.isPlaceholder = true;
+                    go.layer = t.gameObject.layer;
+                    go.transform.AttachTo(t);
+                    go.RefreshLive();
+                    next = go.transform;
+                }
+                t = next;
+            }
+            return t;
+        }
+
+        /// <summary>Adds a blank component of type (or a concrete subclass) to go, its serialized reference fields filled with blank children.</summary>
+        internal static Component AddBlank(GameObject go, Type type) { return AddBlank(go, type, 0); }
+
+        static Component AddBlank(GameObject go, Type type, int depth)
+        {
+            if (go == null || type == null) return null;
+            type = Serialized.Concrete(type);
+            if (type == null) return null;
+            if (typeof(Transform).IsAssignableFrom(type)) return go.transform;
+            Component c = go.FindComponent(type);
+            if (c != null) return c;
+            // Unity sets serialized fields before Awake: build the component as on an asset, then wake it
+            bool wasAsset = go.isAsset, live = !go.InAsset;
+            if (live) go.isAsset = true;
+            c = go.AddComponent(type);
+            if (c != null && depth < MaxDepth) FillRefs(c, depth);
+            if (live)
+            {
+                go.isAsset = wasAsset;
+                Lifecycle.ActivateTree(go);   // Awake/OnEnable for the new component and the blanks under it
+            }
+            return c;
+        }
+
+        /// <summary>The game's own serialized fields of Component/GameObject types (and arrays/lists of them) get blank
+        /// children named after the field, each carrying the field's type (one element for arrays and lists).</summary>
+        static void FillRefs(Component c, int depth)
+        {
+            foreach (FieldInfo f in Serialized.Fields(c.GetType()))
+            {
+                string asm = f.DeclaringType.Assembly.GetName().Name;
+                if (asm == "UnityEngine" || asm == "Plugins") continue;   // engine and plug-in stand-ins set up their own state
+                Type ft = f.FieldType;
+                object cur = f.GetValue(c);
+                if (IsRef(ft))
+                {
+                    if (!(cur is Object) || (Object)cur == null) f.SetValue(c, Blank(c, f.Name, ft, depth));
+                }
+                else if (ft.IsArray && IsRef(ft.GetElementType()))
+                {
+                    if (cur == null || ((Array)cur).Length == 0)
+                    {
+                        Array a = Array.CreateInstance(ft.GetElementType(), 1);
+                        a.SetValue(Blank(c, f.Name, ft.GetElementType(), depth), 0);
+                        f.SetValue(c, a);
+                    }
+                }
+                else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsRef(ft.GetGenericArguments()[0]))
+                {
+                    var list = cur as IList;
+                    if (list == null) { list = (IList)Activator.CreateInstance(ft); f.SetValue(c, list); }
+                    if (list.Count == 0) list.Add(Blank(c, f.Name, ft.GetGenericArguments()[0], depth));
+                }
+            }
+        }
+
+        static bool IsRef(Type t) { return t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t); }
+
+        static object Blank(Component owner, string fieldName, Type t, int depth)
+        {
+            Transform child = Child(owner.transform, fieldName);
+            if (t == typeof(GameObject)) return child.gameObject;
+            return AddBlank(child.gameObject, t, depth + 1);
+        }
+    }
+}
