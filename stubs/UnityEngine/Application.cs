@@ -68,11 +68,12 @@ namespace UnityEngine
         {
             string env = Environment.GetEnvironmentVariable("GAME_ASSETS");
             if (!string.IsNullOrEmpty(env)) return env.Replace('\\', '/').TrimEnd('/');
-            for (var d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
-            {
-                string assets = Path.Combine(d.FullName, "Assets");
-                if (Directory.Exists(Path.Combine(assets, "StreamingAssets"))) return assets.Replace('\\', '/');
-            }
+            foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+                for (var d = new DirectoryInfo(start); d != null; d = d.Parent)
+                {
+                    string assets = Path.Combine(d.FullName, "Assets");
+                    if (Directory.Exists(Path.Combine(assets, "StreamingAssets"))) return assets.Replace('\\', '/');
+                }
             return Path.Combine(Directory.GetCurrentDirectory(), "Assets").Replace('\\', '/');
         }
 
