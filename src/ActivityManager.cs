@@ -274,7 +274,7 @@ public class ActivityManager : IGameData
                     {
                         foreach (DraviLix.LivenessActivityType activityType in Enum.GetValues(typeof(DraviLix.LivenessActivityType)))
                         {
-                            if (activityType == DraviLix.LivenessActivityType.LIVENESS_TYPE_NULL)
+                            if (activityType == DraviLix.LivenessActivityType.none)
                                 continue;
 
                             ActivityInfo info = GetActivityInfo(activityType);
@@ -310,7 +310,7 @@ public class ActivityManager : IGameData
                     {
                         foreach (DraviLix.LivenessActivityType activityType in Enum.GetValues(typeof(DraviLix.LivenessActivityType)))
                         {
-                            if (activityType == DraviLix.LivenessActivityType.LIVENESS_TYPE_NULL)
+                            if (activityType == DraviLix.LivenessActivityType.none)
                                 continue;
 
                             ActivityInfo info = GetActivityInfo(activityType);

@@ -148,7 +148,7 @@ public class ActivityWindow : MyWindow
     //收到服务器连接结果
     private void OnConnectPkServerResult(NetworkType _result)
     {
-        if(_result == NetworkType.result_success)
+        if(_result == NetworkType.ConnectSucceed)
         {//pk服务器连接成功
             // A successful connection to the pk server closes this window.
             OnClickClose();

@@ -143,7 +143,7 @@ public class AddBuyItemUI : BetterScrollObject
     {
         if (_info != null)
         {
-            if (_info.itemType == DraviLix.ItemType.EQUIP)
+            if (_info.itemType == DraviLix.ItemType.equip)
             {
                 EquipInfo equipInfo = _info as EquipInfo;
                 // -1 is set on the tip copy before opening it, for both equipment here and items

@@ -22,7 +22,7 @@ public class AnimationClipLoader {
         AssetLoader.Instance.DownLoad(url
             , (WWW w, AssetLoader.EResult e) => {
                 // If the download fails, _onComplete is never called.
-                if (e == AssetLoader.EResult.Sucess ) {
+                if (e == AssetLoader.EResult.Success ) {
                     AnimationClip ac = w.assetBundle.Load(_clipName, typeof(AnimationClip)) as AnimationClip;
                     // A clip that fails to load is cached as null. Later requests for the same key
                     // then get the callback with null instead of reloading.

@@ -4,15 +4,6 @@ using UnityEngine;
 using DraviLix;
 using System.Linq;
 
-public enum BuyPage
-{
-    buy,             //购买金币
-    addBuy,          //增值回馈
-    oneBuy,          //单笔返利
-    monthBuy,        //月卡返利
-    maxCount,
-}
-
 public class AuctionRechargePage : MonoBehaviour
 {
     #region 属性
@@ -470,7 +461,7 @@ public class AuctionRechargePage : MonoBehaviour
     {
         if (_info != null)
         {
-            if (_info.itemType == ItemType.Equip)
+            if (_info.itemType == ItemType.equip)
             {
                 EquipInfo _equip = (EquipInfo)_info;
                 _equip.unlockTime = -1;
@@ -736,7 +727,7 @@ public class AuctionRechargePage : MonoBehaviour
                 List<BagObjectInfo> _list = _gitfInfo.Award.awardItemList;
                 foreach (BagObjectInfo _one in _list)
                 {
-                    if (_one.itemType == ItemType.Equip)
+                    if (_one.itemType == ItemType.equip)
                     {
                         // Equipment rewards are displayed at their shop quality rather than their
                         // stored quality.

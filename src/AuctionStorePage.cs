@@ -344,7 +344,7 @@ public class AuctionStorePage : MonoBehaviour
             //是否在购买限制内
             mMaxNum = GameUtils.GetBuyMaxNum(mNowShopItemInfo.costType, mNowShopItemInfo.costValue);
             // For a limited item, the lower of affordable count and remaining stock wins.
-            if (mNowShopItemInfo.buyLimitType != (int)DraviLix.ShopLimitType.stType_noLimit)
+            if (mNowShopItemInfo.buyLimitType != DraviLix.ShopBuyLimitType.none)
                 if (mNowShopItemInfo.leftCount < mMaxNum)
                     mMaxNum = mNowShopItemInfo.leftCount;
 
@@ -399,7 +399,7 @@ public class AuctionStorePage : MonoBehaviour
                     Utils.SetActive(petCardShopTips.transform, itemInfo.subType == DraviLix.ItemSubType.petcard);
                 }
             }
-            if (mNowShopItemInfo.buyLimitType == (int)DraviLix.ShopLimitType.stType_noLimit)
+            if (mNowShopItemInfo.buyLimitType == DraviLix.ShopBuyLimitType.none)
             {
                 Utils.SetActive(mTrTips, true);
                 Utils.SetActive(mTrItemLimit, false);
@@ -499,7 +499,7 @@ public class AuctionStorePage : MonoBehaviour
     public void OnClickBuy(GameObject _go)
     {
         // 交易所购买超过上限限制
-        if (mNowShopItemInfo.buyLimitType != (int)DraviLix.ShopLimitType.stType_noLimit)
+        if (mNowShopItemInfo.buyLimitType != DraviLix.ShopBuyLimitType.none)
             if(mNowNum > mNowShopItemInfo.leftCount)//购买商品超过数量上限
             {
                 //提示："商品达到可购买上限"

@@ -817,10 +817,10 @@ public class BagWindow : MyWindow
         // camera, so the next open creates them again.
         if (mTexPreviews.mainTexture != null) return;
         if (mRenderCamera == null)
-            mRenderCamera = DraviLix.RenderCameraManager.CreateRenderCamera();
+            mRenderCamera = RenderCameraManager.CreateRenderCamera();
 
         // The preview always shows the configured model ID, whatever the selection is.
         var pahtner = NpcInfo.NewNPCInfo(GameParamData.Instance.showModelID);
-        mTexPreviews.mainTexture = mRenderCamera.CreateTexture(768, 768, DraviLix.LayerManager.previewLayer, pahtner, RenderTextureType.npc);
+        mTexPreviews.mainTexture = mRenderCamera.CreateTexture(768, 768, LayerManager.previewLayer, pahtner, RenderTextureType.npc);
     }
 }

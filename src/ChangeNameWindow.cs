@@ -114,7 +114,7 @@ public class ChangeNameWindow : MyWindow
 		}
 		switch (_attr)
 		{
-			case GuildAttribute.guildName:
+			case GuildAttribute.name:
 				{
 					UIManager.Instance.CloseWindow<ChangeNameWindow>();
 				}

@@ -40,4 +40,23 @@ public class ChapterLevelData
     public int nameLid;
     public int showExp;
     public string showItem;
+    public int needLevel;
+    public int needLevelNoticeId;
+    public int wuxingNoticeLid;
+    public int needVp;
+    public int needPlayerNum;
+    public int recommendPlayerNum;
+    public int maxPlayerNum;
+    public int isOwnerChapter;
+    public int multiTeamId;
+    public int multiTeamLevelId;
+    public int awardId;
+    public int showMob;
+    public int copyChapterFightId;
+    public int contrlBattle;
+    public int settlementType;
+    public int settlementValue;
+    public int settlementLid;
+    public string settlementIcon;
+    public string turnStory;
 }

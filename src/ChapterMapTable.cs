@@ -36,4 +36,6 @@ public class ChapterMapTable : ScriptableObject, IDataList
 public class ChapterMapData
 {
     public int id;
+    public string chapterLevels;
+    public int nameLid;
 }

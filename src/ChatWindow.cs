@@ -114,7 +114,7 @@ public class ChatWindow : MyWindow
         mCurrentLanguageType = GameSetting.chatChannelLanguageType;
         // Personal-range and none channels have no tab of their own, so the window falls back to
         // the channel of the current chat language.
-        if (mChatChannel >= ChatChannel.personal || mChatChannel == ChatChannel.none)
+        if (mChatChannel >= ChatChannel.personal || mChatChannel == ChatChannel.all)
         {
             mChatChannel = ChatManager.Instance.getChannelByLanguage(mCurrentLanguageType);
         }
@@ -485,7 +485,7 @@ public class ChatWindow : MyWindow
             return;
         }
         // A channel of none is sent as world.
-        ChatChannel c = mChatChannel == ChatChannel.none ? ChatChannel.world : mChatChannel;
+        ChatChannel c = mChatChannel == ChatChannel.all ? ChatChannel.world : mChatChannel;
         // On the cr server a map message is also sent as crchat to the other matched team, or to
         // id 0 if there is none; the general send below then runs as well.
         if (GameUtils.IsCurLevelServerPk(ServiceMapType.cr) && c == ChatChannel.map)

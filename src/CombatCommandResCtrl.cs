@@ -142,7 +142,7 @@ public class CombatCommandResCtrl
 	/// </summary>
 	protected void OnUseSkill(WinSkillCommandRes _turn, WinCtrl mTurnCtrl)
 	{
-		if(_turn.result == WinSkillCommandResult.normal)
+		if(_turn.result == WinSkillCommandResult.success)
 		{
 			//正常执行
 			OnUseSkill(_turn.skillid, _turn.damages, mTurnCtrl);

@@ -615,7 +615,7 @@ public class CombatStage : PlayerStage
 
         // 设置战斗结果
         mCombatResultInfo = new CombatResultInfo();
-        if (combatType == CombatType.normalpvp)
+        if (combatType == CombatType.fight)
         {
             mCombatResultInfo.partnerList.Add(new CombatSavePartnerInfo(MyTeamInfo.Instance.masterPartner));
 
@@ -628,7 +628,7 @@ public class CombatStage : PlayerStage
 
         mSaveTurnCount = 0;
         mQuWinResult.Clear();
-        if (!mCombatLevel.isControlbySever && mCombatType == CombatType.normalpvp)
+        if (!mCombatLevel.isControlbySever && mCombatType == CombatType.fight)
         {
             mWinCombat.actionCombatStart = OnCombatStartCallBack;
             mWinCombat.actionWaitStart = OnWaitStartCallBack;
@@ -662,7 +662,7 @@ public class CombatStage : PlayerStage
         }
 
         mCombatSelfInfo = _combatInfo;
-        if (mCombatType == CombatType.normalpvp)
+        if (mCombatType == CombatType.fight)
         {
             mCombatFightState = GameRecord.GetRecordAotoFightFlag() ? CombatFightState.aoto : CombatFightState.contrl;
             if (mBattleType == WinBattleType.pvp || mBattleType == WinBattleType.arena)
@@ -697,7 +697,7 @@ public class CombatStage : PlayerStage
                 {
                     OnTrunGoOn();
                 }
-                else if (mCombatType == CombatType.normalpvp)
+                else if (mCombatType == CombatType.fight)
                 {
                     if (mCombatLevel.isControlbySever)
                     {
@@ -738,7 +738,7 @@ public class CombatStage : PlayerStage
         // When the intro is skipped, or the combat is not normalpvp, combat starts at once and
         // fighters are placed straight on their stand positions. Otherwise the camera intro and
         // the run-in wave play first.
-        if (_jumpAni || mCombatType != CombatType.normalpvp)
+        if (_jumpAni || mCombatType != CombatType.fight)
         {
             action.Invoke();
 
@@ -824,7 +824,7 @@ public class CombatStage : PlayerStage
         List<SkillInfo> listSkillInfo = _info.GetCombatSkill();
         foreach (var j in listSkillInfo)
         {
-            if (j.type == SkillType.active)
+            if (j.type == SkillType.initiative)
             {
                 wp.normallSkills.Add(GameUtils.CreateWinSkill(j));
             }
@@ -1533,7 +1533,7 @@ public class CombatStage : PlayerStage
 
         UIManager.Instance.OpenWindowByParam<CombatWindow>(true);
 
-        if (mCombatType == CombatType.normalpvp && mStateMachine.nowCombatState == CombatState.wait)
+        if (mCombatType == CombatType.fight && mStateMachine.nowCombatState == CombatState.wait)
         {
             ShowContinueFlag();
         }
@@ -1633,7 +1633,7 @@ public class CombatStage : PlayerStage
     void OnTrunGoOn()
     {
         mTurnOk = true;
-        if (mCombatType != CombatType.normalpvp)
+        if (mCombatType != CombatType.fight)
         {
             return;
         }
@@ -1844,7 +1844,7 @@ public class CombatStage : PlayerStage
         }
 
         // 音效
-        if (mCombatType == CombatType.normalpvp)
+        if (mCombatType == CombatType.fight)
         {
             if (mCombatResultInfo.isWin)
             {
@@ -2006,7 +2006,7 @@ public class CombatStage : PlayerStage
 
     public void OnExitView()
     {
-        if (mCombatType != CombatType.normalpvp)
+        if (mCombatType != CombatType.fight)
         {
             if (mCombatType == CombatType.view)
             {
@@ -2018,7 +2018,7 @@ public class CombatStage : PlayerStage
 
     public void ExitView()
     {
-        if (mCombatType != CombatType.normalpvp)
+        if (mCombatType != CombatType.fight)
         {
             MainGame.Instance.OnBackLastUonCombatLevel();
         }
@@ -2104,7 +2104,7 @@ public class CombatStage : PlayerStage
     {
         // Auto-fight goes straight to waiting for combat. Manual control returns to choosing a
         // command.
-        combatOpType = mCombatFightState == CombatFightState.aoto ? CombatOpType.waitCombat : CombatOpType.choosecommand;
+        combatOpType = mCombatFightState == CombatFightState.aoto ? CombatOpType.aoto : CombatOpType.op;
     }
     #endregion
 
@@ -2112,7 +2112,7 @@ public class CombatStage : PlayerStage
 
     public void StartChooseSkillTarget(SkillInfo _sk, Action<WinCtrl, SkillInfo, List<long>> _callback)
     {
-        if (mCombatType != CombatType.normalpvp)
+        if (mCombatType != CombatType.fight)
         {
             return;
         }
@@ -2180,7 +2180,7 @@ public class CombatStage : PlayerStage
 
         // noSelect skills are used right away with no targets. Other types with no valid target
         // show a notice and start no selection.
-        if (_sk.selectType != CombatSkillSelectType.noSelect)
+        if (_sk.selectType != CombatSkillSelectType.none)
         {
             if (null == listTarget || listTarget.Count <= 0)
             {
@@ -2203,7 +2203,7 @@ public class CombatStage : PlayerStage
 
     public void StartChooseGrapTarget(SkillInfo _sk, Action<WinCtrl, long> _callback)
     {
-        if (mCombatType != CombatType.normalpvp)
+        if (mCombatType != CombatType.fight)
         {
             return;
         }
@@ -2375,7 +2375,7 @@ public class CombatStage : PlayerStage
                 WinCombatCommandReq wccr = new WinCombatCommandReq();
                 wccr.combatid = mWinCombat.id;
                 wccr.partnerid = _info.winPlayer.id;
-                wccr.commandtype = (int)WinCommandType.grabummon;
+                wccr.commandtype = (int)WinCommandType.grabpet;
                 wccr.info = wdc.ToString();
                 NetworkManager.Instance.SendMsgToServer(wccr);
             }
@@ -2578,7 +2578,7 @@ public class CombatStage : PlayerStage
     /// </summary>
     bool TrySyncCombatTurn()
     {
-        if (mCombatType == CombatType.normalpvp && mSaveTurnCount >= syncTurnCount)
+        if (mCombatType == CombatType.fight && mSaveTurnCount >= syncTurnCount)
         {
             CombatSyncReq syncReq = new CombatSyncReq();
             syncReq.playerinfo = GetWinCtrlString();
@@ -3029,7 +3029,7 @@ public class CombatStage : PlayerStage
 
         // Only manual normalpvp combats that are not autopet collect commands. All others finish
         // command input at once and request the next turn.
-        if (mCombatType == CombatType.normalpvp && mBattleType != WinBattleType.autopet)
+        if (mCombatType == CombatType.fight && mBattleType != WinBattleType.autopet)
         {
             mCombatCommandCtrl.OnStartCommand(wr);
         }

@@ -49,7 +49,7 @@ public class CreateRoleStage : PlayerStage
 
         UIManager.Instance.OpenWindow<CreateRoleWindow>(false);
 
-        MainGame.Instance.StartHeartConn();
+        MainGame.Instance.StartHeartConn(true);
         return true;
     }
 

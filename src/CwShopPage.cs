@@ -350,7 +350,7 @@ public class CwShopPage : MonoBehaviour
         if (mNowShopItemInfo != null)
         {
             mMaxNum = GameUtils.GetBuyMaxNum(mNowShopItemInfo.costType, mNowShopItemInfo.costValue);
-            if (mNowShopItemInfo.buyLimitType != ShopBuyLimitType.null_type && mNowShopItemInfo.leftCount < mMaxNum)
+            if (mNowShopItemInfo.buyLimitType != ShopBuyLimitType.none && mNowShopItemInfo.leftCount < mMaxNum)
             {
                 mMaxNum = mNowShopItemInfo.leftCount;
             }
@@ -371,7 +371,7 @@ public class CwShopPage : MonoBehaviour
         {
             Utils.SetActive(mTrTips, true);
             Utils.SetActive(mTrEmpty, false);
-            if (mNowShopItemInfo.item.itemType == ItemType.item_equip_start)
+            if (mNowShopItemInfo.item.itemType == ItemType.equip)
             {
                 Utils.SetActive(mItemShopTips.transform, false);
                 Utils.SetActive(mPetCardTips.transform, false);
@@ -394,7 +394,7 @@ public class CwShopPage : MonoBehaviour
 				Utils.SetActive(mItemShopTips.transform, item.subType != ItemSubType.petcard);
 				Utils.SetActive(mPetCardTips.transform, item.subType == ItemSubType.petcard);
             }
-            if (mNowShopItemInfo.buyLimitType == ShopBuyLimitType.null_type)
+            if (mNowShopItemInfo.buyLimitType == ShopBuyLimitType.none)
             {
                 Utils.SetActive(mTrItemLimit, false);
             }
@@ -506,7 +506,7 @@ public class CwShopPage : MonoBehaviour
         {
             GameNotice.ShowNotice(795);
         }
-            else if (mNowShopItemInfo.buyLimitType != ShopBuyLimitType.null_type && mNowNum > mNowShopItemInfo.leftCount)
+            else if (mNowShopItemInfo.buyLimitType != ShopBuyLimitType.none && mNowNum > mNowShopItemInfo.leftCount)
         {
             GameNotice.ShowNotice(63);
         }

@@ -8,16 +8,6 @@ using DraviLix;
 /// holding copies that can go stale.
 /// </summary>
 public delegate RepairInfo GetCurRepairInfo();
-/// <summary>
-/// 获取当前的装备信息
-/// </summary>
-/// <returns></returns>
-public delegate EquipInfo GetCurEquipInfo();
-/// <summary>
-/// 获取当前卖,分解,和修理的操作
-/// </summary>
-/// <returns></returns>
-public delegate BagOpType GetCurEquipSellOpHandle();
 
 /// <summary>
 /// EquipWindowPage的equip页面

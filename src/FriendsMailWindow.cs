@@ -165,7 +165,7 @@ public class FriendsMailWindow : MyWindow
 
     private void OnConnectPkServerResult(NetworkType _result)
     {
-        if (_result == NetworkType.SUCCESS)
+        if (_result == NetworkType.ConnectSucceed)
         {
             OnClickCloceWindow();
         }

@@ -55,12 +55,6 @@ public enum AuctionHousePage
     recharge,
 }
 
-public enum AudioLayer
-{
-    BGM,
-    Sound,
-}
-
 public enum BandMode
 {
     Narrow,
@@ -160,12 +154,6 @@ public enum ContinuousGesturePhase
     Started,
     Updated,
     Ended,
-}
-
-public enum CopyType
-{
-    easy = 1,
-    hard = 2,
 }
 
 public enum CrPage
@@ -354,10 +342,6 @@ public delegate MailInfo GetMailInfo();
 
 public delegate PartnerInfo GetPartnerInfo();
 
-public delegate int GetRankMainPage();
-
-public delegate List<int> GetShowEffectNpcfunIDList();
-
 public delegate LiveSkillInfo GetSkillInfo();
 
 public delegate WinCtrl GetWinCtrl();
@@ -402,13 +386,6 @@ public enum GuildPage
     activities,
     history,
     guildlist,
-}
-
-public enum HandBookPage
-{
-    book,
-    exchange,
-    collect,
 }
 
 public interface IDataList

@@ -36,4 +36,7 @@ public class GameTargetTable : ScriptableObject, IDataList
 public class GameTargetData
 {
     public int id;
+    public string targets;
+    public int needLevel;
+    public int awardId;
 }

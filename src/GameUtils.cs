@@ -4936,13 +4936,13 @@ public class GameUtils
 	/// </summary>
 	/// <returns><c>true</c>禁止相关操作, <c>false</c> 允许相关操作.</returns>
 	/// <param name="type">服务器pk场景类型，0 代表非服务器PK区域 1表示不能进行服务器PK. 如果是0，代表要在非位置区域pk才是true, 默认为0</param>
-	public static bool IsServerPk(ServiceMapType type = ServiceMapType.ServiceCommMapID, bool isNotice = true, int _noticeid = 566)
+	public static bool IsServerPk(ServiceMapType type = ServiceMapType.normal, bool isNotice = true, int _noticeid = 566)
 	{
 		// Checks the last non-combat map. With the default type, any special server map blocks the
 		// action; with another type, only that type blocks it.
 		LevelInfo info = Stage.lastNotCombatLevel;
 		
-		if (type == ServiceMapType.ServiceCommMapID) {
+		if (type == ServiceMapType.normal) {
 			if (info != null && info.serviceMap != type) {
 				if (_noticeid > 0 && isNotice) {
 					GameNotice.ShowNotice(_noticeid);
@@ -4965,11 +4965,11 @@ public class GameUtils
 	/// </summary>
 	/// <returns><c>true</c>禁止相关操作, <c>false</c> 允许相关操作.</returns>
 	/// <param name="type">服务器pk场景类型，0 代表非服务器PK区域 </param>
-	public static bool IsCurLevelServerPk(ServiceMapType type = ServiceMapType.ServiceCommMapID, bool isNotice = true, int _noticeid = 566)
+	public static bool IsCurLevelServerPk(ServiceMapType type = ServiceMapType.normal, bool isNotice = true, int _noticeid = 566)
 	{
 		LevelInfo info = MainGame.Instance.GetCurLevelInfo();
 		
-		if (type == ServiceMapType.ServiceCommMapID) {
+		if (type == ServiceMapType.normal) {
 			if (info != null && info.serviceMap != type) {
 				if (_noticeid > 0 && isNotice) {
 					GameNotice.ShowNotice(_noticeid);

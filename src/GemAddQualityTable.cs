@@ -36,4 +36,5 @@ public class GemAddQualityTable : ScriptableObject, IDataList
 public class GemAddQualityData
 {
     public int id;
+    public string qualityRate;
 }

@@ -452,7 +452,7 @@ public class GuideManager:IGameData
 
     public void onTaskEvent(TaskInfo taskInfo, TaskUpdateCauseEvent e)
     {
-        if (e == TaskUpdateCauseEvent.ADD)
+        if (e == TaskUpdateCauseEvent.achieve)
         {
             prepareNewGuideStep(true);
             UpdateGuide();

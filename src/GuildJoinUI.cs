@@ -83,7 +83,7 @@ public class GuildJoinUI : BetterScrollObject {
         }
 		mSprCountry.spriteName = mGuildInfo.GetCountryIcon();
 		// Language value 0 is shown as English.
-		mLabLanguage.text = LoaderManager.Instance.GetLanguageText( mGuildInfo.guildLanguage == 0 ? LanguageType.ENGLISH : (LanguageType)(mGuildInfo.guildLanguage));
+		mLabLanguage.text = LoaderManager.Instance.GetLanguageText( mGuildInfo.guildLanguage == 0 ? LanguageType.English : (LanguageType)(mGuildInfo.guildLanguage));
 		mSpGuildIcon.spriteName = mGuildInfo.GuildIconName;
         
         // Only players not in a guild see the flag, and only on guilds they have applied to.

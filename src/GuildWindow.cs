@@ -623,7 +623,7 @@ public class GuildWindow : MyWindow
 	
 	private void OnConnectPkServerResult(NetworkType _result)
 	{
-		if (_result == NetworkType.disconnect)
+		if (_result == NetworkType.DisConnect)
 		{
 			OnClickClose();
 		}

@@ -118,7 +118,7 @@ public class HandBookWindow : MyWindow
 
 	private void OnConnectPkServerResult(NetworkType _result)
 	{
-		if (_result == NetworkType.network_ok)
+		if (_result == NetworkType.ConnectSucceed)
 		{
 			OnClickClose();
 		}

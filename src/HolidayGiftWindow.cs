@@ -198,7 +198,7 @@ public class HolidayGiftWindow : MyWindow
     /// </summary>
     private void OnConnectPkServerResult(NetworkType _result)
     {
-        if (_result == NetworkType.NETWORK_NORMAL)
+        if (_result == NetworkType.ConnectSucceed)
         {
             CloseWindow();
         }

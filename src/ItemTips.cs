@@ -70,7 +70,7 @@ public class ItemTips : MonoBehaviour
 		mLabQualityLevel.text = mItem.qualityLevel;
         mLabDes.text = mItem.des;
 		string _str = string.Empty;
-		if (mItem.LockType == DraviLix.ItemLockType.nolock)
+		if (mItem.LockType == DraviLix.ItemLockType.canSell)
 		{
 			_str += LanguageManager.Instance.GetLanguage(3345);
 		}

@@ -41,7 +41,7 @@ public class JewelAttrbuteUI : MonoBehaviour
         ItemData _itemdata = LoaderManager.Instance.GetConfigData<ItemData>(id);
         if (_itemdata == null)
             return;
-        if (_Equipinfo.equipType == EquipInfo.Type.Weapon)
+        if (_Equipinfo.equipType == EquipType.weapon)
         {
             if (_itemdata.inlayWeaponRate > 0)
             {

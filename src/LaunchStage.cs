@@ -300,7 +300,7 @@ public class LaunchStage : Stage
         {
             NetworkManager.Connect((NetworkType _eventType) =>
             {
-                if (_eventType == NetworkType.ConnectSuccess)
+                if (_eventType == NetworkType.ConnectSucceed)
                 {
                     MsgManager.Instance.SendAccountReq(PlatformAPI.Instance.accountInfo);
 					// The request is sent before switching state; a dropped connection during the

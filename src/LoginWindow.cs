@@ -106,7 +106,7 @@ public class LoginWindow : MyWindow
         RefreshCurrentServer();
         SetMaxVisiblePlayer();
         
-        PlatformAPI.Instance.TraceGameStep( PlatformAPI.GameStepType.login);
+        PlatformAPI.Instance.TraceGameStep( 2);
 
         
     }
@@ -216,7 +216,7 @@ public class LoginWindow : MyWindow
     /// </summary>
     public void OnClickStartGame()
     {
-        if (PlatformAPI.Instance.currentServer.status == (int)ServerStatus.repair)
+        if (PlatformAPI.Instance.currentServer.status == (int)ServerStatus.maintain)
         {
             UIManager.Instance.OpenWindow<MaintainWindow>(false);
             return;

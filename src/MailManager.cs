@@ -47,11 +47,11 @@ public class MailManager : IGameData
             while (enumerator.MoveNext())
             {
                 MailInfo current = enumerator.Current;
-                if (_type != MailType.MAIL_TYPE_NULL && current.mailType != _type)
+                if (_type != MailType.all && current.mailType != _type)
                 {
                     continue;
                 }
-                if (current.mailState == MailStatus.UNREAD)
+                if (current.mailState == MailStatus.NOREAD)
                 {
                     num++;
                 }
@@ -72,7 +72,7 @@ public class MailManager : IGameData
             while (enumerator.MoveNext())
             {
                 MailInfo current = enumerator.Current;
-                if (current.mailState != MailStatus.UNREAD)
+                if (current.mailState != MailStatus.NOREAD)
                 {
                     continue;
                 }
@@ -108,7 +108,7 @@ public class MailManager : IGameData
                 {
                     continue;
                 }
-                if (current.mailState != MailStatus.UNREAD)
+                if (current.mailState != MailStatus.NOREAD)
                 {
                     continue;
                 }
@@ -347,7 +347,7 @@ public class MailManager : IGameData
     public List<MailInfo> GetMailList(MailType _type)
     {
         List<MailInfo> mailInfos = null;
-        if (_type == MailType.MAIL_TYPE_NULL)
+        if (_type == MailType.all)
         {
             mailInfos = new List<MailInfo>(this.mDicMail.Values);
         }

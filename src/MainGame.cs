@@ -689,7 +689,7 @@ public class MainGame : MonoBehaviour
             {
                 UIManager.Instance.RecordCurrentNode("_TownUI");
             }
-            if (result == NetworkType.Success)
+            if (result == NetworkType.ConnectSucceed)
             {
                 if (_msg.type != 4)
                 {
@@ -711,7 +711,7 @@ public class MainGame : MonoBehaviour
         NetworkManager.Connect(new Action<NetworkType>((NetworkType result) => {
             this.ResetCombatStageReadyToChange();
             UIManager.Instance.RecordCurrentNode("_TownUI");
-            if (result == NetworkType.Success)
+            if (result == NetworkType.ConnectSucceed)
             {
                 UIManager.Instance.DestoryWnds();
                 GameDataManager.Instance.Reinstall();

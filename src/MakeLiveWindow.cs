@@ -289,7 +289,7 @@ public class MakeLiveWindow : MyWindow
     void OnConnectPkServerResult(NetworkType _result)
     {
         // A lost server connection closes the window. Closing clears the chosen skill and recipe.
-        if (_result == NetworkType.NT_break)
+        if (_result == NetworkType.DisConnect)
         {
             OnClickCloseWindow();
         }

@@ -69,7 +69,7 @@ public class MallMainPageInfo
 	{
 		List<MallPageInfo> result;
 		// Every page view other than MallPage lists only pages that have a show time.
-		if (_page == MallWndPage.MallPage)
+		if (_page == MallWndPage.buy)
 		{
 			result = this.mListPageInfo;
 		}

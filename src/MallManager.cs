@@ -394,7 +394,7 @@ public class MallManager : IGameData
         {
             // A non-zero show flag means the query was for the player's own displayed stall items
             // and not the general search.
-            actionMallItemInfoListUpdate.Invoke(_msg.pageID, _msg.pageIndex, _msg.show > 0 ? MallWndPage.myWindow :MallWndPage.query ,mMallItemInfoList);
+            actionMallItemInfoListUpdate.Invoke(_msg.pageID, _msg.pageIndex, _msg.show > 0 ? MallWndPage.show :MallWndPage.buy ,mMallItemInfoList);
         }
     }
 
@@ -628,7 +628,7 @@ public class MallManager : IGameData
             foreach (BagObjectInfo _info in _list)
             {
                 // Only bag objects whose lock state is Enable count as sellable.
-                if (_info.LockType == BagUnitLockType.Enable)
+                if (_info.LockType == ItemLockType.canSell)
                 {
                     switch (_type)
                     {
@@ -727,7 +727,7 @@ public class MallManager : IGameData
 
         foreach (var item in list)
         {
-            if (item.LockType() == BagUnitLockType.Enable)
+            if (item.LockType() == ItemLockType.canSell)
             {
                 return true;
             }

@@ -69,7 +69,7 @@ public class MallSellPartnerUI : BetterScrollObject
 
             // In normal sell mode, partners that are time-locked or not sellable by growth are
             // greyed out; in other modes the icon stays white.
-            if(nowOpType() == GetCurMallSellOpType.NoramlSell)
+            if(nowOpType() == MallSellOpenType.sell)
             {
                 mSprIcon.color = info.LockType() == DraviLix.ItemLockType.timeSell || info.isSellGrowth == false ? GameUtils.timeLockColor : new Color(255, 255, 255, 255);
             }

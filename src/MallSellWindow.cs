@@ -180,7 +180,7 @@ public class MallSellWindow : MyWindow {
         if (mMallSellPage != curPage) {
             // In open mode, a page with nothing to sell is ignored silently. In resell mode, a
             // page with nothing listed shows a notice for that page type.
-            if (mMallSellOpenType == MallSellOpenType.open) {
+            if (mMallSellOpenType == MallSellOpenType.sell) {
                 if (!MallManager.Instance.haveCanSellItem(curPage)) {
                     return;
                 }
@@ -301,7 +301,7 @@ public class MallSellWindow : MyWindow {
             return;
         }
 
-        if (mMallSellOpenType == MallSellOpenType.open) {
+        if (mMallSellOpenType == MallSellOpenType.sell) {
             MallPageData data;
             if (mMallSellPage == MallSellPage.partner) {
                 data = LoaderManager.Instance.GetConfigData<MallPageData>(mNowPartnerInfo.mallPage);
@@ -413,7 +413,7 @@ public class MallSellWindow : MyWindow {
 
     void OnRefreshItem(MallSellPage _page) {
         List<BagObjectInfo> allItemList = null;
-        if (mMallSellOpenType == MallSellOpenType.open) {
+        if (mMallSellOpenType == MallSellOpenType.sell) {
             switch (mMallSellPage) {
                 case MallSellPage.item:
                     // Pet cards are items of subtype petcard. They are kept off the item page and
@@ -479,7 +479,7 @@ public class MallSellWindow : MyWindow {
         // Drops a selection whose object has left the bag (open mode) or the seller's listings
         // (resell mode) since the last refresh.
         if (mNowBagObjectInfo != null) {
-            if (mMallSellOpenType == MallSellOpenType.open) {
+            if (mMallSellOpenType == MallSellOpenType.sell) {
                 if (!BagManager.Instance.HasBagItem(mNowBagObjectInfo)) {
                     mNowBagObjectInfo = null;
                 }
@@ -504,7 +504,7 @@ public class MallSellWindow : MyWindow {
             OnRefreshItemTips();
             // When the list holds only non-sellable entries and nothing was selected,
             // mNowBagObjectInfo is null here and this line dereferences it.
-            mCurSellNum = mMallSellOpenType == MallSellOpenType.open ? 1 : mNowBagObjectInfo.count;
+            mCurSellNum = mMallSellOpenType == MallSellOpenType.sell ? 1 : mNowBagObjectInfo.count;
             if (mNowBagObjectInfo.minMallPrice > 0) {
                 // The minimum price is minMallPrice scaled by qualityCoeff percent, then rounded
                 // down to a multiple of 100. Example: 1,234 * 90 / 100 = 1,110, /100*100 = 1,100.
@@ -738,7 +738,7 @@ public class MallSellWindow : MyWindow {
             }
             mNowBagObjectInfo = _baginfo;
             mNowSellRate = 0;
-            mCurSellNum = mMallSellOpenType == MallSellOpenType.open ? 1 : mNowBagObjectInfo.count;
+            mCurSellNum = mMallSellOpenType == MallSellOpenType.sell ? 1 : mNowBagObjectInfo.count;
             // A reference trade price, when present, takes priority over the quality-scaled
             // minimum as the starting price.
             if (mNowBagObjectInfo.initTradePrice > 0) {
@@ -767,7 +767,7 @@ public class MallSellWindow : MyWindow {
 
         // Resold equipment and partners get their tooltip from a server query on the listing.
         // Plain items and anything in open mode are shown from local data.
-        if (mMallSellOpenType == MallSellOpenType.open || mNowBagObjectInfo.itemType == ItemType.item) {
+        if (mMallSellOpenType == MallSellOpenType.sell || mNowBagObjectInfo.itemType == ItemType.item) {
             OnRefreshItemTips();
         } else {
             var sellinfo = MallManager.Instance.FindMallSellInfoByItemInfo(mNowBagObjectInfo);
@@ -848,7 +848,7 @@ public class MallSellWindow : MyWindow {
 
     void OnRefreshPartner() {
         var partnerList = new List<PartnerInfo>();
-        if (mMallSellOpenType == MallSellOpenType.open) {
+        if (mMallSellOpenType == MallSellOpenType.sell) {
             var _allList = MyTeamInfo.Instance.GetPartnerList((a) => {
                 // Sellable partners are ones that are not the master partner, not in combat, not
                 // at a stall, rare, and flagged isSellGrowth.
@@ -871,7 +871,7 @@ public class MallSellWindow : MyWindow {
         }
 
         if (mNowPartnerInfo != null) {
-            if (mMallSellOpenType == MallSellOpenType.open) {
+            if (mMallSellOpenType == MallSellOpenType.sell) {
                 if (MyTeamInfo.Instance.GetPartnerInfo(mNowPartnerInfo.id) == null) {
                     mNowPartnerInfo = null;
                 }
@@ -995,7 +995,7 @@ public class MallSellWindow : MyWindow {
             return;
         }
 
-        if (mMallSellOpenType == MallSellOpenType.open) {
+        if (mMallSellOpenType == MallSellOpenType.sell) {
             OnRefreshPartnerTips();
         } else {
             var sellinfo = MallManager.Instance.FindMallSellInfoByID(ItemType.partner, mNowPartnerInfo.id);

@@ -418,7 +418,7 @@ public class MasterBehaviour : PlayerBehaviour
         {
             case NpcType.transfer:
             {
-                if (npcinfo.subNpcType == NpcSubType.def)
+                if (npcinfo.subNpcType == NpcSubType.normal)
                 {
                     MsgManager.Instance.SendTriggerNpcReq(npcinfo, 18);
                 }
@@ -470,7 +470,7 @@ public class MasterBehaviour : PlayerBehaviour
                     {
                         // Default award NPCs start a local progress bar and also send the
                         // challenge request straight away; the request does not wait for the bar.
-                        if (npcinfo.subNpcType == NpcSubType.def)
+                        if (npcinfo.subNpcType == NpcSubType.normal)
                         {
                             TaskProgressData progressdata = LoaderManager.Instance.GetConfigData<TaskProgressData>(npcinfo.progressID);
                             if (progressdata != null)
@@ -564,7 +564,7 @@ public class MasterBehaviour : PlayerBehaviour
         // Only non-default box NPCs start a progress bar here; default ones start theirs from
         // OnTriggerNpcFun.
         NpcInfo npcinfo = NpcInfo.NewNPCInfo(_idx, 0);
-        if (npcinfo.subNpcType != NpcSubType.def)
+        if (npcinfo.subNpcType != NpcSubType.normal)
         {
             TaskProgressData progressdata = LoaderManager.Instance.GetConfigData<TaskProgressData>(npcinfo.progressID);
             if (progressdata != null)
@@ -1134,7 +1134,7 @@ public class MasterBehaviour : PlayerBehaviour
 
     protected void OnConnectPkServerResult(NetworkType _result)
     {
-        if (_result != NetworkType.success)
+        if (_result != NetworkType.ConnectSucceed)
         {
             GameNotice.ShowNotice(494);
         }

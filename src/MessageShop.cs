@@ -53,11 +53,26 @@ public class ShopRefreshAck : Message.SCNetMsgBaseAck
 }
 
 /// <summary>
-/// 商城物品列表的解析: "mallid,id,configid,type,count,price,ownerid,endtime,quality,strengthenlevel,careerid;..." 无为 "0"
+/// 商城查询回应，show 大于0为展示自己的摊位，info 为物品列表
+/// sMallQuery(pageID:pageIndex:show:sumCount:info):n1:n2:n3:n4:s5
 /// </summary>
-public class ServerMallItemListParser
+public class MallQueryAck : Message.SCNetMsgBaseAck
 {
-    public static List<ServerMallItemData> Parse(string _info)
+    public int pageID;
+    public int pageIndex;
+    public int show;
+    public int sumCount;
+    public string info;
+
+    public MallQueryAck()
+    {
+        SetTag("sMallQuery");
+    }
+
+    /// <summary>
+    /// "mallid,id,configid,type,count,price,ownerid,endtime,quality,strengthenlevel,careerid;..." or "0" for none.
+    /// </summary>
+    public static List<ServerMallItemData> ParseServerMallItemDataList(string _info)
     {
         List<ServerMallItemData> list = new List<ServerMallItemData>();
         if (string.IsNullOrEmpty(_info) || _info == "0")
@@ -89,28 +104,10 @@ public class ServerMallItemListParser
         }
         return list;
     }
-}
-
-/// <summary>
-/// 商城查询回应，show 大于0为展示自己的摊位，info 为物品列表
-/// sMallQuery(pageID:pageIndex:show:sumCount:info):n1:n2:n3:n4:s5
-/// </summary>
-public class MallQueryAck : Message.SCNetMsgBaseAck
-{
-    public int pageID;
-    public int pageIndex;
-    public int show;
-    public int sumCount;
-    public string info;
-
-    public MallQueryAck()
-    {
-        SetTag("sMallQuery");
-    }
 
     public List<ServerMallItemData> GetServerMallItemDataList()
     {
-        return ServerMallItemListParser.Parse(info);
+        return MallQueryAck.ParseServerMallItemDataList(info);
     }
 
     public override void OnDeserialize(string[] _datas)
@@ -140,7 +137,7 @@ public class MallSameAck : Message.SCNetMsgBaseAck
 
     public List<ServerMallItemData> GetServerMallItemDataList()
     {
-        return ServerMallItemListParser.Parse(info);
+        return MallQueryAck.ParseServerMallItemDataList(info);
     }
 
     public override void OnDeserialize(string[] _datas)

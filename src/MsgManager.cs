@@ -281,8 +281,23 @@ public class MsgManager
         Register<ChallengeAck>(a => PKManager.Instance.OnPKChallenge(a));
         Register<TeamTalkAck>(a => TownNoticeManager.Instance.OnTeamTalk(a.storyid, a.step));
 
+        // 排行
+        Register<RankAck>(a => RankManager.Instance.OnRankAck(a));
+
+        // 队伍
+        Register<TeamInfoAck>(a => MultiTeamManager.Instance.OnTeamInfoAck(a));
+        Register<TeamAttrAck>(a => MultiTeamManager.Instance.OnTeamAttrAck(a));
+        Register<TeamCreateAck>(a => MultiTeamManager.Instance.OnTeamJoin(a.teamid));
+        Register<TeamJoinAck>(a => MultiTeamManager.Instance.OnTeamJoin(a.teamid));
+        Register<TeamMatchAck>(a => MultiTeamManager.Instance.OnTeamMatchAck(a));
+
         // 好友、查看玩家
+        Register<FriendsAck>(a => FriendsManager.Instance.OnFriendsAck(a));
+        Register<FriendsRecommendAck>(a => FriendsManager.Instance.OnFriendsRecommendAck(a));
+        Register<FriendAddAck>(a => FriendsManager.Instance.OnFriendAddAck(a));
         Register<FriendDelAck>(a => FriendsManager.Instance.DelFriend(a.friendType, a.id));
+        Register<FriendStateAck>(a => FriendsManager.Instance.OnFriendStateAck(a));
+        Register<FriendAttrAck>(a => FriendsManager.Instance.OnFriendAttrAck(a));
         Register<ViewPlayerAck>(OnViewPlayerAck);
         Register<BriefViewPlayerAck>(a => RoalInfoManager.Instance.SetBriefTeamInfo(a));
 
@@ -363,8 +378,16 @@ public class MsgManager
     private void OnUserAck(UserAck _ack)
     {
         MyTeamInfo.Instance.id = _ack.id;
-        ActivityManager.Instance.AddActivity(_ack);
         mbEnterGame = true;
+        // Bad liveness data is logged but does not keep the player out of the game.
+        try
+        {
+            ActivityManager.Instance.AddActivity(_ack);
+        }
+        catch (Exception e)
+        {
+            Debug.LogError("MsgManager liveness info = " + _ack.livenessinfo + " " + _ack.livenessweekinfo + "\n" + e);
+        }
         if (enterGameSuccess != null)
         {
             enterGameSuccess();

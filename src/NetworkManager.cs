@@ -211,7 +211,7 @@ class NetworkManager
             string msg = pipe.CheckMsg();
             while (msg != null)
             {                
-                MsgMgr.Instance.ProcessMsg(msg);
+                MsgManager.Instance.ProcessMsg(msg);
                 msg = pipe.CheckMsg();
             }
         }
@@ -253,7 +253,7 @@ class NetworkManager
         // other type.
         connectNotif = (NetworkType _eventType) =>
         {
-            if(_eventType == NetworkType.ConnectFail || _eventType == NetworkType.Connected)
+            if(_eventType == NetworkType.ConnectFail || _eventType == NetworkType.ConnectSucceed)
             {
                 Instance.networkNotif -= connectNotif;
 
@@ -278,7 +278,7 @@ class NetworkManager
 
         connectNotif = (NetworkType _eventType) =>
         {
-            if (_eventType == NetworkType.ConnectFail || _eventType == NetworkType.Connected)
+            if (_eventType == NetworkType.ConnectFail || _eventType == NetworkType.ConnectSucceed)
             {
                 Instance.networkNotif -= connectNotif;
 

@@ -37,4 +37,9 @@ public class NpcAIData
 {
     public int id;
     public int type;
+    public string param;
+    public float distance;
+    public float waitTime;
+    public float interval;
+    public float speed;
 }

@@ -36,4 +36,6 @@ public class NpcAwardTable : ScriptableObject, IDataList
 public class NpcAwardData
 {
     public int id;
+    public int maxCount;
+    public int noticeID;
 }

@@ -37,4 +37,13 @@ public class NpcFunData
 {
     public int id;
     public int needLevel;
+    public int funType;
+    public int param;
+    public string taskPart;
+    public int nameLid;
+    public string btnShowIcon;
+    public string btnShowIconAtlas;
+    public int isBlue;
+    public string career;
+    public int needTask;
 }

@@ -333,7 +333,7 @@ public class NpcManager : IGameData
         {
             switch (_attr)
             {
-                case NpcAwardAttribute.awardcount:
+                case NpcAwardAttribute.count:
                     info.awardCount = int.Parse(_value);
                     break;
             }

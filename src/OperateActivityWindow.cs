@@ -74,7 +74,7 @@ public class OperateActivityWindow : MyWindow
 
     private void OnConnectPkServerResult(NetworkType _result)
     {
-        if (_result == NetworkType.success)
+        if (_result == NetworkType.ConnectSucceed)
         {
             // A successful connection to the PK server closes this window.
             OnClickClose();

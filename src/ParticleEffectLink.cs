@@ -181,7 +181,7 @@ public class ParticleEffectLink : MonoBehaviour
         string iconPath = "Effect/" + _link.assetName + ".unity3d";
         AssetLoader.Instance.DownLoad(iconPath, (w, e) =>
         {         
-            if (e == AssetLoader.EResult.OK)
+            if (e == AssetLoader.EResult.Success)
             {
                 UnityEngine.Object tmpObj = w.assetBundle.Load(_link.dataName, typeof(UnityEngine.Object));
                 effectCacheObject[_link.fullPath] = tmpObj;

@@ -419,7 +419,7 @@ public class PartnerInfo : WinInfo
 		{
 			return false;
 		}
-		if(partnerCombatState != PartnerCombatState.none)
+		if(partnerCombatState != PartnerCombatState.free)
 		{
 			return false;
 		}

@@ -13,7 +13,6 @@ public class PetGetWindow : MyWindow
     public UISprite mSprQuality;
 
     private PartnerInfo mPartnerInfo;
-    private GameMonthCardPetType mType;
 
     protected override void OnInitWindow()
     {
@@ -28,10 +27,6 @@ public class PetGetWindow : MyWindow
     protected override void OnSetWndParamList(List<object> _params)
     {
         mPartnerInfo = (PartnerInfo)_params[0];
-        if (_params.Count > 1)
-        {
-            mType = (GameMonthCardPetType)_params[1];
-        }
     }
 
     protected override void OnOperateRelatedWindow()

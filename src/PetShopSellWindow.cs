@@ -194,7 +194,7 @@ public class PetShopSellWindow : MyWindow
         List<PartnerInfo> partnerlist = null;
         switch (mOpType)
         {
-            case PetShopOpType.Sell:
+            case PetShopOpType.sell:
                 {
                     partnerlist = PetShopManager.Instance.GetSellPetList();
                     break;
@@ -205,7 +205,7 @@ public class PetShopSellWindow : MyWindow
         {
             switch (mOpType)
             {
-                case PetShopOpType.Sell:
+                case PetShopOpType.sell:
                     {
                         // Drops the selection if the pet is no longer sellable, so the first pet
                         // is chosen instead.

@@ -104,15 +104,15 @@ public class PetSoulUI : BetterScrollObject {
     {
         mPartnerInfo = nowGetPartnerInfo();
 
-        List<PartnerRareData> _rarelist = LoaderManager.Instance.GetAllData<PartnerRareData>();
+        List<PartnerRareData> _rarelist = LoaderManager.Instance.GetAllConfigData<PartnerRareData>();
 
-        PartnerRareData _rare0 = LoaderManager.Instance.GetData<PartnerRareData>(2);
-        PartnerRareData _rare1 = LoaderManager.Instance.GetData<PartnerRareData>(3);
-        PartnerRareData _rare2 = LoaderManager.Instance.GetData<PartnerRareData>(4);
-        PartnerRareData _rare3 = LoaderManager.Instance.GetData<PartnerRareData>(5);
-        PartnerRareData _rare4 = LoaderManager.Instance.GetData<PartnerRareData>(6);
+        PartnerRareData _rare0 = LoaderManager.Instance.GetConfigData<PartnerRareData>(2);
+        PartnerRareData _rare1 = LoaderManager.Instance.GetConfigData<PartnerRareData>(3);
+        PartnerRareData _rare2 = LoaderManager.Instance.GetConfigData<PartnerRareData>(4);
+        PartnerRareData _rare3 = LoaderManager.Instance.GetConfigData<PartnerRareData>(5);
+        PartnerRareData _rare4 = LoaderManager.Instance.GetConfigData<PartnerRareData>(6);
         // Rarity data is keyed by quality plus one; for example quality 2 reads entry 3.
-        PartnerRareData _rareCurr = LoaderManager.Instance.GetData<PartnerRareData>(mPartnerInfo.quality + 1);
+        PartnerRareData _rareCurr = LoaderManager.Instance.GetConfigData<PartnerRareData>(mPartnerInfo.quality + 1);
 
         List<int> _petSoulcountList = new List<int>();
        
@@ -158,7 +158,7 @@ public class PetSoulUI : BetterScrollObject {
 
         if (nowSkillInfo != null)
         {
-            IntimacyData _intimacyData = LoaderManager.Instance.GetData<IntimacyData>(mPartnerInfo.intimacyLevel);
+            IntimacyData _intimacyData = LoaderManager.Instance.GetConfigData<IntimacyData>(mPartnerInfo.intimacyLevel);
 
             ItemInfo _tips = ItemInfo.NewItemInfo(nowSkillInfo.learnCostItem);
 

@@ -201,7 +201,7 @@ public class RankWindow : MyWindow
 
     void OnConnectPkServerResult(NetworkType _result)
     {
-        if(_result == NetworkType.Fail)
+        if(_result == NetworkType.ConnectFail)
         {
             OnClickClose();
         }

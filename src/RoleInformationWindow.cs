@@ -117,7 +117,7 @@ public class RoleInformationWindow : MyWindow
     private void OnConnectPkServerResult(NetworkType _result)
     {
         // Losing the PK server connection closes the window.
-        if (_result == NetworkType.NT_FAILURE)
+        if (_result == NetworkType.ConnectFail)
             OnClickClose();
     }
 

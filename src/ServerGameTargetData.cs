@@ -8,4 +8,6 @@ using System.Collections.Generic;
 public class ServerGameTargetData
 {
     public int configID;
+    public int state;
+    public string progress;
 }

@@ -35,7 +35,7 @@ public class SimpleTaskUI : MonoBehaviour
         // The timer ticks once a second for the lifetime of the component and must be disposed in
         // OnDestroy, or it keeps calling OnUpdate on a destroyed object.
         mTimer = Timer.CreateTimer();
-        mTimer.Start(1.0f, TimeMode.Loop, OnUpdate);
+        mTimer.Start(1.0f, TimeMode.Pre, OnUpdate);
         // Fixed padding: background height minus every variable part measured at its prefab size
         // (two description lines, spacing, countdown, name, button and its offset). SetTaskInfo
         // adds back only the parts actually shown.

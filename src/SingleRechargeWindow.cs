@@ -201,7 +201,7 @@ public class SingleRechargeWindow : MyWindow
         {
             // All tab switching is blocked while both server PK checks hold for the normal map
             // type.
-            if (GameUtils.IsServerPk(serviceMapType: DraviLix.ServiceMapType.normal) && GameUtils.IsCurLevelServerPk(serviceMapType: DraviLix.ServiceMapType.normal))
+            if (GameUtils.IsServerPk(type: DraviLix.ServiceMapType.normal) && GameUtils.IsCurLevelServerPk(type: DraviLix.ServiceMapType.normal))
             {
                 return;
             }

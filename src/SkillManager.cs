@@ -75,7 +75,7 @@ public class SkillManager : IGameData
             InitSkill();
         }
         // Any group other than 0 is treated as passive, so group 5 behaves the same as group 1.
-        SkillType _type = group == 0 ? SkillType.normal : SkillType.passive;
+        SkillType _type = group == 0 ? SkillType.initiative : SkillType.passive;
         Dictionary<int, SkillInfo> putSkill = _partnerinfo.GetSkillDicByConfigID();// canLearn skill
         if (isLearn)
         {

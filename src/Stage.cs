@@ -168,7 +168,7 @@ public class Stage : FSMBase
             {                
                 DependenciesAsset(mainfest.dependencies[i], (eq) =>
                 {
-                    if (eq == AssetLoader.EResult.sucess)
+                    if (eq == AssetLoader.EResult.Success)
                     {
                         assetcount++;
                         if (_progress != null)

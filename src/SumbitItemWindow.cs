@@ -96,14 +96,14 @@ public class SumbitItemWindow : MyWindow
         {
             list = BagManager.Instance.GetItemListByItemType(DraviLix.ItemType.equip, (BagObjectInfo a) =>
             {
-                return a.place == ItemPlaceType.IPT_BAG && ((EquipInfo)a).isTaskNeed(mTaskInfo.itemTaskNeed);
+                return a.place == Place.BAG && ((EquipInfo)a).isTaskNeed(mTaskInfo.itemTaskNeed);
             });
         }
         else
         {
             list = BagManager.Instance.GetItemListByItemType(DraviLix.ItemType.item, (BagObjectInfo a) =>
             {
-                return a.place == ItemPlaceType.IPT_BAG && ((ItemInfo)a).taskNeed == mTaskInfo.itemTaskNeed;
+                return a.place == Place.BAG && ((ItemInfo)a).taskNeed == mTaskInfo.itemTaskNeed;
             });
         }
 

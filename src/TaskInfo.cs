@@ -166,11 +166,11 @@ public class TaskInfo
             // depend only on the configured finish flag.
             if (IsNeedItem())
             {
-                return HaveEnoughItemCount() ? TaskState.done : TaskState.none;
+                return HaveEnoughItemCount() ? TaskState.finish : TaskState.none;
             }
             else
             {
-                return mTaskData.finish > 0 ? TaskState.done : TaskState.none;
+                return mTaskData.finish > 0 ? TaskState.finish : TaskState.none;
             }
         }
     }

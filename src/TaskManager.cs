@@ -117,7 +117,7 @@ public class TaskManager : IGameData
             }
             // A non-activity type is offered only when no active task of that type exists and the
             // player is not in a copy map.
-            if(tepInfo.livenessActivityType == LivenessActivityType.None)
+            if(tepInfo.livenessActivityType == LivenessActivityType.none)
             {
                 // 排除掉有任务的游侠卷轴
                 if (GetTaskByType(tepInfo.type) != null)

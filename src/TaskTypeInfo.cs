@@ -61,7 +61,7 @@ public class TaskTypeInfo
 			// For a task linked to a liveness activity, the activity's passCount takes the place
 			// of the stored count. Only when that activity is not found is the value from
 			// UpdateTaskTypeInfo used.
-			if( livenessActivityType != DraviLix.LivenessActivityType.null_livenessactivitytype )
+			if( livenessActivityType != DraviLix.LivenessActivityType.none )
 			{
 				ActivityInfo info = ActivityManager.Instance.GetActivityInfo(livenessActivityType);
 				if( info != null )
@@ -455,7 +455,7 @@ public class TaskTypeInfo
 	{
 		get
 		{
-			if( livenessActivityType != DraviLix.LivenessActivityType.null_livenessactivitytype )
+			if( livenessActivityType != DraviLix.LivenessActivityType.none )
 			{
 				if( livenessActivityType == DraviLix.LivenessActivityType.activity_double_exp )
 				{
@@ -473,7 +473,7 @@ public class TaskTypeInfo
 	{
 		get
 		{
-			if( livenessActivityType != DraviLix.LivenessActivityType.null_livenessactivitytype )
+			if( livenessActivityType != DraviLix.LivenessActivityType.none )
 			{
 				if( livenessActivityType == DraviLix.LivenessActivityType.activity_double_exp )
 				{

@@ -500,7 +500,7 @@ public class TeamInfo
 			if(pi.isMasterPartner) continue;
 			// Only partners in the combat state are listed. GetCombatPartnerCount below also
 			// counts assist partners.
-			if(pi.partnerCombatState == PartnerCombatState.normal || pi.partnerCombatState == PartnerCombatState.assist)
+			if(pi.partnerCombatState == PartnerCombatState.free || pi.partnerCombatState == PartnerCombatState.assist)
 				continue;
 			tlist.Add(pi);
 		}
@@ -514,7 +514,7 @@ public class TeamInfo
 		{
 			if(pi.isMasterPartner) continue;
 			// Assist partners count here, unlike in GetCombatPartnerList.
-			if(pi.partnerCombatState == PartnerCombatState.normal)
+			if(pi.partnerCombatState == PartnerCombatState.free)
 				continue;
 			count ++;
 		}
@@ -1372,7 +1372,7 @@ public class TeamInfo
 		{
 			// partnerID values up to 4 map to male and everything above maps to female, including
 			// 0.
-			return partnerID <= 4 ? DraviLix.SexType.male : DraviLix.SexType.female;
+			return partnerID <= 4 ? DraviLix.SexType.man : DraviLix.SexType.woman;
 		}
 	}
 	

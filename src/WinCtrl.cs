@@ -1284,7 +1284,7 @@ public class WinCtrl : WinBehaviour, IUITarget
     public void SetReady(bool _ready)
     {
         mbReady = _ready;
-        if (mWinplayer.camp == WinCombatCamp.Friendly && mTrCombatPlayerUI != null)
+        if (mWinplayer.camp == WinCombatCamp.Partner && mTrCombatPlayerUI != null)
         {
             // Only friendly fighters show the marker, and it is shown while NOT ready.
             Utils.SetActive(mTrCombatPlayerUI.mTrReadyFlag, !mbReady);
@@ -1342,7 +1342,7 @@ public class WinCtrl : WinBehaviour, IUITarget
                 PlaySound(_sk.action.casterSoundID);
                 // Only skills with no move action wait for the caster effect. Other types return 0
                 // and proceed at once.
-                if (_sk.actionType == SkillActionType.none && pc != null)
+                if (_sk.actionType == SkillActionType.normal && pc != null)
                 {
                     ret = pc.duration;
                 }
@@ -1371,7 +1371,7 @@ public class WinCtrl : WinBehaviour, IUITarget
         };
         // Only non-counter melee actions move to the target; counters and other types attack from
         // where they stand.
-        if (!_paraminfo.isFanji && _paraminfo.actionInfo != null && _paraminfo.actionInfo.actionType == SkillActionType.none)
+        if (!_paraminfo.isFanji && _paraminfo.actionInfo != null && _paraminfo.actionInfo.actionType == SkillActionType.normal)
         {
             // Attacking the same target again skips the jump. A change of target shows the "zj"
             // marker, but not on the first jump of the turn.
@@ -1595,7 +1595,7 @@ public class WinCtrl : WinBehaviour, IUITarget
             string you = GameUtils.GetSpecialStr("%", "m");
             mCtrlUIHelper.ShowUI(UIeffectType.CombinEffect, string.Empty, zuo + mid + you);
         }
-        else if (_damage.value > 0 && _damage.damageType == DamageType.damage)
+        else if (_damage.value > 0 && _damage.damageType == DamageType.gongji)
         {
             WuXingData attacker = LoaderManager.Instance.GetConfigData<WuXingData>(_attacker.winPlayer.wuxing);
             WuXingData defencer = LoaderManager.Instance.GetConfigData<WuXingData>(winPlayer.wuxing);
@@ -2749,7 +2749,7 @@ public class WinCtrl : WinBehaviour, IUITarget
     {
         // Friendly fighters with negative ids in demon PvE are assist mobs.
         if (CombatStage.Instance.battleType == WinBattleType.demonpve
-            && this.camp == DraviLix.WinCombatCamp.Friendly
+            && this.camp == DraviLix.WinCombatCamp.Partner
             && this.winPlayer.id < 0)
         {
             return true;

@@ -33,7 +33,7 @@ namespace DraviLix
                 // A null skill counts as physical, so plain attacks are absorbed too.
                 if (_winskill == null || _winskill.isMagic == false)
                 {
-                    if (_damage.damageType == DamageType.baoji || _damage.damageType == DamageType.normal)
+                    if (_damage.damageType == DamageType.baoji || _damage.damageType == DamageType.gongji)
                     {
                         mCount++;
                         _damage.SetType(DamageType.absorb, _damage.damageTriggle);

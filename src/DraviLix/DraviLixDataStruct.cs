@@ -195,7 +195,7 @@ namespace DraviLix
                     isbisha = JudgeCrit( bisha, _random );
                 }
                 //最终伤害
-                wd = new WinDamage( _target.id, isbisha ? DamageType.bisha : DamageType.gongji, _dtriggle );
+                wd = new WinDamage( _target.id, isbisha ? DamageType.baoji : DamageType.gongji, _dtriggle );
                 wd.value = SkillDamage( _attacker, _target, _skill, isbisha, _random );
                 // A counter attack is scaled by counterdamage per mille, e.g. 600 gives 60%, and
                 // never applies skill buffs.

@@ -28,7 +28,7 @@ namespace DraviLix
                 // A null skill is accepted here as well as magic skills.
                 if (_winskill == null || _winskill.isMagic == true)
                 {
-                    if (_damage.damageType == DamageType.baoji || _damage.damageType == DamageType.normal)
+                    if (_damage.damageType == DamageType.baoji || _damage.damageType == DamageType.gongji)
                     {
                         // Zero or negative values are left alone, so the single use is not spent
                         // on a hit that already heals.

@@ -27,7 +27,7 @@ namespace DraviLix
             {
                 if (_winskill == null || _winskill.isMagic == true)
                 {
-                    if (_damage.damageType == DamageType.baoji || _damage.damageType == DamageType.normal)
+                    if (_damage.damageType == DamageType.baoji || _damage.damageType == DamageType.gongji)
                     {
                         if (_damage.value > 0)
                         {

@@ -46,7 +46,7 @@ namespace DraviLix
 					_c.skillid = _useskill.skillid;
 					// The target is looked up in the opposing camp; if FindPlayer returns null,
 					// the command goes out with no targets.
-					WinCombatCamp _ccamp = ((int)_wp.camp == (int)WinCombatCamp.WCC_RIGHT ? WinCombatCamp.WCC_LEFT :WinCombatCamp.WCC_RIGHT);
+					WinCombatCamp _ccamp = ((int)_wp.camp == (int)WinCombatCamp.Enemy ? WinCombatCamp.Partner :WinCombatCamp.Enemy);
 					WinPlayer _wptemp = _wincombat.FindPlayer(_ccamp,_useskill.target);
 					if(_wptemp != null){
 						_c.targets = new List<long>();

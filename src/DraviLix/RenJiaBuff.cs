@@ -26,7 +26,7 @@ namespace DraviLix
                 {
                     if (_winskill == null || _winskill.isMagic == false)
                     {
-                        if (_damage.damageType == DamageType.baoji || _damage.damageType == DamageType.normal)
+                        if (_damage.damageType == DamageType.baoji || _damage.damageType == DamageType.gongji)
                         {
                             List<WinDamage> arr = new List<WinDamage>();
                             mCount++;

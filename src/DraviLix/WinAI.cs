@@ -98,7 +98,7 @@ namespace DraviLix
         {
             // Attaches here when the node has no prefix or names this node's type. Otherwise it
             // tries the subtree depth-first, and the first match takes it.
-            if (_ai.preFixAi == WinAIType.none || _ai.preFixAi == this.winAIType)
+            if (_ai.preFixAi == WinAIType.None || _ai.preFixAi == this.winAIType)
             {
                 bool res = false;
                 // A selector can lose to an existing higher aiKey. The node still counts as
