@@ -460,7 +460,7 @@ public class FriendsMailWindow : MyWindow
 
             // Opening an unread (SAVED) mail marks it READ locally and on the server, then updates
             // the badge count.
-            if (mMailInfo.mailState == DraviLix.MailStatus.SAVED)
+            if (mMailInfo.mailState == DraviLix.MailStatus.NOREAD)
             {
                 MailManager.Instance.OnModifyMail(mMailInfo, MailStatus.READ);
                 MsgManager.Instance.SendMailOperateReq(mMailInfo.id, MailOperate.read);

@@ -272,7 +272,12 @@ public class MsgManager
         Register<GrabRedEnvelopeAck>(a => ActivityManager.Instance.RedEnvData(a));
         Register<PacketStringAck>(a => ActivityManager.Instance.RefreshRedEnvDataWhenStartUp(a));
         Register<sDoubleActInfoAck>(a => ActivityManager.Instance.UpdateDexpActivityInfo(a));
-        Register<PvpCombatResultAck>(OnPvpCombatResultAck);
+        Register<PvpCombatResultAck>(a => PvpActivityManager.Instance.OnPvpCombatResult(a));
+        Register<PADailyBonusAck>(a => ColosseumManager.Instance.OnDailyBonusAck(a));
+        Register<PABattleAck>(a => ColosseumManager.Instance.OnPABattleAck(a));
+        Register<PAGroupLevelUpAck>(a => ColosseumManager.Instance.PAGroupLevelUp(a));
+        Register<TowerInfoAck>(a => ClimbTowerManager.Instance.OnTowerInfoAck(a));
+        Register<QuitTowerVoteAck>(a => ClimbTowerManager.Instance.OnTeamVoteQuit(a));
 
         // 聊天、公告
         Register<ChatAck>(a => ChatManager.Instance.AddChatInfo(a));
@@ -339,8 +344,8 @@ public class MsgManager
         RegisterTownNotice<FiveRingTaskAcceptAck>();
         RegisterTownNotice<FiveRingTaskDoneAck>();
         RegisterTownNotice<CrossActivityAck>();
-        RegisterTownNotice<EnterTowerVoteAck>();
-        RegisterTownNotice<ComfirmCrossServAck>();
+        Register<EnterTowerVoteAck>(OnTeamVoteAck);
+        Register<ComfirmCrossServAck>(OnTeamVoteAck);
         RegisterTownNotice<CrossKingFightAwardAck>();
         RegisterTownNotice<CrossActivityEndAck>();
         RegisterTownNotice<PetTimesAck>();
@@ -592,13 +597,14 @@ public class MsgManager
         }
     }
 
-    private void OnPvpCombatResultAck(PvpCombatResultAck _ack)
+    /// <summary>
+    /// A team vote (tower entry or cross-server login) starts in ClimbTowerManager, and its
+    /// confirm window waits in TownNoticeManager.
+    /// </summary>
+    private void OnTeamVoteAck(SCNetMsgBaseAck _ack)
     {
-        PvpActivityInfo info = PvpActivityManager.Instance.FindPvpActivityInfo((PvpActivityType)_ack.npvpType);
-        if (info != null)
-        {
-            info.AddHistoryInfo(_ack);
-        }
+        ClimbTowerManager.Instance.OnTeamVoteStart();
+        TownNoticeManager.Instance.AddTownNotice(_ack);
     }
 
     /// <summary>

@@ -755,7 +755,7 @@ public class PartnerInfo : WinInfo
 			}
 			else
 			{
-				if(skill.petSkillType == PetSkillType.owen)
+				if(skill.petSkillType == PetSkillType.attack)
 				{
 					list.Add(skill);
 				}

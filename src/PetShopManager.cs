@@ -87,13 +87,13 @@ public class PetShopManager : IGameData
     }
 
     /// <summary>
-    /// The pets the player may list: not the master, resting, not on a stall, rare, of enough
-    /// growth and not locked.
+    /// The pets the player may list: not the master, idle (not fighting or assisting), not on a
+    /// stall, rare, of enough growth and not locked.
     /// </summary>
     public List<PartnerInfo> GetMySellPartnerInfo()
     {
         return MyTeamInfo.Instance.GetPartnerList(a => !a.isMasterPartner
-            && a.partnerCombatState == PartnerCombatState.rest
+            && a.partnerCombatState == PartnerCombatState.free
             && !a.isStallPartner
             && a.isRare
             && a.isSellGrowth

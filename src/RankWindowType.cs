@@ -15,5 +15,6 @@ public enum RankWindowType
 	world_kingGift = 9,
 	last_world_kingGift = 10,
 	pet_arena_local = 11,
-	pet_arena_world = 12
+	pet_arena_world = 12,
+	tower = 13, legion = 14, treasuremapPass = 15
 }

@@ -1333,7 +1333,7 @@ public abstract class WinInfo
         }
         return null;
     }
-    public List<SkillInfo> GetSkillList(PetSkillType _type = PetSkillType.none)
+    public List<SkillInfo> GetSkillList(PetSkillType _type = PetSkillType.attack)
     {
         List<SkillInfo> _list = new List<SkillInfo>();
         foreach (var iter in mDicSkillInfo)

@@ -224,13 +224,12 @@ namespace DraviLix
             }
         }
         /// <summary>
-        /// Only a null list writes "0"; an empty but non-null list writes nothing after the
-        /// semicolon.
+        /// A null or empty list writes "0", so the string constructor reads the skill back.
         /// </summary>
         public override string ToString()
         {
             string temp = skillid.ToString() + ";";
-            if( targets == null )
+            if( targets == null || targets.Count == 0 )
             {
                 temp += "0";
             }
@@ -262,7 +261,7 @@ namespace DraviLix
             playerid = _partnerid;
             //把字符串转换为命令成员
             string[] temparray = _info.Split( WinUtils.defineCommaSplitChar, StringSplitOptions.RemoveEmptyEntries );
-            if( temparray.Length >= 1 )
+            if( temparray.Length >= 2 )
             {
                 itemid = long.Parse( temparray[0] );
                 targetid = long.Parse( temparray[1] );

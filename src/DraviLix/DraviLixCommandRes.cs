@@ -66,7 +66,7 @@ namespace DraviLix
         public WinDefenseCommandRes( string _str )
         {
             string[] temparray = _str.Split( WinUtils.defineCommaSplitChar, StringSplitOptions.RemoveEmptyEntries );
-            if( temparray.Length >= 1 )
+            if( temparray.Length >= 2 )
             {
                 playerid = long.Parse( temparray[0] );
                 result = (WinDefenseCommandResult)int.Parse( temparray[1] );
@@ -95,7 +95,7 @@ namespace DraviLix
         public WinSwapCommandRes( string _str )
         {
             string[] temparray = _str.Split( WinUtils.defineCommaSplitChar, StringSplitOptions.RemoveEmptyEntries );
-            if( temparray.Length >= 1 )
+            if( temparray.Length >= 2 )
             {
                 playerid = long.Parse( temparray[0] );
                 result = (WinSwapCommandResult)int.Parse( temparray[1] );
@@ -179,7 +179,7 @@ namespace DraviLix
         {
             //把字符串转换为命令成员
             string[] temparray = _str.Split( WinUtils.defineCommaSplitChar, StringSplitOptions.RemoveEmptyEntries );
-            if( temparray.Length >= 2 )
+            if( temparray.Length >= 3 )
             {
                 playerid = long.Parse( temparray[0] );
                 itemid = int.Parse( temparray[1] );
@@ -220,7 +220,7 @@ namespace DraviLix
             // indexes do not shift.
             string[] temparray = _str.Split( WinUtils.defineStarSplitChar );
             //把字符串转换为命令成员
-            if( temparray.Length >= 3 )
+            if( temparray.Length >= 4 )
             {
                 playerid = long.Parse( temparray[0] );
                 skillid = int.Parse( temparray[1] );

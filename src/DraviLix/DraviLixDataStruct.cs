@@ -285,10 +285,10 @@ namespace DraviLix
                 factor = factor * jinshengXishu / AttributeRate;
 
                 //五形克制系数
-                int wxJudge = GetWuXingRate( _skill.wuxing, _target );
+                int skillWxJudge = GetWuXingRate( _skill.wuxing, _target );
                 // Magic damage applies the skill's element here and the attacker's element again
                 // after the branch.
-                factor = factor * wxJudge / AttributeRate;
+                factor = factor * skillWxJudge / AttributeRate;
 
                 //法术倍数
                 long attackMul = _attacker.GetValue( WinAttributeType.matkbeishu, _skill );

@@ -126,8 +126,8 @@ namespace DraviLix
         #region IStringInstance 成员
 
         /// <summary>
-        /// Seven "|" fields, the last being buffs joined by ";"; because empty entries are dropped,
-        /// an empty buff list leaves strs[6] out and the read fails.
+        /// Seven "|" fields, the last being buffs joined by ";" ("0" when there are none, so the
+        /// field is never dropped as empty).
         /// </summary>
         public bool InitByString( string _info )
         {

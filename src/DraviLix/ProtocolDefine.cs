@@ -16,6 +16,7 @@ namespace DraviLix
 		chat,
 		rank,
 		friendsOperate,
+		fiveRingTaskPlayer,
 	}
 
 	[Serializable]

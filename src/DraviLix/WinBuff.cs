@@ -293,7 +293,7 @@ namespace DraviLix
         {
         }
 
-        public WinDamage(long _targetid, DamageType _dtype, DamageTriggle _dtriggle)
+        public WinDamage(long _targetid, DamageType _dtype, DamageTriggle _dtriggle = DamageTriggle.none)
         {
             targetid = _targetid;
             SetType(_dtype, _dtriggle);

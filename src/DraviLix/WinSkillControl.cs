@@ -13,7 +13,7 @@ namespace DraviLix
 
         /// <summary>
         /// Every target gets a plain entry in _addlist, and the returned list always stays empty.
-        /// The buff carrier is keyed 0 when the caster is in my_camp and 1 otherwise.
+        /// The buff carrier is keyed 0 when the caster is in the Partner camp and 1 otherwise.
         /// </summary>
         protected override List<WinDamage> OnDamageList(WinPlayer _player, WinCombat _combat, List<WinPlayer> _targetlist,
             List<WinDamage> _addlist)
@@ -26,7 +26,7 @@ namespace DraviLix
             }
 
             WinDamage globalDamage = null;
-            if (_player.camp == BuffTriggerCamp.my_camp)
+            if (_player.camp == WinCombatCamp.Partner)
             {
                 globalDamage = new WinDamage(0, DamageType.attackbuff, DamageTriggle.global);
             }
@@ -37,14 +37,14 @@ namespace DraviLix
             foreach (var buff in buffList)
             {
                 globalDamage.AddBuff(buff.buffID, buff.round, buff.addValue);
-                _addlist.Add(globalDamage);
             }
+            _addlist.Add(globalDamage);
             return DamageList;
         }
     }
 
     /// <summary>
-    /// Same as GlobalMySkill with the side ids swapped: 1 for a my_camp caster, 0 otherwise.
+    /// Same as GlobalMySkill with the side ids swapped: 1 for a Partner-camp caster, 0 otherwise.
     /// </summary>
     public class GlobalOtherSkill : WinSkill
     {
@@ -64,7 +64,7 @@ namespace DraviLix
             }
 
             WinDamage globalDamage = null;
-            if (_player.camp == BuffTriggerCamp.my_camp)
+            if (_player.camp == WinCombatCamp.Partner)
             {
                 globalDamage = new WinDamage(1, DamageType.attackbuff, DamageTriggle.global);
             }
@@ -75,8 +75,8 @@ namespace DraviLix
             foreach (var buff in buffList)
             {
                 globalDamage.AddBuff(buff.buffID, buff.round, buff.addValue);
-                _addlist.Add(globalDamage);
             }
+            _addlist.Add(globalDamage);
             return DamageList;
         }
     }

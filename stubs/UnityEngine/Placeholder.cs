@@ -124,11 +124,35 @@ namespace UnityEngine
             }
         }
 
+        static Dictionary<string, string> wiring;
+
+        /// <summary>Assets/PrefabWiring.json: "Prefab/child/field" -> the game component that blank child carries
+        /// (what a real prefab would hold there, e.g. the item class of a scroll view's item prefab).</summary>
+        static Dictionary<string, string> Wiring()
+        {
+            if (wiring != null) return wiring;
+            string path = Application.dataPath + "/PrefabWiring.json";
+            wiring = System.IO.File.Exists(path)
+                ? System.Text.Json.JsonSerializer.Deserialize<Dictionary<string, string>>(System.IO.File.ReadAllText(path))
+                : new Dictionary<string, string>();
+            return wiring;
+        }
+
+        static string PathOf(Transform t)
+        {
+            string path = t.name;
+            for (Transform p = t.parent; p != null; p = p.parent) path = p.name.Replace("(Clone)", "") + "/" + path;
+            return path;
+        }
+
         static bool IsRef(Type t) { return t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t); }
 
         static object Blank(Component owner, string fieldName, Type t, int depth)
         {
             Transform child = Child(owner.transform, fieldName);
+            string carried;
+            if (Wiring().TryGetValue(PathOf(child), out carried))
+                AddBlank(child.gameObject, Serialized.FindType(carried, typeof(MonoBehaviour)), depth + 1);
             if (t == typeof(GameObject)) return child.gameObject;
             return AddBlank(child.gameObject, t, depth + 1);
         }

@@ -1,0 +1,282 @@
+// The game-server stand-in: the in-memory world (accounts, roles, their partners, who stands on which map).
+using System;
+using System.Collections.Generic;
+using System.Text;
+using System.Text.Json;
+
+namespace GameServerStandIn
+{
+    internal class Account
+    {
+        public long id;
+        public string platform;
+        public string name;
+        /// <summary>The account's role on this server, or null before one is created.</summary>
+        public Role role;
+        /// <summary>The connection logged in to this account, or null.</summary>
+        public Session session;
+    }
+
+    /// <summary>One partner as the client's ServerPet reads it.</summary>
+    internal class Partner
+    {
+        public long id;
+        public int configid;
+        /// <summary>"0": the config's name.</summary>
+        public string name = "0";
+        public int level = 1;
+        public long exp = 0;
+        public int hp = 0;
+        public int mp = 0;
+        public int career;
+        /// <summary>PartnerCombatState: free 0, assist 1, combat 2.</summary>
+        public int combatState;
+        public int skillPos;
+
+        /// <summary>"id,configid,name,level,exp,hp,mp,career,combat_state,assistcombatpos,skillPos,free_point,
+        /// tili,liliang,lingqiao,sudu,jinsheng,star_point_grow,tmpstargrow,basegrowth,tmpbasegrowth,crystalnum,
+        /// crystalPoint,intimacy,petsoulskillcount,exchange_unlock_time,tamecount,tametime,huangstate,skills,
+        /// assistantSkills,soulSkills"; what the stand-in does not keep yet is 0.</summary>
+        public string ToServerPet()
+        {
+            StringBuilder sb = new StringBuilder();
+            sb.Append(id).Append(',').Append(configid).Append(',').Append(name).Append(',').Append(level).Append(',')
+              .Append(exp).Append(',').Append(hp).Append(',').Append(mp).Append(',').Append(career).Append(',')
+              .Append(combatState).Append(",0,").Append(skillPos);
+            for (int i = 0; i < 18; i++)
+                sb.Append(",0");
+            sb.Append(",0,0,0");  // no attack, assist or soul skills
+            return sb.ToString();
+        }
+    }
+
+    internal class Role
+    {
+        public long id;
+        public long accountId;
+        public string name;
+        public int level = 1;
+        public long exp = 0;
+        public int career;
+        /// <summary>The PartnerData id of the master partner (the hero chosen at creation).</summary>
+        public int partnerid;
+        public int cloth;
+        public int country;
+        /// <summary>Counters and other attributes by TeamAttribute name (gold, money, vp…).</summary>
+        public Dictionary<string, long> attrs = new Dictionary<string, long>();
+        public string useTitle = "0";
+        public string livenessInfo = "0";
+        public string livenessWeekInfo = "0";
+        public int livenessAward = 0;
+        public List<Partner> partners = new List<Partner>();
+
+        /// <summary>The map (LevelData id), its line and the position * 10 on it.</summary>
+        public int map;
+        public int line;
+        public int x, y, z;
+        /// <summary>The last map that is not a combat map.</summary>
+        public int lastMap;
+        public bool paused;
+
+        public long masterPartnerId
+        {
+            get { return id * World.MasterPartnerIdParam; }
+        }
+    }
+
+    internal class World
+    {
+        /// <summary>The master partner's id is the role id times this (GameUtils.masterPartnerIDParam).</summary>
+        public const long MasterPartnerIdParam = 1000;
+        /// <summary>LevelData.levelType of a town and of a combat map (DraviLix.LevelType).</summary>
+        public const int LevelTown = 1;
+        public const int LevelCombat = 4;
+
+        public readonly Config config;
+        private readonly Dictionary<long, Account> mAccounts = new Dictionary<long, Account>();
+        private readonly List<Role> mRoles = new List<Role>();
+        private long mNextRoleId = 10001;
+
+        public World(Config _config)
+        {
+            config = _config;
+        }
+
+        public Account GetAccount(long _id, string _platform, string _name)
+        {
+            Account account;
+            if (!mAccounts.TryGetValue(_id, out account))
+            {
+                account = new Account();
+                account.id = _id;
+                mAccounts.Add(_id, account);
+            }
+            account.platform = _platform;
+            account.name = _name;
+            return account;
+        }
+
+        public Role FindRoleByName(string _name)
+        {
+            return mRoles.Find(r => r.name == _name);
+        }
+
+        /// <summary>A new level-1 role on the town's birth point, with its master partner.</summary>
+        public Role CreateRole(Account _account, string _name, int _partnerid, int _cloth, int _country)
+        {
+            Role role = new Role();
+            role.id = mNextRoleId++;
+            role.accountId = _account.id;
+            role.name = _name;
+            role.partnerid = _partnerid;
+            role.cloth = _cloth;
+            role.country = _country;
+            JsonElement? partner = config.Row("PartnerTable", _partnerid);
+            role.career = partner.HasValue ? Config.Int(partner.Value, "career") : 0;
+
+            JsonElement? levelUp = config.Row("LevelUpTable", role.level);
+            int vp = levelUp.HasValue ? Config.Int(levelUp.Value, "vp") : 0;
+            role.attrs["gold"] = 0;
+            role.attrs["money"] = 0;
+            role.attrs["mall_money"] = 0;
+            role.attrs["vp"] = vp;
+            role.attrs["maxVp"] = vp;
+
+            Partner master = new Partner();
+            master.id = role.masterPartnerId;
+            master.configid = _partnerid;
+            master.career = role.career;
+            master.combatState = 2;
+            master.skillPos = partner.HasValue ? Config.Int(partner.Value, "initSkillCount") : 0;
+            role.partners.Add(master);
+
+            int town = TownLevel();
+            role.map = town;
+            role.lastMap = town;
+            SetBornPos(role, town);
+
+            _account.role = role;
+            mRoles.Add(role);
+            return role;
+        }
+
+        /// <summary>The first town in LevelData (by id), or 0.</summary>
+        public int TownLevel()
+        {
+            int town = 0;
+            foreach (JsonElement row in config.Rows("LevelTable"))
+            {
+                int id = Config.Int(row, "id");
+                if (Config.Int(row, "levelType") == LevelTown && (town == 0 || id < town))
+                    town = id;
+            }
+            return town;
+        }
+
+        public void SetBornPos(Role _role, int _level)
+        {
+            JsonElement? level = config.Row("LevelTable", _level);
+            int[] pos = level.HasValue ? Config.Pos10(level.Value, "bornPos") : new int[3];
+            _role.x = pos[0];
+            _role.y = pos[1];
+            _role.z = pos[2];
+        }
+
+        /// <summary>maxexp: the exp the role's level needs (LevelUpData.exp).</summary>
+        public long MaxExp(Role _role)
+        {
+            JsonElement? levelUp = config.Row("LevelUpTable", _role.level);
+            return levelUp.HasValue ? Config.Int(levelUp.Value, "exp") : 0;
+        }
+
+        /// <summary>The roles on the same map and line as this one, other than itself, with their sessions.</summary>
+        public List<Session> Neighbours(Session _session)
+        {
+            List<Session> list = new List<Session>();
+            Role me = _session.role;
+            foreach (Role r in mRoles)
+            {
+                Account a;
+                if (r == me || !mAccounts.TryGetValue(r.accountId, out a) || a.session == null || !a.session.inMap)
+                    continue;
+                if (r.map == me.map && r.line == me.line)
+                    list.Add(a.session);
+            }
+            return list;
+        }
+
+        /// <summary>The lowest line of the map with room (LevelData.maxCount players a line; 0 = no limit).</summary>
+        public int FreeLine(int _map, Role _except)
+        {
+            JsonElement? level = config.Row("LevelTable", _map);
+            int max = level.HasValue ? Config.Int(level.Value, "maxCount") : 0;
+            if (max <= 0)
+                return 0;
+            Dictionary<int, int> count = new Dictionary<int, int>();
+            foreach (Role r in mRoles)
+            {
+                Account a;
+                if (r == _except || r.map != _map || !mAccounts.TryGetValue(r.accountId, out a) || a.session == null || !a.session.inMap)
+                    continue;
+                int n;
+                count.TryGetValue(r.line, out n);
+                count[r.line] = n + 1;
+            }
+            int line = 0;
+            int c;
+            while (count.TryGetValue(line, out c) && c >= max)
+                line++;
+            return line;
+        }
+
+        /// <summary>Takes the role off its map: the others there see it leave.</summary>
+        public void LeaveMap(Session _session)
+        {
+            if (!_session.inMap)
+                return;
+            foreach (Session other in Neighbours(_session))
+                other.Send("sPlayerLeave " + _session.role.id);
+            _session.inMap = false;
+        }
+
+        /// <summary>Puts the role on _map (its position already set): sEnterMap to it, then each player there to it
+        /// and it to each of them.</summary>
+        public void EnterMap(Session _session, int _map)
+        {
+            LeaveMap(_session);
+            Role role = _session.role;
+            JsonElement? level = config.Row("LevelTable", _map);
+            if (level.HasValue && Config.Int(level.Value, "levelType") != LevelCombat)
+                role.lastMap = _map;
+            role.map = _map;
+            role.line = FreeLine(_map, role);
+            _session.Send("sEnterMap " + role.map + " " + role.line + " " + role.x + " " + role.y + " " + role.z);
+            _session.inMap = true;
+            foreach (Session other in Neighbours(_session))
+            {
+                _session.Send(PlayerEnter(other.role));
+                other.Send(PlayerEnter(role));
+            }
+        }
+
+        /// <summary>sPlayerEnter(id:level:career:partnerid:petid:name:guildId:guildname:guildidentity:teamid:teampos:
+        /// teamstate:usetitle:x:y:z:weaponid:clothesid:headwearid:shieldid:mountid:combatid:countryid:petName:
+        /// weaponStrengthenLevel); no guild, team, pet, mount or equipment yet.</summary>
+        public static string PlayerEnter(Role _r)
+        {
+            return "sPlayerEnter " + _r.id + " " + _r.level + " " + _r.career + " " + _r.partnerid + " 0 " + _r.name
+                + " 0 0 0 0 0 0 " + _r.useTitle + " " + _r.x + " " + _r.y + " " + _r.z
+                + " 0 " + _r.cloth + " 0 0 0 0 " + _r.country + " 0 0";
+        }
+
+        /// <summary>A connection ended: its role leaves the map, its account is free again.</summary>
+        public void Disconnect(Session _session)
+        {
+            if (_session.account == null)
+                return;
+            LeaveMap(_session);
+            if (_session.account.session == _session)
+                _session.account.session = null;
+        }
+    }
+}
