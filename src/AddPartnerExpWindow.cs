@@ -456,7 +456,7 @@ public class AddPartnerExpWindow : MonoBehaviour
     /// Null arguments keep the current values. This does not re-subscribe to star changes for a new
     /// partner.
     /// </summary>
-    public void RefreshInfo(PartnerInfo _partner, MountInfo _mount)
+    public void RefreshInfo(PartnerInfo _partner = null, MountInfo _mount = null)
     {
         if (_partner != null)
         {

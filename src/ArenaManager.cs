@@ -141,7 +141,7 @@ public class ArenaManager : IGameData {
 			actionHistoryInfoUpdate(_list);
 	}
 
-	public void OnRefreshBoxReminderOnTownWindow(string iconPath)
+	public void OnRefreshBoxReminderOnTownWindow(string iconPath = null)
 	{
 		if(mActionShowBoxReminderOnTownWin != null)
 			mActionShowBoxReminderOnTownWin(iconPath);
@@ -264,7 +264,7 @@ public class ArenaManager : IGameData {
             {
                 if (boxcd[i] - GameTime.CurrentTime <= 0)
                 {
-                    return ArenaAwardType.arenaUICdThreeType + i;
+                    return ArenaAwardType.jin + i;
                 }
                 else
                 {
@@ -287,7 +287,7 @@ public class ArenaManager : IGameData {
         {
             return ArenaAwardType.none;
         }
-        return ArenaAwardType.arenaUICdThreeType + notIdx;
+        return ArenaAwardType.jin + notIdx;
 
 	}
 

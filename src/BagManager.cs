@@ -226,7 +226,7 @@ public class BagManager : IGameData
     #endregion
 
     #region (通用方法)new  BagObjectInfo
-    public BagObjectInfo NewBagObjectInfo(ItemType _type, int _configid, long _id)
+    public BagObjectInfo NewBagObjectInfo(ItemType _type, int _configid, long _id = 0)
     {
         switch (_type)
         {
@@ -1236,7 +1236,7 @@ public class BagManager : IGameData
     /// 根据页id排列
     /// </summary>
     /// <returns></returns>
-    public List<BagObjectInfo> GetBagObjectInfoList(int _mainpage, int _subpage, Place _place = Place.BAG)
+    public List<BagObjectInfo> GetBagObjectInfoList(int _mainpage = 0, int _subpage = 0, Place _place = Place.BAG)
     {
         List<BagObjectInfo> list = new List<BagObjectInfo>();
 

@@ -38,9 +38,9 @@ public class BuffInfo
         get { return mData.id; }
     }
 
-    public int triggerType
+    public DraviLix.WinBuffTriggerType triggerType
     {
-        get { return mData.buffTriggerType; }
+        get { return (DraviLix.WinBuffTriggerType)mData.buffTriggerType; }
     }
 
     public int effectid

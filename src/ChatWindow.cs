@@ -616,7 +616,7 @@ public class ChatWindow : MyWindow
         // While the last non-combat level has a service map, mChatChannel is forced to map, but
         // the tabs, voice toggle and layout still follow _channel.
         LevelInfo levelInfo = Stage.lastNotCombatLevel;
-        if (levelInfo != null && levelInfo.serviceMap != ServiceMapType.none)
+        if (levelInfo != null && levelInfo.serviceMap != ServiceMapType.normal)
         {
             mChatChannel = ChatChannel.map;
         }

@@ -88,11 +88,11 @@ public class CombatChooseItemWindow : MyWindow
         WinPlayer winplayer = mWinCtrl.winPlayer;
 
         mLabLeftCount.text = CombatStage.Instance.useItemCount + "/" + CombatStage.Instance.maxItemUseCount;
-        // Capture-pet items are filtered out, so they never appear in this list even though the
-        // combat item list holds them.
+        // The grabCard list holds only the capture-pet items, the food list every other combat
+        // item.
         List<ItemInfo> itemInfoList = CombatStage.Instance.GetCombatItemList().FindAll((ItemInfo a) =>
         {
-            return a.subType != DraviLix.ItemSubType.grabpet;
+            return (a.subType == DraviLix.ItemSubType.grabpet) == (mChooseItemType == ChooseItemType.grabCard);
         });
         if (itemInfoList.Count > 0)
         {

@@ -69,8 +69,8 @@ public class CombatCommandResCtrl
 	/// </summary>
 	public void OnGoTurn(WinTurnResult _turn)
 	{
-		// The queue is rebuilt for each turn; truce commands go first in their original order,
-		// then everything else in server order.
+		// The queue is rebuilt for each turn; defense (truce) commands go first in their original
+		// order, then everything else in server order.
 		mTurnCount = _turn.turnCount;
 
 		mQuTurn.Clear();
@@ -78,11 +78,12 @@ public class CombatCommandResCtrl
 		//优先执行 进符指令，并检查自己是否逃跑
 		foreach(WinCommandRes cmd in _turn.turnList)
 		{
-			if(cmd.commandType == WinCommandType.truce)
+			if(cmd.commandType == WinCommandType.defense)
 			{
 				mQuTurn.Enqueue(cmd);
 			}
-			else if(cmd.commandType == WinCommandType.escape && cmd.playerid == MyTeamInfo.Instance.masterPartner.id)
+			else if(cmd.commandType == WinCommandType.escape && cmd.playerid == MyTeamInfo.Instance.masterPartner.id
+				&& ((WinEscapeCommandRes)cmd).result == WinEscapeCommandResult.success)
 			{
 				//自己撤了。
 				istruce = true;
@@ -91,14 +92,14 @@ public class CombatCommandResCtrl
 
 		foreach(WinCommandRes cmd in _turn.turnList)
 		{
-			if ((cmd.commandType != WinCommandType.truce))
+			if ((cmd.commandType != WinCommandType.defense))
 			{
 				mQuTurn.Enqueue(cmd);
 			}
 		}
 
-		// When the local master partner escapes, the rest of the turn is not played and
-		// actionTurnFinish is never raised for this turn.
+		// When the local master partner escapes successfully, the rest of the turn is not played
+		// and actionTurnFinish is never raised for this turn.
 		if(istruce)
 		{
 			//自己执行了逃跑指令，直接 退出。

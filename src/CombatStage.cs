@@ -828,7 +828,7 @@ public class CombatStage : PlayerStage
             {
                 wp.normallSkills.Add(GameUtils.CreateWinSkill(j));
             }
-            else if (j.skillType != WinPbSkillType.special)
+            else if (j.type != SkillType.soul)
             {
                 wp.passiveSkills.Add(GameUtils.CreateWinSkill(j));
             }
@@ -933,10 +933,9 @@ public class CombatStage : PlayerStage
                 mMyTotalMaxHp += owner.ownerPlayer.maxHp;
                 mMyTotalPartnerCount++;
             }
-            PartnerInfo pi = MyTeamInfo.Instance.GetFirstCombatPartner();
-            if (pi != null)
+            if (owner.combatPartner != null)
             {
-                mMyTotalMaxHp += pi.maxHp;
+                mMyTotalMaxHp += owner.combatPartner.maxHp;
                 mMyTotalPartnerCount++;
             }
 
@@ -1214,7 +1213,7 @@ public class CombatStage : PlayerStage
         }
         else if (_wc.winPlayer.haveMaster)
         {
-            WinCtrl master = FindWinCtrl(_wc.winPlayer.owner.id);
+            WinCtrl master = FindWinCtrl(_wc.winPlayer.ownerPlayer.id);
             if (master != null)
             {
                 master.ChangeCombatPartner(null);
@@ -1440,6 +1439,7 @@ public class CombatStage : PlayerStage
                 {
                     yield return null;
                 }
+                if (i.info.initBuffList != null) i.info.initBuffList.ForEach(i.AddBuff);
             }
 
             List<ParticleCtrl> plist = new List<ParticleCtrl>();
@@ -1867,8 +1867,8 @@ public class CombatStage : PlayerStage
                     if (ColosseumManager.Instance.replay)
                     {
                         StartCoroutine(WaitForAllOver());
-                        // In a replay the end window is skipped, so mHasOver is not set on this
-                        // path.
+                        // In a replay the end window is skipped; the battle is over all the same.
+                        mHasOver = true;
                         return;
                     }
 
@@ -2679,11 +2679,11 @@ public class CombatStage : PlayerStage
 
                     // Buff
                     wc.ClearAllBuff();
-                    if(wc.info.initBuffList != null)
+                    if(nplayer.bufflist != null)
                     {
-                        for(int j =0 ; j < wc.info.initBuffList.Count; j++)
+                        for(int j =0 ; j < nplayer.bufflist.Count; j++)
                         {
-                            wc.AddBuff(wc.info.initBuffList[j]);
+                            wc.AddBuff(nplayer.bufflist[j]);
                         }
                     }
 
@@ -2707,7 +2707,7 @@ public class CombatStage : PlayerStage
                 // cleared so it does not point at a destroyed fighter.
                 if (i.winPlayer.haveMaster)
                 {
-                    WinCtrl winmaster = FindWinCtrl(i.winPlayer.owner.id);
+                    WinCtrl winmaster = FindWinCtrl(i.winPlayer.ownerPlayer.id);
                     if(winmaster != null)
                     {
                         winmaster.ChangeCombatPartner(null);

@@ -356,7 +356,7 @@ public class CrInformationWindow : MyWindow {
 	/// the tab that is showing now.
 	/// </summary>
 	private void OnRankUpdate(int _type, int _subtype, int _myrank, List<RankInfo> _list){
-		if(_type == (int)Math.RankType.pvp){
+		if(_type == (int)DraviLix.RankType.pvp){
 			mRankInfoList = _list;
 			if(mCrPage == CrPage.rank){
 				OnRefreshRank();
@@ -423,7 +423,7 @@ public class CrInformationWindow : MyWindow {
 	
 	private void RefreshCurRank(){
 		RankReq req = new RankReq();
-		req.type = (int)Math.RankType.pvp;
+		req.type = (int)DraviLix.RankType.pvp;
 		req.subtype = (int)PvPRankType.cr;
 		NetworkManager.Instance.SendMsgToServer<RankReq>(req);
 		GamePing.StartPingSampling(PingSampling.Rank);

@@ -65,7 +65,7 @@ public class BaseAttributeUI
     /// The bonus is appended only when positive, e.g. "100 +20"; zero or negative shows the base
     /// value alone.
     /// </summary>
-    public void SetAttribute(WinAttributeType _attri, int _value, int _add)
+    public void SetAttribute(WinAttributeType _attri, int _value, int _add = 0)
     {
         Show(true);
         mLabName.text = LanguageManager.Instance.GetAttribueName(_attri);

@@ -526,7 +526,7 @@ public class EquipInfo : BagObjectInfo
 
     public override int needLevel => mEquipData.needLevel;
 
-    public override IconType iconType => mEquipData.iconType == 3 ? IconType.Brand : IconType.EquipFace;
+    public override IconType iconType => mEquipData.iconType == 3 ? IconType.equip2 : IconType.equip1;
 
     public override int showLevel => GameUtils.GetLevelUpShowLevel(needLevel);
 

@@ -88,7 +88,7 @@ public class EquipPutItemUI : BetterScrollObject
                 Utils.SetActive(mTrFlag, false);
             }
 
-            if (info.itemType == BagObjectInfo.ItemType.Equip)
+            if (info.itemType == ItemType.equip)
             {
                 EquipInfo ei = info as EquipInfo;
 

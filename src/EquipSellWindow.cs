@@ -305,7 +305,7 @@ public class EquipSellWindow : MyWindow
             case EquipWindow.SellOp.sell:
                 // In sell mode the button turns yellow once something is picked and grey while the
                 // selection is empty.
-                GameUtils.SetBtnColor(mListSelectEquip.Count > 0 ? BtnColor.yellow : BtnColor.grey, mSprSell, mLabSell);
+                GameUtils.SetBtnColor(mListSelectEquip.Count > 0 ? BtnColor.yellow : BtnColor.gray, mSprSell, mLabSell);
                 mLabSell.text = LanguageManager.Instance.GetLanguage(mListSelectEquip.Count > 0 ? 93 : 92);
                 break;
             case EquipWindow.SellOp.none:

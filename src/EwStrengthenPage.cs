@@ -175,7 +175,7 @@ public class EwStrengthenPage : MonoBehaviour
 	{
 		// Only weapons read the effect text from the strengthen config of their current level.
 		// Other types always show text 941, and an effect of 2 clears the label.
-		if (nowEquip().equipType == CareerEquipType.weapon)//武器
+		if (nowEquip().equipType == EquipType.weapon)//武器
 		{
 			EquipStrengthenData data = LoaderManager.Instance.GetConfigData<EquipStrengthenData>(nowEquip().strengthenLevel);
 			if(data == null || data.effect ==0)

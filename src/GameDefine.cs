@@ -73,6 +73,7 @@ public enum BtnColor
     green,
     blue,
     red,
+    yellow, gray,
 }
 
 public enum BuffType
@@ -440,6 +441,7 @@ public enum IconType
     item,
     equip1,
     equip2,
+    none,
 }
 
 public delegate bool IsLocalCrRank();

@@ -4104,7 +4104,7 @@ public class GameUtils
 	/// Carries out an item's use: a needed cost item and the level are checked first, then the
 	/// first field of the useBtn string selects the action.
 	/// </summary>
-	public static void OnUseItem (ItemInfo _item, int _count, PartnerInfo _pinfo)
+	public static void OnUseItem (ItemInfo _item, int _count, PartnerInfo _pinfo = null)
 	{
 		if (_item == null) {
 			return;
@@ -4758,7 +4758,7 @@ public class GameUtils
 	/// <returns>The U ieffect.</returns>
 	/// <param name="_go">控制描素的GameObject</param>
 	/// <param name="_depth">特效深度.</param>
-	public static UIEffect GetUIEffect (GameObject _go, int _depth)
+	public static UIEffect GetUIEffect (GameObject _go, int _depth = 100)
 	{
 		// The component is sized 2 by 2 at the given depth.
 		UIEffect raytoff = Utils.GetOrAddComponent<UIEffect> (_go);

@@ -10,6 +10,7 @@ public enum CopyType
 {
 	easy = 1,		//简单
 	hard = 2,		//困难
+	CT_DAILY = 3,
 }
 
 public class HangUpChapterWindow : MyWindow

@@ -34,7 +34,7 @@ public class ItemCountUI
 
     }
 
-    public void SetBagObjectInfo(BagObjectInfo _info, int _needCount, bool _activeWhenNum = false)
+    public void SetBagObjectInfo(BagObjectInfo _info, int _needCount = 0, bool _activeWhenNum = false)
     {
         mBagObjectInfo = _info;
         mNeedCount = _needCount;

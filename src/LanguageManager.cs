@@ -151,6 +151,15 @@ public class LanguageManager
         return "can not find the language id = " + _id;
     }
 
+    /// <summary>
+    /// Text ids are ints (LanguageData.id); a key that is not a number finds no entry.
+    /// </summary>
+    public string GetLanguage(string _key, params object[] _object)
+    {
+        int id;
+        return int.TryParse(_key, out id) ? GetLanguage(id, _object) : "can not find the language id = " + _key;
+    }
+
     public string[] GetLanguageBuf(int _id)
     {
         LanguageData languageData = LoaderManager.Instance.GetConfigData<LanguageData>(_id);

@@ -54,7 +54,7 @@ public class LevelGiftUI : MonoBehaviour
     {
         if (mInfo != null)
         {
-            if (mInfo.itemType == ItemType.equipment)
+            if (mInfo.itemType == ItemType.equip)
             {
                 EquipInfo _equipInfo = (EquipInfo)mInfo;
                 // An unlock time of -1 is set on each tip's data before opening the window;

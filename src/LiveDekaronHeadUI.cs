@@ -32,7 +32,7 @@ public class LiveDekaronHeadUI : MonoBehaviour, IMasterUI {
 
     void RefreshState() {
         switch (LiveDekaronManager.Instance.crossCombatState) {
-            case CrossCombatState.pre:
+            case CrossCombatState.wait:
                 // Text 9104 takes the current player count and the configured number as its two
                 // arguments.
                 mLabInfo.text = LanguageManager.Instance.GetLanguage(9104, LiveDekaronManager.Instance.GetCrossCombatAttribute(CrossCombatAttribute.num).ToString(), SurvivalChallengeData.Instance.number.ToString());

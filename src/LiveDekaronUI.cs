@@ -92,7 +92,7 @@ public class LiveDekaronUI : MonoBehaviour, IMasterUI {
                     UpdateAttribute(e);
                 }
                 break;
-            case CrossCombatState.pre:
+            case CrossCombatState.wait:
                 Utils.SetActive(mTrStart, false);
                 Utils.SetActive(mTrReady, true);
                 mLabReadyNum.text = LanguageManager.Instance.GetLanguage(9104, LiveDekaronManager.Instance.GetCrossCombatAttribute(CrossCombatAttribute.num).ToString(), SurvivalChallengeData.Instance.number.ToString());
@@ -129,7 +129,7 @@ public class LiveDekaronUI : MonoBehaviour, IMasterUI {
         UpdateAttribute(_attri);
         // The ready count is rewritten only in pre; in start the count shows through its stat
         // label instead.
-        if (_attri == CrossCombatAttribute.num && LiveDekaronManager.Instance.crossCombatState == CrossCombatState.pre) {
+        if (_attri == CrossCombatAttribute.num && LiveDekaronManager.Instance.crossCombatState == CrossCombatState.wait) {
             mLabReadyNum.text = LanguageManager.Instance.GetLanguage(9104, LiveDekaronManager.Instance.GetCrossCombatAttribute(CrossCombatAttribute.num).ToString(), SurvivalChallengeData.Instance.number.ToString());
         }
     }

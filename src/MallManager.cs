@@ -723,7 +723,7 @@ public class MallManager : IGameData
     {
         // A pet is sellable only when it is not the master partner, is resting, is not already on
         // a stall, is rare, meets the growth requirement, and has lock state Enable.
-        var list = MyTeamInfo.Instance.GetPartnerList(a => !a.isMasterPartner && a.partnerCombatState == PartnerCombatState.rest && !a.isStallPartner && a.isRare && a.isSellGrowth);
+        var list = MyTeamInfo.Instance.GetPartnerList(a => !a.isMasterPartner && a.partnerCombatState == PartnerCombatState.free && !a.isStallPartner && a.isRare && a.isSellGrowth);
 
         foreach (var item in list)
         {

@@ -852,7 +852,7 @@ public class MallSellWindow : MyWindow {
             var _allList = MyTeamInfo.Instance.GetPartnerList((a) => {
                 // Sellable partners are ones that are not the master partner, not in combat, not
                 // at a stall, rare, and flagged isSellGrowth.
-                return !a.isMasterPartner && a.partnerCombatState == PartnerCombatState.none && !a.isStallPartner 
+                return !a.isMasterPartner && a.partnerCombatState == PartnerCombatState.free && !a.isStallPartner 
                     && a.isRare && a.isSellGrowth;
             });
             _allList.Sort(CommonSortCompare);

@@ -233,7 +233,7 @@ public class ViewServerPet
         {
             // Each attribute takes the enum slot that follows Base_MaxHP in turn, so the server's
             // order must match the enum order.
-            WinAttributeType wtype = (WinAttributeType)(WinAttributeType.Base_MaxHP + i);
+            WinAttributeType wtype = (WinAttributeType)(WinAttributeType.maxhp + i);
             // Dictionary.Add would throw on a duplicate key, but each index gives a different key.
             attribute.Add(wtype, int.Parse(attributestring[i]));
         }

@@ -97,6 +97,6 @@ public class PetTameUI : BetterScrollObject
         {
             return;
         }
-        UIManager.Instance.OpenWindowByParamList<DraviLix.PartnerTipsWindow>(new List<object>() { nowInfo }, false);
+        UIManager.Instance.OpenWindowByParamList<PartnerTipsWindow>(new List<object>() { nowInfo }, false);
     }
 }

@@ -218,7 +218,7 @@ public class PvpMatchingWindow : MyWindow
         }
         mLabName.text = mKingFightInfo.name;
         //未开始
-        if((int)mKingFightInfo.fightState == (int)CrossKingFightState.none)
+        if((int)mKingFightInfo.fightState == (int)CrossKingFightState.wait)
         {
             Utils.SetActive(mLabRound, false);
         }else

@@ -364,7 +364,7 @@ public class SkillManager : IGameData
     /// <returns></returns>
     public string GetSpecialSkillName(SpecialSkillType _Type)
     {
-        if (_Type == SpecialSkillType.skill1)
+        if (_Type == SpecialSkillType.normal)
         {
             return LanguageManager.Instance.GetLanguage(412);
         }

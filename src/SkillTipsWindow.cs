@@ -99,17 +99,17 @@ public class SkillTipsWindow : MyWindow
             // current career.
             if (isChangeCareer)
             {
-                mLabZhuanjing.text = SkillManager.Instance.GetSpecialSkillName(DraviLix.SpecialSkillType.special);
+                mLabZhuanjing.text = SkillManager.Instance.GetSpecialSkillName(SpecialSkillType.special);
             }
             else
             {
-                mLabZhuanjing.text = mSkillInfo.isSpecialSkill(mPartnerInfo) ? SkillManager.Instance.GetSpecialSkillName(DraviLix.SpecialSkillType.special) : SkillManager.Instance.GetSpecialSkillName(DraviLix.SpecialSkillType.normal);
+                mLabZhuanjing.text = mSkillInfo.isSpecialSkill(mPartnerInfo) ? SkillManager.Instance.GetSpecialSkillName(SpecialSkillType.special) : SkillManager.Instance.GetSpecialSkillName(SpecialSkillType.normal);
             }
         }
         else
         {
             // On non-master partners, special skills are labelled assist instead of special.
-            mLabZhuanjing.text = mSkillInfo.isSpecialSkill(mPartnerInfo) ? SkillManager.Instance.GetSpecialSkillName(DraviLix.SpecialSkillType.assist) : SkillManager.Instance.GetSpecialSkillName(DraviLix.SpecialSkillType.normal);
+            mLabZhuanjing.text = mSkillInfo.isSpecialSkill(mPartnerInfo) ? SkillManager.Instance.GetSpecialSkillName(SpecialSkillType.assist) : SkillManager.Instance.GetSpecialSkillName(SpecialSkillType.normal);
         }
     }
 

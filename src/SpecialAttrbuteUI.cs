@@ -23,7 +23,7 @@ public class SpecialAttrbuteUI : MonoBehaviour
     /// <summary>
     /// Passing _isnone as true clears the skill description; a null _des hides the whole entry.
     /// </summary>
-    public void SetAttribute(string _des, bool _isnone)
+    public void SetAttribute(string _des, bool _isnone = false)
     {
         mLabDes.text = _des;
         if (_isnone == true)

@@ -253,7 +253,7 @@ public class TaskManager : IGameData
             }
             else if (tfor.taskTypeInfo != null)
             {
-                if (tfor.taskTypeInfo.type == (int)DraviLix.TaskType.xinshou)
+                if (tfor.taskTypeInfo.type == (int)DraviLix.TaskType.guide)
                 {
                     tryxinshou = tfor;
                 }

@@ -1006,7 +1006,7 @@ public class TeamInfo
 	
 	public bool isLeaveTeam
 	{
-		get{ return teamState > TeamStateType.none;}
+		get{ return teamState > TeamStateType.inteam;}
 	}
 	
 	public bool hasTeam

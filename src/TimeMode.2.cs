@@ -30,5 +30,6 @@ public enum TownAiState
     /// <summary>
     /// 消失
     /// </summary>
-    disappear
+    disappear,
+    init
 }

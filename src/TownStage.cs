@@ -1319,7 +1319,7 @@ public class TownStage : PlayerStage
             }
         }
         // 三界
-        else if (curLevel.serviceMap == ServiceMapType.zero)
+        else if (curLevel.serviceMap == ServiceMapType.normal)
         {
             UIManager.Instance.OpenWindowByParamList<TownTargetWindow>(new List<object> { _netpb.teaminfo, false }, false);
         }

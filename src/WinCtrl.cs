@@ -296,9 +296,8 @@ public class WinCtrl : WinBehaviour, IUITarget
         }
         if (mParticleCtrlSelectFlag != null)
         {
-            // selectFlagEffectId is recomputed here and may return a different id from the one
-            // used when the flag was shown.
-            ParticleCtrlPool.Instance.RevertParticleCtrl(selectFlagEffectId, mParticleCtrlSelectFlag);
+            // The flag goes back to the pool of the effect id it was shown with.
+            ParticleCtrlPool.Instance.RevertParticleCtrl(mSelectFlagEffectId, mParticleCtrlSelectFlag);
             mParticleCtrlSelectFlag = null;
         }
 
@@ -942,7 +941,7 @@ public class WinCtrl : WinBehaviour, IUITarget
             {
                 if (mParticleCtrlSelectFlag != null)
                 {
-                    ParticleCtrlPool.Instance.RevertParticleCtrl(selectFlagEffectId, mParticleCtrlSelectFlag);
+                    ParticleCtrlPool.Instance.RevertParticleCtrl(mSelectFlagEffectId, mParticleCtrlSelectFlag);
                     mParticleCtrlSelectFlag = null;
                 }
             }
@@ -1432,7 +1431,7 @@ public class WinCtrl : WinBehaviour, IUITarget
         ChangeState(WinCtrlState.attack, _paraminfo);
     }
 
-    public void OnEndUseSkill(Action _overUseSkill)
+    public void OnEndUseSkill(Action _overUseSkill = null)
     {
         Action action = delegate()
         {
@@ -1595,7 +1594,7 @@ public class WinCtrl : WinBehaviour, IUITarget
             string you = GameUtils.GetSpecialStr("%", "m");
             mCtrlUIHelper.ShowUI(UIeffectType.CombinEffect, string.Empty, zuo + mid + you);
         }
-        else if (_damage.value > 0 && _damage.damageType == DamageType.gongji)
+        else if (_attacker != null && _damage.value > 0 && _damage.damageType == DamageType.gongji)
         {
             WuXingData attacker = LoaderManager.Instance.GetConfigData<WuXingData>(_attacker.winPlayer.wuxing);
             WuXingData defencer = LoaderManager.Instance.GetConfigData<WuXingData>(winPlayer.wuxing);

@@ -2,9 +2,10 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// A small state machine: each state has an enter (with the change's parameter), an update and a
-/// leave callback. Changing state always leaves the current state and enters the new one, even
-/// when they are the same, so a state can be restarted.
+/// A small state machine keyed by an enum: each state registers enter (with the parameter the
+/// change passed), update and leave handlers. Nothing runs before the first SetInitState or
+/// ChangeState; after that OnStateUpdate runs the current state's update every time it is called.
+/// Changing to a state, even the current one, leaves the old state and enters the new one.
 /// </summary>
 public class WinStateMachine<T>
 {
@@ -16,7 +17,7 @@ public class WinStateMachine<T>
     }
 
     private Dictionary<T, StateNode> mDicState = new Dictionary<T, StateNode>();
-    private bool mHasState;
+    private bool mHasState = false;
 
     protected T mNowState;
 
@@ -30,43 +31,49 @@ public class WinStateMachine<T>
     }
 
     /// <summary>
-    /// Starts in _state: it is entered without leaving any state.
+    /// Starts in a state without leaving the one before.
     /// </summary>
-    public void SetInitState(T _state)
+    public virtual void SetInitState(T _state, object _param = null)
     {
         mNowState = _state;
         mHasState = true;
-        StateNode node;
-        if (mDicState.TryGetValue(_state, out node) && node.enter != null)
-        {
-            node.enter(null);
-        }
-    }
-
-    public virtual void ChangeState(T _state, object _param = null)
-    {
-        StateNode node;
-        if (mHasState && mDicState.TryGetValue(mNowState, out node) && node.leave != null)
-        {
-            node.leave();
-        }
-        mNowState = _state;
-        mHasState = true;
-        if (mDicState.TryGetValue(_state, out node) && node.enter != null)
+        StateNode node = FindState(_state);
+        if (node != null && node.enter != null)
         {
             node.enter(_param);
         }
     }
 
-    /// <summary>
-    /// Runs the current state's update, once a state has been set.
-    /// </summary>
+    public virtual void ChangeState(T _state, object _param = null)
+    {
+        if (mHasState)
+        {
+            StateNode old = FindState(mNowState);
+            if (old != null && old.leave != null)
+            {
+                old.leave();
+            }
+        }
+        SetInitState(_state, _param);
+    }
+
     public void OnStateUpdate()
     {
-        StateNode node;
-        if (mHasState && mDicState.TryGetValue(mNowState, out node) && node.update != null)
+        if (!mHasState)
+        {
+            return;
+        }
+        StateNode node = FindState(mNowState);
+        if (node != null && node.update != null)
         {
             node.update();
         }
+    }
+
+    private StateNode FindState(T _state)
+    {
+        StateNode node = null;
+        mDicState.TryGetValue(_state, out node);
+        return node;
     }
 }

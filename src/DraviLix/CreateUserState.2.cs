@@ -20,7 +20,8 @@ namespace DraviLix
         honor = 9,//vb: 荣誉
         exp = 10,//经验
         rank = 11,//排名
-        killcount = 12 //四强赛，击溃次数
+        killcount = 12, //四强赛，击溃次数
+        die = 13,
     }
 
     /// <summary>

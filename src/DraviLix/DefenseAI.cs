@@ -29,9 +29,8 @@ namespace DraviLix
 		override public WinAIParam OnTurnAI(WinCombat _wincombat,WinPlayer _wp, WinAIParam _aiParam){
 			//判断回合数
 			mListDefenseTurn.RemoveAll((a)=> a < _wincombat.nowCombatTurn );
-			// Any remaining turn triggers defence now, not only an exact match; e.g. param "3,5"
-			// defends on turns 1 to 5.
-			if(mListDefenseTurn.Count > 0){
+			// Only a listed turn triggers defence; e.g. param "3,5" defends on turns 3 and 5.
+			if(mListDefenseTurn.Contains(_wincombat.nowCombatTurn)){
 				WinDefenseCommand _c =new WinDefenseCommand();
 				_c.playerid = _wp.id;
 				_wincombat.OnCommand(_c);

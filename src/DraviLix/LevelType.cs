@@ -45,6 +45,7 @@ namespace DraviLix
 		caiji=1, 
 		wuqi=4, 
         fangju=5,  
-        shipin=7
+        shipin=7,
+        none=0, find=2
     }
 }

@@ -122,6 +122,7 @@ namespace DraviLix
 		world_treasure,
 		last_world_treasure,
 		pet_arena,
+		pvp,
 	}
 
 	[Serializable]
@@ -294,6 +295,7 @@ namespace DraviLix
         treasure_map_times,  //PVP藏宝图次数
         draw_month_times,   //天降横财月购买累计次数
         pit_point,
+        nameModifyTime, dexp_point_pool_sys, dexp_point_buy_count,
     }
 
 

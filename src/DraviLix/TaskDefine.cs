@@ -28,6 +28,7 @@ namespace DraviLix
 		produce_task = 24,	//生产类任务
 		grow_task = 25,	//	培养类任务
 		monster_task = 26,	//	打怪类任务
+		Target = 27,
 	}
 
 	public enum TaskUpdateType
@@ -119,6 +120,7 @@ namespace DraviLix
     {
         count = 0,
         state = 1,
+        TASK_ATTR_REMOVE_ITEM = 2,
     }
     public enum TaskTypeAttr
     {

@@ -279,6 +279,8 @@ namespace DraviLix
                 WinDamage counter = WinFormula.GetDamage(target, _player, target.defineSkill, _combat.random, DamageTriggle.fanji);
                 if (counter != null)
                 {
+                    // objectid names the fighter that counters.
+                    counter.objectid = target.id;
                     _player.OnDamage(target, target.defineSkill, counter);
                     _result.Add(counter);
                 }

@@ -163,13 +163,14 @@ namespace GameServerStandIn
             return false;
         }
 
-        /// <summary>The client's own limit (CreateRoleWindow): 12, a character above U+2FFF counting 2. Spaces (the
-        /// client sends them as wide spaces) and the protocol's separators are refused.</summary>
+        /// <summary>The client's own limit (CreateRoleWindow): 12, a character above U+2FFF counting 2; the client
+        /// sends a space as U+3000 (GameUtils.ReplaceToBigSpace), which counts 1 as the space did. A plain space (it
+        /// would split the line) and the protocol's list separators are refused.</summary>
         private int CheckName(string _name)
         {
             int length = 0;
             foreach (char c in _name)
-                length += c > 12287 ? 2 : 1;
+                length += c > 12287 && c != '\u3000' ? 2 : 1;
             if (length == 0 || length > 12)
                 return CreateNameLength;
             if (_name == "0" || _name.IndexOfAny(new char[] { ' ', ',', ';', '|' }) >= 0)
