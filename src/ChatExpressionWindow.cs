@@ -253,6 +253,7 @@ public class ChatExpressionWindow : MyWindow
 
 public class PageBase
 {
+    protected const string defineComma = ",";
     protected Action<string, string, string> clickEvent;
     protected Action<ChatExpressionWindow.ExpressionType> clickType;
 

@@ -39,7 +39,7 @@ public class CopyFightItemUI : MonoBehaviour
         }
         // Equipment opens the equipment tips without buttons; everything else opens item tips
         // marked as not from the bag.
-        if ( mInfo.itemType == ItemType.Equip )
+        if ( mInfo.itemType == DraviLix.ItemType.equip )
         {
             UIManager.Instance.OpenWindowByParamList<EquipTipsWindow>(new List<object>(){mInfo,EquipTipsOpenType.nobtn}) ;
         }

@@ -247,7 +247,7 @@ public class CrInformationWindow : MyWindow {
 			return;
 		}else if(MyTeamInfo.Instance.isHangUp){
 			GameNotice.ShowNotice(503, (object a)=>{
-				MsgManager.Instance.SendHangBeginReq(HangUpWindow.HangUpTag.stop, false);
+				MsgManager.Instance.SendHangBeginReq(0, false);
 				UIManager.Instance.CloseWindow<HangUpWindow>();
 			});
 			return;

@@ -123,7 +123,7 @@ public class FuncManager : IGameData
     /// <returns>false关闭，true打开</returns>
     public bool HasOpen(GuideFunType _funType)
     {
-        if (_funType == GuideFunType.normal)
+        if (_funType == GuideFunType.none)
         {
             return true;
         }

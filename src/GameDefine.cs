@@ -86,6 +86,7 @@ public enum BuffType
     card = 6,
     mastervp = 7,
     pettame = 8,
+    hpitem = 9, mpitem = 10,
 }
 
 public enum BuyHangTimeType

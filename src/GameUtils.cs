@@ -4028,7 +4028,7 @@ public class GameUtils
 	}
 	
 	//主要用于获取UI图
-	public static T GetUIPrefabComponent<T> (string _name, Transform _tr, string _childpath) where T : Component
+	public static T GetUIPrefabComponent<T> (string _name, Transform _tr, string _childpath = null) where T : Component
 	{
 		GameObject resObj = LoaderManager.Instance.GetUIPrefab (_name, true);
 		if (resObj == null) {

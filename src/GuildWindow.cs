@@ -738,7 +738,7 @@ public class GuildWindow : MyWindow
 			{
 				// The application count on the tab shows only when the player's identity value is
 				// below elder, while the in-page flag always shows when there are applications.
-				Utils.SetActive(mTrNumFlag1, (MyTeamInfo.Instance.guildIdentity < (int)GuildJob.elder));
+				Utils.SetActive(mTrNumFlag1, (MyTeamInfo.Instance.guildIdentity < (int)GuildIdentity.master));
 				Utils.SetActive(mTrFlag, true);
 				mLabNumFlag1.text = tempGuildInfo.appynumber.ToString();
 				mLabFlag.text = tempGuildInfo.appynumber.ToString();
@@ -1549,7 +1549,7 @@ public class GuildWindow : MyWindow
 	public void OnClickChooseCounty()
 	{
 		// Only the guild master can open the country picker; the pick is sent to the server as is.
-		if (MyTeamInfo.Instance.guildIdentity == (int)GuildJob.master)
+		if (MyTeamInfo.Instance.guildIdentity == (int)GuildIdentity.head)
 		{
 			System.Action<CountryData> action = (CountryData a) =>
 			{

@@ -27,6 +27,7 @@ public class ItemGetUI : MonoBehaviour {
         signWindow = 11,//签到
         singleRechargeWindow = 12, //单笔充值
         recicleWindow = 13, //循环任务
+        none = 0,
     }
 
     public Action<BagObjectInfo, ItemGetType> actionClick;

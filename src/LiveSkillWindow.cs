@@ -617,7 +617,7 @@ public class LiveSkillWindow : MyWindow
         }
         GameNotice.ShowNotice(198, (object a)=> {
             
-            if(GameUtils.hasEnoughMoney(DraviLix.ShopCostType.money,data.costValue,isNotice: true))
+            if(GameUtils.hasEnoughMoney(DraviLix.ShopCostType.money,data.costValue,_shownotice: true))
             {
                 LiveSkillSpeedReq req = new LiveSkillSpeedReq();
                 NetworkManager.Instance.SendMsgToServer(req);
@@ -683,7 +683,7 @@ public class LiveSkillWindow : MyWindow
 						{
 							GameNotice.ShowNotice(542);
 						}
-						else if (!GameUtils.hasEnoughMoney(DraviLix.ShopCostType.gold, careerdata.gold, isNotice: true))
+						else if (!GameUtils.hasEnoughMoney(DraviLix.ShopCostType.gold, careerdata.gold, _shownotice: true))
 						{
 							GameNotice.ShowNotice(541);
 						}
@@ -711,7 +711,7 @@ public class LiveSkillWindow : MyWindow
 						{
 							GameNotice.ShowNotice(542);
 						}
-						else if (!GameUtils.hasEnoughMoney(DraviLix.ShopCostType.gold, careerdata.gold, isNotice: true))
+						else if (!GameUtils.hasEnoughMoney(DraviLix.ShopCostType.gold, careerdata.gold, _shownotice: true))
 						{
 							GameNotice.ShowNotice(541);
 						}

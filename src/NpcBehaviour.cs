@@ -254,7 +254,7 @@ public class NpcBehaviour : BaseBehaviour
     {
         switch (_attr)
         {
-            case NpcAttribute.state:
+            case NpcAttribute.battle_id:
                 {
                     UpdateCombatFlag();
                 }

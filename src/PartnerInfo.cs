@@ -58,7 +58,7 @@ public class PartnerInfo : WinInfo
 	/// Returns null, and logs, when no PartnerData exists for the id; callers must check the result
 	/// before using it.
 	/// </summary>
-	public static PartnerInfo NewPartnerInfo( int _partnerid,TeamInfo _teaminfo,long _id = 0)
+	public static PartnerInfo NewPartnerInfo( int _partnerid,TeamInfo _teaminfo = null,long _id = 0)
 	{
 		PartnerData pd = LoaderManager.Instance.GetConfigData<PartnerData>(_partnerid);
 		if(pd != null)

@@ -532,7 +532,7 @@ public class PartnerTips : MonoBehaviour
     void RefreshTime()
     {
         string strTime = string.Empty;
-        if (mPartnerInfo.LockType() == ItemLockType.none)
+        if (mPartnerInfo.LockType() == ItemLockType.canSell)
         {
             strTime += LanguageManager.Instance.GetLanguage(mPartnerInfo.isSellGrowth ? 3345 : 3401);
         }

@@ -205,7 +205,7 @@ public class PetWashWindow : MyWindow
     /// <summary>
     /// A confirmed apply ends any running cooldown at once.
     /// </summary>
-    void OnStarGrowChange()
+    void OnStarGrowChange(List<WinAttributeType> _attrList)
     {
         GameNotice.ShowNotice(319);
         isOnCD = false;

@@ -178,7 +178,7 @@ public class RoleInfoShareWindow : MyWindow
             mAroundEffect = Utils.GetOrAddComponent<StraightAround>(mGoEffect);
         }
         // Id 509 must match the id used in ReverEffect when the particle is returned to the pool.
-        mParticleEffect = GameUtils.ShowUIEffect<ParticleCtrl>(mParticleEffect, mEffect, 509);
+        mParticleEffect = GameUtils.ShowUIEffect(mParticleEffect, mEffect, 509);
         mAroundEffect.SetTarget(mTrBtnSpr.transform);
     }
 

@@ -8,7 +8,7 @@ using DraviLix;
 /// open and until when. The server sends it whole (sPetStallEnter / sMyStall) and then single
 /// attributes, each of which raises actionPetStallAttributeChange.
 /// </summary>
-public class StallPartnerInfo
+public class StallPartnerInfo : PartnerInfo
 {
     public Action<PetStallAttribute> actionPetStallAttributeChange;
 

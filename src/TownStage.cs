@@ -177,7 +177,7 @@ public class TownStage : PlayerStage
         // Entering a sealed area whose config has auto != 1 stops automatic advance to the next
         // level and tells the player so.
         if (LevelManager.Instance.IsSealedArea() && _mapdata.auto != 1 &&
-            TaskManager.Instance.canCauseNextLevel && LevelManager.Instance.nowSealeAreaStage == SealeAreaStage.normal)
+            TaskManager.Instance.canCauseNextLevel && LevelManager.Instance.nowSealeAreaStage == LevelManager.SealeAreaStage.readycombat)
         {
             // 不自动推进阵封
             GameNotice.ShowNotice(342, null, null, null);
@@ -1021,7 +1021,7 @@ public class TownStage : PlayerStage
         yield return new WaitForSeconds(0.1f);
 
         List<TeamInfo> list = NetPlayerManager.Instance.GetNetPlayerList();
-        if (MyTeamInfo.Instance.hasTeam && MyTeamInfo.Instance.teamState == TeamState.none)
+        if (MyTeamInfo.Instance.hasTeam && MyTeamInfo.Instance.teamState == TeamStateType.inteam)
         {
             // The index only advances when nothing is removed. After RemoveAt, the same index
             // points at the next element. Players are spawned one per frame, first teammates of

@@ -62,7 +62,7 @@ public class TownTargetWindow : MyWindow {
     public void OnClickView() {
         LevelInfo _level = Stage.lastNotCombatLevel;
         // The menu only opens when the last non-combat level is a city map or unknown.
-        if(_level != null && _level.serviceMap != ServiceMap.city) {
+        if(_level != null && _level.serviceMap != DraviLix.ServiceMapType.normal) {
             return;
         }
         UIManager.Instance.OpenWindowByParamList<FriendsOperateWindow>(new List<object> { mTargetTeam,OperateFrom.townPlayer });

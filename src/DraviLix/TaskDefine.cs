@@ -28,7 +28,7 @@ namespace DraviLix
 		produce_task = 24,	//生产类任务
 		grow_task = 25,	//	培养类任务
 		monster_task = 26,	//	打怪类任务
-		Target = 27,
+		Target = 27, checkGuild = 28, editGuildMsg = 29,
 	}
 
 	public enum TaskUpdateType

@@ -1,5 +1,4 @@
-// The game-server stand-in: the requests it answers, as a table tag → handler (request formats: src/Req_NetMsg.cs;
-// ack formats: the header comments of the acks in src/Message*.cs).
+// The game-server stand-in: the requests it answers, as a table tag → handler (formats: src/Req_NetMsg.cs, src/Message*.cs).
 using System;
 using System.Collections.Generic;
 using System.Text.Json;

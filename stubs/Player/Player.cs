@@ -16,10 +16,7 @@ public static class Player
         Application.persistentDataPath = Environment.GetEnvironmentVariable("GAME_DATA") ??
             Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "GameClient");
         Directory.CreateDirectory(Application.persistentDataPath);
-        GameObject root = new GameObject("MainGame");
-        root.AddComponent<MainGame>();
-        root.AddComponent<PlatformAPI>();
-        root.AddComponent<AssetLoader>();
+        Boot();
 
         ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
         new Thread(() => { string l; while ((l = Console.ReadLine()) != null) lines.Enqueue(l); lines.Enqueue("quit"); })
@@ -40,6 +37,22 @@ public static class Player
             long wait = frame * 1000 / MainGame.FrameRate - clock.ElapsedMilliseconds;
             if (wait > 0) Thread.Sleep((int)wait);
         }
+    }
+
+    /// <summary>What the start scene holds: the root object with MainGame, PlatformAPI and AssetLoader. The additive
+    /// scene "UIPrefab" holds the object that lists the UI prefabs; with no art its list is empty and the windows come
+    /// from the UI bundle.</summary>
+    public static GameObject Boot()
+    {
+        Application.levelLoaded += scene =>
+        {
+            if (scene == "UIPrefab") new GameObject("UIPrefab").AddComponent<PreLoadObj>();
+        };
+        GameObject root = new GameObject("MainGame");
+        root.AddComponent<MainGame>();
+        root.AddComponent<PlatformAPI>();
+        root.AddComponent<AssetLoader>();
+        return root;
     }
 }
 

@@ -178,6 +178,12 @@ namespace UnityEngine
 
     public sealed class Mesh : Object { }
 
+    public sealed class MeshFilter : Component
+    {
+        public Mesh sharedMesh;
+        public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
+    }
+
     public sealed class Font : Object { }
 
     public sealed class Light : Behaviour

@@ -128,8 +128,15 @@ namespace UnityEngine
             foreach (FieldInfo f in Fields(obj.GetType()))
             {
                 JsonElement v;
-                if (!json.TryGetProperty(f.Name, out v)) continue;
                 object cur = f.GetValue(obj);
+                if (!json.TryGetProperty(f.Name, out v))
+                {
+                    // as Unity deserializes: a serialized string, list or array is never null
+                    if (cur == null && f.FieldType == typeof(string)) f.SetValue(obj, "");
+                    else if (cur == null && f.FieldType.IsArray) f.SetValue(obj, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                    else if (cur == null && f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(obj, Activator.CreateInstance(f.FieldType));
+                    continue;
+                }
                 bool ok;
                 object val = Convert(v, f.FieldType, cur, out ok);
                 if (ok) f.SetValue(obj, val);

@@ -87,7 +87,7 @@ public class iTween : MonoBehaviour
         iTween[] tweens = target.GetComponents<iTween>();
         for (int i = 0; i < tweens.Length; i++)
         {
-            tweens[i].Finish(false);
+            tweens[i].Finish();
         }
     }
 
@@ -115,7 +115,7 @@ public class iTween : MonoBehaviour
         Apply(t);
         if (t >= 1f)
         {
-            Finish(true);
+            Finish();
         }
     }
 
@@ -131,7 +131,7 @@ public class iTween : MonoBehaviour
         {
             if (tweens[i] != this && tweens[i].mStarted && tweens[i].mKind == mKind)
             {
-                tweens[i].Finish(false);
+                tweens[i].Finish();
             }
         }
         switch (mKind)
@@ -171,7 +171,7 @@ public class iTween : MonoBehaviour
         }
     }
 
-    private void Finish(bool _complete)
+    private void Finish()
     {
         if (mKind == TweenKind.Shake && mStarted)
         {
