@@ -203,7 +203,7 @@ public class AddPointWindow : MyWindow
 			{
 				Utils.GetOffPosition(this.mTr, this.mTr) + new Vector3(0f, 10f, 0f),
 				GameUtils.GetAttributeDes(this.mAttri)
-			}, false, new object[0]);
+			}, false);
 		}
 	}
 
@@ -458,7 +458,7 @@ public class AddPointWindow : MyWindow
 		{
 			Utils.GetOffPosition(_tr, base.transform) + new Vector3(0f, 40f, 0f),
 			GameUtils.GetAttributeDes(type)
-		}, false, new object[0]);
+		}, false);
 	}
 
 	private void OnAddPoint(DraviLix.WinAttributeType _wt, bool _add, bool _press)

@@ -117,9 +117,9 @@ public class BuffUI : MonoBehaviour
                             {
                                 str += " ;  ";
                             }
-                            // Partner HP through max VP values are stored in tenths of a percent,
+                            // Rate values are stored in tenths of a percent,
                             // so 125 is shown as "+ 12%". Integer division drops the remainder.
-                            if (pair.Key >= WinAttributeType.WIN_PARTNER_HP && pair.Key <= WinAttributeType.WIN_PARTNER_MAX_VP)
+                            if (pair.Key >= WinAttributeType.bisha && pair.Key <= WinAttributeType.shanbirata)
                             {
                                 str += LanguageManager.Instance.GetAttribueName(pair.Key) + " + " + (pair.Value / 10) + "%";
                             }

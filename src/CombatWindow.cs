@@ -644,7 +644,7 @@ public class CombatWindow : MyWindow
             // The countdown is truncated and then raised by one, so 2.4 seconds left shows 3 and
             // the last fraction of a second shows 1 instead of 0. The label never shows 0 while
             // the node is visible.
-            mLabCD.text = GameUtils.GetSpecialNumStr((int)CombatStage.Instance.waitCDTime + 1); // 稍微提前一帧
+            mLabCD.text = GameUtils.GetSpecialNumStr((int)CombatStage.Instance.waitCDTime + 1, "s"); // 稍微提前一帧
         }
         if (mTrAotoCD.gameObject.activeSelf)
         {

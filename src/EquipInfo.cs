@@ -534,7 +534,7 @@ public class EquipInfo : BagObjectInfo
 
     public EquipType equipType => (EquipType)mEquipData.type;
 
-    public bool isSpecialEquip => equipType >= EquipType.specialEquip;
+    public bool isSpecialEquip => equipType >= EquipType.bracelet;
 
     public string typeName => LanguageManager.Instance.GetEquipTypeName(equipType);
 

@@ -89,7 +89,7 @@ public class EwQualityPage : MonoBehaviour
             mLabQualityNeedGold.text = "0";
         
             //下面是看需不需要材料
-            int[] itemid = Utils.GetIntListByComma(GameParamData.Instance.equipNeedItem);
+            List<int> itemid = Utils.GetIntListByComma(GameParamData.Instance.equipNeedItem);
             ItemInfo info = ItemInfo.NewItemInfo(itemid[2], 0);
             mQualityNeedItem.SetBagObjectInfo(info, 0);
         }

@@ -1196,9 +1196,9 @@ public class GameUtils
 	//判断装备部位是否可以被强化 and  洗练
 	public static bool CansStrengthenWashUp (EquipType _type)
 	{
-		// Only equipment types up to armor can be strengthened or washed, so the enum order
+		// Only equipment types up to headdress can be strengthened or washed, so the enum order
 		// matters.
-		return _type <= EquipType.armor;
+		return _type <= EquipType.headdress;
 	}
 	
 	//判断装备能否被此职业穿戴

@@ -318,10 +318,10 @@ public class GuildInfo
 				    {
 					   // Online members rank 0 and offline 1, so the normal order puts online
 					   // members first and isReOrder puts them last.
-					   int intA = isOnLine(a.id) ? 0 : 1;
-					   int intB = isOnLine(b.id) ? 0 : 1;
-					   if (intA != intB)
-						   return intB.CompareTo(intA);
+					   int intA1 = isOnLine(a.id) ? 0 : 1;
+					   int intB1 = isOnLine(b.id) ? 0 : 1;
+					   if (intA1 != intB1)
+						   return intB1.CompareTo(intA1);
 					   if (b.offLineTime != a.offLineTime)
 						   return a.offLineTime.CompareTo(b.offLineTime);
 					   if (a.guildIdentity != b.guildIdentity)
@@ -350,10 +350,10 @@ public class GuildInfo
 			    {
 				    if (isReOrder)
 				    {
-					   int intA = isOnLine(a.id) ? 0 : 1;
-					   int intB = isOnLine(b.id) ? 0 : 1;
-					   if (intA != intB)
-						   return intB.CompareTo(intA);
+					   int intA1 = isOnLine(a.id) ? 0 : 1;
+					   int intB1 = isOnLine(b.id) ? 0 : 1;
+					   if (intA1 != intB1)
+						   return intB1.CompareTo(intA1);
 					   if (a.guildIdentity != b.guildIdentity)
 						   return b.guildIdentity.CompareTo(a.guildIdentity);
 					   return a.guildContribution.CompareTo(b.guildContribution);

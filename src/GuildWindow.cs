@@ -1604,7 +1604,7 @@ public class GuildWindow : MyWindow
 	{
 		TimeNoticeInfo tempInfo = TimeNoticeManager.Instance.FindTimeNoticeInfo(TimeNoticeActivityType.guildfire);
 		TimeNoticeInfo robInfo = TimeNoticeManager.Instance.FindTimeNoticeInfo(TimeNoticeActivityType.guildrobber);
-		ActivityData tempActivityData = LoaderManager.Instance.GetConfigData<ActivityData>((int)ActivityXitongType.guildFire);
+		ActivityData tempActivityData = LoaderManager.Instance.GetConfigData<ActivityData>((int)LivenessActivityType.activity_guild_bonfire);
 		// The first activity is picked while its time window is open and the bonfire experience
 		// count is below the configured count, then the second while its window is open, otherwise
 		// the current pick is kept or defaults to the first. The order of the config list decides

@@ -20,7 +20,7 @@ public class HistoryInfoUI : BetterScrollObject
         string result = string.Empty;
         if (historyInfo != null)
         {
-            switch (historyInfo.type)
+            switch ((PABattleHistoryType)historyInfo.type)
             {
                 case PABattleHistoryType.fail_atk:
                     result = LanguageManager.Instance.GetLanguage(6143);

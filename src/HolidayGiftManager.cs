@@ -113,7 +113,7 @@ public class HolidayGiftManager : IGameData
     /// </summary>
     public int GetLastHolidayGetGiftTime()
     {
-        int severDay = MyTeamInfo.Instance.holiday_gift_time;
+        long severDay = MyTeamInfo.Instance.holiday_gift_time;
         DateTime time = new DateTime(1970, 1, 1, 0, 0, 0);
         DateTime sevel = time.AddSeconds((double)severDay);
         int today = SwitchTimeFormat(sevel.ToString());

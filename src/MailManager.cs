@@ -211,11 +211,11 @@ public class MailManager : IGameData
             }
             if (_msg.trophy > 0)
             {
-                mailInfo.AddAwardItem(ItemInfo.NewItemInfo(TeamAttribute.trophy, (long)_msg.trophy));
+                mailInfo.AddAwardItem(ItemInfo.NewItemInfo(TeamAttribute.trophy, _msg.trophy));
             }
             if (_msg.crown > 0)
             {
-                mailInfo.AddAwardItem(ItemInfo.NewItemInfo(TeamAttribute.crown, (long)_msg.crown));
+                mailInfo.AddAwardItem(ItemInfo.NewItemInfo(TeamAttribute.crown, _msg.crown));
             }
             if (_msg.honor > 0)
             {
@@ -223,11 +223,11 @@ public class MailManager : IGameData
             }
             if (_msg.kind > 0)
             {
-                mailInfo.AddAwardItem(ItemInfo.NewItemInfo(TeamAttribute.kind, (long)_msg.kind));
+                mailInfo.AddAwardItem(ItemInfo.NewItemInfo(TeamAttribute.kind, _msg.kind));
             }
             if (_msg.soul > 0)
             {
-                mailInfo.AddAwardItem(ItemInfo.NewItemInfo(TeamAttribute.soul, (long)_msg.soul));
+                mailInfo.AddAwardItem(ItemInfo.NewItemInfo(TeamAttribute.soul, _msg.soul));
             }
             // The item string is semicolon-separated entries, each a comma list of at least four
             // ints: type, then three values. For example "1,100,5,0;2,200,1,3" gives two entries.

@@ -377,10 +377,9 @@ public class MwMountsPage : UnityEngine.MonoBehaviour {
         //MOUNT NEED
         List<string> needTestList = new List<string>();
      
-        // showTownLevel is parsed with int.Parse, which throws FormatException on non-numeric
-        // text. Raising the rank requires both enough level and a qualityCount strictly below that
+        // Raising the rank requires both enough level and a qualityCount strictly below that
         // of the master partner's career.
-        if (int.Parse(mCurMountInfo.showTownLevel) >= mCareerData.needlevel && mCareerData.qualityCount < MyTeamInfo.Instance.masterPartner.GetCareerData().qualityCount) {
+        if (mCurMountInfo.showTownLevel >= mCareerData.needlevel && mCareerData.qualityCount < MyTeamInfo.Instance.masterPartner.GetCareerData().qualityCount) {
             Utils.SetActive(mBtnCareerUpReq.transform, true);
             // Both requirement texts are set empty when everything is met.
             GameUtils.SetGreyBtn(mBtnCareerUpReq.transform, false); needTestList.Add(string.Empty); needTestList.Add(string.Empty);
@@ -392,7 +391,7 @@ public class MwMountsPage : UnityEngine.MonoBehaviour {
             Utils.SetActive(mTrMountNeedItem, true);
             Utils.SetActive(mBtnCareerUpReq.transform, true);
             GameUtils.SetGreyBtn(mBtnCareerUpReq.transform, true);
-            if (int.Parse(mCurMountInfo.showTownLevel) >= mCareerData.needlevel) {
+            if (mCurMountInfo.showTownLevel >= mCareerData.needlevel) {
                 needTestList.Add(string.Empty);
             }
             else {

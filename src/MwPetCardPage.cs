@@ -351,7 +351,7 @@ public class MwPetCardPage : MonoBehaviour
                     if (showAttrIndex < mListShowAttr.Count)
                     {
                         mListNowShowAttr[showAttrIndex].Show(true);
-                        if (value.Key >= DraviLix.WinAttributeType.critical_rate_level && value.Key <= DraviLix.WinAttributeType.elemental_resist_all_level)
+                        if (value.Key >= DraviLix.WinAttributeType.bisha && value.Key <= DraviLix.WinAttributeType.shanbirata)
                         {
                             // Attributes in this key range are stored in tenths of a percent.
                             // Integer division drops the remainder, so 155 shows as "15%".
@@ -456,7 +456,7 @@ public class MwPetCardPage : MonoBehaviour
                     if (showAttrIndex < mListShowAttr.Count)
                     {
                         mListShowAttr[showAttrIndex].Show(true);
-                        if (value.Key >= DraviLix.WinAttributeType.critical_rate_level && value.Key <= DraviLix.WinAttributeType.elemental_resist_all_level)
+                        if (value.Key >= DraviLix.WinAttributeType.bisha && value.Key <= DraviLix.WinAttributeType.shanbirata)
                         {
                             // Same tenth-of-a-percent rule as the equipped card, so 155 shows as
                             // "15%".

@@ -574,7 +574,7 @@ public class MwSkillPage : MonoBehaviour
 
             // The hero pays the gold or mallMoney columns; pets pay the partner columns of the
             // same level row.
-            if (NowSkillInfo.costType == DraviLix.ItemPriceType.gold)
+            if (NowSkillInfo.costType == DraviLix.ShopCostType.gold)
             {
                 mLabPrice.text = data.gold.ToString("N0");
             }
@@ -592,7 +592,7 @@ public class MwSkillPage : MonoBehaviour
                 return;
             }
 
-            if (NowSkillInfo.costType == DraviLix.ItemPriceType.gold)
+            if (NowSkillInfo.costType == DraviLix.ShopCostType.gold)
             {
                 mLabPrice.text = data.partnerGold.ToString("N0");
             }
@@ -686,7 +686,7 @@ public class MwSkillPage : MonoBehaviour
 
             if (data != null)
             {
-                if (NowSkillInfo.costType == DraviLix.ItemPriceType.gold)
+                if (NowSkillInfo.costType == DraviLix.ShopCostType.gold)
                 {
                     // The running total is passed on because CheckCanLevelSkill subtracts
                     // SkillManager's pending amount from the player's balance.
@@ -875,7 +875,7 @@ public class MwSkillPage : MonoBehaviour
 
             int needmoney = 0;
 
-            if (NowSkillInfo.costType == DraviLix.ItemPriceType.gold)
+            if (NowSkillInfo.costType == DraviLix.ShopCostType.gold)
             {
                 needmoney = mPartnerInfo.isMasterPartner ? levelData.gold : levelData.partnerGold;
                 var needGolder = MyTeamInfo.Instance.gold - SkillManager.Instance.GetSkillTmpValue  - needmoney;

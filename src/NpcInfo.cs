@@ -475,7 +475,7 @@ public class NpcInfo : WinInfo
         List<NpcFunInfo> funs = GetFunInfoList();
         foreach (NpcFunInfo info in funs)
         {
-            if (info.funType != DraviLix.NpcFunType.normalTask)
+            if (info.funType != DraviLix.NpcFunType.none)
             {
                 return true;
             }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using DraviLix;
 
 /// <summary>
 /// One partner slot in a scroll list, in one of three states: filled with a partner, empty but

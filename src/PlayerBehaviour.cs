@@ -1338,7 +1338,7 @@ public class PlayerBehaviour : BaseBehaviour
     /// </summary>
     private void OccluderNotif(bool _cccluder) {
         if(MyTeamInfo.Instance.id == mTeamInfo.id ||
-            (MyTeamInfo.Instance.hasTeam && MyTeamInfo.Instance.teamState == TeamStateType._teamhead &&
+            (MyTeamInfo.Instance.hasTeam && MyTeamInfo.Instance.isTeamHead &&
             MyTeamInfo.Instance.teamid == mTeamInfo.teamid)) {
             if(_cccluder) {
                 // The flag keeps materials from being swapped again on repeated occluder events.

@@ -3940,3 +3940,29 @@ public class GuildConfirmJoinReq : CSNetMsgBaseReq
 		return GetTag() + " " + id + " " + agree;
 	}
 }
+
+public class GrabRedEnvelope : CSNetMsgBaseReq
+{
+	public GrabRedEnvelope()
+	{
+		SetTag("cGrabRedEnvelope");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag();
+	}
+}
+
+public class TriggerBattleCheck : CSNetMsgBaseReq
+{
+	public TriggerBattleCheck()
+	{
+		SetTag("cTriggerBattleCheck");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag();
+	}
+}

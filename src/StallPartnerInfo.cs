@@ -34,7 +34,7 @@ public class StallPartnerInfo : PartnerInfo
     private TeamInfo mTeamInfo;
     private string mName = string.Empty;
 
-    protected StallPartnerInfo(TeamInfo _team, long _id)
+    protected StallPartnerInfo(TeamInfo _team, long _id) : base(_id, _team)
     {
         mTeamInfo = _team;
         id = _id;

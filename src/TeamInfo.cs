@@ -1362,7 +1362,7 @@ public class TeamInfo
 	{
 		get
 		{ 
-			return mPlayerProgressType != (int)BarProgressType.none;
+			return mPlayerProgressType != (int)PlayerProgressType.none;
 		}
 	}
 	
@@ -1396,7 +1396,7 @@ public class TeamInfo
 	{
 		// The CD values are left as they were, so listeners receive the last duration along with
 		// the none type.
-		mPlayerProgressType = (int)BarProgressType.none;
+		mPlayerProgressType = (int)PlayerProgressType.none;
 		if(actionCDProceessChange != null)
 			actionCDProceessChange(mPlayerProgressType, mProgressBarCD, mProgressBarCD);
 	}

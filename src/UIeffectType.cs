@@ -115,4 +115,8 @@ public enum UIeffectType
     /// </summary>
     MasterTask,
     SubTask,
+    /// <summary>
+    /// Combat UI that CombatStage parents to its system UI layer instead of the effect layer.
+    /// </summary>
+    CrCoupanel,
 }

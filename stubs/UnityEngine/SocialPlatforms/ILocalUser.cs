@@ -1,4 +1,6 @@
-// Stands in for the namespace UnityEngine.SocialPlatforms (imported by src; nothing from it is used).
+// Stands in for Unity's UnityEngine.SocialPlatforms user interfaces (IUserProfile, ILocalUser).
+using System;
+
 namespace UnityEngine.SocialPlatforms
 {
     public interface IUserProfile
@@ -10,5 +12,6 @@ namespace UnityEngine.SocialPlatforms
     public interface ILocalUser : IUserProfile
     {
         bool authenticated { get; }
+        void Authenticate(Action<bool> callback);
     }
 }
