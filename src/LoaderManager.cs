@@ -1030,7 +1030,6 @@ public class LoaderManager : MonoBehaviour
         AssetLoader.Instance.DownLoad(_path, (_www, _result) =>
         {
             AssetBundle _assetbundle = _www.assetBundle;
-            wwwUIBundle = _assetbundle;
 
             StartCoroutine(LoadSceneCoroutine("UIPrefab", () =>
             {

@@ -43,6 +43,7 @@ public class ParticleEffectLink : MonoBehaviour
         // With no parts, completion is reported at once, during this call.
         if (loadcount == 0)
         {
+            loadcount = 1;
             callback();
 
             return;

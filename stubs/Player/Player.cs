@@ -39,14 +39,33 @@ public static class Player
         }
     }
 
-    /// <summary>What the start scene holds: the root object with MainGame, PlatformAPI and AssetLoader. The additive
-    /// scene "UIPrefab" holds the object that lists the UI prefabs; with no art its list is empty and the windows come
-    /// from the UI bundle.</summary>
+    /// <summary>What the scenes hold, as far as the game's scripts need it: the start scene's root object with MainGame,
+    /// PlatformAPI and AssetLoader; each game scene's main camera; and the additive scene "UIPrefab", whose object
+    /// lists the UI prefabs: with no art, a blank prefab for each of the game's scripts (each carries the script named
+    /// like it) and for each UI effect. Everything else in a scene comes as blank placeholders.</summary>
     public static GameObject Boot()
     {
         Application.levelLoaded += scene =>
         {
-            if (scene == "UIPrefab") new GameObject("UIPrefab").AddComponent<PreLoadObj>();
+            if (scene != "UIPrefab")
+            {
+                // every game scene holds its main camera, which the stages drive (FollowCamera, camera animations)
+                if (scene != "Empty")
+                    new GameObject("Main Camera", typeof(Camera), typeof(Animator), typeof(FollowCamera)).tag = "MainCamera";
+                return;
+            }
+            GameObject holder = new GameObject("UIPrefab");
+            holder.SetActive(false);
+            PreLoadObj list = holder.AddComponent<PreLoadObj>();
+            foreach (Type t in typeof(MainGame).Assembly.GetTypes())
+                if (t.IsSubclassOf(typeof(MonoBehaviour)) && !t.IsAbstract && !t.IsGenericType)
+                {
+                    try { list.loadObj.Add(Resources.Load<GameObject>("UIPrefab/" + t.Name)); }
+                    catch (Exception) { }   // a script that only lives on scene objects (its fields need the running game)
+                }
+            foreach (string effect in Enum.GetNames(typeof(UIeffectType)))
+                list.loadObj.Add(Resources.Load<GameObject>("UIPrefab/" + effect));
+            holder.SetActive(true);
         };
         GameObject root = new GameObject("MainGame");
         root.AddComponent<MainGame>();

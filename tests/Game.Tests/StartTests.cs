@@ -16,4 +16,15 @@ public class StartTests
         Assert.Equal("1000", GameConfigManager.getTestDeviceId());
         Assert.Null(GameConfigManager.getAuthUrl());
     }
+
+    [Fact]
+    public void GuestCreatesARoleAndReachesTheTown()
+    {
+        Game.ToTown();
+        Assert.NotEqual(0, MyTeamInfo.Instance.id);
+        Assert.Equal("Hero", MyTeamInfo.Instance.name);
+        string labels = Game.Do("show TownWindow");
+        Assert.Contains("mLabMapName: Town", labels);
+        Assert.Contains("mLabLevel: " + MyTeamInfo.Instance.level, labels);
+    }
 }
