@@ -5,7 +5,7 @@ using System.Text.Json;
 
 namespace GameServerStandIn
 {
-    internal class Handlers
+    internal partial class Handlers
     {
         /// <summary>CreateUserState.</summary>
         private const int CreateOk = 0, CreateDupName = 1, CreateForbidChar = 2, CreateNameLength = 3;
@@ -28,7 +28,17 @@ namespace GameServerStandIn
                 { "cMove", Move },
                 { "cClientPause", ClientPause },
             };
+            RegisterCombat();
+            RegisterEconomy();
+            RegisterSocial();
+            RegisterProgression();
         }
+
+        /// <summary>Each area's handlers, added to the table (Handlers.Combat.cs, Handlers.Economy.cs, …).</summary>
+        partial void RegisterCombat();
+        partial void RegisterEconomy();
+        partial void RegisterSocial();
+        partial void RegisterProgression();
 
         /// <summary>Handles one checked request line "cTag f1 f2 …" under the world's lock. A request without a handler,
         /// with bad fields, or that needs a login or a role the connection lacks is logged and dropped.</summary>
