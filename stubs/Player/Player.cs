@@ -81,9 +81,9 @@ public static class Commands
     public static string Run(string line)
     {
         string[] parts = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
-        if (parts.Length < 2) return "usage: click W.Method [args] | type W.field text | show W | quit";
+        if (parts.Length < 2) return "usage: click W[/child/path].Method [args] | type W.field text | show W | quit";
         string verb = parts[0], target = parts[1], rest = parts.Length > 2 ? parts[2] : "";
-        string wndName = target.Split('.')[0];
+        string wndName = target.Split('.')[0].Split('/')[0];
         MyWindow wnd = UIManager.Instance.FindWindow(wndName);
         if (wnd == null || !wnd.hasOpen) return wndName + " is not open";
         switch (verb)
@@ -110,19 +110,34 @@ public static class Commands
         throw new ArgumentException("no field " + name);
     }
 
+    /// <summary>"Method" is the window's; "child/path.Method" is a button's inside it (an item of a list, say), found on
+    /// whichever of that child's components has the method.</summary>
     static string Click(MyWindow wnd, string method, string rest)
     {
+        Component target = wnd;
+        int dot = method.LastIndexOf('.');
+        if (dot >= 0)
+        {
+            Transform child = wnd.transform.Find(method.Substring(0, dot));
+            if (child == null) return "no " + method.Substring(0, dot) + " in " + wnd.name;
+            method = method.Substring(dot + 1);
+            target = child.GetComponents<MonoBehaviour>().FirstOrDefault(c => Methods(c, method).Any());
+            if (target == null) return "no " + method + " on " + child.name;
+        }
         string[] args = rest.Length == 0 ? new string[0] : rest.Split(' ');
-        MethodInfo m = wnd.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-            .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length)
-            ?? wnd.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-            .First(x => x.Name == method);
+        MethodInfo m = Methods(target, method).FirstOrDefault(x => x.GetParameters().Length == args.Length)
+            ?? Methods(target, method).First();
         ParameterInfo[] ps = m.GetParameters();
         object[] values = new object[ps.Length];
         for (int i = 0; i < ps.Length; i++)
             values[i] = i < args.Length ? Arg(wnd, ps[i].ParameterType, args[i]) : null;
-        m.Invoke(wnd, values);
+        m.Invoke(target, values);
         return "ok";
+    }
+
+    static System.Collections.Generic.IEnumerable<MethodInfo> Methods(Component c, string name)
+    {
+        return c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(x => x.Name == name);
     }
 
     /// <summary>A GameObject or widget argument names the child that was pressed; other arguments are plain values.</summary>

@@ -48,15 +48,18 @@ public static class Game
     /// <summary>A line the user types on the Player.</summary>
     public static string Do(string line) { return Commands.Run(line); }
 
-    /// <summary>The road to the town, as the user walks it: guest login, the local server, a new role, the town.</summary>
+    /// <summary>The road to the town, as the user walks it: guest login, the local server picked from the list, a new
+    /// role, the town.</summary>
     public static void ToTown()
     {
         Start();
         if (MainGame.Instance.curstage is TownStage && Open<TownWindow>() != null) return;
         Assert.True(Until(() => Open<LoginWindow>() != null), "login window");
         Assert.Equal("ok", Do("click LoginWindow.OnClickGuestLogin"));
-        Assert.True(Until(() => PlatformAPI.Instance.currentServer != null), "server list");
-        PlatformAPI.Instance.currentServer.setSuggestIp("127.0.0.1", Port);
+        Assert.True(Until(() => PlatformAPI.Instance.hasServerList()), "server list");
+        Assert.Equal("ok", Do("click LoginWindow.OnClickCurrentServer"));
+        Assert.Equal("ok", Do("click LoginWindow/mSVServer/itemPrefab0.OnClickSelect"));
+        PlatformAPI.Instance.currentServer.setSuggestIp("127.0.0.1", Port);   // the stand-in listens on a free port
         Assert.Equal("ok", Do("click LoginWindow.OnClickStartGame"));
         Assert.True(Until(() => Open<CreateRoleWindow>() != null), "create role window");
         Assert.Equal("ok", Do("type CreateRoleWindow.mInputUser Hero"));

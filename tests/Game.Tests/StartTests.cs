@@ -21,6 +21,8 @@ public class StartTests
     public void GuestCreatesARoleAndReachesTheTown()
     {
         Game.ToTown();
+        Assert.Equal("Local", PlatformAPI.Instance.currentServer.name);
+        Assert.Equal(1, PlayerPrefs.GetInt("currentServer_id"));
         Assert.NotEqual(0, MyTeamInfo.Instance.id);
         Assert.Equal("Hero", MyTeamInfo.Instance.name);
         string labels = Game.Do("show TownWindow");
