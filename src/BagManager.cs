@@ -1460,7 +1460,7 @@ public class BagManager : IGameData
 
         if (_msg.gold > 0)
         {
-            ItemInfo gold = ItemInfo.NewItemInfo(TeamAttribute.exp, _msg.gold);
+            ItemInfo gold = ItemInfo.NewItemInfo(TeamAttribute.gold, _msg.gold);
             mListLotteryItem.Add(gold);
         }
         if (_msg.mallmoney > 0)

@@ -156,7 +156,7 @@ public class BagUI : BetterScrollObject
                 }
                 else
                 {
-                    Utils.SetActive(mSprSellFlag, info.price == 0);
+                    Utils.SetActive(mSprSellFlag, info.price > 0);
                     Utils.SetActive(mTrLimit, info.price == 0);
                 }
             }

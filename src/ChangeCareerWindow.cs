@@ -360,17 +360,17 @@ public class ChangeCareerWindow : MyWindow
 		}
 		GameNotice.ShowNotice(174,(_) =>
 		{
-			// When money is short the notice is shown but the request is still sent.
-			if (!GameUtils.hasEnoughMoney((ShopCostType)mMyCareerData.costType, mTarCareerData.costNum, true))
+			if (!GameUtils.hasEnoughMoney((ShopCostType)mTarCareerData.costType, mTarCareerData.costNum, true))
 			{
-				GameUtils.ShowNoEnoughMoneyNotice((ShopCostType)mMyCareerData.costType);
+				GameUtils.ShowNoEnoughMoneyNotice((ShopCostType)mTarCareerData.costType);
+				return;
 			}
 			ChangeCareerReq _sendData = new ChangeCareerReq();
 			_sendData.type = 1;
 			_sendData.careerid = mTarCareerData.id;
 			NetworkManager.Instance.SendMsgToServer(_sendData);
 		}
-			, null, null, mTarCareerData.costNum, LanguageManager.Instance.GetShopCostTypeName((ShopCostType)mMyCareerData.costType), LanguageManager.Instance.GetLanguage(mTarCareerData.nameLid));
+			, null, null, mTarCareerData.costNum, LanguageManager.Instance.GetShopCostTypeName((ShopCostType)mTarCareerData.costType), LanguageManager.Instance.GetLanguage(mTarCareerData.nameLid));
 	}
 
 	public void OnClickShowZhushi()

@@ -85,7 +85,14 @@ public class ChatSmallWindow : MyWindow
             {
                 sb.Append(info.name).Append(": ");
             }
-            sb.Append(info.info);
+            // The line's text parts (the raw info of a typed line is its JSON payload).
+            foreach (KeyValuePair<string, string> part in info.chatinfo)
+            {
+                if (part.Key == "Text")
+                {
+                    sb.Append(part.Value);
+                }
+            }
         }
         mLabChat.text = sb.ToString();
     }

@@ -325,7 +325,7 @@ public class ChatWindow : MyWindow
         {
             // Tapping the language tab while already on a language channel opens the language
             // picker. From any other channel it just switches to the current language's channel.
-            if (mChatChannel >= ChatChannel.personal)
+            if (mChatChannel >= ChatChannel.language)
             {
                 List<SimpleSelectInfo> listLever = new List<SimpleSelectInfo>();
                 foreach (LanguageType item in Enum.GetValues(typeof(LanguageType)))
@@ -633,10 +633,10 @@ public class ChatWindow : MyWindow
         guildBtn.gameObject.SetActive(false);
         voiceCtrl.chatChannel = _channel;
 
-        // Personal-range channels share one layout with input shown. Team and guild hide the input
+        // The language channels share one layout with input shown. Team and guild hide the input
         // while the player has no team or guild, and guild then offers the create-guild button and
         // skips the message list.
-        if (_channel >= ChatChannel.personal)
+        if (_channel >= ChatChannel.language)
         {
             Utils.SetActive(chatInput, true);
             SetViewHeight(viewUp, viewLow);
@@ -705,14 +705,14 @@ public class ChatWindow : MyWindow
     private void ResetChannelBtn(ChatChannel _channel)
     {
 
-        if (_channel >= ChatChannel.personal)
+        if (_channel >= ChatChannel.language)
         {
             mLanguageText.text = LoaderManager.Instance.GetLanguageText(mCurrentLanguageType);
             mLanguageTextEx.text = LoaderManager.Instance.GetLanguageText(mCurrentLanguageType);
         }
-        // Personal-range channels highlight the language tab. On the PK servers checked below, the
+        // The language channels highlight the language tab. On the PK servers checked below, the
         // map tab is always highlighted.
-        ChatChannel checkChannel = (ChatChannel)(_channel >= ChatChannel.personal ? ChatChannel.language : _channel);
+        ChatChannel checkChannel = (ChatChannel)(_channel >= ChatChannel.language ? ChatChannel.language : _channel);
         if (GameUtils.IsServerPk(ServiceMapType.livedekaron))
         {
             checkChannel = ChatChannel.map;
@@ -734,7 +734,7 @@ public class ChatWindow : MyWindow
     {
         // Only the toggle for the shown channel stays visible. Team and guild toggles also need a
         // team or guild, and the toggle value is reloaded from the saved settings.
-        ChatChannel c = (ChatChannel)(_channel >= ChatChannel.personal ? ChatChannel.language : _channel);
+        ChatChannel c = (ChatChannel)(_channel >= ChatChannel.language ? ChatChannel.language : _channel);
         if (mDicAutoBtn.ContainsKey(c))
         {
             switch (c)

@@ -403,7 +403,6 @@ public class CwShopPage : MonoBehaviour
                 Utils.SetActive(mTrItemLimit, true);
                mLabItemLimitInfo.text =  mNowShopItemInfo.buyLimitStr;
             }
-            mLabItemLimitInfo.text=LanguageManager.Instance.GetLanguage(6114,mNowShopItemInfo.leftCount);
             RefreshPrice();
         }
     }

@@ -760,8 +760,7 @@ public class EquipWindow : MyWindow
     //出售按钮响应
     public void OnClickSell()
     {
-        // The sell button runs the one-click equip.
-        OnClickPutOn(null);
+        UIManager.Instance.OpenWindow<EquipSellWindow>();
     }
     #endregion
     #region 背包装备出售页面

@@ -398,7 +398,7 @@ public class EwStrengthenPage : MonoBehaviour
                 MsgManager.Instance.SendEquipStrengthenReq(nowEquip().id, isProtectStrengthen);
             }
         }
-        canClick = true;
+        canClick = false;
     }
 	
     public void OnClose()

@@ -54,6 +54,12 @@ public class FriendApplyItemUI : BetterScrollObject
 		FriendInfo _info = nowFriendInfo;
 		if (_info != null)
 		{
+			// Accepting is refused once the friend list has reached the limit.
+			if (FriendsManager.Instance.GetFriendNum(DraviLix.FriendListType.friend) >= GameParamData.Instance.friendLimitNum)
+			{
+				GameNotice.ShowNotice(629);
+				return;
+			}
 			// The second argument picks accept (true) or decline (false) for this request.
 			MsgManager.Instance.SendFriendAddReq(_info.id, true);
 		}

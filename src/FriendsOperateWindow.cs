@@ -152,6 +152,21 @@ public class FriendsOperateWindow : MyWindow
         OnClickClose();
     }
 
+    /// <summary>
+    /// Ends the friendship; the server's sFriendDel takes the player off the list.
+    /// </summary>
+    public void OnClickDelFriend()
+    {
+        if (IsMyself() || FriendsManager.Instance.FindFriend(FriendListType.friend, mTeamInfo.id) == null)
+        {
+            return;
+        }
+        FriendDelReq req = new FriendDelReq();
+        req.id = mTeamInfo.id;
+        NetworkManager.Instance.SendMsgToServer(req);
+        OnClickClose();
+    }
+
     public void OnClickBlack()
     {
         if (IsMyself())

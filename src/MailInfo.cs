@@ -403,7 +403,7 @@ public class MailInfo
 	}
 
 	/// <summary>
-	/// Mail with an award is flagged until its state is ATTACH. Other mail is flagged until its
+	/// Mail with an award is flagged until its state is ATTACH. Other mail is flagged while its
 	/// state is NOREAD.
 	/// </summary>
 	public bool isShowNewFlag
@@ -417,7 +417,7 @@ public class MailInfo
 			}
 			else
 			{
-				result = (this.mailState != DraviLix.MailStatus.NOREAD);
+				result = (this.mailState == DraviLix.MailStatus.NOREAD);
 			}
 			return result;
 		}

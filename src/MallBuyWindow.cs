@@ -358,9 +358,8 @@ public class MallBuyWindow : MyWindow
         }
         else
         {
-            // Release of the minus button also adds 1, so a tap on minus changes the count by the
-            // press step plus 1.
-            OnChangeNum(1);
+            // On release the count goes down by 1 again after the press step.
+            OnChangeNum(-1);
         }
         limitTime = 0.2f;
         pressTime = 0;

@@ -99,7 +99,7 @@ public class MasterMenuUI : MonoBehaviour, IMasterUI
                 UIManager.Instance.OpenWindowByParamList<BagWindow>(new List<object>() { BagWindow.BagMainPage.all, 0 });
                 break;
             case MasterMenuType.rank:
-                UIManager.Instance.OpenWindowByParamList<RankWindow>(new List<object>() { 0 });
+                UIManager.Instance.OpenWindowByParamList<RankWindow>(new List<object>() { (int)RankWindowType.local_partner });
                 break;
         }
     }

@@ -207,3 +207,22 @@ public class EquipUpAck : SCNetMsgBaseAck
         resutlt = (EquipOpReslut)int.Parse(_datas[1]);
     }
 }
+
+/// <summary>
+/// 合成完成，configid 为所用的配方 (CombinItemData id)
+/// sItemCombin(configid):n1
+/// </summary>
+public class ItemCombinAck : SCNetMsgBaseAck
+{
+    public int configid;
+
+    public ItemCombinAck()
+    {
+        SetTag("sItemCombin");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        configid = int.Parse(_datas[0]);
+    }
+}

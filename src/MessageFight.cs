@@ -456,3 +456,229 @@ public class AutoPetBattleAck : Message.SCNetMsgBaseAck
         combatResultAck.OnDeserialize(result);
     }
 }
+
+/// <summary>
+/// 战斗开始，服务器建立战斗后发来：owners 为 n 个 WinPbOwner.ToString()，buffs 为 WinPbBuff 以 ';' 连接，
+/// simpleplayer 为 WinPbSimplePlayer，无为 "0"
+/// sCombatStart(combatType:combatid:combatturn:battleType:levelid:param:jumpAni:buffs:simpleplayer:n:owner1:...):n1:n2:n3:n4:n5:s6:n7:s8:s9:n10:s11
+/// </summary>
+public class CombatStartAck : Message.SCNetMsgBaseAck
+{
+    public CombatType combatType;
+    public long combatid;
+    public int combatturn;
+    public WinBattleType battleType;
+    public int levelid;
+    public string param;
+    public bool jumpAni;
+    public List<WinPbBuff> buffs;
+    public WinPbSimplePlayer simpleplayer;
+    public List<WinPbOwner> owners = new List<WinPbOwner>();
+
+    public CombatStartAck()
+    {
+        SetTag("sCombatStart");
+    }
+
+    /// <summary>
+    /// The stage's arguments: the teams on the own team's camp are mine, the others the enemy's.
+    /// Each team's fighters become WinInfos; the own team's battle state comes from simpleplayer.
+    /// </summary>
+    public CombatChangeArgs GetCombatChangeArgs()
+    {
+        CombatChangeArgs args = new CombatChangeArgs();
+        args.combatType = combatType;
+        args.combatid = combatid;
+        args.combatturn = combatturn;
+        args.battleType = battleType;
+        args.param = param;
+        args.jumpAni = jumpAni;
+        args.buffList = buffs;
+        args.combatInfo = new CombatSelfInfo(MyTeamInfo.Instance, simpleplayer);
+        args.masterPos = MyTeamInfo.Instance.position;
+        WinPbOwner mine = owners.Find((a) => { return a.id == MyTeamInfo.Instance.id; });
+        WinCombatCamp mycamp = mine != null ? mine.camp : WinCombatCamp.Partner;
+        foreach (WinPbOwner owner in owners)
+        {
+            TeamInfo team = new TeamInfo();
+            team.id = owner.id;
+            team.SetTeamAttribute(TeamAttribute.wuxing, owner.wuxing);
+            team.SetTeamAttribute(TeamAttribute.country, owner.countryid);
+            team.combatMaster = GameUtils.CreateCombatWinInfo(owner.ownerPlayer);
+            if (owner.combatPartner != null)
+            {
+                team.combatPartner = GameUtils.CreateCombatWinInfo(owner.combatPartner);
+            }
+            if (owner.assistPartners != null)
+            {
+                team.assistPartners = new List<WinInfo>();
+                foreach (WinPbPlayer wp in owner.assistPartners)
+                {
+                    team.assistPartners.Add(GameUtils.CreateCombatWinInfo(wp));
+                }
+            }
+            (owner.camp == mycamp ? args.myCombatTeamList : args.otherCombatTeamList).Add(team);
+        }
+        return args;
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        combatType = (CombatType)int.Parse(_datas[0]);
+        combatid = long.Parse(_datas[1]);
+        combatturn = int.Parse(_datas[2]);
+        battleType = (WinBattleType)int.Parse(_datas[3]);
+        levelid = int.Parse(_datas[4]);
+        param = _datas[5];
+        jumpAni = _datas[6] == "1";
+        buffs = WinUtils.GetListBySplitString<WinPbBuff>(_datas[7], ';');
+        simpleplayer = _datas[8] == WinUtils.winNoneString ? null : new WinPbSimplePlayer(_datas[8]);
+        int count = int.Parse(_datas[9]);
+        owners.Clear();
+        for (int i = 0; i < count; i++)
+        {
+            WinPbOwner owner = new WinPbOwner();
+            if (owner.InitByString(_datas[10 + i]))
+            {
+                owners.Add(owner);
+            }
+        }
+    }
+}
+
+/// <summary>
+/// 战斗开始确认，WinCombatStartReq 的回复
+/// sWinCombatStart(combatid):n1
+/// </summary>
+public class WinCombatStartAck : Message.SCNetMsgBaseAck
+{
+    public long combatid;
+
+    public WinCombatStartAck()
+    {
+        SetTag("sWinCombatStart");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        combatid = long.Parse(_datas[0]);
+    }
+}
+
+/// <summary>
+/// 回合等待指令，curTime/nowTime 为服务器时间(ticks)，curTime 为 0 表示刚开始
+/// sWinWait(combatid:turnCount:curTime:nowTime):n1:n2:n3:n4
+/// </summary>
+public class WinWaitAck : Message.SCNetMsgBaseAck
+{
+    public long combatid;
+    public int turnCount;
+    public long curTime;
+    public long nowTime;
+
+    public WinWaitAck()
+    {
+        SetTag("sWinWait");
+    }
+
+    public WinWaitResult GetWinWaitResult()
+    {
+        WinWaitResult result = new WinWaitResult();
+        result.turnCount = turnCount;
+        result.curTime = curTime;
+        result.nowTime = nowTime;
+        return result;
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        combatid = long.Parse(_datas[0]);
+        turnCount = int.Parse(_datas[1]);
+        curTime = long.Parse(_datas[2]);
+        nowTime = long.Parse(_datas[3]);
+    }
+}
+
+/// <summary>
+/// 某队伍本回合指令已下达完毕
+/// sWinReady(combatid:turnCount:ownerid):n1:n2:n3
+/// </summary>
+public class WinReadyAck : Message.SCNetMsgBaseAck
+{
+    public long combatid;
+    public int turnCount;
+    public long ownerid;
+
+    public WinReadyAck()
+    {
+        SetTag("sWinReady");
+    }
+
+    public WinReadyResult GetWinReadyResult()
+    {
+        WinReadyResult result = new WinReadyResult();
+        result.turnCount = turnCount;
+        result.ownerid = ownerid;
+        return result;
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        combatid = long.Parse(_datas[0]);
+        turnCount = int.Parse(_datas[1]);
+        ownerid = long.Parse(_datas[2]);
+    }
+}
+
+/// <summary>
+/// 战斗同步，CombatSyncReq 的回复，info 为 WinPbSyncCombat.ToString()
+/// sCombatSync(info):s1
+/// </summary>
+public class CombatSyncAck : Message.SCNetMsgBaseAck
+{
+    public WinPbSyncCombat combat;
+
+    public CombatSyncAck()
+    {
+        SetTag("sCombatSync");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        combat = new WinPbSyncCombat();
+        combat.InitByString(_datas[0]);
+    }
+}
+
+/// <summary>
+/// 战斗同步失败(没有进行中的战斗)
+/// sCombatSyncFail
+/// </summary>
+public class CombatSyncFailAck : Message.SCNetMsgBaseAck
+{
+    public CombatSyncFailAck()
+    {
+        SetTag("sCombatSyncFail");
+    }
+}
+
+/// <summary>
+/// 放弃战斗的结果
+/// sCombatGiveUp(combatid:success):n1:n2
+/// </summary>
+public class CombatGiveUpAck : Message.SCNetMsgBaseAck
+{
+    public long combatid;
+    public bool success;
+
+    public CombatGiveUpAck()
+    {
+        SetTag("sCombatGiveUp");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        combatid = long.Parse(_datas[0]);
+        success = _datas[1] == "1";
+    }
+}

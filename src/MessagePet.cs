@@ -85,3 +85,22 @@ public class PetAck : Message.SCNetMsgBaseAck
         info = string.Join(" ", _datas);
     }
 }
+
+/// <summary>
+/// 加点(或洗点)成功，id 为伙伴；伙伴的新点数随 sPet 一起到
+/// sPetAddGrowPoint(id):n1
+/// </summary>
+public class PetAddGrowPointAck : Message.SCNetMsgBaseAck
+{
+    public long id;
+
+    public PetAddGrowPointAck()
+    {
+        SetTag("sPetAddGrowPoint");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        id = long.Parse(_datas[0]);
+    }
+}

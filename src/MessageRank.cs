@@ -33,6 +33,24 @@ public class RankAck : SCNetMsgBaseAck
 }
 
 /// <summary>
+/// sTitle(configid):n1, a title the player owns
+/// </summary>
+public class TitleAck : SCNetMsgBaseAck
+{
+    public ServerTitleData title = new ServerTitleData();
+
+    public TitleAck()
+    {
+        SetTag("sTitle");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        title.configid = int.Parse(_datas[0]);
+    }
+}
+
+/// <summary>
 /// sTowerInfo(type:curLevel):n1:n2
 /// </summary>
 

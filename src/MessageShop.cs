@@ -298,3 +298,140 @@ public class TipsQueryAck : Message.SCNetMsgBaseAck
         }
     }
 }
+
+/// <summary>
+/// 商店物品已购买次数，configid 为 ShopItemData id
+/// sShopBuyCount(configid:count):n1:n2
+/// </summary>
+public class ShopBuyCountAck : Message.SCNetMsgBaseAck
+{
+    public int configid;
+    public int count;
+
+    public ShopBuyCountAck()
+    {
+        SetTag("sShopBuyCount");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        configid = int.Parse(_datas[0]);
+        count = int.Parse(_datas[1]);
+    }
+}
+
+/// <summary>
+/// 自己摊位的一个上架物品，mallmoney 为已售出所得
+/// sMallSale(mallid:id:configid:type:count:price:overtime:mallmoney:isshow:quality:strengthenlevel:careerid):n1:n2:n3:n4:n5:n6:n7:n8:n9:n10:n11:n12
+/// </summary>
+public class MallSaleAck : Message.SCNetMsgBaseAck
+{
+    public SeverMallSaleData data;
+
+    public MallSaleAck()
+    {
+        SetTag("sMallSale");
+    }
+
+    public static SeverMallSaleData ParseSaleData(string[] _f)
+    {
+        SeverMallSaleData data = new SeverMallSaleData();
+        data.mallid = long.Parse(_f[0]);
+        data.id = long.Parse(_f[1]);
+        data.configid = int.Parse(_f[2]);
+        data.type = int.Parse(_f[3]);
+        data.count = int.Parse(_f[4]);
+        data.price = int.Parse(_f[5]);
+        data.overtime = long.Parse(_f[6]);
+        data.mallmoney = int.Parse(_f[7]);
+        data.isshow = int.Parse(_f[8]);
+        data.quality = int.Parse(_f[9]);
+        data.strengthenlevel = int.Parse(_f[10]);
+        data.careerid = int.Parse(_f[11]);
+        return data;
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        data = ParseSaleData(_datas);
+    }
+}
+
+/// <summary>
+/// 自己的摊位列表，info 为 sMallSale 的字段以逗号分隔，多个以分号分隔，无为 "0"
+/// sMallSelf(info):s1
+/// </summary>
+public class MallSelfAck : Message.SCNetMsgBaseAck
+{
+    public string info;
+
+    public MallSelfAck()
+    {
+        SetTag("sMallSelf");
+    }
+
+    public List<SeverMallSaleData> GetSaleDataList()
+    {
+        List<SeverMallSaleData> list = new List<SeverMallSaleData>();
+        if (string.IsNullOrEmpty(info) || info == "0")
+        {
+            return list;
+        }
+        foreach (string each in info.Split(WinUtils.defineSemicolonSplitChar, StringSplitOptions.RemoveEmptyEntries))
+        {
+            list.Add(MallSaleAck.ParseSaleData(each.Split(WinUtils.defineCommaSplitChar)));
+        }
+        return list;
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        info = _datas[0];
+    }
+}
+
+/// <summary>
+/// 摊位物品取回(或售出所得领取)，该摊位清空
+/// sMallGet(mallid):n1
+/// </summary>
+public class MallGetAck : Message.SCNetMsgBaseAck
+{
+    public long mallid;
+
+    public MallGetAck()
+    {
+        SetTag("sMallGet");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        mallid = long.Parse(_datas[0]);
+    }
+}
+
+/// <summary>
+/// 购买商城物品的结果，result 为 MallBuyType，info 为该摊位物品的最新数据(格式同 sMallQuery 的一项)，无为 "0"
+/// sMallBuy(result:info):n1:s2
+/// </summary>
+public class MallBuyAck : Message.SCNetMsgBaseAck
+{
+    public int result;
+    public string info;
+
+    public MallBuyAck()
+    {
+        SetTag("sMallBuy");
+    }
+
+    public ServerMallItemData GetServerMallItemData()
+    {
+        List<ServerMallItemData> list = MallQueryAck.ParseServerMallItemDataList(info);
+        return list.Count > 0 ? list[0] : null;
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        result = int.Parse(_datas[0]);
+        info = _datas[1];
+    }
+}

@@ -55,6 +55,10 @@ public class MsgManager
     public Action<CreateUserAck> actionCreateUser;
 
     private static readonly char[] defineSpaceSplitChar = new char[] { ' ' };
+    /// <summary>
+    /// The battle last started by the server.
+    /// </summary>
+    private long mCombatId;
 
     private Dictionary<string, Type> mDicAckType;
     private Dictionary<Type, Action<SCNetMsgBaseAck>> mDicHandler;
@@ -213,6 +217,17 @@ public class MsgManager
         Register<MyBossDamageAck>(a => GuildManager.Instance.myBossDamage = a.value);
         Register<ConnectPKAck>(a => MainGame.Instance.ChangeServer(a));
 
+        // 战斗
+        Register<CombatStartAck>(OnCombatStartAck);
+        Register<WinCombatStartAck>(a => AddWinResult(a.combatid, new WinCombatStartResult()));
+        Register<WinWaitAck>(a => AddWinResult(a.combatid, a.GetWinWaitResult()));
+        Register<WinReadyAck>(a => { if (CombatStage.Instance != null) CombatStage.Instance.SetWaitReady(a.GetWinReadyResult()); });
+        Register<BattleTurnResultAck>(a => AddWinResult(mCombatId, a.GetWinTurnResult()));
+        Register<CombatResultAck>(a => AddWinResult(mCombatId, a.GetWinCombatResult()));
+        Register<CombatSyncAck>(a => { if (CombatStage.Instance != null) CombatStage.Instance.OnCombatSync(a.combat); });
+        Register<CombatSyncFailAck>(a => { if (CombatStage.Instance != null) CombatStage.Instance.OnCombatSyncFail(); });
+        Register<CombatGiveUpAck>(a => { if (CombatStage.Instance != null) CombatStage.Instance.OnCombatGiveUp(a.combatid, a.success); });
+
         // 战斗结算
         Register<LevelResultAck>(a => { if (CombatStage.Instance != null) CombatStage.Instance.OnShowResult(a); });
         Register<ArenaResultAck>(a => { if (CombatStage.Instance != null) CombatStage.Instance.OnShowResult(a); });
@@ -225,6 +240,7 @@ public class MsgManager
         Register<PetAck>(a => MyTeamInfo.Instance.AddPartner(a.GetServerPet()));
         Register<PetDisbandAck>(a => MyTeamInfo.Instance.RemovePartner(a.petid));
         Register<DisbandQueryAck>(a => MyTeamInfo.Instance.SetPetDisbandQuery(a));
+        Register<PetAddGrowPointAck>(a => MyTeamInfo.Instance.AddPointUpdateSuccess());
         Register<SkillAck>(OnSkillAck);
         Register<SkillSoulAck>(OnSkillSoulAck);
         Register<SkillStateAck>(OnSkillStateAck);
@@ -238,6 +254,7 @@ public class MsgManager
         Register<EquipAttrAck>(a => BagManager.Instance.UpdateEquipAttr(a.id, (EquipAttribute)a.attr, a.value));
         Register<EquipDelAck>(a => BagManager.Instance.DeleEquip(a.id));
         Register<ItemLotteryAck>(a => BagManager.Instance.SetLotteryItemList(a));
+        Register<ItemCombinAck>(a => CombinManager.Instance.OnCombinSuccess(a.configid));
         Register<EquipStrengthenAck>(a => { if (EquipManager.Instance.actionStrengthenResult != null) EquipManager.Instance.actionStrengthenResult(a); });
         Register<EquipUpAck>(a => { if (EquipManager.Instance.actionEquipUpAck != null) EquipManager.Instance.actionEquipUpAck(a); });
 
@@ -250,12 +267,17 @@ public class MsgManager
         // 商城、商店
         Register<MallQueryAck>(a => MallManager.Instance.OnMallPageInfoUpdate(a));
         Register<MallSameAck>(a => MallManager.Instance.OnMallCompareUpdate(a));
+        Register<MallSaleAck>(a => MallManager.Instance.UpdateMallSale(a.data));
+        Register<MallSelfAck>(a => MallManager.Instance.SetMallSaleList(a.GetSaleDataList()));
+        Register<MallGetAck>(a => MallManager.Instance.OnGetMallItem(a.mallid));
+        Register<MallBuyAck>(a => MallManager.Instance.OnBuyMallSuccess((MallBuyType)a.result, a.GetServerMallItemData()));
         Register<TipsQueryAck>(OnTipsQueryAck);
         Register<PetStallEnterAck>(a => MallManager.Instance.OnPetStallEnter(a));
         Register<PetStallLeaveAck>(a => MallManager.Instance.OnPetStallLeave(a));
         Register<MyStallAck>(a => MallManager.Instance.AddMyPetStall(a));
         Register<PetStallAck>(a => MallManager.Instance.UpdateMyPetStall(a));
         Register<MysteryShopInfoAck>(a => MysteryShopManager.Instance.UpdateShopInfo(a));
+        Register<ShopBuyCountAck>(a => ShopManager.Instance.UpdateBuyCount(a.configid, a.count));
 
         // 充值
         Register<RechargeAck>(a => BuyGoldManager.Instance.RechargeCallBack(a.result));
@@ -288,6 +310,7 @@ public class MsgManager
 
         // 排行
         Register<RankAck>(a => RankManager.Instance.OnRankAck(a));
+        Register<TitleAck>(a => TitleManager.Instance.UpdateTitleInfo(a.title));
 
         // 队伍
         Register<TeamInfoAck>(a => MultiTeamManager.Instance.OnTeamInfoAck(a));
@@ -411,6 +434,50 @@ public class MsgManager
         GameNotice.kickoutParam = _ack.param;
     }
 
+    /// <summary>
+    /// The battle the server has started: the combat stage is entered on its combat map.
+    /// </summary>
+    private void OnCombatStartAck(CombatStartAck _ack)
+    {
+        LevelInfo levelInfo = LevelManager.Instance.GetLevelInfo(_ack.levelid);
+        if (levelInfo == null)
+        {
+            Debug.LogError("MsgManager combat start, can not find level id = " + _ack.levelid);
+            return;
+        }
+        mCombatId = _ack.combatid;
+        MainGame.Instance.ToCombatStage(levelInfo, _ack.GetCombatChangeArgs());
+    }
+
+    /// <summary>
+    /// A result of the running battle (turn and end results carry no id: they belong to the last
+    /// battle started) goes to the combat stage, or is kept until the stage is up.
+    /// </summary>
+    private void AddWinResult(long _combatid, WinResult _result)
+    {
+        CombatStage stage = CombatStage.Instance;
+        if (stage == null)
+        {
+            CombatStage.AddSaveWinResult(_combatid, _result);
+        }
+        else if (_result is WinCombatStartResult)
+        {
+            stage.SetCombatStart((WinCombatStartResult)_result);
+        }
+        else if (_result is WinWaitResult)
+        {
+            stage.SetWaitTurn((WinWaitResult)_result);
+        }
+        else if (_result is WinTurnResult)
+        {
+            stage.SetCombatTurn((WinTurnResult)_result);
+        }
+        else if (_result is WinCombatResult)
+        {
+            stage.SetCombatSuccess((WinCombatResult)_result);
+        }
+    }
+
     private void OnEnterMapAck(EnterMapAck _ack)
     {
         LevelInfo levelInfo = LevelManager.Instance.GetLevelInfo(_ack.levelid);
@@ -474,6 +541,11 @@ public class MsgManager
                 return;
             case TeamAttribute.guild_join:
                 info.guildJionList = ParseLongList(value);
+                return;
+            case TeamAttribute.guide_fun:
+                // The open functions, one bit per GuideFunType.
+                info.SetTeamLongAttribute(_ack.attr, long.Parse(value));
+                FuncManager.Instance.guideFunFlag = long.Parse(value);
                 return;
         }
 
@@ -863,11 +935,24 @@ public class MsgManager
     public void SendSubmitTaskReq(NpcInfo _npc, ItemType _itemtype, int _itemid, long _id)
     {
         SubmitTaskReq req = new SubmitTaskReq();
-        req.npcid = _npc == null ? 0 : _npc.id;
+        req.npcid = NpcWireId(_npc);
         req.itemtype = (int)_itemtype;
         req.itemid = _itemid;
         req.id = _id;
         Send(req);
+    }
+
+    /// <summary>
+    /// The NPC as the server knows it: its instance id when the server made it (sNpcAppear, a
+    /// positive id), its config id for the level's own NPCs that the client makes (negative ids).
+    /// </summary>
+    private static long NpcWireId(NpcInfo _npc)
+    {
+        if (_npc == null)
+        {
+            return 0;
+        }
+        return _npc.id > 0 ? _npc.id : _npc.npcID;
     }
 
     public void SendTaskProgressReq(int _progressid)
@@ -880,7 +965,7 @@ public class MsgManager
     public void SendTriggerNpcReq(NpcInfo _npc, int _funtype)
     {
         TriggerNpcReq req = new TriggerNpcReq();
-        req.npcid = _npc == null ? 0 : _npc.id;
+        req.npcid = NpcWireId(_npc);
         req.funtype = _funtype;
         Send(req);
     }

@@ -265,7 +265,7 @@ public class MyTeamInfo : TeamInfo, IGameData
     /// </summary>
     public long showPartnerID
     {
-        get { return GetTeamAttribute(TeamAttribute.idpetid); }
+        get { return GetTeamLongAttribute(TeamAttribute.idpetid); }
     }
 
     public int combatSeat

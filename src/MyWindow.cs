@@ -256,8 +256,8 @@ public class MyWindow : MonoBehaviour
 
     /// <summary>
     /// Opens (or refreshes, when already open) the window. Events are registered only on the
-    /// transition from closed to open. When the window is restored from a history node
-    /// (_recovery), UIManager restores its related windows itself.
+    /// transition from closed to open. Its related windows open with it, also when it is restored
+    /// from a history node (_recovery): the node keeps no independent window (ChatSmallWindow).
     /// </summary>
     public void OpenWindow(bool _recovery = false)
     {
@@ -281,7 +281,7 @@ public class MyWindow : MonoBehaviour
             actionOpen(this);
         }
 
-        if (!_recovery && mHasOpen)
+        if (mHasOpen)
         {
             OnOperateRelatedWindow();
         }

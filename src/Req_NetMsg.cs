@@ -193,10 +193,9 @@ public class MailQueryReq:CSNetMsgBaseReq
 public class MailOperateReq:CSNetMsgBaseReq
 {
 	/// <summary>
-	/// type here reads 0 as read and 1 as delete. MailQuickOperateReq uses the reverse, so the two
-	/// codes are not interchangeable.
+	/// A MailOperate value: 0 read, 1 attachment to the bag, 2 delete (MsgManager.SendMailOperateReq).
 	/// </summary>
-	public int type = 0;        //0读取 1删除 2附件发往背包
+	public int type = 0;
 	public long id = 0;         //MailigmID
 
 	public MailOperateReq()
@@ -213,9 +212,9 @@ public class MailOperateReq:CSNetMsgBaseReq
 public class MailQuickOperateReq:CSNetMsgBaseReq
 {
 	/// <summary>
-	/// 0 deletes and 1 reads, the opposite of MailOperateReq.type.
+	/// A MailOperate value, as MailOperateReq.type: 0 read, 1 take the attachments, 2 delete.
 	/// </summary>
-	public int type=0;			//0 删除 1读取 2领取附件
+	public int type=0;
 
 	public MailQuickOperateReq()
 	{
@@ -1393,7 +1392,7 @@ public class EatVpToS : CSNetMsgBaseReq
 public class TitleUseReq : CSNetMsgBaseReq
 {
 	public int titleid=0;
-	public int type=0; //0更换称呼 1更换形象 2合并使用
+	public int type=0; //0 take the title off, 1 put it on (TitleWindow)
 
 	public TitleUseReq()
 	{

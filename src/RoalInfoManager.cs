@@ -100,16 +100,15 @@ public class RoalInfoManager :IGameData
     int mMountsFight;
     int mRank;
     /// <summary>
-    /// SetParterner opens the player info window, so id and roleFight must be set before it;
-    /// mountsFight and rank are set only after.
+    /// SetParterner opens the player info window, so every value is set before it.
     /// </summary>
     public void SetAttr(ViewPlayerAck msg)
     {
         id = msg.id;
         roleFight = msg.roleCombat;
-        SetParterner(msg.petCombat);
         mountsFight = msg.mountsCombat;
         rank = msg.rank;
+        SetParterner(msg.petCombat);
     }
 
     /// <summary>

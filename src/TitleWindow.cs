@@ -190,17 +190,17 @@ public class TitleWindow : MyWindow {
 
     public void OnClickEquipTitle() {
         if(mSelectTitleInfo != null) {
-            // The cap is checked before either request type, so unequipping is refused too while
-            // the cap is reached.
-            if(MyTeamInfo.Instance.GetShowTitileNum() >= GameParamData.Instance.maxEquipTitleNum) {
+            // The cap only stops putting on another title; taking one off is always allowed.
+            bool worn = MyTeamInfo.Instance.hasEquipTitle(mSelectTitleInfo.titleID);
+            if(!worn && MyTeamInfo.Instance.GetShowTitileNum() >= GameParamData.Instance.maxEquipTitleNum) {
                 GameNotice.ShowNotice(128);
                 return;
             }
             TitleUseReq _req = new TitleUseReq();
             _req.titleid = mSelectTitleInfo.titleID;
-            // Type 0 when the title is already worn and 1 when it is not; the window waits for the
-            // server's update event to redraw.
-            _req.type = MyTeamInfo.Instance.hasEquipTitle(mSelectTitleInfo.titleID) ? 0 : 1;
+            // Type 0 (take off) when the title is already worn and 1 (put on) when it is not; the
+            // window waits for the server's update event to redraw.
+            _req.type = worn ? 0 : 1;
             NetworkManager.Instance.SendMsgToServer<TitleUseReq>(_req);
         }
     }

@@ -11,9 +11,6 @@ public class VIPManager : IGameData
 	public void Init()
 	{
 		Instance = this;
-
-		// Every Init sets the vip level to 8.
-		MyTeamInfo.Instance.vip = 8;
 	}
 
 	public void Clear()

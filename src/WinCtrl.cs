@@ -2066,7 +2066,8 @@ public class WinCtrl : WinBehaviour, IUITarget
         mCtrlBuffHelper.OnUpdate();
         mDamageBackHelper.OnStateUpdate();
         mWinCtrlStateMachine.OnStateUpdate();
-        if (trans.rotation != mNowQua)
+        // A fighter destroyed earlier in this frame (DestroyGameObject) has no transform left.
+        if (trans != null && trans.rotation != mNowQua)
         {
             // Turns toward mNowQua by a fixed fraction per frame.
             trans.rotation = Quaternion.Slerp(trans.rotation, mNowQua, 30f * GameTime.fixDeltaTime);

@@ -33,7 +33,9 @@ namespace GameServerStandIn
                 using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(path), options))
                 {
                     JsonElement list;
-                    if (doc.RootElement.ValueKind == JsonValueKind.Object && doc.RootElement.TryGetProperty("itemList", out list)
+                    // The row list is "itemList" in most tables, "items" in a few (TaskTable, TaskTypeTable).
+                    if (doc.RootElement.ValueKind == JsonValueKind.Object
+                        && (doc.RootElement.TryGetProperty("itemList", out list) || doc.RootElement.TryGetProperty("items", out list))
                         && list.ValueKind == JsonValueKind.Array)
                     {
                         foreach (JsonElement row in list.EnumerateArray())

@@ -32,6 +32,21 @@ namespace GameServerStandIn
         /// <summary>PartnerCombatState: free 0, assist 1, combat 2.</summary>
         public int combatState;
         public int skillPos;
+        /// <summary>Allocated attribute points (server units, 1000 a point): tili, liliang, lingqiao, sudu, jinsheng.</summary>
+        public int[] points = new int[5];
+        /// <summary>Learned attack skills (Handlers.Progression.cs).</summary>
+        public List<PartnerSkill> skills = new List<PartnerSkill>();
+        /// <summary>Points each level gives to allocate (server units).</summary>
+        public const int PointsPerLevel = 5000;
+
+        /// <summary>free_point: what the level gives minus what is allocated.</summary>
+        public int FreePoint()
+        {
+            int free = level * PointsPerLevel;
+            foreach (int p in points)
+                free -= p;
+            return free;
+        }
 
         /// <summary>"id,configid,name,level,exp,hp,mp,career,combat_state,assistcombatpos,skillPos,free_point,
         /// tili,liliang,lingqiao,sudu,jinsheng,star_point_grow,tmpstargrow,basegrowth,tmpbasegrowth,crystalnum,
@@ -42,10 +57,12 @@ namespace GameServerStandIn
             StringBuilder sb = new StringBuilder();
             sb.Append(id).Append(',').Append(configid).Append(',').Append(name).Append(',').Append(level).Append(',')
               .Append(exp).Append(',').Append(hp).Append(',').Append(mp).Append(',').Append(career).Append(',')
-              .Append(combatState).Append(",0,").Append(skillPos);
-            for (int i = 0; i < 18; i++)
+              .Append(combatState).Append(",0,").Append(skillPos).Append(',').Append(FreePoint());
+            foreach (int p in points)
+                sb.Append(',').Append(p);
+            for (int i = 0; i < 12; i++)
                 sb.Append(",0");
-            sb.Append(",0,0,0");  // no attack, assist or soul skills
+            sb.Append(',').Append(PartnerSkill.Join(skills, id)).Append(",0,0");  // no assist or soul skills
             return sb.ToString();
         }
     }
@@ -69,6 +86,17 @@ namespace GameServerStandIn
         public string livenessWeekInfo = "0";
         public int livenessAward = 0;
         public List<Partner> partners = new List<Partner>();
+        /// <summary>Partners taken by exchange so far, by PartnerData id (Handlers.Progression.cs).</summary>
+        public Dictionary<int, int> exchanged = new Dictionary<int, int>();
+        /// <summary>Accepted tasks (Handlers.Progression.cs).</summary>
+        public List<RoleTask> tasks = new List<RoleTask>();
+        /// <summary>Bag and equipment (Handlers.Economy.cs): the items, the equipment (worn or not), the shop items
+        /// bought (ShopItemData id → count) and the last object id handed out; kitGiven once the start kit is in.</summary>
+        public List<BagItem> items = new List<BagItem>();
+        public List<BagEquip> equips = new List<BagEquip>();
+        public Dictionary<int, int> shopBuyCounts = new Dictionary<int, int>();
+        public long lastObjectId;
+        public bool kitGiven;
 
         /// <summary>The map (LevelData id), its line and the position * 10 on it.</summary>
         public int map;
@@ -96,6 +124,9 @@ namespace GameServerStandIn
         private readonly Dictionary<long, Account> mAccounts = new Dictionary<long, Account>();
         private readonly List<Role> mRoles = new List<Role>();
         private long mNextRoleId = 10001;
+        /// <summary>The market's listings (Handlers.Economy.cs) and the last listing id handed out.</summary>
+        public readonly List<MallListing> mallListings = new List<MallListing>();
+        public long lastMallId;
 
         public World(Config _config)
         {
@@ -119,6 +150,24 @@ namespace GameServerStandIn
         public Role FindRoleByName(string _name)
         {
             return mRoles.Find(r => r.name == _name);
+        }
+
+        public Role FindRole(long _id)
+        {
+            return mRoles.Find(r => r.id == _id);
+        }
+
+        /// <summary>Every role of the server, in creation order.</summary>
+        public List<Role> Roles()
+        {
+            return new List<Role>(mRoles);
+        }
+
+        /// <summary>The connection playing the role, or null when it is offline.</summary>
+        public Session SessionOf(Role _role)
+        {
+            Account a;
+            return _role != null && mAccounts.TryGetValue(_role.accountId, out a) ? a.session : null;
         }
 
         /// <summary>A new level-1 role on the town's birth point, with its master partner.</summary>
@@ -276,7 +325,14 @@ namespace GameServerStandIn
                 return;
             LeaveMap(_session);
             if (_session.account.session == _session)
+            {
                 _session.account.session = null;
+                if (offline != null && _session.role != null)
+                    offline(_session.role);
+            }
         }
+
+        /// <summary>Raised (under the world's lock) when a role's connection ends.</summary>
+        public Action<Role> offline;
     }
 }

@@ -65,6 +65,7 @@ public static class Player
                 }
             foreach (string effect in Enum.GetNames(typeof(UIeffectType)))
                 list.loadObj.Add(Resources.Load<GameObject>("UIPrefab/" + effect));
+            list.loadObj.Add(Resources.Load<GameObject>("UIPrefab/UIEffectAtlas"));   // the UI atlas the combat stage preloads
             holder.SetActive(true);
         };
         GameObject root = new GameObject("MainGame");

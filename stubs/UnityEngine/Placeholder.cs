@@ -11,7 +11,8 @@ namespace UnityEngine
         const int MaxDepth = 4;
         static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
 
-        /// <summary>An asset placeholder prefab named name; it carries the game MonoBehaviour of that name, if there is one.</summary>
+        /// <summary>An asset placeholder prefab named name; it carries the game MonoBehaviour of that name, if there is one
+        /// (or the one Assets/PrefabWiring.json names for it).</summary>
         internal static GameObject Prefab(string name)
         {
             name = name ?? "";
@@ -21,6 +22,8 @@ namespace UnityEngine
             go.isAsset = true;
             go.isPlaceholder = true;
             Type t = Serialized.FindType(name, typeof(MonoBehaviour));
+            string carried;
+            if (t == null && Wiring().TryGetValue(name, out carried)) t = Serialized.FindType(carried, typeof(MonoBehaviour));
             if (t != null) AddBlank(go, t, 0);
             prefabs[name] = go;
             return go;
@@ -127,7 +130,8 @@ namespace UnityEngine
         static Dictionary<string, string> wiring;
 
         /// <summary>Assets/PrefabWiring.json: "Prefab/child/field" -> the game component that blank child carries
-        /// (what a real prefab would hold there, e.g. the item class of a scroll view's item prefab).</summary>
+        /// (what a real prefab would hold there, e.g. the item class of a scroll view's item prefab); a bare "Prefab" key
+        /// names the component of a prefab that is not named after its script.</summary>
         static Dictionary<string, string> Wiring()
         {
             if (wiring != null) return wiring;

@@ -1,0 +1,459 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using DraviLix;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Items and economy: the bag, using, selling and wearing things, shops, the market, VP, payments. A new role starts with the
+/// stand-in's start kit (AwardData 900001: 1000 gold, 100 diamonds, 3 Gold Pouches, 5 Herbs, 2 Iron Ore, three pieces of
+/// equipment).</summary>
+public class EconomyTests
+{
+    const int GoldPouch = 20001, Herb = 20002, IronOre = 20003, IronSword = 30001, LeatherCap = 30002, KnightPlate = 30003;
+
+    static T Get<T>(object o, string field)
+    {
+        for (System.Type t = o.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (f != null) return (T)f.GetValue(o);
+        }
+        throw new System.ArgumentException(field);
+    }
+
+    /// <summary>The currency bar the bag and the shops open beside them holds three cells in its prefab; the engine
+    /// stand-in's blank prefab holds one (a list field gets one blank element), so the test adds the other two.</summary>
+    static void CurrencyBarCells()
+    {
+        EasyBuyWindow bar = UIManager.Instance.FindWindow<EasyBuyWindow>();
+        if (bar == null)
+        {
+            UIManager.Instance.OpenWindowByParamList<EasyBuyWindow>(new List<object> { EasyBuyOpType.kind, false });
+            bar = UIManager.Instance.FindWindow<EasyBuyWindow>();
+            FixCells(bar);
+            UIManager.Instance.CloseWindow<EasyBuyWindow>();
+        }
+        while (bar.mListValue.Count < 3)
+            bar.mListValue.Add(Object.Instantiate(bar.mListValue[0], bar.mListValue[0].transform.parent));
+        FixCells(bar);
+    }
+
+    /// <summary>EasyBuySetValue has only a constructor with a parameter, so the stand-in makes its cells without
+    /// running MonoBehaviour's field initialisers; their coroutine lists are given here (see the report).</summary>
+    static void FixCells(EasyBuyWindow bar)
+    {
+        FieldInfo routines = typeof(MonoBehaviour).GetField("coroutines", BindingFlags.Instance | BindingFlags.NonPublic);
+        foreach (EasyBuySetValue cell in bar.GetComponentsInChildren<EasyBuySetValue>(true))
+            if (routines.GetValue(cell) == null) routines.SetValue(cell, System.Activator.CreateInstance(routines.FieldType));
+    }
+
+    static BagWindow OpenBag()
+    {
+        CurrencyBarCells();
+        // What the bag button of the master menu (MasterMenuUI) opens.
+        UIManager.Instance.OpenWindowByParamList<BagWindow>(new List<object> { BagWindow.BagMainPage.all, 0 });
+        Assert.True(Game.Until(() => Game.Open<BagWindow>() != null), "bag window");
+        return Game.Open<BagWindow>();
+    }
+
+    static BagUI Cell(BagWindow bag, System.Func<BagUI, bool> which)
+    {
+        return Get<List<BagUI>>(bag, "mListBagItemUI").First(u => u.gameObject.activeSelf && which(u));
+    }
+
+    static BagUI ItemCell(BagWindow bag, int configId)
+    {
+        return Cell(bag, u => u.nowInfo != null && u.nowInfo.configID == configId);
+    }
+
+    static void Confirm()
+    {
+        Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "confirm window");
+        Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
+    }
+
+    static void Leave<T>() where T : MyWindow
+    {
+        if (Game.Open<T>() != null) UIManager.Instance.CloseWindow<T>();
+        if (Game.Open<EasyBuyWindow>() != null) UIManager.Instance.CloseWindow<EasyBuyWindow>();
+        // The currency bar goes back to the one cell the stand-in gave it, as other tests expect it.
+        EasyBuyWindow bar = UIManager.Instance.FindWindow<EasyBuyWindow>();
+        while (bar != null && bar.mListValue.Count > 1)
+        {
+            EasyBuySetValue cell = bar.mListValue[bar.mListValue.Count - 1];
+            bar.mListValue.RemoveAt(bar.mListValue.Count - 1);
+            Object.Destroy(cell.gameObject);
+        }
+        // The notice toasts close when their tween ends, which the engine stand-in does not play: closed here.
+        if (Game.Open<NoticeWindow>() != null) UIManager.Instance.CloseWindow<NoticeWindow>();
+        Assert.True(Game.Until(() => Game.Open<T>() == null && Game.Open<ComfirmWindow>() == null && Game.Open<NoticeWindow>() == null),
+            "still open: " + string.Join(",", new MyWindow[] { Game.Open<T>(), Game.Open<ComfirmWindow>(), Game.Open<NoticeWindow>() }.Where(w => w != null).Select(w => w.GetType().Name)));
+    }
+
+    static int Count(int configId) { return BagManager.Instance.GetItemCountByConfigID(configId, Place.BAG); }
+
+    static EquipInfo BagEquip(int configId)
+    {
+        return BagManager.Instance.GetAllEquip().FirstOrDefault(e => e.configID == configId && e.owner == null);
+    }
+
+    [Fact]
+    public void BagShowsTheItemsAndBuysMoreSlots()
+    {
+        Game.ToTown();
+        BagWindow bag = OpenBag();
+        int slots = MyTeamInfo.Instance.bagcount;
+        int gold = MyTeamInfo.Instance.gold;
+        Assert.Equal(BagManager.Instance.GetBagSumCount(Place.BAG) + "/" + slots, Get<UILabel>(bag, "mLabBagNum").text);
+        Assert.Contains(Get<List<BagUI>>(bag, "mListBagItemUI"), u => u.nowInfo != null && u.nowInfo.configID == GoldPouch);
+
+        // Sort by quality: the sort picker lists ItemPageTypeData(page + 1).sortType; a pick closes it.
+        Assert.Equal("ok", Game.Do("click BagWindow.OnClickChangeSortPage"));
+        BagPageSelectWindow picker = Game.Open<BagPageSelectWindow>();
+        Assert.NotNull(picker);
+        Get<List<BagPageSelectUI>>(picker, "mListBagSortPage").First(u => ((BagPageInfo)u.Data).pageType == (int)BagSortType.quality).OnClickSort();
+        Assert.True(Game.Until(() => Game.Open<BagPageSelectWindow>() == null), "picker closed");
+        Assert.Equal("Quality", Get<UILabel>(bag, "mLabSortPage").text);
+        List<int> qualities = Get<List<BagUI>>(bag, "mListBagItemUI").Where(u => u.gameObject.activeSelf && u.nowInfo != null)
+            .OrderBy(u => u.CurIndex).Select(u => u.nowInfo.quality).ToList();
+        Assert.Equal(qualities.OrderByDescending(q => q), qualities);
+        Leave<BagWindow>();
+
+        // The cell after the owned slots is the lock (BagUI.OnClickLock): BagData(step + 1) costs 100 gold per step and
+        // gives 5 slots. The lock cell can not be drawn on the stand-ins yet (its art-only prefab BagItemLockUI is
+        // missing: see the report), so the test sends what the lock sends once the price is confirmed and paid.
+        int step = BagManager.Instance.GetNowBagState() + 1;
+        Assert.True(GameUtils.hasEnoughMoney(ShopCostType.gold, 100 * step, false));
+        NetworkManager.Instance.SendMsgToServer(new EnLargeBagCountReq { place = 0 });
+        Assert.True(Game.Until(() => MyTeamInfo.Instance.bagcount == slots + 5), "bag expanded");
+        Assert.Equal(gold - 100 * step, MyTeamInfo.Instance.gold);
+        Assert.Equal(step + 1, BagManager.Instance.GetNowBagState() + 1);
+        bag = OpenBag();
+        Assert.EndsWith("/" + (slots + 5), Get<UILabel>(bag, "mLabBagNum").text);
+        Leave<BagWindow>();
+    }
+
+    [Fact]
+    public void UsingAGoldPouchOpensItIntoGold()
+    {
+        Game.ToTown();
+        BagWindow bag = OpenBag();
+        int pouches = Count(GoldPouch);
+        int gold = MyTeamInfo.Instance.gold;
+        ItemCell(bag, GoldPouch).OnClickItem();
+        Assert.Equal("ok", Game.Do("click BagWindow.OnClickItemUse"));
+        Assert.True(Game.Until(() => Count(GoldPouch) == pouches - 1 && MyTeamInfo.Instance.gold == gold + 100), "pouch used");
+        // The award's list (sItemLottery) shows the gold as the gold item (2).
+        List<BagObjectInfo> lottery = BagManager.Instance.GetLotteryItemList();
+        Assert.Contains(lottery, o => o.configID == 2 && o.count == 100);
+        Leave<BagWindow>();
+    }
+
+    [Fact]
+    public void SellingPicksPricedItemsAndPaysMallMoney()
+    {
+        Game.ToTown();
+        BagWindow bag = OpenBag();
+        int herbs = Count(Herb);
+        int ore = Count(IronOre);
+        int mall = MyTeamInfo.Instance.mallMoney;
+        Assert.Equal("ok", Game.Do("click BagWindow.OnClickSell"));
+        ItemCell(bag, IronOre).OnClickItem();   // no price: refused with a notice, not picked
+        ItemCell(bag, Herb).OnClickItem();
+        Assert.Single(Get<List<BagObjectInfo>>(bag, "mListSelectItem"));
+        Assert.Equal("ok", Game.Do("click BagWindow.OnClickSell"));
+        Confirm();
+        Assert.True(Game.Until(() => Count(Herb) == 0 && MyTeamInfo.Instance.mallMoney == mall + 10 * herbs), "herbs sold");
+        Assert.Equal(ore, Count(IronOre));
+        Leave<BagWindow>();
+    }
+
+    [Fact]
+    public void EquipmentGoesOnAndComesOffTheHero()
+    {
+        Game.ToTown();
+        PartnerInfo hero = MyTeamInfo.Instance.masterPartner;
+        EquipInfo sword = BagEquip(IronSword) ?? hero.GetEqip(EquipType.weapon);
+        if (sword.owner == hero)
+        {
+            GameUtils.OnChangeEquip(sword, hero);
+            Assert.True(Game.Until(() => sword.owner == null));
+        }
+        UIManager.Instance.OpenWindowByParamList<EquipTipsWindow>(new List<object> { sword, EquipTipsOpenType.bag });
+        // The tips' "equip" button (a child of its button grid, wired to OnClickOp).
+        GameObject button = Game.Open<EquipTipsWindow>().mGridBtn.transform.Find("equip").gameObject;
+        UIEventListener.Get(button).onClick(button);
+        Assert.True(Game.Until(() => sword.owner == hero && hero.GetEqip(EquipType.weapon) == sword), "sword worn");
+        Leave<EquipTipsWindow>();
+
+        // Taking it off puts it back into the equipment bag.
+        GameUtils.OnChangeEquip(sword, hero);
+        Assert.True(Game.Until(() => sword.owner == null && hero.GetEqip(EquipType.weapon) == null), "sword off");
+
+        // The plate needs level 5: the client refuses it and nothing is sent.
+        EquipInfo plate = BagEquip(KnightPlate);
+        GameUtils.OnChangeEquip(plate, hero);
+        Game.Frames(20);
+        Assert.Null(plate.owner);
+        Leave<NoticeWindow>();
+    }
+
+    [Fact]
+    public void TheShopSellsForGoldWithinTheDailyLimit()
+    {
+        // ShopItemData 10000: a Herb for 20 gold, 5 a day. What CwShopPage.OnClickBuy sends once its checks pass
+        // (the shop window itself can not open on the engine stand-in yet: see the report).
+        Game.ToTown();
+        ShopItemInfo herbs = ShopManager.Instance.GetShopItemInfo(10000);
+        Assert.Equal(ShopBuyLimitType.day, herbs.buyLimitType);
+        while (herbs.leftCount > 0)
+        {
+            int have = Count(Herb);
+            int purse = MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney;
+            int left = herbs.leftCount;
+            MsgManager.Instance.SendBuyItemReq(herbs.configID, 1);
+            Assert.True(Game.Until(() => herbs.leftCount == left - 1), "herb bought");
+            Assert.Equal(have + 1, Count(Herb));
+            Assert.Equal(purse - 20, MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney);
+        }
+        // Over the limit the server sells nothing.
+        int herbsNow = Count(Herb);
+        int purseNow = MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney;
+        MsgManager.Instance.SendBuyItemReq(herbs.configID, 1);
+        Game.Frames(30);
+        Assert.Equal(herbsNow, Count(Herb));
+        Assert.Equal(purseNow, MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney);
+    }
+
+    [Fact]
+    public void VpIsBoughtWithDiamondsUpToTheVipLimit()
+    {
+        Game.ToTown();
+        Assert.Equal(0, MyTeamInfo.Instance.vip);
+        Assert.Equal(2, VIPManager.Instance.dayExchangeVpCount);
+        while (MyTeamInfo.Instance.todayBuyVpCount < VIPManager.Instance.dayExchangeVpCount)
+        {
+            int count = MyTeamInfo.Instance.todayBuyVpCount;
+            int vp = MyTeamInfo.Instance.vp;
+            int money = MyTeamInfo.Instance.money;
+            ExchangeVPData price = LoaderManager.Instance.GetConfigData<ExchangeVPData>(count + 1);
+            UIManager.Instance.OpenWindow<ExchangeVpWindow>();
+            Assert.Contains("Bought today: " + count + "/2", Game.Do("show ExchangeVpWindow"));
+            Assert.Equal("ok", Game.Do("click ExchangeVpWindow.OnClickBuyVp"));
+            Assert.True(Game.Until(() => MyTeamInfo.Instance.todayBuyVpCount == count + 1), "vp bought");
+            Assert.Equal(vp + price.vp, MyTeamInfo.Instance.vp);
+            Assert.Equal(money - price.cost, MyTeamInfo.Instance.money);
+        }
+        // The day's buys are used up: the window says so and no request changes anything.
+        UIManager.Instance.OpenWindow<ExchangeVpWindow>();
+        Assert.Contains("Bought today: 2/2", Game.Do("show ExchangeVpWindow"));
+        int left = MyTeamInfo.Instance.money;
+        Assert.Equal("ok", Game.Do("click ExchangeVpWindow.OnClickBuyVp"));
+        Game.Frames(30);
+        Assert.Equal(left, MyTeamInfo.Instance.money);
+        Leave<ExchangeVpWindow>();
+    }
+
+    [Fact]
+    public void RealMoneyBuysWaitForTheSdkAndAreNeverPaidHere()
+    {
+        Game.ToTown();
+        int money = MyTeamInfo.Instance.money;
+        FieldInfo paying = typeof(PlatformAPI).GetField("paying", BindingFlags.Instance | BindingFlags.NonPublic);
+        BuyGoldManager.Instance.SalesGiftBuy("diamonds_60");
+        Assert.True((bool)paying.GetValue(PlatformAPI.Instance));   // waiting for the payment SDK, which is not here
+        PlatformAPI.Instance.OnGetPayJson("");                       // the SDK's "nothing bought"
+        Assert.False((bool)paying.GetValue(PlatformAPI.Instance));
+
+        // The order check the SDK's success would send: the billing stand-in answers unpaid (sRecharge 0).
+        object result = null;
+        System.Action<BuyGoldManager.BackPage, object> seen = (page, r) => result = r;
+        BuyGoldManager.Instance.RechargeNotify += seen;
+        try
+        {
+            BuyGoldManager.Instance.SendAward("diamonds_60", "1");
+            Assert.True(Game.Until(() => result != null), "order checked");
+        }
+        finally
+        {
+            BuyGoldManager.Instance.RechargeNotify -= seen;
+        }
+        Assert.Equal(0, (int)result);
+        Game.Frames(10);
+        Assert.Equal(money, MyTeamInfo.Instance.money);
+    }
+
+    [Fact]
+    public void TheTownLearnsTheMonthCardsOnSaleAndThatNoSaleGiftRuns()
+    {
+        // TownWindow asks for the month cards on opening, and for the sales gift on a click of its gift button.
+        Game.ToTown();
+        Assert.True(Game.Until(() => BuyGoldManager.Instance.GetMonthBuyInfo() != null), "month cards");
+        Assert.Equal(System.DateTime.Now.Month, BuyGoldManager.Instance.IsCloseMonthBuy());
+        MonthBuyInfo card = BuyGoldManager.Instance.GetMonthBuyInfo().Single();
+        Assert.Equal("month_card", card.AndroidProductID);
+        Assert.Equal("ok", Game.Do("click TownWindow.OnClickOpenHolidayBuyGift"));
+        Assert.True(Game.Until(() => Get<BuySalesGiftSwitchAck>(BuySalesGiftManager.Instance, "buySalesGiftSwitch") != null), "gift switch");
+        Assert.False(BuySalesGiftManager.Instance.BuySalesGiftHasOpen());
+
+        // Buying the card goes to the payment SDK, which is not here: nothing happens until its answer.
+        FieldInfo paying = typeof(PlatformAPI).GetField("paying", BindingFlags.Instance | BindingFlags.NonPublic);
+        BuyGoldManager.Instance.MonthBuy(card);
+        Assert.True((bool)paying.GetValue(PlatformAPI.Instance));
+        PlatformAPI.Instance.OnGetPayJson("");
+        Assert.False((bool)paying.GetValue(PlatformAPI.Instance));
+    }
+
+    [Fact]
+    public void StrengtheningAndQualityFollowTheirTables()
+    {
+        // EquipStrengthenData 1: 50 gold and an Iron Ore, always succeeds; 2: 80 gold and an ore, never succeeds and
+        // costs a level (failType 2). What EwStrengthenPage.OnClickStrengthen and EquipCombatWindow.OnClickCombat
+        // send once their checks pass.
+        Game.ToTown();
+        EquipInfo sword = BagManager.Instance.GetAllEquip().First(e => e.configID == IronSword);
+        Assert.Equal(0, sword.strengthenLevel);
+        int ore = Count(IronOre);
+        int purse = MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney;
+        List<EquipStrengthenAck> results = new List<EquipStrengthenAck>();
+        System.Action<EquipStrengthenAck> seen = a => results.Add(a);
+        EquipManager.Instance.actionStrengthenResult += seen;
+        try
+        {
+            MsgManager.Instance.SendEquipStrengthenReq(sword.id, false);
+            Assert.True(Game.Until(() => results.Count == 1), "strengthened");
+            Assert.Equal(EquipOpReslut.success, results[0].resutlt);
+            Assert.Equal(1, sword.strengthenLevel);
+            Assert.Equal(ore - 1, Count(IronOre));
+            Assert.Equal(purse - 50, MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney);
+
+            MsgManager.Instance.SendEquipStrengthenReq(sword.id, false);
+            Assert.True(Game.Until(() => results.Count == 2), "failed");
+            Assert.Equal(EquipOpReslut.failed_down, results[1].resutlt);
+            Assert.Equal(0, sword.strengthenLevel);
+            Assert.Equal(ore - 2, Count(IronOre));
+
+            // No ore left: refused, nothing paid.
+            int left = MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney;
+            MsgManager.Instance.SendEquipStrengthenReq(sword.id, false);
+            Game.Frames(30);
+            Assert.Equal(2, results.Count);
+            Assert.Equal(left, MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney);
+        }
+        finally
+        {
+            EquipManager.Instance.actionStrengthenResult -= seen;
+        }
+
+        // Quality 0 → 1: the sword's qualityUpCost of 100 gold, EquipQualityData(1) always succeeds.
+        int purseUp = MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney;
+        EquipUpAck up = null;
+        System.Action<EquipUpAck> seenUp = a => up = a;
+        EquipManager.Instance.actionEquipUpAck += seenUp;
+        try
+        {
+            MsgManager.Instance.SendEquipUpReq(sword.id);
+            Assert.True(Game.Until(() => up != null), "quality up");
+        }
+        finally
+        {
+            EquipManager.Instance.actionEquipUpAck -= seenUp;
+        }
+        Assert.Equal(EquipOpReslut.success, up.resutlt);
+        Assert.Equal(1, sword.quality);
+        Assert.Equal(purseUp - 100, MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney);
+    }
+
+    [Fact]
+    public void ALeatherCapIsListedOnTheMarketFoundThereAndTakenBack()
+    {
+        // What MallSellWindow.OnClickSell sends once confirmed, AuctionMallPage.QueryMallInfo asks and
+        // AuctionMallPage.OnClickSellItem sends for a listed slot. The cap's EquipData is on market page 1, sub page 2.
+        Game.ToTown();
+        EquipInfo cap = BagEquip(LeatherCap);
+        long capId = cap.id;
+        MsgManager.Instance.SendMallSaleReq(cap.id, ItemType.equip, 500, 1);
+        Assert.True(Game.Until(() => MallManager.Instance.FindMallSellInfoByID(ItemType.equip, capId) != null), "listed");
+        MallSellInfo slot = MallManager.Instance.FindMallSellInfoByID(ItemType.equip, capId);
+        Assert.Equal(500, slot.price);
+        Assert.Null(BagManager.Instance.GetAllEquip().FirstOrDefault(e => e.id == capId));
+
+        MallManager.Instance.QueryMallPageInfo(1, 2, 0, MallPriceSortType.up, true, false);
+        Assert.True(Game.Until(() => MallManager.Instance.GetCurrentItemInfoList().Any(m => m.mallid == slot.mallid)), "found on the market");
+        MallItemInfo found = MallManager.Instance.GetCurrentItemInfoList().First(m => m.mallid == slot.mallid);
+        Assert.Equal(MyTeamInfo.Instance.id, found.ownerid);
+        Assert.Equal(LeatherCap, found.sellItemInfo.configID);
+
+        // A second listing of the same object is refused: it is no longer in the bag.
+        MsgManager.Instance.SendMallSaleReq(capId, ItemType.equip, 400, 1);
+        Game.Frames(30);
+        Assert.Equal(1, MallManager.Instance.mallSellInfoList.Count(m => m.mallid != 0 && m.sellItemInfo.id == capId));
+
+        long mallid = slot.mallid;
+        MsgManager.Instance.SendMallGetReq(mallid);
+        Assert.True(Game.Until(() => MallManager.Instance.FindMallSellInfo(mallid) == null && BagEquip(LeatherCap) != null), "taken back");
+        Assert.Equal(capId, BagEquip(LeatherCap).id);
+    }
+
+    [Fact]
+    public void AnotherPlayerBuysMyListingAndITakeTheMoney()
+    {
+        // A fresh cap from the shop (ShopItemData 10001, 80 gold), listed at 40 mall money.
+        Game.ToTown();
+        List<long> before = BagManager.Instance.GetAllEquip().Where(e => e.configID == LeatherCap).Select(e => e.id).ToList();
+        MsgManager.Instance.SendBuyItemReq(10001, 1);
+        Assert.True(Game.Until(() => BagManager.Instance.GetAllEquip().Any(e => e.configID == LeatherCap && !before.Contains(e.id))), "cap bought");
+        long capId = BagManager.Instance.GetAllEquip().First(e => e.configID == LeatherCap && !before.Contains(e.id)).id;
+        MsgManager.Instance.SendMallSaleReq(capId, ItemType.equip, 40, 1);
+        Assert.True(Game.Until(() => MallManager.Instance.FindMallSellInfoByID(ItemType.equip, capId) != null), "listed");
+        MallSellInfo slot = MallManager.Instance.FindMallSellInfoByID(ItemType.equip, capId);
+        long mallid = slot.mallid;
+
+        using (OtherPlayer trader = new OtherPlayer(7701, "Trader"))
+        {
+            // The trader sells its start kit's herbs to the system for mall money (MallBuyWindow's money check is the
+            // client's), then buys the cap at the listed price.
+            string[] herbs = trader.Expect("sItem");
+            while (herbs[2] != Herb.ToString()) herbs = trader.Expect("sItem");
+            trader.net.SendMsgToServer(new ItemSaleReq { info = "1," + herbs[1] + "," + herbs[3] });
+            trader.net.SendMsgToServer(new MallBuyReq { mallid = mallid, count = 1, price = 30 });
+            Assert.Equal(((int)MallBuyType.price).ToString(), trader.Expect("sMallBuy")[1]);
+            trader.net.SendMsgToServer(new MallBuyReq { mallid = mallid, count = 1, price = 40 });
+            Assert.Equal(((int)MallBuyType.suc).ToString(), trader.Expect("sMallBuy")[1]);
+        }
+
+        // My slot shows what the sale brought; taking the listing back pays it out and empties the slot.
+        Assert.True(Game.Until(() => slot.mallmoney == 40), "sold");
+        int mall = MyTeamInfo.Instance.mallMoney;
+        MsgManager.Instance.SendMallGetReq(mallid);
+        Assert.True(Game.Until(() => MallManager.Instance.FindMallSellInfo(mallid) == null && MyTeamInfo.Instance.mallMoney == mall + 40), "paid out");
+        Assert.DoesNotContain(BagManager.Instance.GetAllEquip(), e => e.id == capId);
+    }
+
+    [Fact]
+    public void CombiningTurnsAGoldPouchAndTenGoldIntoALuckyCharm()
+    {
+        // CombinItemData 1: one Gold Pouch and 10 gold make a Lucky Charm (20004). What RecicleWindow.OnUpdateComBin
+        // sends once its timer ran out and the materials still cover the recipe.
+        Game.ToTown();
+        int pouches = Count(GoldPouch);
+        int charms = Count(20004);
+        int purse = MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney;
+        int done = 0;
+        System.Action<int> seen = flag => done = flag;
+        CombinManager.Instance.actionCombinSuccess += seen;
+        try
+        {
+            MsgManager.Instance.SendItemCombinReq(0, 1, "0", 1);
+            Assert.True(Game.Until(() => done == 1), "combined");
+        }
+        finally
+        {
+            CombinManager.Instance.actionCombinSuccess -= seen;
+        }
+        Assert.Equal(pouches - 1, Count(GoldPouch));
+        Assert.Equal(charms + 1, Count(20004));
+        Assert.Equal(purse - 10, MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney);
+    }
+}

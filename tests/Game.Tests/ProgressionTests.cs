@@ -1,0 +1,338 @@
+using UnityEngine;
+using System.Collections.Generic;
+using DraviLix;
+using Xunit;
+
+public class ProgressionTests
+{
+    static PartnerInfo Master { get { return MyTeamInfo.Instance.masterPartner; } }
+
+    /// <summary>Opens a window that opens EasyBuyWindow (the currency bar) beside it, then closes the bar. Two gaps of the
+    /// engine stand-in hit that bar: its placeholder prefab holds one value cell (EasyBuySetValue) where the bar needs up
+    /// to three, so opening fails after the window itself is open; and that cell, a MonoBehaviour without a parameterless
+    /// constructor, is copied uninitialized, so deactivating it fails (MonoBehaviour.StopAllCoroutines).</summary>
+    static void OpenWithCurrencyBar(System.Action open)
+    {
+        try { open(); }
+        catch (System.ArgumentOutOfRangeException e) when (e.StackTrace.Contains("EasyBuyWindow")) { }
+        try { UIManager.Instance.CloseWindow<EasyBuyWindow>(); }
+        catch (System.NullReferenceException e) when (e.StackTrace.Contains("StopAllCoroutines")) { }
+    }
+
+    [Fact]
+    public void MasterAddsAttributePointsAndResetsThem()
+    {
+        Game.ToTown();
+        int free = Master.freeePoint;
+        Assert.True(free >= 2 * GameUtils.pointBase, "free points to spend");
+        int tili = Master.GetPoint(WinAttributeType.tilipoint);
+
+        UIManager.Instance.OpenWindowByParam<AddPointWindow>(Master);
+        Assert.NotNull(Game.Open<AddPointWindow>());
+        Assert.Equal("ok", Game.Do("click AddPointWindow.OnAddPoint tilipoint true false"));
+        Assert.Equal("ok", Game.Do("click AddPointWindow.OnAddPoint tilipoint true false"));
+        Assert.Equal("ok", Game.Do("click AddPointWindow.OnClickSaveAddPoint"));
+        Assert.True(Game.Until(() => Master.GetPoint(WinAttributeType.tilipoint) == tili + 2 * GameUtils.pointBase), "points saved");
+        Assert.Equal(free - 2 * GameUtils.pointBase, Master.freeePoint);
+        // The window reloaded from the new free points, and the save notice is up.
+        Assert.Contains("mLabFreepoint: " + (free / GameUtils.pointBase - 2), Game.Do("show AddPointWindow"));
+        Assert.True(Game.Until(() => Game.Open<NoticeWindow>() != null), "saved notice");
+
+        Assert.Equal("ok", Game.Do("click AddPointWindow.OnClickReSetPoint"));
+        Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "reset confirm");
+        Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
+        Assert.True(Game.Until(() => Master.GetPoint(WinAttributeType.tilipoint) == 0), "points reset");
+        Assert.Equal(free + tili, Master.freeePoint);
+        UIManager.Instance.CloseWindow<AddPointWindow>();
+    }
+
+    [Fact]
+    public void MorePointsThanAreFreeAreRefused()
+    {
+        Game.ToTown();
+        int free = Master.freeePoint;
+        MasterAddGrowPointReq req = new MasterAddGrowPointReq();
+        req.id = Master.id;
+        req.sudu = free + GameUtils.pointBase;
+        NetworkManager.Instance.SendMsgToServer(req);
+        req.sudu = -GameUtils.pointBase;
+        NetworkManager.Instance.SendMsgToServer(req);
+        // A valid request after the refused ones is answered, and only it counts.
+        req.sudu = GameUtils.pointBase;
+        NetworkManager.Instance.SendMsgToServer(req);
+        Assert.True(Game.Until(() => Master.freeePoint != free), "answer");
+        Assert.Equal(free - GameUtils.pointBase, Master.freeePoint);
+        NetworkManager.Instance.SendMsgToServer(new PetResetGrowPointReq { petid = Master.id });
+        Assert.True(Game.Until(() => Master.GetPoint(WinAttributeType.sudupoint) == 0), "reset");
+    }
+
+    [Fact]
+    public void SignInOncePerDay()
+    {
+        Game.ToTown();
+        Assert.False(MyTeamInfo.Instance.hasSigned);
+        int count = MyTeamInfo.Instance.signCount;
+        int all = MyTeamInfo.Instance.allSignCount;
+        int bag = BagManager.Instance.GetItemCountByConfigID(20002, Place.BAG);
+        OpenWithCurrencyBar(() => UIManager.Instance.OpenWindow<SignWindow>());
+        Assert.NotNull(Game.Open<SignWindow>());
+        Assert.Equal("ok", Game.Do("click SignWindow.OnClickSign"));
+        Assert.True(Game.Until(() => MyTeamInfo.Instance.hasSigned), "signed");
+        Assert.Equal(count + 1, MyTeamInfo.Instance.signCount);
+        Assert.Equal(all + 1, MyTeamInfo.Instance.allSignCount);
+        // The first day's reward of the first row (NewSignData 1: "20002,1;…") reached the bag.
+        Assert.True(Game.Until(() => BagManager.Instance.GetItemCountByConfigID(20002, Place.BAG) == bag + 1), "sign reward");
+
+        Assert.Null(Game.Open<SignWindow>());   // it closes itself once signed
+        Assert.Null(Game.Open<EasyBuyWindow>());
+
+        // A second sign the same day is refused by the server.
+        MsgManager.Instance.SendSignReq();
+        Game.Frames(100);
+        Assert.Equal(count + 1, MyTeamInfo.Instance.signCount);
+        Assert.Equal(bag + 1, BagManager.Instance.GetItemCountByConfigID(20002, Place.BAG));
+    }
+    static SkillInfo MasterSkill(int _configid)
+    {
+        foreach (SkillInfo k in Master.GetSkillList())
+            if (k.configID == _configid) return k;
+        return null;
+    }
+
+    [Fact]
+    public void MasterLearnsASkillLevelsItUpToTheCapAndTakesItOff()
+    {
+        Game.ToTown();
+        // The learn list offers what the career may learn at this level first: 101 (102 needs level 3).
+        UIManager.Instance.OpenWindowByParamList<SkillWindow>(new List<object> { Master, SkillPage.learn, null });
+        Assert.Equal("ok", Game.Do("click SkillWindow.OnClickLearn"));
+        Assert.True(Game.Until(() => MasterSkill(101) != null), "skill learned");
+        Assert.Equal(1, MasterSkill(101).level);
+        Assert.True(Game.Until(() => Game.Open<SkillWindow>() == null), "learn window closes");
+
+        // The skill page's level-up button: each press raises the level, up to LevelUpData.normalMaxSkillLevel (3).
+        OpenWithCurrencyBar(() => UIManager.Instance.OpenWindowByParamList<MasterWindow>(new List<object> { MasterWindow.MasterWndPage.Skill, 1 }));
+        MwSkillPage page = Game.Open<MasterWindow>().GetComponentInChildren<MwSkillPage>(true);
+        Assert.NotNull(page);
+        Assert.NotNull(page.mTrLevelUp);
+        long id = MasterSkill(101).id;
+        page.mTrLevelUp.gameObject.SendMessage("OnClick");
+        Assert.True(Game.Until(() => MasterSkill(101).level == 2 && SkillManager.Instance.GetSkillTmpValue == 0), "level 2");
+        page.mTrLevelUp.gameObject.SendMessage("OnClick");
+        Assert.True(Game.Until(() => MasterSkill(101).level == 3), "level 3");
+        // Past the cap the server refuses, and the level stays.
+        MsgManager.Instance.SendSkillUpReq(id, 1);
+        Game.Frames(100);
+        Assert.Equal(3, MasterSkill(101).level);
+
+        // Taking the skill off (the page's DownSkill) removes it.
+        Assert.Equal("ok", Game.Do("click MasterWindow.OnClickClose"));
+        Assert.Null(Game.Open<EasyBuyWindow>());
+        SkillUseReq down = new SkillUseReq();
+        down.idpet = Master.id;
+        down.idskilldown = id;
+        NetworkManager.Instance.SendMsgToServer(down);
+        Assert.True(Game.Until(() => MasterSkill(101) == null), "skill taken off");
+    }
+
+    [Fact]
+    public void SkillsAreLearnedOnlyByTheRightCareerAndLevelIntoAFreeSlot()
+    {
+        Game.ToTown();
+        int count = Master.GetSkillList().Count;
+        SkillUseReq req = new SkillUseReq();
+        req.idpet = Master.id;
+        req.idskillup = 102;   // learnCareer asks level 3
+        NetworkManager.Instance.SendMsgToServer(req);
+        req.idskillup = 2;     // not taught (id < 100)
+        NetworkManager.Instance.SendMsgToServer(req);
+        req.idskillup = 101;
+        NetworkManager.Instance.SendMsgToServer(req);
+        Assert.True(Game.Until(() => MasterSkill(101) != null), "101 learned");
+        // The one skill slot (initSkillCount 1) is taken: a second learn is refused even when allowed.
+        NetworkManager.Instance.SendMsgToServer(req);
+        Game.Frames(100);
+        Assert.Null(MasterSkill(102));
+        Assert.Equal(count + 1, Master.GetSkillList().Count);
+        SkillUseReq down = new SkillUseReq();
+        down.idpet = Master.id;
+        down.idskilldown = MasterSkill(101).id;
+        NetworkManager.Instance.SendMsgToServer(down);
+        Assert.True(Game.Until(() => MasterSkill(101) == null), "skill taken off");
+    }
+    /// <summary>Chooses the NPC's function of that type in its function window, as a press on its entry does.</summary>
+    static void ChooseNpcFun(NpcInfo npc, NpcFunType type)
+    {
+        NpcFunInfo fun = npc.GetFunInfoList().Find(f => f.funType == type);
+        Assert.NotNull(fun);
+        UIManager.Instance.OpenWindowByParamList<NpcFunWindow>(new List<object> { npc, null });
+        typeof(NpcFunWindow).GetMethod("OnClickNpcOp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            .Invoke(Game.Open<NpcFunWindow>(), new object[] { fun });
+    }
+
+    static TaskInfo TaskOfType(int type)
+    {
+        return TaskManager.Instance.GetTaskList().Find(t => t.taskType == type);
+    }
+
+    [Fact]
+    public void TaskIsAcceptedAtAnNpcAndTurnedInThereForItsAward()
+    {
+        Game.ToTown();
+        Assert.True(Game.Until(() => NpcManager.Instance.FindNpcInfoByConfigID(101) != null), "town npc");
+        NpcInfo npc = NpcManager.Instance.FindNpcInfoByConfigID(101);
+        int gold = MyTeamInfo.Instance.gold;
+
+        // The NPC's task-type entry (NpcFunData 1: taskType 3) accepts the next task of type 3.
+        ChooseNpcFun(npc, NpcFunType.taskType);
+        Assert.True(Game.Until(() => TaskOfType(3) != null), "task accepted");
+        TaskInfo task = TaskOfType(3);
+        Assert.Equal(3001, task.taskID);
+        Assert.Null(Game.Open<NpcFunWindow>());
+
+        // The same entry now carries the task, whose target is this NPC: choosing it turns the task in.
+        Assert.Same(task, npc.GetFunInfoList().Find(f => f.funType == NpcFunType.taskType).taskInfo);
+        ChooseNpcFun(npc, NpcFunType.taskType);
+        Assert.True(Game.Until(() => TaskManager.Instance.FindTask(task.id) == null), "task turned in");
+        Assert.True(Game.Until(() => MyTeamInfo.Instance.gold == gold + 200), "award gold");
+        Assert.Null(Game.Open<NpcFunWindow>());
+    }
+
+    [Fact]
+    public void TaskIsGivenUpOnlyWhenItMayBeOrFinishedByPaying()
+    {
+        Game.ToTown();
+        MsgManager.Instance.SendAcceptTaskReq(3, 3001);
+        Assert.True(Game.Until(() => TaskOfType(3) != null), "3001 accepted");
+        TaskInfo task = TaskOfType(3);
+        MsgManager.Instance.SendAcceptTaskReq(3, 3002);   // one task of a type at a time: refused
+        NetworkManager.Instance.SendMsgToServer(new GiveupTaskReq { taskid = task.id });
+        Assert.True(Game.Until(() => TaskManager.Instance.FindTask(task.id) == null), "3001 given up");
+        Assert.Null(TaskOfType(3));
+
+        // Task 3002 cannot be given up.
+        MsgManager.Instance.SendAcceptTaskReq(3, 3002);
+        Assert.True(Game.Until(() => TaskOfType(3) != null), "3002 accepted");
+        task = TaskOfType(3);
+        Assert.Equal(3002, task.taskID);
+        NetworkManager.Instance.SendMsgToServer(new GiveupTaskReq { taskid = task.id });
+        Game.Frames(100);
+        Assert.NotNull(TaskManager.Instance.FindTask(task.id));
+
+        // Paying to finish it (GameParamData.completeTask mall money) ends it with its award.
+        int gold = MyTeamInfo.Instance.gold;
+        MsgManager.Instance.SendTaskCompleteReq(3);
+        Assert.True(Game.Until(() => TaskManager.Instance.FindTask(task.id) == null), "3002 finished");
+        Assert.True(Game.Until(() => MyTeamInfo.Instance.gold == gold + 200), "award gold");
+    }
+    [Fact]
+    public void APartnerIsRenamedFollowsInTownAndFights()
+    {
+        Game.ToTown();
+        // A partner of PartnerData 1001 by exchange (PartnerExchangeData 1001: no soul, three at most).
+        NetworkManager.Instance.SendMsgToServer(new PetExchangeReq { configid = 1001, count = 1 });
+        Assert.True(Game.Until(() => MyTeamInfo.Instance.GetPartnerList(p => p.configID == 1001 && p.name != "Rex").Count > 0), "partner");
+        PartnerInfo pet = MyTeamInfo.Instance.GetPartnerList(p => p.configID == 1001 && p.name != "Rex")[0];
+
+        UIManager.Instance.OpenWindowByParamList<ChangeNameWindow>(new List<object> { pet });
+        Assert.Equal("ok", Game.Do("type ChangeNameWindow.mInput Rex"));
+        Assert.Equal("ok", Game.Do("click ChangeNameWindow.OnChangeName"));
+        Assert.True(Game.Until(() => pet.name == "Rex"), "renamed");
+        Assert.Equal("ok", Game.Do("click ChangeNameWindow.OnClickClose"));
+
+        // Follow in town, then stop following (the same button).
+        OpenWithCurrencyBar(() => UIManager.Instance.OpenWindowByParamList<PartnerWindow>(new List<object> { pet, PartnerWindow.PartnerPage.data }));
+        Assert.Same(pet, Game.Open<PartnerWindow>().mPartnerInfo);   // in the list: the role has free partner slots
+        Assert.Equal("ok", Game.Do("click PartnerWindow.OnClickPartnerFollow"));
+        Assert.True(Game.Until(() => MyTeamInfo.Instance.showPartnerID == pet.id), "follows");
+        Assert.Equal("ok", Game.Do("click PartnerWindow.OnClickPartnerFollow"));
+        Assert.True(Game.Until(() => MyTeamInfo.Instance.showPartnerID == 0), "follows no more");
+        Assert.Equal("ok", Game.Do("click PartnerWindow.OnClickClose"));
+
+        // Into the fight, then the master's row swaps; the master itself cannot be sent out of it.
+        MsgManager.Instance.SendPetSetStateReq(pet.id, PartnerCombatState.combat);
+        Assert.True(Game.Until(() => pet.partnerCombatState == PartnerCombatState.combat), "fights");
+        MsgManager.Instance.SendPetSetStateReq(Master.id, PartnerCombatState.free);
+        int seat = MyTeamInfo.Instance.combatSeat;
+        NetworkManager.Instance.SendMsgToServer(new ChangeSeatReq());
+        Assert.True(Game.Until(() => MyTeamInfo.Instance.combatSeat != seat), "seat");
+        Assert.Equal(PartnerCombatState.combat, Master.partnerCombatState);
+        MsgManager.Instance.SendPetSetStateReq(pet.id, PartnerCombatState.free);
+        Assert.True(Game.Until(() => pet.partnerCombatState == PartnerCombatState.free), "back to free");
+    }
+    [Fact]
+    public void TheCityMapWalksTheMasterToAnNpcAndTheOthersSeeIt()
+    {
+        Game.ToTown();
+        Assert.True(Game.Until(() => NpcManager.Instance.FindNpcInfoByConfigID(101) != null), "town npc");
+        NpcInfo npc = NpcManager.Instance.FindNpcInfoByConfigID(101);
+        using (OtherPlayer other = new OtherPlayer(7001, "Walker"))
+        {
+            Assert.Equal("ok", Game.Do("click TownWindow.OnClickBigMap"));
+            Game.Open<CityMapWindow>().OnClickNpc(npc);   // the NPC's entry on the map
+            Assert.Null(Game.Open<CityMapWindow>());
+            Assert.True(Game.Until(() => Vector3.Distance(MyTeamInfo.Instance.position, npc.position) < 5f, 20000), "arrived");
+            // The town syncs positions (LevelData.updatepos): the other player there sees where the master stopped.
+            string[] move = other.Expect("sMove");
+            Assert.Equal(MyTeamInfo.Instance.id.ToString(), move[1]);
+            Assert.True(Vector3.Distance(new Vector3(int.Parse(move[2]), 0, int.Parse(move[4])) / 10f, npc.position) < 5f);
+        }
+    }
+    [Fact]
+    public void APartnerIsReleasedForSoulButNeverTheMaster()
+    {
+        Game.ToTown();
+        int before = MyTeamInfo.Instance.GetPartnerList(p => p.configID == 1001).Count;
+        NetworkManager.Instance.SendMsgToServer(new PetExchangeReq { configid = 1001, count = 1 });
+        Assert.True(Game.Until(() => MyTeamInfo.Instance.GetPartnerList(p => p.configID == 1001).Count == before + 1), "partner");
+        PartnerInfo pet = MyTeamInfo.Instance.GetPartnerList(p => p.configID == 1001).Find(p => p.name != "Rex");
+        long petId = pet.id;
+        long asked = 0;
+        int offered = 0;
+        System.Action<long, int, int, int> query = (id, soul, gold, mall) => { asked = id; offered = soul; };
+        MyTeamInfo.Instance.actionPetDisbandQuery += query;
+        try
+        {
+            NetworkManager.Instance.SendMsgToServer(new PetDisbandReq { type = 0, petid = Master.id.ToString() });
+            NetworkManager.Instance.SendMsgToServer(new PetDisbandReq { type = 0, petid = petId.ToString() });
+            Assert.True(Game.Until(() => asked != 0), "query answered");
+        }
+        finally { MyTeamInfo.Instance.actionPetDisbandQuery -= query; }
+        Assert.Equal(petId, asked);
+        Assert.Equal(pet.level * 10, offered);
+
+        int soulBefore = MyTeamInfo.Instance.soul;
+        NetworkManager.Instance.SendMsgToServer(new PetDisbandReq { type = 1, petid = Master.id.ToString() });
+        NetworkManager.Instance.SendMsgToServer(new PetDisbandReq { type = 1, petid = petId.ToString() });
+        Assert.True(Game.Until(() => MyTeamInfo.Instance.GetPartnerInfo(petId) == null), "released");
+        Assert.True(Game.Until(() => MyTeamInfo.Instance.soul == soulBefore + offered), "soul");
+        Assert.NotNull(Master);
+    }
+    [Fact]
+    public void ALevelGiftIsClaimedOnceAndOnlyAtItsLevel()
+    {
+        Game.ToTown();
+        int gold = MyTeamInfo.Instance.gold;
+        NetworkManager.Instance.SendMsgToServer(new LevelGiftAwardReq { giftid = 2 });   // needs level 5
+        NetworkManager.Instance.SendMsgToServer(new LevelGiftAwardReq { giftid = 1 });
+        NetworkManager.Instance.SendMsgToServer(new LevelGiftAwardReq { giftid = 1 });   // claimed already
+        Assert.True(Game.Until(() => MyTeamInfo.Instance.gold == gold + 100), "gift 1 (AwardData 900101: 100 gold)");
+        Game.Frames(100);
+        Assert.Equal(gold + 100, MyTeamInfo.Instance.gold);
+        Assert.Equal(1 << 1, MyTeamInfo.Instance.GetTeamAttribute(TeamAttribute.level_gift_award));
+        Assert.True(OperationActivityManager.HasFlag(OperateActivity.levelgift) == false);
+    }
+    [Fact]
+    public void TheMasterChangesCareerWithinItsTier()
+    {
+        Game.ToTown();
+        int career = MyTeamInfo.Instance.career;
+        int other = career == 2 ? 3 : 2;
+        NetworkManager.Instance.SendMsgToServer(new ChangeCareerReq { careerid = career });   // no change: refused
+        NetworkManager.Instance.SendMsgToServer(new ChangeCareerReq { careerid = 99 });       // no such career
+        NetworkManager.Instance.SendMsgToServer(new ChangeCareerReq { careerid = other });
+        Assert.True(Game.Until(() => MyTeamInfo.Instance.career == other && Master.careerID == other), "changed");
+        NetworkManager.Instance.SendMsgToServer(new ChangeCareerReq { careerid = career });
+        Assert.True(Game.Until(() => MyTeamInfo.Instance.career == career && Master.careerID == career), "changed back");
+    }
+}
