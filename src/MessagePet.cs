@@ -104,3 +104,22 @@ public class PetAddGrowPointAck : Message.SCNetMsgBaseAck
         id = long.Parse(_datas[0]);
     }
 }
+
+/// <summary>
+/// 伙伴(或主角)升阶成功，id 为伙伴；新的职业随 sPet 一起到
+/// sPetUpdateStar(id):n1
+/// </summary>
+public class PetUpdateStarAck : Message.SCNetMsgBaseAck
+{
+    public long id;
+
+    public PetUpdateStarAck()
+    {
+        SetTag("sPetUpdateStar");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        id = long.Parse(_datas[0]);
+    }
+}

@@ -435,3 +435,36 @@ public class MallBuyAck : Message.SCNetMsgBaseAck
         info = _datas[1];
     }
 }
+
+/// <summary>
+/// 交易记录，sellinfo 为卖出的，buyinfo 为买入的，格式同 sMallQuery 的 info (endtime 为成交时间)，无为 "0"
+/// sMallRecord(sellinfo:buyinfo):s1:s2
+/// </summary>
+public class MallRecordAck : Message.SCNetMsgBaseAck
+{
+    public string sellinfo;
+    public string buyinfo;
+
+    public MallRecordAck()
+    {
+        SetTag("sMallRecord");
+    }
+
+    public static List<MallItemInfo> ToMallItemInfoList(string _info)
+    {
+        List<MallItemInfo> list = new List<MallItemInfo>();
+        foreach (ServerMallItemData data in MallQueryAck.ParseServerMallItemDataList(_info))
+        {
+            MallItemInfo info = new MallItemInfo(data.mallid);
+            info.UpdateInfo(data);
+            list.Add(info);
+        }
+        return list;
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        sellinfo = _datas[0];
+        buyinfo = _datas[1];
+    }
+}

@@ -241,6 +241,7 @@ public class MsgManager
         Register<PetDisbandAck>(a => MyTeamInfo.Instance.RemovePartner(a.petid));
         Register<DisbandQueryAck>(a => MyTeamInfo.Instance.SetPetDisbandQuery(a));
         Register<PetAddGrowPointAck>(a => MyTeamInfo.Instance.AddPointUpdateSuccess());
+        Register<PetUpdateStarAck>(a => MyTeamInfo.Instance.CareerUpdateSuccess(a.id));
         Register<SkillAck>(OnSkillAck);
         Register<SkillSoulAck>(OnSkillSoulAck);
         Register<SkillStateAck>(OnSkillStateAck);
@@ -270,6 +271,7 @@ public class MsgManager
         Register<MallSaleAck>(a => MallManager.Instance.UpdateMallSale(a.data));
         Register<MallSelfAck>(a => MallManager.Instance.SetMallSaleList(a.GetSaleDataList()));
         Register<MallGetAck>(a => MallManager.Instance.OnGetMallItem(a.mallid));
+        Register<MallRecordAck>(a => MallManager.Instance.OnUpdateMallHistory(MallRecordAck.ToMallItemInfoList(a.sellinfo), MallRecordAck.ToMallItemInfoList(a.buyinfo)));
         Register<MallBuyAck>(a => MallManager.Instance.OnBuyMallSuccess((MallBuyType)a.result, a.GetServerMallItemData()));
         Register<TipsQueryAck>(OnTipsQueryAck);
         Register<PetStallEnterAck>(a => MallManager.Instance.OnPetStallEnter(a));

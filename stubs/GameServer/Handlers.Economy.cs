@@ -80,6 +80,14 @@ namespace GameServerStandIn
         }
     }
 
+    /// <summary>One market trade: seller, buyer and what was bought (ServerMallItemData, count the part bought).</summary>
+    internal class MallRecord
+    {
+        public long sellerid;
+        public long buyerid;
+        public string itemData;
+    }
+
     internal partial class Handlers
     {
         /// <summary>Place: the item bag, the equipment bag.</summary>
@@ -121,6 +129,8 @@ namespace GameServerStandIn
             mTable["cMallGet"] = MallGet;
             mTable["cMallQuery"] = MallQuery;
             mTable["cMallBuy"] = MallBuy;
+            mTable["cTipsQuery"] = TipsQuery;
+            mTable["cMallRecord"] = MallRecordQuery;
             mTable["cBuySalesGiftInfo"] = BuySalesGiftInfo;
             mTable["cCancelDetector"] = (s, f) => StopTimedItem(s, "detector_item_time");
             mTable["cCloseBidi"] = (s, f) => StopTimedItem(s, "bidi_item_time");
@@ -711,6 +721,13 @@ namespace GameServerStandIn
             {
                 Pay(_session, role, 2, (long)price * count);
                 listing.earned += (long)price * count;
+                MallRecord record = new MallRecord();
+                record.sellerid = listing.ownerid;
+                record.buyerid = role.id;
+                record.itemData = listing.mallid + "," + listing.objectId + "," + listing.configid + "," + listing.type + "," + count
+                    + "," + price + "," + listing.ownerid + "," + DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ","
+                    + (listing.equip != null ? listing.equip.quality + "," + listing.equip.strengthen : "0,0") + ",0";
+                mWorld.mallRecords.Add(record);
                 if (listing.equip != null)
                 {
                     listing.equip.partnerid = 0;
@@ -750,6 +767,67 @@ namespace GameServerStandIn
                 shown.Add(found[i].ToItemData());
             _session.Send("sMallQuery " + page + " " + index + " " + show + " " + found.Count + " "
                 + (shown.Count > 0 ? string.Join(";", shown) : "0"));
+        }
+
+        /// <summary>Trades a history shows, each side.</summary>
+        private const int MallRecordCount = 20;
+
+        /// <summary>cMallRecord → sMallRecord sold bought: the role's latest trades as seller and as buyer
+        /// ("item;…" as sMallQuery's, endtime the time of the trade, count the part bought; "0" for none).</summary>
+        private void MallRecordQuery(Session _session, string[] _f)
+        {
+            Role role = NeedRole(_session);
+            List<string> sold = new List<string>();
+            List<string> bought = new List<string>();
+            for (int i = mWorld.mallRecords.Count - 1; i >= 0; i--)
+            {
+                MallRecord r = mWorld.mallRecords[i];
+                if (r.sellerid == role.id && sold.Count < MallRecordCount)
+                    sold.Add(r.itemData);
+                if (r.buyerid == role.id && bought.Count < MallRecordCount)
+                    bought.Add(r.itemData);
+            }
+            _session.Send("sMallRecord " + (sold.Count > 0 ? string.Join(";", sold) : "0") + " "
+                + (bought.Count > 0 ? string.Join(";", bought) : "0"));
+        }
+
+        /// <summary>cTipsQuery queryType queryParam itemType itemId → the details of any player's piece of equipment
+        /// (worn, in a bag or listed on the market) or partner with that id: sTipsQuery queryType queryParam itemType
+        /// and sEquip's twelve fields or the sPet line. Market queries (queryParam a mallid) need the listing.</summary>
+        private void TipsQuery(Session _session, string[] _f)
+        {
+            NeedRole(_session);
+            int queryType = int.Parse(_f[0]);
+            long param = long.Parse(_f[1]);
+            int itemType = int.Parse(_f[2]);
+            long id = long.Parse(_f[3]);
+            const int TipsChat = 3, TypePartner = 2;
+            if (queryType != TipsChat && !mWorld.mallListings.Exists(l => l.mallid == param))
+                throw new RequestException("no listing " + param);
+            string head = "sTipsQuery " + queryType + " " + param + " " + itemType + " ";
+            if (itemType == TypeEquip)
+            {
+                MallListing listed = mWorld.mallListings.Find(l => l.equip != null && l.equip.id == id);
+                BagEquip equip = listed != null ? listed.equip : null;
+                foreach (Role r in mWorld.Roles())
+                    equip = equip ?? r.equips.Find(e => e.id == id);
+                if (equip == null)
+                    throw new RequestException("no equipment " + id);
+                _session.Send(head + equip.ToAck().Substring("sEquip ".Length));
+            }
+            else if (itemType == TypePartner)
+            {
+                Partner partner = null;
+                foreach (Role r in mWorld.Roles())
+                    partner = partner ?? r.partners.Find(p => p.id == id);
+                if (partner == null)
+                    throw new RequestException("no partner " + id);
+                _session.Send(head + partner.ToServerPet());
+            }
+            else
+            {
+                throw new RequestException("no tips of item type " + itemType);
+            }
         }
 
         // ---------------- helpers ----------------

@@ -1,4 +1,4 @@
-// The game-server stand-in: progression (attribute points, partner roster, skills, tasks, sign-in, maps).
+// The game-server stand-in: progression (attribute points, partner roster and careers, pet wash, skills, tasks, sign-in and gifts).
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
@@ -57,6 +57,9 @@ namespace GameServerStandIn
             mTable["cPetDisband"] = PetDisband;
             mTable["cSign"] = Sign;
             mTable["cChangeCareer"] = ChangeCareer;
+            mTable["cPetUpdateStar"] = PetUpdateStar;
+            mTable["cPetWash"] = PetWash;
+            mTable["cPetWashApply"] = PetWashApply;
             mTable["cLevelGiftAward"] = LevelGiftAward;
             mTable["cSkillUse"] = SkillUse;
             mTable["cSkillUp"] = SkillUp;
@@ -65,7 +68,8 @@ namespace GameServerStandIn
             mTable["cGiveupTask"] = GiveupTask;
             mTable["cTaskComplete"] = TaskComplete;
 
-            // The open functions and the partner slots go out with the role's other attributes.
+            // The open functions and the partner slots go out with the role's other attributes; the accepted tasks
+            // come first, as the initial load (before sUser).
             Action<Session, string[]> loadUser = mTable["cLoadUser"];
             mTable["cLoadUser"] = (s, f) =>
             {
@@ -74,6 +78,8 @@ namespace GameServerStandIn
                     s.role.attrs["guide_fun"] = GuideFun(s.role);
                     if (!s.role.attrs.ContainsKey("partner_count"))
                         s.role.attrs["partner_count"] = FreePartnerSlots();
+                    foreach (RoleTask t in s.role.tasks)
+                        s.Send(t.ToAck());
                 }
                 loadUser(s, f);
             };
@@ -244,6 +250,7 @@ namespace GameServerStandIn
                 p.configid = configid;
                 p.career = Config.Int(data, "career");
                 p.skillPos = Config.Int(data, "initSkillCount");
+                p.baseGrowth = BaseGrowth(Config.Int(data, "baseGrowthPool"));
                 role.partners.Add(p);
                 _session.Send("sPet " + p.ToServerPet());
             }
@@ -287,6 +294,19 @@ namespace GameServerStandIn
             while ((row = mWorld.config.Row("PartnerPlaceTable", n + 1)).HasValue && Config.Int(row.Value, "money") == 0)
                 n++;
             return n;
+        }
+
+        /// <summary>A new partner's growth: the lowest PartnerGrowthData row of its pool (PartnerData.baseGrowthPool), or 0.</summary>
+        private int BaseGrowth(int _pool)
+        {
+            int found = 0;
+            foreach (JsonElement row in mWorld.config.Rows("PartnerGrowthTable"))
+            {
+                int id = Config.Int(row, "id");
+                if (Config.Int(row, "type") == _pool && (found == 0 || id < found))
+                    found = id;
+            }
+            return found;
         }
 
         /// <summary>cBuyPetPlace → one more partner slot: the PartnerPlaceData row partner_count + 1 gives its price
@@ -643,6 +663,96 @@ namespace GameServerStandIn
             master.career = careerid;
             Attr(_session, "career", careerid);
             _session.Send("sPet " + master.ToServerPet());
+        }
+
+        /// <summary>cPetUpdateStar idpet → the partner advances to CareerData.nextCareer: from CareerData.needlevel (0: the
+        /// last tier), with needIntimacy for a pet and the career task done (career_up_task) for the master, for
+        /// CareerData.gold and needItem ("id,count;…") from the bag. Answers: the gold and items, career_up_task 0 and
+        /// career for the master, the partner's sPet, then sPetUpdateStar(idpet).</summary>
+        private void PetUpdateStar(Session _session, string[] _f)
+        {
+            Role role = NeedRole(_session);
+            Partner p = NeedPartner(role, long.Parse(_f[0]));
+            bool master = p.id == role.masterPartnerId;
+            JsonElement career = NeedRow("CareerTable", p.career);
+            int next = Config.Int(career, "nextCareer");
+            int needLevel = Config.Int(career, "needlevel");
+            if (needLevel == 0 || next == 0)
+                throw new RequestException("career " + p.career + " is the last tier");
+            NeedRow("CareerTable", next);
+            if (p.level < needLevel)
+                throw new RequestException("career up needs level " + needLevel);
+            if (master ? AttrOf(role, "career_up_task") == 0 : Config.Int(career, "needIntimacy") > 0)
+                throw new RequestException(master ? "the career task is not done" : "career up needs intimacy " + Config.Int(career, "needIntimacy"));
+            List<KeyValuePair<BagItem, int>> take = new List<KeyValuePair<BagItem, int>>();
+            foreach (string each in Config.Str(career, "needItem").Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] pair = each.Split(',');
+                int id = int.Parse(pair[0]);
+                int count = pair.Length > 1 ? int.Parse(pair[1]) : 1;
+                BagItem item = role.items.Find(i => i.place == PlaceBag && i.configid == id && i.count >= count);
+                if (item == null)
+                    throw new RequestException("career up needs item " + id + " x" + count);
+                take.Add(new KeyValuePair<BagItem, int>(item, count));
+            }
+            if (AttrOf(role, "gold") < Config.Int(career, "gold") || !Pay(_session, role, 0, Config.Int(career, "gold")))
+                throw new RequestException("career up needs gold " + Config.Int(career, "gold"));
+            foreach (KeyValuePair<BagItem, int> t in take)
+                TakeItem(_session, role, t.Key, t.Value);
+            p.career = next;
+            if (master)
+            {
+                role.career = next;
+                SetAttr(_session, role, "career_up_task", 0);
+                Attr(_session, "career", next);
+            }
+            _session.Send("sPet " + p.ToServerPet());
+            _session.Send("sPetUpdateStar " + p.id);
+        }
+
+        // ---------------- pet wash (P6) ----------------
+
+        private readonly Random mWashRandom = new Random();
+        private static readonly string[] WashPoints = { "tili", "liliang", "lingqiao", "sudu", "jinsheng" };
+
+        /// <summary>cPetWash petid → new star growth, each point attribute drawn between PartnerData.min…pointgrow and
+        /// max…pointgrow, packed two decimal digits each in WinUtils.pointAttribute order (tili first, lowest), for
+        /// transformItemNum of transformItem from the bag; it waits in tmpstargrow: the item, then sPet.</summary>
+        private void PetWash(Session _session, string[] _f)
+        {
+            Role role = NeedRole(_session);
+            Partner p = NeedPartner(role, long.Parse(_f[0]));
+            JsonElement data = NeedRow("PartnerTable", p.configid);
+            int itemId = Config.Int(data, "transformItem");
+            if (p.id == role.masterPartnerId || itemId == 0)
+                throw new RequestException("partner " + p.configid + " is not washed");
+            int need = Math.Max(1, Config.Int(data, "transformItemNum"));
+            BagItem item = role.items.Find(i => i.place == PlaceBag && i.configid == itemId && i.count >= need);
+            if (item == null)
+                throw new RequestException("wash needs item " + itemId + " x" + need);
+            TakeItem(_session, role, item, need);
+            long packed = 0, unit = 1;
+            foreach (string point in WashPoints)
+            {
+                int min = Config.Int(data, "min" + point + "pointgrow");
+                int max = Math.Max(min, Config.Int(data, "max" + point + "pointgrow"));
+                packed += Math.Min(99, mWashRandom.Next(min, max + 1)) * unit;
+                unit *= 100;
+            }
+            p.tmpStarGrow = packed;
+            _session.Send("sPet " + p.ToServerPet());
+        }
+
+        /// <summary>cPetWashApply petid → the washed star growth replaces the old one: sPet.</summary>
+        private void PetWashApply(Session _session, string[] _f)
+        {
+            Role role = NeedRole(_session);
+            Partner p = NeedPartner(role, long.Parse(_f[0]));
+            if (p.tmpStarGrow == 0)
+                throw new RequestException("partner " + p.id + " has no wash to apply");
+            p.starGrow = p.tmpStarGrow;
+            p.tmpStarGrow = 0;
+            _session.Send("sPet " + p.ToServerPet());
         }
     }
 }

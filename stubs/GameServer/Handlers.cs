@@ -31,14 +31,18 @@ namespace GameServerStandIn
             RegisterCombat();
             RegisterEconomy();
             RegisterSocial();
+            RegisterSocial2();
             RegisterProgression();
+            RegisterStart();
         }
 
         /// <summary>Each area's handlers, added to the table (Handlers.Combat.cs, Handlers.Economy.cs, …).</summary>
         partial void RegisterCombat();
         partial void RegisterEconomy();
         partial void RegisterSocial();
+        partial void RegisterSocial2();
         partial void RegisterProgression();
+        partial void RegisterStart();
 
         /// <summary>Handles one checked request line "cTag f1 f2 …" under the world's lock. A request without a handler,
         /// with bad fields, or that needs a login or a role the connection lacks is logged and dropped.</summary>

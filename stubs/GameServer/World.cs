@@ -34,6 +34,11 @@ namespace GameServerStandIn
         public int skillPos;
         /// <summary>Allocated attribute points (server units, 1000 a point): tili, liliang, lingqiao, sudu, jinsheng.</summary>
         public int[] points = new int[5];
+        /// <summary>Star growth of the five point attributes, two decimal digits each (star_point_grow), and the washed
+        /// value waiting to be applied (tmpstargrow).</summary>
+        public long starGrow, tmpStarGrow;
+        /// <summary>basegrowth: the PartnerGrowthData row of its growth.</summary>
+        public int baseGrowth;
         /// <summary>Learned attack skills (Handlers.Progression.cs).</summary>
         public List<PartnerSkill> skills = new List<PartnerSkill>();
         /// <summary>Points each level gives to allocate (server units).</summary>
@@ -60,7 +65,8 @@ namespace GameServerStandIn
               .Append(combatState).Append(",0,").Append(skillPos).Append(',').Append(FreePoint());
             foreach (int p in points)
                 sb.Append(',').Append(p);
-            for (int i = 0; i < 12; i++)
+            sb.Append(',').Append(starGrow).Append(',').Append(tmpStarGrow).Append(',').Append(baseGrowth);
+            for (int i = 0; i < 9; i++)
                 sb.Append(",0");
             sb.Append(',').Append(PartnerSkill.Join(skills, id)).Append(",0,0");  // no assist or soul skills
             return sb.ToString();
@@ -124,8 +130,9 @@ namespace GameServerStandIn
         private readonly Dictionary<long, Account> mAccounts = new Dictionary<long, Account>();
         private readonly List<Role> mRoles = new List<Role>();
         private long mNextRoleId = 10001;
-        /// <summary>The market's listings (Handlers.Economy.cs) and the last listing id handed out.</summary>
+        /// <summary>The market's listings and trades (Handlers.Economy.cs) and the last listing id handed out.</summary>
         public readonly List<MallListing> mallListings = new List<MallListing>();
+        public readonly List<MallRecord> mallRecords = new List<MallRecord>();
         public long lastMallId;
 
         public World(Config _config)

@@ -66,6 +66,11 @@ public static class Player
             foreach (string effect in Enum.GetNames(typeof(UIeffectType)))
                 list.loadObj.Add(Resources.Load<GameObject>("UIPrefab/" + effect));
             list.loadObj.Add(Resources.Load<GameObject>("UIPrefab/UIEffectAtlas"));   // the UI atlas the combat stage preloads
+            // prefabs that are not named after a script (Assets/PrefabWiring.json's keys without a path)
+            string wiring = Path.Combine(Application.dataPath, "PrefabWiring.json");
+            if (File.Exists(wiring))
+                foreach (string name in System.Text.Json.JsonSerializer.Deserialize<System.Collections.Generic.Dictionary<string, string>>(File.ReadAllText(wiring)).Keys)
+                    if (name.IndexOf('/') < 0) list.loadObj.Add(Resources.Load<GameObject>("UIPrefab/" + name));
             holder.SetActive(true);
         };
         GameObject root = new GameObject("MainGame");

@@ -121,7 +121,17 @@ namespace UnityEngine
         internal static object NewInstance(Type t)
         {
             try { return Activator.CreateInstance(t, true); }
-            catch (MissingMethodException) { return System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t); }
+            catch (MissingMethodException)
+            {
+                // no parameterless constructor: the nearest base class that has one sets up the engine's own state
+                object o = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+                for (Type b = t.BaseType; b != null; b = b.BaseType)
+                {
+                    ConstructorInfo c = b.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+                    if (c != null) { c.Invoke(o, null); break; }
+                }
+                return o;
+            }
         }
 
         static object CloneMemberwise(object o)

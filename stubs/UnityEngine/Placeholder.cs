@@ -113,8 +113,9 @@ namespace UnityEngine
                 {
                     if (cur == null || ((Array)cur).Length == 0)
                     {
-                        Array a = Array.CreateInstance(ft.GetElementType(), 1);
-                        a.SetValue(Blank(c, f.Name, ft.GetElementType(), depth), 0);
+                        int n = Count(c, f.Name);
+                        Array a = Array.CreateInstance(ft.GetElementType(), n);
+                        for (int i = 0; i < n; i++) a.SetValue(Blank(c, ElementName(f.Name, i), ft.GetElementType(), depth), i);
                         f.SetValue(c, a);
                     }
                 }
@@ -122,10 +123,22 @@ namespace UnityEngine
                 {
                     var list = cur as IList;
                     if (list == null) { list = (IList)Activator.CreateInstance(ft); f.SetValue(c, list); }
-                    if (list.Count == 0) list.Add(Blank(c, f.Name, ft.GetGenericArguments()[0], depth));
+                    if (list.Count == 0)
+                        for (int i = 0, n = Count(c, f.Name); i < n; i++) list.Add(Blank(c, ElementName(f.Name, i), ft.GetGenericArguments()[0], depth));
                 }
             }
         }
+
+        /// <summary>How many elements a list or array field of a placeholder holds: one, or the number
+        /// Assets/PrefabWiring.json gives for "Prefab/child/field".</summary>
+        static int Count(Component owner, string fieldName)
+        {
+            string v;
+            int n;
+            return Wiring().TryGetValue(PathOf(owner.transform) + "/" + fieldName, out v) && int.TryParse(v, out n) && n > 0 ? n : 1;
+        }
+
+        static string ElementName(string fieldName, int i) { return i == 0 ? fieldName : fieldName + i; }
 
         static Dictionary<string, string> wiring;
 

@@ -200,6 +200,28 @@ public class CombatTests
     }
 
     [Fact]
+    public void ADefenderTakesHalfTheHits()
+    {
+        Game.ToTown();
+        using (OtherPlayer other = new OtherPlayer(2306, "Guard"))
+        {
+            long combat = StartBattle(other);
+            long master = other.id * 1000;
+            other.net.SendMsgToServer(new WinCombatCommandReq { combatid = combat, partnerid = master, commandtype = (int)WinCommandType.defense, info = "0" });
+            other.net.SendMsgToServer(new CombatOverTurnReq { combatid = combat, turnCount = 1 });
+            BattleTurnResultAck turn = new BattleTurnResultAck();
+            turn.OnDeserialize(other.Expect("sBattleTurnResult")[1..]);
+            List<WinCommandRes> cmds = turn.GetWinTurnResult().turnList;
+            Assert.Equal(WinCommandType.defense, cmds[0].commandType);
+            Assert.Equal(WinDefenseCommandResult.success, ((WinDefenseCommandRes)cmds[0]).result);
+            // Both goblins strike the defending master: 36 times 0.9–1.1, halved.
+            Assert.Equal(3, cmds.Count);
+            foreach (WinCommandRes c in cmds.GetRange(1, 2))
+                Assert.InRange(((WinSkillCommandRes)c).damages[0].subhp, 16, 20);
+        }
+    }
+
+    [Fact]
     public void ALearnedSkillCostsItsMpAndHitsHarder()
     {
         Game.ToTown();

@@ -429,6 +429,24 @@ public class EconomyTests
         MsgManager.Instance.SendMallGetReq(mallid);
         Assert.True(Game.Until(() => MallManager.Instance.FindMallSellInfo(mallid) == null && MyTeamInfo.Instance.mallMoney == mall + 40), "paid out");
         Assert.DoesNotContain(BagManager.Instance.GetAllEquip(), e => e.id == capId);
+
+        // The trade history (MallHistoryWindow asks on opening) lists the cap among my sales.
+        List<MallItemInfo> sold = null;
+        System.Action<List<MallItemInfo>, List<MallItemInfo>> seen = (s, b) => sold = s;
+        MallManager.Instance.actionMallHistotyUpdate += seen;
+        try
+        {
+            UIManager.Instance.OpenWindow<MallHistoryWindow>();
+            Assert.True(Game.Until(() => sold != null), "history");
+        }
+        finally
+        {
+            MallManager.Instance.actionMallHistotyUpdate -= seen;
+        }
+        MallItemInfo sale = sold.First(m => m.mallid == mallid);
+        Assert.Equal(40, sale.price);
+        Assert.Equal(LeatherCap, sale.sellItemInfo.configID);
+        Leave<MallHistoryWindow>();
     }
 
     [Fact]
@@ -455,5 +473,21 @@ public class EconomyTests
         Assert.Equal(pouches - 1, Count(GoldPouch));
         Assert.Equal(charms + 1, Count(20004));
         Assert.Equal(purse - 10, MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney);
+    }
+
+    [Fact]
+    public void AChatLinkedPieceOfEquipmentShowsItsDetails()
+    {
+        // ChatItemUI.OnClickItem on a linked piece of equipment: GameUtils.OnQueryTips asks the server, whose answer
+        // opens the equipment tips without buttons.
+        Game.ToTown();
+        EquipInfo plate = BagManager.Instance.GetAllEquip().First(e => e.configID == KnightPlate);
+        GameUtils.OnQueryTips(ItemType.equip, KnightPlate, plate.id, TipsQueryType.chat);
+        Assert.True(Game.Until(() => Game.Open<EquipTipsWindow>() != null), "equipment tips");
+        EquipInfo shown = Get<EquipInfo>(Game.Open<EquipTipsWindow>(), "mEquipInfo");
+        Assert.Equal(plate.id, shown.id);
+        Assert.Equal(KnightPlate, shown.configID);
+        Assert.NotSame(plate, shown);
+        Leave<EquipTipsWindow>();
     }
 }

@@ -43,7 +43,7 @@ public class ProgressionTests
         Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
         Assert.True(Game.Until(() => Master.GetPoint(WinAttributeType.tilipoint) == 0), "points reset");
         Assert.Equal(free + tili, Master.freeePoint);
-        UIManager.Instance.CloseWindow<AddPointWindow>();
+        Assert.Equal("ok", Game.Do("click AddPointWindow.OnClickClose"));
     }
 
     [Fact]
@@ -73,15 +73,15 @@ public class ProgressionTests
         Assert.False(MyTeamInfo.Instance.hasSigned);
         int count = MyTeamInfo.Instance.signCount;
         int all = MyTeamInfo.Instance.allSignCount;
-        int bag = BagManager.Instance.GetItemCountByConfigID(20002, Place.BAG);
+        int bag = BagManager.Instance.GetItemCountByConfigID(20102, Place.BAG);
         OpenWithCurrencyBar(() => UIManager.Instance.OpenWindow<SignWindow>());
         Assert.NotNull(Game.Open<SignWindow>());
         Assert.Equal("ok", Game.Do("click SignWindow.OnClickSign"));
         Assert.True(Game.Until(() => MyTeamInfo.Instance.hasSigned), "signed");
         Assert.Equal(count + 1, MyTeamInfo.Instance.signCount);
         Assert.Equal(all + 1, MyTeamInfo.Instance.allSignCount);
-        // The first day's reward of the first row (NewSignData 1: "20002,1;…") reached the bag.
-        Assert.True(Game.Until(() => BagManager.Instance.GetItemCountByConfigID(20002, Place.BAG) == bag + 1), "sign reward");
+        // The first day's reward of the first row (NewSignData 1: "20102,1;…") reached the bag.
+        Assert.True(Game.Until(() => BagManager.Instance.GetItemCountByConfigID(20102, Place.BAG) == bag + 1), "sign reward");
 
         Assert.Null(Game.Open<SignWindow>());   // it closes itself once signed
         Assert.Null(Game.Open<EasyBuyWindow>());
@@ -90,8 +90,9 @@ public class ProgressionTests
         MsgManager.Instance.SendSignReq();
         Game.Frames(100);
         Assert.Equal(count + 1, MyTeamInfo.Instance.signCount);
-        Assert.Equal(bag + 1, BagManager.Instance.GetItemCountByConfigID(20002, Place.BAG));
+        Assert.Equal(bag + 1, BagManager.Instance.GetItemCountByConfigID(20102, Place.BAG));
     }
+
     static SkillInfo MasterSkill(int _configid)
     {
         foreach (SkillInfo k in Master.GetSkillList())
@@ -113,8 +114,6 @@ public class ProgressionTests
         // The skill page's level-up button: each press raises the level, up to LevelUpData.normalMaxSkillLevel (3).
         OpenWithCurrencyBar(() => UIManager.Instance.OpenWindowByParamList<MasterWindow>(new List<object> { MasterWindow.MasterWndPage.Skill, 1 }));
         MwSkillPage page = Game.Open<MasterWindow>().GetComponentInChildren<MwSkillPage>(true);
-        Assert.NotNull(page);
-        Assert.NotNull(page.mTrLevelUp);
         long id = MasterSkill(101).id;
         page.mTrLevelUp.gameObject.SendMessage("OnClick");
         Assert.True(Game.Until(() => MasterSkill(101).level == 2 && SkillManager.Instance.GetSkillTmpValue == 0), "level 2");
@@ -125,7 +124,7 @@ public class ProgressionTests
         Game.Frames(100);
         Assert.Equal(3, MasterSkill(101).level);
 
-        // Taking the skill off (the page's DownSkill) removes it.
+        // Taking the skill off (what the page's DownSkill sends) removes it.
         Assert.Equal("ok", Game.Do("click MasterWindow.OnClickClose"));
         Assert.Null(Game.Open<EasyBuyWindow>());
         SkillUseReq down = new SkillUseReq();
@@ -160,6 +159,7 @@ public class ProgressionTests
         NetworkManager.Instance.SendMsgToServer(down);
         Assert.True(Game.Until(() => MasterSkill(101) == null), "skill taken off");
     }
+
     /// <summary>Chooses the NPC's function of that type in its function window, as a press on its entry does.</summary>
     static void ChooseNpcFun(NpcInfo npc, NpcFunType type)
     {
@@ -225,11 +225,12 @@ public class ProgressionTests
         Assert.True(Game.Until(() => TaskManager.Instance.FindTask(task.id) == null), "3002 finished");
         Assert.True(Game.Until(() => MyTeamInfo.Instance.gold == gold + 200), "award gold");
     }
+
     [Fact]
     public void APartnerIsRenamedFollowsInTownAndFights()
     {
         Game.ToTown();
-        // A partner of PartnerData 1001 by exchange (PartnerExchangeData 1001: no soul, three at most).
+        // A partner of PartnerData 1001 by exchange (PartnerExchangeData 1001: no soul, five at most).
         NetworkManager.Instance.SendMsgToServer(new PetExchangeReq { configid = 1001, count = 1 });
         Assert.True(Game.Until(() => MyTeamInfo.Instance.GetPartnerList(p => p.configID == 1001 && p.name != "Rex").Count > 0), "partner");
         PartnerInfo pet = MyTeamInfo.Instance.GetPartnerList(p => p.configID == 1001 && p.name != "Rex")[0];
@@ -260,6 +261,7 @@ public class ProgressionTests
         MsgManager.Instance.SendPetSetStateReq(pet.id, PartnerCombatState.free);
         Assert.True(Game.Until(() => pet.partnerCombatState == PartnerCombatState.free), "back to free");
     }
+
     [Fact]
     public void TheCityMapWalksTheMasterToAnNpcAndTheOthersSeeIt()
     {
@@ -278,6 +280,7 @@ public class ProgressionTests
             Assert.True(Vector3.Distance(new Vector3(int.Parse(move[2]), 0, int.Parse(move[4])) / 10f, npc.position) < 5f);
         }
     }
+
     [Fact]
     public void APartnerIsReleasedForSoulButNeverTheMaster()
     {
@@ -308,6 +311,7 @@ public class ProgressionTests
         Assert.True(Game.Until(() => MyTeamInfo.Instance.soul == soulBefore + offered), "soul");
         Assert.NotNull(Master);
     }
+
     [Fact]
     public void ALevelGiftIsClaimedOnceAndOnlyAtItsLevel()
     {
@@ -322,6 +326,7 @@ public class ProgressionTests
         Assert.Equal(1 << 1, MyTeamInfo.Instance.GetTeamAttribute(TeamAttribute.level_gift_award));
         Assert.True(OperationActivityManager.HasFlag(OperateActivity.levelgift) == false);
     }
+
     [Fact]
     public void TheMasterChangesCareerWithinItsTier()
     {
@@ -334,5 +339,88 @@ public class ProgressionTests
         Assert.True(Game.Until(() => MyTeamInfo.Instance.career == other && Master.careerID == other), "changed");
         NetworkManager.Instance.SendMsgToServer(new ChangeCareerReq { careerid = career });
         Assert.True(Game.Until(() => MyTeamInfo.Instance.career == career && Master.careerID == career), "changed back");
+    }
+
+    [Fact]
+    public void APetAdvancesItsCareerOnceItsTierAllows()
+    {
+        Game.ToTown();
+        int before = MyTeamInfo.Instance.GetPartnerList(p => p.configID == 1001).Count;
+        NetworkManager.Instance.SendMsgToServer(new PetExchangeReq { configid = 1001, count = 1 });
+        Assert.True(Game.Until(() => MyTeamInfo.Instance.GetPartnerList(p => p.configID == 1001).Count == before + 1), "partner");
+        PartnerInfo pet = MyTeamInfo.Instance.GetPartnerList(p => p.configID == 1001 && p.careerID == 101).Find(p => p.name != "Rex");
+        long advanced = 0;
+        System.Action<long> done = id => advanced = id;
+        MyTeamInfo.Instance.actionCareerUpdateSuccess += done;
+        try
+        {
+            // CareerData 101 (needlevel 1) leads to 102, the last tier.
+            NetworkManager.Instance.SendMsgToServer(new PetUpdateStarReq { idpet = pet.id });
+            Assert.True(Game.Until(() => advanced == pet.id), "career up");
+            Assert.Equal(102, pet.careerID);
+            // The master needs its career task first; the pet is at its last tier.
+            NetworkManager.Instance.SendMsgToServer(new PetUpdateStarReq { idpet = Master.id });
+            NetworkManager.Instance.SendMsgToServer(new PetUpdateStarReq { idpet = pet.id });
+            advanced = 0;
+            Game.Frames(100);
+            Assert.Equal(0, advanced);
+            Assert.Equal(102, pet.careerID);
+        }
+        finally { MyTeamInfo.Instance.actionCareerUpdateSuccess -= done; }
+    }
+
+    [Fact]
+    public void APartnerSlotIsBoughtAtThePriceOfTheNextPlace()
+    {
+        Game.ToTown();
+        // Gold first: task 3001 turned in at its NPC gives 200.
+        MsgManager.Instance.SendAcceptTaskReq(3, 3001);
+        Assert.True(Game.Until(() => TaskOfType(3) != null), "task");
+        int gold = MyTeamInfo.Instance.gold;
+        MsgManager.Instance.SendSubmitTaskReq(NpcManager.Instance.FindNpcInfoByConfigID(101), ItemType.equip, 0, 0);
+        Assert.True(Game.Until(() => MyTeamInfo.Instance.gold == gold + 200), "task gold");
+
+        // PartnerPlaceData: three free places, the fourth for 100 gold.
+        int slots = MyTeamInfo.Instance.maxPartnerCount;
+        Assert.Equal(3, slots);
+        gold = MyTeamInfo.Instance.gold;
+        OpenWithCurrencyBar(() => UIManager.Instance.OpenWindowByParamList<PartnerWindow>(new List<object> { null, PartnerWindow.PartnerPage.data }));
+        Assert.Equal("ok", Game.Do("click PartnerWindow.OnClickOpenPlace"));
+        Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "price asked");
+        Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
+        Assert.True(Game.Until(() => MyTeamInfo.Instance.maxPartnerCount == slots + 1), "slot bought");
+        Assert.Equal(gold - 100, MyTeamInfo.Instance.gold);
+        Assert.Equal("ok", Game.Do("click PartnerWindow.OnClickClose"));
+    }
+
+    [Fact]
+    public void APetIsWashedForNewStarGrowthThatIsKeptOnlyWhenApplied()
+    {
+        Game.ToTown();
+        // The wash item (PartnerData 1001: one 20101) comes with task 3001's award.
+        MsgManager.Instance.SendAcceptTaskReq(3, 3001);
+        Assert.True(Game.Until(() => TaskOfType(3) != null), "task");
+        int items = BagManager.Instance.GetItemCountByConfigID(20101, Place.BAG);
+        MsgManager.Instance.SendSubmitTaskReq(NpcManager.Instance.FindNpcInfoByConfigID(101), ItemType.equip, 0, 0);
+        Assert.True(Game.Until(() => BagManager.Instance.GetItemCountByConfigID(20101, Place.BAG) == items + 1), "wash item");
+        int before = MyTeamInfo.Instance.GetPartnerList(p => p.configID == 1001).Count;
+        NetworkManager.Instance.SendMsgToServer(new PetExchangeReq { configid = 1001, count = 1 });
+        Assert.True(Game.Until(() => MyTeamInfo.Instance.GetPartnerList(p => p.configID == 1001).Count == before + 1), "partner");
+        PartnerInfo pet = MyTeamInfo.Instance.GetPartnerList(p => p.configID == 1001).Find(p => p.GetTmpGrowStar(WinAttributeType.tilipoint) == 0 && p.GetGrowStar(WinAttributeType.tilipoint) == 0 && p.name != "Rex" && p.careerID == 101);
+
+        // (What PetWashWindow.OnClickWash / OnClcikWashApply send: the window itself does not open under the engine
+        // stand-in, its PetWashShowAttributeUI cells being MonoBehaviours built by a constructor.)
+        NetworkManager.Instance.SendMsgToServer(new PetWashReq { petid = pet.id });
+        Assert.True(Game.Until(() => pet.GetTmpGrowStar(WinAttributeType.tilipoint) > 0), "washed");
+        Assert.Equal(items, BagManager.Instance.GetItemCountByConfigID(20101, Place.BAG));
+        foreach (WinAttributeType t in WinUtils.pointAttribute)
+        {
+            Assert.InRange(pet.GetTmpGrowStar(t), 1, 5);   // PartnerData min…max pointgrow
+            Assert.Equal(0, pet.GetGrowStar(t));
+        }
+        int tili = pet.GetTmpGrowStar(WinAttributeType.tilipoint);
+        NetworkManager.Instance.SendMsgToServer(new PetWashApplyReq { petid = pet.id });
+        Assert.True(Game.Until(() => pet.GetGrowStar(WinAttributeType.tilipoint) == tili), "applied");
+        Assert.Equal(0, pet.GetTmpGrowStar(WinAttributeType.tilipoint));
     }
 }

@@ -1,0 +1,182 @@
+using DraviLix;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The start jobs beyond the first way to the town: the game language (S1), the sign-in services (S3), pause,
+/// kicks and reconnects (S6).</summary>
+public class ConnectionTests
+{
+    /// <summary>From the login window back to the town with the guest account, whose role already exists.</summary>
+    static void LogInAgain()
+    {
+        Assert.True(Game.Until(() => Game.Open<LoginWindow>() != null), "login window");
+        Assert.Equal("ok", Game.Do("click LoginWindow.OnClickGuestLogin"));
+        Assert.True(Game.Until(() => PlatformAPI.Instance.hasServerList()), "server list");
+        Assert.Equal("ok", Game.Do("click LoginWindow.OnClickCurrentServer"));
+        Assert.Equal("ok", Game.Do("click LoginWindow/mSVServer/itemPrefab0.OnClickSelect"));
+        PlatformAPI.Instance.currentServer.setSuggestIp("127.0.0.1", Game.Port);
+        Assert.Equal("ok", Game.Do("click LoginWindow.OnClickStartGame"));
+        InTown();
+    }
+
+    /// <summary>TownWindow's settings button: RoleInformationWindow on its settings page. The currency bar it opens beside
+    /// it fails in the engine stand-in (its blank prefab holds one value cell of three, see ProgressionTests), so the bar
+    /// is closed again.</summary>
+    static void OpenSettings()
+    {
+        try { Game.Do("click TownWindow.OnClickShe"); }
+        catch (System.Reflection.TargetInvocationException e) when (e.InnerException is System.ArgumentOutOfRangeException
+            && e.InnerException.StackTrace.Contains("EasyBuyWindow")) { }
+        try { UIManager.Instance.CloseWindow<EasyBuyWindow>(); }
+        catch (System.NullReferenceException e) when (e.StackTrace.Contains("StopAllCoroutines")) { }
+        Assert.True(Game.Until(() => Game.Open<RoleInformationWindow>() != null), "role information");
+    }
+
+    static void InTown()
+    {
+        Assert.True(Game.Until(() => MainGame.Instance.curstage is TownStage && Game.Open<TownWindow>() != null
+            && Game.Open<WaitForLoadingWindow>() == null && NetworkManager.Instance.Connected), "town");
+    }
+
+    /// <summary>RoleInformationWindow settings → ChangeLanguageWindow → the notice → LaunchStage again.</summary>
+    static void ChangeLanguage(LanguageType language)
+    {
+        OpenSettings();
+        Assert.Equal("ok", Game.Do("click RoleInformationWindow.ClickLanguage"));
+        Assert.True(Game.Until(() => Game.Open<ChangeLanguageWindow>() != null), "language window");
+        Assert.Equal("ok", Game.Do("click ChangeLanguageWindow.OnClickChange mGrid/" + language));
+        Assert.True(Game.Until(() => MyTeamInfo.Instance.language == (int)language), "the server keeps the language");
+        Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
+        Assert.True(Game.Until(() => MainGame.Instance.curstage is LaunchStage), "launch again");
+    }
+
+    [Fact]
+    public void ChangingTheLanguageLaunchesAgainInIt()
+    {
+        Game.ToTown();
+        try
+        {
+            ChangeLanguage(LanguageType.French);
+            Assert.Equal(LanguageType.French, GameSetting.languagePackage);
+            LogInAgain();
+            Assert.Equal("Bienvenue", LanguageManager.Instance.GetLanguage(1000006));
+            Assert.Contains("mLabMapName: Ville", Game.Do("show TownWindow"));
+            Assert.Equal((int)LanguageType.French, MyTeamInfo.Instance.language);   // sent again with the role
+        }
+        finally
+        {
+            if (GameSetting.languagePackage != LanguageType.English)
+            {
+                ChangeLanguage(LanguageType.English);
+                LogInAgain();
+            }
+        }
+        Assert.Contains("mLabMapName: Town", Game.Do("show TownWindow"));
+    }
+
+    [Fact]
+    public void ALanguageThatIsNotOpenIsNotOffered()
+    {
+        Game.ToTown();
+        Assert.False(LanguageManager.Instance.CanShow(LanguageType.German));
+        OpenSettings();
+        Assert.Equal("ok", Game.Do("click RoleInformationWindow.ClickLanguage"));
+        ChangeLanguageWindow window = Game.Open<ChangeLanguageWindow>();
+        Assert.NotNull(window);
+        Assert.False(window.mGrid.transform.Find("German").GetComponent<BoxCollider>().enabled);
+        Assert.True(window.mGrid.transform.Find("French").GetComponent<BoxCollider>().enabled);
+        // the language in use: nothing is sent, nothing restarts
+        Assert.Equal("ok", Game.Do("click ChangeLanguageWindow.OnClickChange mGrid/English"));
+        Game.Frames(10);
+        Assert.Null(Game.Open<ComfirmWindow>());
+        Assert.Equal("ok", Game.Do("click ChangeLanguageWindow.OnClickClose"));
+        Assert.Equal("ok", Game.Do("click RoleInformationWindow.OnClickClose"));
+        Assert.True(Game.Until(() => Game.Open<RoleInformationWindow>() == null && Game.Open<ChangeLanguageWindow>() == null));
+    }
+
+    [Fact]
+    public void GameCenterAnswersNotSignedIn()
+    {
+        Game.ToTown();
+        long id = MyTeamInfo.Instance.id;
+        // binding from the town: no sign-in, nothing bound, still logged in
+        OpenSettings();
+        Assert.Equal("ok", Game.Do("click RoleInformationWindow.OnClickBindAccount"));
+        Assert.True(Game.Until(() => Game.Open<BindAccountWindow>() != null), "bind window");
+        Assert.Equal("ok", Game.Do("click BindAccountWindow.OnClickIOSGameCenter"));
+        Game.Frames(5);
+        Assert.Null(PlatformAPI.Instance.accountInfo.bindGameCenterAccount);
+        Assert.True(Game.Open<BindAccountWindow>().mLabGameCenter_Bind.gameObject.activeSelf);
+        Assert.True(MainGame.Instance.curstage is TownStage && NetworkManager.Instance.Connected);
+        Assert.Equal("ok", Game.Do("click BindAccountWindow.OnClickClose"));
+
+        // signing in with it from the login window: the notice, the sign-in panel stays, the guest way still works
+        Assert.Equal("ok", Game.Do("click RoleInformationWindow.OnClickSwitchAccount"));
+        Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
+        Assert.True(Game.Until(() => Game.Open<LoginWindow>() != null), "login window");
+        Assert.Equal("ok", Game.Do("click LoginWindow.OnClickGameCenterLogin"));
+        Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "notice");
+        Assert.Null(PlatformAPI.Instance.accountInfo);
+        Assert.Null(Game.Open<WaitForLoadingWindow>());
+        Assert.True(Game.Open<LoginWindow>().mTrLoginContainer.gameObject.activeSelf);
+        Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
+        LogInAgain();
+        Assert.Equal(id, MyTeamInfo.Instance.id);
+    }
+
+    [Fact]
+    public void PauseAndResumeAreToldToTheServer()
+    {
+        Game.ToTown();
+        EngineLoop.ApplicationPause(true);
+        Assert.True(Game.Until(() => MyTeamInfo.Instance.GetTeamAttribute(TeamAttribute._pause) == 1), "paused");
+        EngineLoop.ApplicationPause(false);
+        Assert.True(Game.Until(() => MyTeamInfo.Instance.GetTeamAttribute(TeamAttribute._pause) == 0), "resumed");
+    }
+
+    [Fact]
+    public void ASecondLoginKicksAndTheKickedGameConnectsAgain()
+    {
+        Game.ToTown();
+        long id = MyTeamInfo.Instance.id;
+        using (OtherPlayer other = new OtherPlayer(1000, "Hero"))   // the same guest account on another device
+        {
+            Assert.Equal(id, other.id);
+            Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "the kick notice");
+            Assert.Equal(-1, GameNotice.kickoutCode);   // shown once
+            Assert.Contains("Connect again?", Game.Do("show ComfirmWindow"));
+            Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
+            InTown();
+            Assert.Equal("591", other.Expect("sKick")[1]);   // now the other device is kicked
+        }
+        Assert.Equal(id, MyTeamInfo.Instance.id);
+        Assert.Equal("Hero", MyTeamInfo.Instance.name);
+    }
+
+    [Fact]
+    public void ALostConnectionIsOfferedAgainAndRestored()
+    {
+        Game.ToTown();
+        NetworkManager.Instance.DisconnectToServer();
+        Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "the lost connection notice");
+        Assert.Contains("lost", Game.Do("show ComfirmWindow"));
+        Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
+        InTown();
+        ulong sent = NetworkManager.Instance.sendHeartIndex;
+        Game.Frames(MainGame.FrameRate * 6);
+        Assert.True(Game.Until(() => NetworkManager.Instance.ackHeartIndex == NetworkManager.Instance.sendHeartIndex
+            && NetworkManager.Instance.sendHeartIndex > sent), "heartbeat after the reconnect");
+    }
+
+    [Fact]
+    public void AConnectionLostInBattleIsRestoredOnTheMap()
+    {
+        Game.ToTown();
+        GameUtils.OnChallengeChapterLevel(10001, 0, (int)NpcFunType.challenge);   // CombatTests' chapter NPC challenge
+        Assert.True(Game.Until(() => CombatStage.Instance != null && CombatStage.Instance.nowCommandCtrl != null, 20000), "combat");
+        NetworkManager.Instance.DisconnectToServer();
+        Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "the lost connection notice");
+        Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
+        InTown();
+    }
+}
