@@ -116,7 +116,7 @@ public class HangUpWindow : MyWindow
         List<BagObjectInfo> mItemList = info.awardItemList;
         // The exp entry is appended to the list the award info returned, so it is always the last
         // slot shown.
-        mItemList.Add(ItemInfo.NewItemInfo((int)DraviLix.TeamAttribute.exp, 1));
+        mItemList.Add(ItemInfo.NewItemInfo(DraviLix.TeamAttribute.exp, 1));
         for (int i = 0; i < mItemList.Count; ++i)
         {
             var trans = mGridAward.transform.Find("item" + i);

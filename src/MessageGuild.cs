@@ -260,3 +260,29 @@ public class GuildInviteAck : Message.SCNetMsgBaseAck
         name = _datas[2];
     }
 }
+
+/// <summary>
+/// A timed guild activity (TimeNoticeActivityType) started or ended: state 1 while in its time, 0 after;
+/// count is how often it ran; endtime is when it ends (Unix seconds).
+/// sTimeNotice(type:count:state:endtime):n1:n2:n3:n4
+/// </summary>
+public class TimeNoticeAck : Message.SCNetMsgBaseAck
+{
+    public int type;
+    public int count;
+    public int state;
+    public long endtime;
+
+    public TimeNoticeAck()
+    {
+        SetTag("sTimeNotice");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        type = int.Parse(_datas[0]);
+        count = int.Parse(_datas[1]);
+        state = int.Parse(_datas[2]);
+        endtime = long.Parse(_datas[3]);
+    }
+}

@@ -132,6 +132,56 @@ public class TeamJoinAck : Message.SCNetMsgBaseAck
 }
 
 /// <summary>
+/// An invitation to a team; the answer is cTeamInviteJoin with the inviter's id, tasktype and levelstr.
+/// sTeamInvite(playerid:name:tasktype:levelstr:teamTarget):n1:s2:n3:s4:s5
+/// </summary>
+public class TeamInviteAck : Message.SCNetMsgBaseAck
+{
+    public long playerid;
+    public string name;
+    public int tasktype;
+    public string levelstr;
+    public string teamTarget;
+
+    public TeamInviteAck()
+    {
+        SetTag("sTeamInvite");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        playerid = long.Parse(_datas[0]);
+        name = _datas[1];
+        tasktype = int.Parse(_datas[2]);
+        levelstr = _datas[3];
+        teamTarget = _datas[4];
+    }
+}
+
+/// <summary>
+/// A player asks the leader to join the team; the answer is cTeamApplyJoin with the player's id.
+/// sTeamApply(playerid:name:level):n1:s2:n3
+/// </summary>
+public class TeamApplyAck : Message.SCNetMsgBaseAck
+{
+    public long playerid;
+    public string name;
+    public int level;
+
+    public TeamApplyAck()
+    {
+        SetTag("sTeamApply");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        playerid = long.Parse(_datas[0]);
+        name = _datas[1];
+        level = int.Parse(_datas[2]);
+    }
+}
+
+/// <summary>
 /// 队长召回，name 为队长名字
 /// sTeamCallBack(playerid:name):n1:s2
 /// </summary>

@@ -346,6 +346,7 @@ public class MsgManager
         Register<GuildConfirmJoinAck>(OnGuildConfirmJoinAck);
         Register<GuildOnlineListAck>(OnGuildOnlineListAck);
         Register<GuildAttrAck>(OnGuildAttrAck);
+        Register<TimeNoticeAck>(a => TimeNoticeManager.Instance.UpdateTimeNoticeActivity((TimeNoticeActivityType)a.type, a.count, a.state, a.endtime));
 
         // FaceBook
         Register<FBLikeCountAck>(a => TreasureManager.Instance.SetLikeCount(a));
@@ -360,6 +361,8 @@ public class MsgManager
         // TownNoticeManager.Init 注册的类型
         RegisterTownNotice<TeamCallBackAck>();
         RegisterTownNotice<TeamChargeLeadAck>();
+        RegisterTownNotice<TeamInviteAck>();
+        RegisterTownNotice<TeamApplyAck>();
         RegisterTownNotice<TeamTaskQueryAck>();
         RegisterTownNotice<PvpMatchStartAck>();
         RegisterTownNotice<PvpActivityStartAck>();

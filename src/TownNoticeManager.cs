@@ -113,6 +113,8 @@ public class TownNoticeManager : IGameData
         // held back while notices are paused; omitted ones default to false.
         RegisterMsgHandler<TeamCallBackAck>(OnTeamCallBackRefresh, true);
         RegisterMsgHandler<TeamChargeLeadAck>(OnTeamChargeLeadRefresh, true);
+        RegisterMsgHandler<TeamInviteAck>(OnTeamInviteRefresh, true);
+        RegisterMsgHandler<TeamApplyAck>(OnTeamApplyRefresh, true);
 
         RegisterMsgHandler<TeamTaskQueryAck>(OnTeamTaskQueryAck, true);
         RegisterMsgHandler<PvpMatchStartAck>(OnPvpMatchStartAck, false);
@@ -327,6 +329,44 @@ public class TownNoticeManager : IGameData
         {
             MsgManager.Instance.SendTeamAcceptLeadReq(msg.playerid, false);
         }, null, msg.name);
+    }
+
+    private void OnTeamInviteRefresh(SCNetMsgBaseAck _ack)
+    {
+        TeamInviteAck msg = (TeamInviteAck)_ack;
+        GameNotice.ShowNotice(3101, delegate(object a) {
+            SendTeamInviteJoin(msg, 1);
+        }, delegate(object a) {
+            SendTeamInviteJoin(msg, 0);
+        }, null, msg.name);
+    }
+
+    private static void SendTeamInviteJoin(TeamInviteAck _msg, int _state)
+    {
+        TeamInviteJoinReq req = new TeamInviteJoinReq();
+        req.playerid = _msg.playerid;
+        req.tasktype = _msg.tasktype;
+        req.levelstr = _msg.levelstr;
+        req.state = _state;
+        NetworkManager.Instance.SendMsgToServer(req);
+    }
+
+    private void OnTeamApplyRefresh(SCNetMsgBaseAck _ack)
+    {
+        TeamApplyAck msg = (TeamApplyAck)_ack;
+        GameNotice.ShowNotice(3102, delegate(object a) {
+            SendTeamApplyJoin(msg.playerid, 1);
+        }, delegate(object a) {
+            SendTeamApplyJoin(msg.playerid, 0);
+        }, null, msg.name, msg.level);
+    }
+
+    private static void SendTeamApplyJoin(long _playerid, int _state)
+    {
+        TeamApplyJoinReq req = new TeamApplyJoinReq();
+        req.playerid = _playerid;
+        req.state = _state;
+        NetworkManager.Instance.SendMsgToServer(req);
     }
 
     private void OnTeamTaskQueryAck(SCNetMsgBaseAck _ack)

@@ -67,6 +67,7 @@ namespace GameServerStandIn
             mTable["cSubmitTask"] = SubmitTask;
             mTable["cGiveupTask"] = GiveupTask;
             mTable["cTaskComplete"] = TaskComplete;
+            mTable["cTaskProgress"] = TaskProgress;
 
             // The open functions and the partner slots go out with the role's other attributes; the accepted tasks
             // come first, as the initial load (before sUser).
@@ -584,6 +585,25 @@ namespace GameServerStandIn
                 _session.Send(task.ToAck());
             }
             FinishTask(_session, role, task, row.Value);
+        }
+
+        /// <summary>cTaskProgress progressid → the progress bar of the task whose next step (TaskData.taskProgress
+        /// "id,id,…" at its count) is this one is done: sTaskAttr(id count(0) count+1).</summary>
+        private void TaskProgress(Session _session, string[] _f)
+        {
+            Role role = NeedRole(_session);
+            int progressid = int.Parse(_f[0]);
+            foreach (RoleTask t in role.tasks)
+            {
+                string[] steps = Config.Str(NeedRow("TaskTable", t.configid), "taskProgress").Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                if (t.count < steps.Length && int.Parse(steps[t.count]) == progressid)
+                {
+                    t.count++;
+                    _session.Send("sTaskAttr " + t.id + " 0 " + t.count);
+                    return;
+                }
+            }
+            throw new RequestException("no task waits for progress " + progressid);
         }
 
         // ---------------- sign-in (P19) ----------------

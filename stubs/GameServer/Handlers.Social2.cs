@@ -1,4 +1,4 @@
-// The game-server stand-in: the social requests left by Handlers.Social.cs (guild level and donation, gold mail), formats as src/Req_NetMsg.cs and src/Message*.cs read them.
+// The game-server stand-in: the social requests left by Handlers.Social.cs (guild level and donation, the gold gift mail, team invitations and join requests, timed guild activities, FaceBook answered as not signed in), formats as src/Req_NetMsg.cs and src/Message*.cs read them.
 using System.Collections.Generic;
 using System.Text.Json;
 
@@ -9,6 +9,20 @@ namespace GameServerStandIn
     {
         public int level = 1;
         public long founds;
+        /// <summary>TimeNoticeActivityType → how often it ran and when the running one ends (0: not running).</summary>
+        public readonly Dictionary<int, int> activityCount = new Dictionary<int, int>();
+        public readonly Dictionary<int, long> activityEnd = new Dictionary<int, long>();
+    }
+
+    /// <summary>A team: its members in position order (the first leads), the task type and level range it formed for.</summary>
+    internal class Team
+    {
+        public long id;
+        public int tasktype;
+        public string levelstr = "0";
+        public readonly List<long> members = new List<long>();
+        /// <summary>Who asked the leader to join and waits for the answer.</summary>
+        public readonly List<long> applied = new List<long>();
     }
 
     internal partial class Handlers
@@ -22,10 +36,27 @@ namespace GameServerStandIn
         /// <summary>Guild id → its growth.</summary>
         private readonly Dictionary<long, GuildGrowth> mGrowth = new Dictionary<long, GuildGrowth>();
 
+        /// <summary>Team id → team.</summary>
+        private readonly Dictionary<long, Team> mTeams = new Dictionary<long, Team>();
+        private long mNextTeamId = 1;
+
         partial void RegisterSocial2()
         {
+            mTable["cTeamInvite"] = TeamInvite;
+            mTable["cTeamInviteJoin"] = TeamInviteJoin;
+            mTable["cTeamApply"] = TeamApply;
+            mTable["cTeamApplyJoin"] = TeamApplyJoin;
+            mTable["cTeamChargeLead"] = TeamChargeLead;
+            // A member whose connection ends leaves the team.
+            mWorld.offline += r =>
+            {
+                Team t = TeamOf(r);
+                if (t != null)
+                    LeaveTeam(t, r.id);
+            };
             mTable["cGuildContribution"] = GuildContribution;
             mTable["cGuildLevelUpdate"] = GuildLevelUpdate;
+            mTable["cGuildActivities"] = GuildActivities;
             mTable["cFBLikeQuery"] = FBLikeQuery;
             mTable["cFBInviteQuery"] = FBInviteQuery;
             mTable["cFBPreciousQuery"] = FBPreciousQuery;
@@ -113,6 +144,46 @@ namespace GameServerStandIn
             }
         }
 
+        /// <summary>TimeNoticeActivityType values (the guild activity ids are these values).</summary>
+        private const int ActivityGuildFire = 1, ActivityGuildRobber = 2;
+        /// <summary>How long a guild activity runs once started.</summary>
+        private const int GuildActivitySeconds = 1800;
+
+        /// <summary>cGuildActivities id → the head or subhead starts the guild's activity id (bonfire 1, robbers 2)
+        /// when it is not running: every member gets sTimeNotice id count 1 endtime; when its time is up they get
+        /// sTimeNotice id count 0 endtime.</summary>
+        private void GuildActivities(Session _session, string[] _f)
+        {
+            Role me = NeedRole(_session);
+            Guild guild = NeedGuild(me);
+            int type = int.Parse(_f[0]);
+            if (type != ActivityGuildFire && type != ActivityGuildRobber)
+                throw new RequestException("no guild activity " + type);
+            if (guild.members[me.id] > 2)
+                throw new RequestException("not the head of the guild");
+            GuildGrowth growth = GrowthOf(guild);
+            long end;
+            if (growth.activityEnd.TryGetValue(type, out end) && end > Now())
+                throw new RequestException("guild activity " + type + " is running");
+            int count;
+            growth.activityCount.TryGetValue(type, out count);
+            growth.activityCount[type] = ++count;
+            end = Now() + GuildActivitySeconds;
+            growth.activityEnd[type] = end;
+            ToMembers(guild, "sTimeNotice " + type + " " + count + " 1 " + end);
+            System.Threading.Timer timer = null;
+            timer = new System.Threading.Timer(_ =>
+            {
+                lock (mWorld)
+                {
+                    long now;
+                    if (growth.activityEnd.TryGetValue(type, out now) && now == end && mGuilds.ContainsKey(guild.id))
+                        ToMembers(guild, "sTimeNotice " + type + " " + count + " 0 " + end);
+                }
+                timer.Dispose();
+            }, null, GuildActivitySeconds * 1000L, System.Threading.Timeout.Infinite);
+        }
+
         /// <summary>A mail carrying the gold of its MailTable row (the "gold" field), sent as SendMail sends.</summary>
         private void SendGiftMail(Role _to, int _mailid, string _param)
         {
@@ -127,6 +198,166 @@ namespace GameServerStandIn
             SocialOf(_to).mails.Add(m);
             SendTo(_to, MailLine(m));
             SendTo(_to, "sMailNew");
+        }
+
+        // ---------------- team ----------------
+
+        private Team TeamOf(Role _role)
+        {
+            foreach (Team t in mTeams.Values)
+                if (t.members.Contains(_role.id))
+                    return t;
+            return null;
+        }
+
+        private Role NeedOnline(long _id)
+        {
+            Role r = mWorld.FindRole(_id);
+            if (r == null || mWorld.SessionOf(r) == null)
+                throw new RequestException(_id + " is offline");
+            return r;
+        }
+
+        /// <summary>sTeamInfo teamid tasktype levelstr players leavelist partners applycount; players
+        /// "id_name_partnerid_career_level_state;…" in position order (state 0: in the team).</summary>
+        private void SendTeamInfo(Team _t)
+        {
+            List<string> players = new List<string>();
+            foreach (long id in _t.members)
+            {
+                Role r = mWorld.FindRole(id);
+                players.Add(r.id + "_" + r.name + "_" + r.partnerid + "_" + r.career + "_" + r.level + "_0");
+            }
+            string line = "sTeamInfo " + _t.id + " " + _t.tasktype + " " + _t.levelstr + " " + string.Join(";", players)
+                + " 0 0 " + _t.applied.Count;
+            foreach (long id in _t.members)
+                SendTo(mWorld.FindRole(id), line);
+        }
+
+        /// <summary>Puts the role in the team (at most MaxTeam members): sTeamJoin to it, sTeamInfo to all.</summary>
+        private void JoinTeam(Team _t, Role _r)
+        {
+            if (TeamOf(_r) != null)
+                throw new RequestException(_r.id + " is already in a team");
+            if (_t.members.Count >= MaxTeam)
+                throw new RequestException("team " + _t.id + " is full");
+            _t.members.Add(_r.id);
+            SendTo(_r, "sTeamJoin " + _t.id);
+            SendTeamInfo(_t);
+        }
+
+        /// <summary>Takes the member out (sUserAttr _team 0 to it); the next member leads; an empty team ends.</summary>
+        private void LeaveTeam(Team _t, long _id)
+        {
+            _t.members.Remove(_id);
+            Session s = mWorld.SessionOf(mWorld.FindRole(_id));
+            if (s != null)
+                Attr(s, "_team", 0);
+            if (_t.members.Count == 0)
+                mTeams.Remove(_t.id);
+            else
+                SendTeamInfo(_t);
+        }
+
+        /// <summary>MultiTeamManager.maxTeamNum.</summary>
+        private const int MaxTeam = 5;
+
+        /// <summary>cTeamInvite id tasktype levelstr teamTarget → the player, who leads a team or has none, invites
+        /// another player without a team: sTeamInvite inviterid name tasktype levelstr teamTarget.</summary>
+        private void TeamInvite(Session _session, string[] _f)
+        {
+            Role me = NeedRole(_session);
+            Role other = NeedOnline(long.Parse(_f[0]));
+            Team mine = TeamOf(me);
+            if (other == me || TeamOf(other) != null)
+                throw new RequestException("can not invite " + other.id);
+            if (mine != null && mine.members[0] != me.id)
+                throw new RequestException("only the leader invites");
+            string levelstr = _f.Length > 2 && _f[2].Length > 0 ? _f[2] : "0";
+            string target = _f.Length > 3 ? string.Join("\u3000", _f, 3, _f.Length - 3).Trim('\u3000') : "";
+            mInvites[other.id] = me.id;
+            SendTo(other, "sTeamInvite " + me.id + " " + me.name + " " + (_f.Length > 1 ? _f[1] : "0") + " " + levelstr
+                + " " + (target.Length == 0 ? "0" : target));
+        }
+
+        /// <summary>Invited role id → the inviter whose invitation waits.</summary>
+        private readonly Dictionary<long, long> mInvites = new Dictionary<long, long>();
+
+        /// <summary>cTeamInviteJoin playerid tasktype levelstr state → the answer to playerid's invitation: accepted
+        /// (1), the invitee joins the inviter's team, made for the task type and levels when the inviter had none
+        /// (sTeamCreate to the inviter); declined (0), the invitation ends.</summary>
+        private void TeamInviteJoin(Session _session, string[] _f)
+        {
+            Role me = NeedRole(_session);
+            long inviterId = long.Parse(_f[0]);
+            long waiting;
+            if (!mInvites.TryGetValue(me.id, out waiting) || waiting != inviterId)
+                throw new RequestException("no invitation from " + inviterId);
+            mInvites.Remove(me.id);
+            Role inviter = mWorld.FindRole(inviterId);
+            Team team = TeamOf(inviter);
+            if (int.Parse(_f[3]) != 1)
+                return;
+            NeedOnline(inviterId);
+            if (team == null)
+            {
+                team = new Team();
+                team.id = mNextTeamId++;
+                int.TryParse(_f[1], out team.tasktype);
+                team.levelstr = _f[2].Length > 0 ? _f[2] : "0";
+                team.members.Add(inviter.id);
+                mTeams.Add(team.id, team);
+                SendTo(inviter, "sTeamCreate " + team.id);
+            }
+            else if (team.members[0] != inviter.id)
+                throw new RequestException(inviterId + " no longer leads");
+            JoinTeam(team, me);
+        }
+
+        /// <summary>cTeamApply teamid → a player without a team asks; the leader gets sTeamApply id name level.</summary>
+        private void TeamApply(Session _session, string[] _f)
+        {
+            Role me = NeedRole(_session);
+            Team team;
+            if (!mTeams.TryGetValue(long.Parse(_f[0]), out team))
+                throw new RequestException("no team " + _f[0]);
+            if (TeamOf(me) != null)
+                throw new RequestException("already in a team");
+            if (!team.applied.Contains(me.id))
+                team.applied.Add(me.id);
+            SendTo(mWorld.FindRole(team.members[0]), "sTeamApply " + me.id + " " + me.name + " " + me.level);
+        }
+
+        /// <summary>cTeamApplyJoin playerid state → the leader's answer to playerid's request: 1 lets them in.</summary>
+        private void TeamApplyJoin(Session _session, string[] _f)
+        {
+            Role me = NeedRole(_session);
+            Team team = TeamOf(me);
+            long id = long.Parse(_f[0]);
+            if (team == null || team.members[0] != me.id || !team.applied.Remove(id))
+                throw new RequestException("no request from " + id);
+            if (int.Parse(_f[1]) == 1)
+                JoinTeam(team, NeedOnline(id));
+        }
+
+        /// <summary>cTeamChargeLead id → the leader passes the lead to a member, or with 0 disbands the team.</summary>
+        private void TeamChargeLead(Session _session, string[] _f)
+        {
+            Role me = NeedRole(_session);
+            Team team = TeamOf(me);
+            long id = long.Parse(_f[0]);
+            if (team == null || team.members[0] != me.id)
+                throw new RequestException("not the leader");
+            if (id == 0)
+            {
+                foreach (long m in team.members.ToArray())
+                    LeaveTeam(team, m);
+                return;
+            }
+            if (!team.members.Remove(id))
+                throw new RequestException(id + " is not in the team");
+            team.members.Insert(0, id);
+            SendTeamInfo(team);
         }
 
         // ---------------- FaceBook (stand-in: no FaceBook sign-in here) ----------------

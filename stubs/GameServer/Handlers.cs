@@ -30,18 +30,22 @@ namespace GameServerStandIn
             };
             RegisterCombat();
             RegisterEconomy();
+            RegisterEconomy2();
             RegisterSocial();
             RegisterSocial2();
             RegisterProgression();
+            RegisterProgression2();
             RegisterStart();
         }
 
         /// <summary>Each area's handlers, added to the table (Handlers.Combat.cs, Handlers.Economy.cs, …).</summary>
         partial void RegisterCombat();
         partial void RegisterEconomy();
+        partial void RegisterEconomy2();
         partial void RegisterSocial();
         partial void RegisterSocial2();
         partial void RegisterProgression();
+        partial void RegisterProgression2();
         partial void RegisterStart();
 
         /// <summary>Handles one checked request line "cTag f1 f2 …" under the world's lock. A request without a handler,

@@ -31,6 +31,8 @@ namespace GameServerStandIn
         public int career;
         /// <summary>PartnerCombatState: free 0, assist 1, combat 2.</summary>
         public int combatState;
+        /// <summary>huangstate: 1 while it idles with the role's hang-up (Handlers.Progression2.cs).</summary>
+        public int hangState;
         public int skillPos;
         /// <summary>Allocated attribute points (server units, 1000 a point): tili, liliang, lingqiao, sudu, jinsheng.</summary>
         public int[] points = new int[5];
@@ -66,8 +68,9 @@ namespace GameServerStandIn
             foreach (int p in points)
                 sb.Append(',').Append(p);
             sb.Append(',').Append(starGrow).Append(',').Append(tmpStarGrow).Append(',').Append(baseGrowth);
-            for (int i = 0; i < 9; i++)
+            for (int i = 0; i < 8; i++)
                 sb.Append(",0");
+            sb.Append(',').Append(hangState);
             sb.Append(',').Append(PartnerSkill.Join(skills, id)).Append(",0,0");  // no assist or soul skills
             return sb.ToString();
         }

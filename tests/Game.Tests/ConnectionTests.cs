@@ -19,23 +19,26 @@ public class ConnectionTests
         InTown();
     }
 
-    /// <summary>TownWindow's settings button: RoleInformationWindow on its settings page. The currency bar it opens beside
-    /// it fails in the engine stand-in (its blank prefab holds one value cell of three, see ProgressionTests), so the bar
-    /// is closed again.</summary>
+    /// <summary>TownWindow's settings button: RoleInformationWindow on its settings page, with the currency bar beside it.</summary>
     static void OpenSettings()
     {
-        try { Game.Do("click TownWindow.OnClickShe"); }
-        catch (System.Reflection.TargetInvocationException e) when (e.InnerException is System.ArgumentOutOfRangeException
-            && e.InnerException.StackTrace.Contains("EasyBuyWindow")) { }
-        try { UIManager.Instance.CloseWindow<EasyBuyWindow>(); }
-        catch (System.NullReferenceException e) when (e.StackTrace.Contains("StopAllCoroutines")) { }
-        Assert.True(Game.Until(() => Game.Open<RoleInformationWindow>() != null), "role information");
+        Assert.Equal("ok", Game.Do("click TownWindow.OnClickShe"));
+        Assert.True(Game.Until(() => Game.Open<RoleInformationWindow>() != null && Game.Open<EasyBuyWindow>() != null), "role information");
+    }
+
+    static void CloseSettings()
+    {
+        Game.Until(() => Game.Open<ChangeLanguageWindow>() != null, 10);
+        if (Game.Open<ChangeLanguageWindow>() != null) Assert.Equal("ok", Game.Do("click ChangeLanguageWindow.OnClickClose"));
+        if (Game.Open<RoleInformationWindow>() != null) Assert.Equal("ok", Game.Do("click RoleInformationWindow.OnClickClose"));
+        Assert.True(Game.Until(() => Game.Open<ChangeLanguageWindow>() == null && Game.Open<RoleInformationWindow>() == null),
+            "settings closed");
     }
 
     static void InTown()
     {
         Assert.True(Game.Until(() => MainGame.Instance.curstage is TownStage && Game.Open<TownWindow>() != null
-            && Game.Open<WaitForLoadingWindow>() == null && NetworkManager.Instance.Connected), "town");
+            && Game.Open<WaitForLoadingWindow>() == null && Game.Open<ComfirmWindow>() == null && NetworkManager.Instance.Connected), "town");
     }
 
     /// <summary>RoleInformationWindow settings → ChangeLanguageWindow → the notice → LaunchStage again.</summary>
@@ -62,6 +65,7 @@ public class ConnectionTests
             Assert.Equal("Bienvenue", LanguageManager.Instance.GetLanguage(1000006));
             Assert.Contains("mLabMapName: Ville", Game.Do("show TownWindow"));
             Assert.Equal((int)LanguageType.French, MyTeamInfo.Instance.language);   // sent again with the role
+            CloseSettings();   // the town may come back as it was left (UIManager.RecoveryLastNode): the settings open
         }
         finally
         {
@@ -72,6 +76,7 @@ public class ConnectionTests
             }
         }
         Assert.Contains("mLabMapName: Town", Game.Do("show TownWindow"));
+        CloseSettings();
     }
 
     [Fact]
@@ -122,6 +127,8 @@ public class ConnectionTests
         Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
         LogInAgain();
         Assert.Equal(id, MyTeamInfo.Instance.id);
+        CloseSettings();
+        Assert.Null(Game.Open<BindAccountWindow>());
     }
 
     [Fact]

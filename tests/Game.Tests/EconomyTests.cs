@@ -22,35 +22,8 @@ public class EconomyTests
         throw new System.ArgumentException(field);
     }
 
-    /// <summary>The currency bar the bag and the shops open beside them holds three cells in its prefab; the engine
-    /// stand-in's blank prefab holds one (a list field gets one blank element), so the test adds the other two.</summary>
-    static void CurrencyBarCells()
-    {
-        EasyBuyWindow bar = UIManager.Instance.FindWindow<EasyBuyWindow>();
-        if (bar == null)
-        {
-            UIManager.Instance.OpenWindowByParamList<EasyBuyWindow>(new List<object> { EasyBuyOpType.kind, false });
-            bar = UIManager.Instance.FindWindow<EasyBuyWindow>();
-            FixCells(bar);
-            UIManager.Instance.CloseWindow<EasyBuyWindow>();
-        }
-        while (bar.mListValue.Count < 3)
-            bar.mListValue.Add(Object.Instantiate(bar.mListValue[0], bar.mListValue[0].transform.parent));
-        FixCells(bar);
-    }
-
-    /// <summary>EasyBuySetValue has only a constructor with a parameter, so the stand-in makes its cells without
-    /// running MonoBehaviour's field initialisers; their coroutine lists are given here (see the report).</summary>
-    static void FixCells(EasyBuyWindow bar)
-    {
-        FieldInfo routines = typeof(MonoBehaviour).GetField("coroutines", BindingFlags.Instance | BindingFlags.NonPublic);
-        foreach (EasyBuySetValue cell in bar.GetComponentsInChildren<EasyBuySetValue>(true))
-            if (routines.GetValue(cell) == null) routines.SetValue(cell, System.Activator.CreateInstance(routines.FieldType));
-    }
-
     static BagWindow OpenBag()
     {
-        CurrencyBarCells();
         // What the bag button of the master menu (MasterMenuUI) opens.
         UIManager.Instance.OpenWindowByParamList<BagWindow>(new List<object> { BagWindow.BagMainPage.all, 0 });
         Assert.True(Game.Until(() => Game.Open<BagWindow>() != null), "bag window");
@@ -77,14 +50,6 @@ public class EconomyTests
     {
         if (Game.Open<T>() != null) UIManager.Instance.CloseWindow<T>();
         if (Game.Open<EasyBuyWindow>() != null) UIManager.Instance.CloseWindow<EasyBuyWindow>();
-        // The currency bar goes back to the one cell the stand-in gave it, as other tests expect it.
-        EasyBuyWindow bar = UIManager.Instance.FindWindow<EasyBuyWindow>();
-        while (bar != null && bar.mListValue.Count > 1)
-        {
-            EasyBuySetValue cell = bar.mListValue[bar.mListValue.Count - 1];
-            bar.mListValue.RemoveAt(bar.mListValue.Count - 1);
-            Object.Destroy(cell.gameObject);
-        }
         // The notice toasts close when their tween ends, which the engine stand-in does not play: closed here.
         if (Game.Open<NoticeWindow>() != null) UIManager.Instance.CloseWindow<NoticeWindow>();
         Assert.True(Game.Until(() => Game.Open<T>() == null && Game.Open<ComfirmWindow>() == null && Game.Open<NoticeWindow>() == null),
@@ -118,18 +83,16 @@ public class EconomyTests
         List<int> qualities = Get<List<BagUI>>(bag, "mListBagItemUI").Where(u => u.gameObject.activeSelf && u.nowInfo != null)
             .OrderBy(u => u.CurIndex).Select(u => u.nowInfo.quality).ToList();
         Assert.Equal(qualities.OrderByDescending(q => q), qualities);
-        Leave<BagWindow>();
 
         // The cell after the owned slots is the lock (BagUI.OnClickLock): BagData(step + 1) costs 100 gold per step and
-        // gives 5 slots. The lock cell can not be drawn on the stand-ins yet (its art-only prefab BagItemLockUI is
-        // missing: see the report), so the test sends what the lock sends once the price is confirmed and paid.
+        // gives 5 slots, once the price is confirmed. The player scrolls down to it.
+        Get<BetterScrollView>(bag, "mScorllBag").ToEnd();
         int step = BagManager.Instance.GetNowBagState() + 1;
-        Assert.True(GameUtils.hasEnoughMoney(ShopCostType.gold, 100 * step, false));
-        NetworkManager.Instance.SendMsgToServer(new EnLargeBagCountReq { place = 0 });
+        Cell(bag, u => u.CurIndex == slots).OnClickLock();
+        Confirm();
         Assert.True(Game.Until(() => MyTeamInfo.Instance.bagcount == slots + 5), "bag expanded");
         Assert.Equal(gold - 100 * step, MyTeamInfo.Instance.gold);
         Assert.Equal(step + 1, BagManager.Instance.GetNowBagState() + 1);
-        bag = OpenBag();
         Assert.EndsWith("/" + (slots + 5), Get<UILabel>(bag, "mLabBagNum").text);
         Leave<BagWindow>();
     }
@@ -202,28 +165,34 @@ public class EconomyTests
     [Fact]
     public void TheShopSellsForGoldWithinTheDailyLimit()
     {
-        // ShopItemData 10000: a Herb for 20 gold, 5 a day. What CwShopPage.OnClickBuy sends once its checks pass
-        // (the shop window itself can not open on the engine stand-in yet: see the report).
+        // ShopItemData 10000 in shop 1: a Herb for 20 gold, 5 a day, picked in the shop window and bought one at a time.
         Game.ToTown();
         ShopItemInfo herbs = ShopManager.Instance.GetShopItemInfo(10000);
         Assert.Equal(ShopBuyLimitType.day, herbs.buyLimitType);
+        UIManager.Instance.OpenWindowByParamList<ShopWindow>(new List<object> { 1 });
+        Assert.True(Game.Until(() => Game.Open<ShopWindow>() != null), "shop window");
+        CwShopPage page = Game.Open<ShopWindow>().mCwShopPage;
+        Get<List<ShopItemUI>>(page, "mListShopItemUI").First(u => u.nowInfo == herbs).OnClickItem();
         while (herbs.leftCount > 0)
         {
             int have = Count(Herb);
             int purse = MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney;
             int left = herbs.leftCount;
-            MsgManager.Instance.SendBuyItemReq(herbs.configID, 1);
+            page.OnClickBuy(null);
             Assert.True(Game.Until(() => herbs.leftCount == left - 1), "herb bought");
             Assert.Equal(have + 1, Count(Herb));
             Assert.Equal(purse - 20, MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney);
         }
-        // Over the limit the server sells nothing.
+        // Over the limit the window refuses (notice 63), and the server sells nothing when asked all the same.
         int herbsNow = Count(Herb);
         int purseNow = MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney;
+        page.OnClickBuy(null);
+        Assert.True(Game.Until(() => Game.Open<NoticeWindow>() != null), "limit notice");
         MsgManager.Instance.SendBuyItemReq(herbs.configID, 1);
         Game.Frames(30);
         Assert.Equal(herbsNow, Count(Herb));
         Assert.Equal(purseNow, MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney);
+        Leave<ShopWindow>();
     }
 
     [Fact]

@@ -7,18 +7,6 @@ public class ProgressionTests
 {
     static PartnerInfo Master { get { return MyTeamInfo.Instance.masterPartner; } }
 
-    /// <summary>Opens a window that opens EasyBuyWindow (the currency bar) beside it, then closes the bar. Two gaps of the
-    /// engine stand-in hit that bar: its placeholder prefab holds one value cell (EasyBuySetValue) where the bar needs up
-    /// to three, so opening fails after the window itself is open; and that cell, a MonoBehaviour without a parameterless
-    /// constructor, is copied uninitialized, so deactivating it fails (MonoBehaviour.StopAllCoroutines).</summary>
-    static void OpenWithCurrencyBar(System.Action open)
-    {
-        try { open(); }
-        catch (System.ArgumentOutOfRangeException e) when (e.StackTrace.Contains("EasyBuyWindow")) { }
-        try { UIManager.Instance.CloseWindow<EasyBuyWindow>(); }
-        catch (System.NullReferenceException e) when (e.StackTrace.Contains("StopAllCoroutines")) { }
-    }
-
     [Fact]
     public void MasterAddsAttributePointsAndResetsThem()
     {
@@ -74,7 +62,7 @@ public class ProgressionTests
         int count = MyTeamInfo.Instance.signCount;
         int all = MyTeamInfo.Instance.allSignCount;
         int bag = BagManager.Instance.GetItemCountByConfigID(20102, Place.BAG);
-        OpenWithCurrencyBar(() => UIManager.Instance.OpenWindow<SignWindow>());
+        UIManager.Instance.OpenWindow<SignWindow>();
         Assert.NotNull(Game.Open<SignWindow>());
         Assert.Equal("ok", Game.Do("click SignWindow.OnClickSign"));
         Assert.True(Game.Until(() => MyTeamInfo.Instance.hasSigned), "signed");
@@ -112,7 +100,7 @@ public class ProgressionTests
         Assert.True(Game.Until(() => Game.Open<SkillWindow>() == null), "learn window closes");
 
         // The skill page's level-up button: each press raises the level, up to LevelUpData.normalMaxSkillLevel (3).
-        OpenWithCurrencyBar(() => UIManager.Instance.OpenWindowByParamList<MasterWindow>(new List<object> { MasterWindow.MasterWndPage.Skill, 1 }));
+        UIManager.Instance.OpenWindowByParamList<MasterWindow>(new List<object> { MasterWindow.MasterWndPage.Skill, 1 });
         MwSkillPage page = Game.Open<MasterWindow>().GetComponentInChildren<MwSkillPage>(true);
         long id = MasterSkill(101).id;
         page.mTrLevelUp.gameObject.SendMessage("OnClick");
@@ -227,6 +215,26 @@ public class ProgressionTests
     }
 
     [Fact]
+    public void ATasksProgressBarsCountOnlyInTheirOrder()
+    {
+        Game.ToTown();
+        // Task 3003 (type 4) has the progress steps "1,2" (TaskProgressData), what MasterBehaviour reports when a bar ends.
+        MsgManager.Instance.SendAcceptTaskReq(4, 0);
+        Assert.True(Game.Until(() => TaskOfType(4) != null), "task");
+        TaskInfo task = TaskOfType(4);
+        Assert.Equal(1, task.curTaskProgressData.id);
+        MsgManager.Instance.SendTaskProgressReq(2);   // not yet
+        MsgManager.Instance.SendTaskProgressReq(1);
+        Assert.True(Game.Until(() => task.progress == 1), "step 1");
+        Assert.Equal(2, task.curTaskProgressData.id);
+        MsgManager.Instance.SendTaskProgressReq(2);
+        Assert.True(Game.Until(() => task.progress == 2), "step 2");
+        Assert.Null(task.curTaskProgressData);
+        NetworkManager.Instance.SendMsgToServer(new GiveupTaskReq { taskid = task.id });
+        Assert.True(Game.Until(() => TaskOfType(4) == null), "given up");
+    }
+
+    [Fact]
     public void APartnerIsRenamedFollowsInTownAndFights()
     {
         Game.ToTown();
@@ -242,7 +250,7 @@ public class ProgressionTests
         Assert.Equal("ok", Game.Do("click ChangeNameWindow.OnClickClose"));
 
         // Follow in town, then stop following (the same button).
-        OpenWithCurrencyBar(() => UIManager.Instance.OpenWindowByParamList<PartnerWindow>(new List<object> { pet, PartnerWindow.PartnerPage.data }));
+        UIManager.Instance.OpenWindowByParamList<PartnerWindow>(new List<object> { pet, PartnerWindow.PartnerPage.data });
         Assert.Same(pet, Game.Open<PartnerWindow>().mPartnerInfo);   // in the list: the role has free partner slots
         Assert.Equal("ok", Game.Do("click PartnerWindow.OnClickPartnerFollow"));
         Assert.True(Game.Until(() => MyTeamInfo.Instance.showPartnerID == pet.id), "follows");
@@ -384,7 +392,7 @@ public class ProgressionTests
         int slots = MyTeamInfo.Instance.maxPartnerCount;
         Assert.Equal(3, slots);
         gold = MyTeamInfo.Instance.gold;
-        OpenWithCurrencyBar(() => UIManager.Instance.OpenWindowByParamList<PartnerWindow>(new List<object> { null, PartnerWindow.PartnerPage.data }));
+        UIManager.Instance.OpenWindowByParamList<PartnerWindow>(new List<object> { null, PartnerWindow.PartnerPage.data });
         Assert.Equal("ok", Game.Do("click PartnerWindow.OnClickOpenPlace"));
         Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "price asked");
         Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
@@ -408,9 +416,8 @@ public class ProgressionTests
         Assert.True(Game.Until(() => MyTeamInfo.Instance.GetPartnerList(p => p.configID == 1001).Count == before + 1), "partner");
         PartnerInfo pet = MyTeamInfo.Instance.GetPartnerList(p => p.configID == 1001).Find(p => p.GetTmpGrowStar(WinAttributeType.tilipoint) == 0 && p.GetGrowStar(WinAttributeType.tilipoint) == 0 && p.name != "Rex" && p.careerID == 101);
 
-        // (What PetWashWindow.OnClickWash / OnClcikWashApply send: the window itself does not open under the engine
-        // stand-in, its PetWashShowAttributeUI cells being MonoBehaviours built by a constructor.)
-        NetworkManager.Instance.SendMsgToServer(new PetWashReq { petid = pet.id });
+        UIManager.Instance.OpenWindowByParamList<PetWashWindow>(new List<object> { pet });
+        Assert.Equal("ok", Game.Do("click PetWashWindow.OnClickWash"));
         Assert.True(Game.Until(() => pet.GetTmpGrowStar(WinAttributeType.tilipoint) > 0), "washed");
         Assert.Equal(items, BagManager.Instance.GetItemCountByConfigID(20101, Place.BAG));
         foreach (WinAttributeType t in WinUtils.pointAttribute)
@@ -419,8 +426,11 @@ public class ProgressionTests
             Assert.Equal(0, pet.GetGrowStar(t));
         }
         int tili = pet.GetTmpGrowStar(WinAttributeType.tilipoint);
-        NetworkManager.Instance.SendMsgToServer(new PetWashApplyReq { petid = pet.id });
+        Assert.Equal("ok", Game.Do("click PetWashWindow.OnClcikWashApply"));
+        Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "apply asked");
+        Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
         Assert.True(Game.Until(() => pet.GetGrowStar(WinAttributeType.tilipoint) == tili), "applied");
         Assert.Equal(0, pet.GetTmpGrowStar(WinAttributeType.tilipoint));
+        Assert.Equal("ok", Game.Do("click PetWashWindow.OnClickClose"));
     }
 }

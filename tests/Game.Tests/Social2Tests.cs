@@ -119,6 +119,88 @@ public class Social2Tests
         }
     }
 
+    [Fact]
+    public void TheHeadStartsTheGuildRobbersOnceAndTheTimedNoticeTellsTheirEnd()
+    {
+        Game.ToTown();
+        MyGuild();
+        MsgManager.Instance.SendGuildActivitiesReq((int)TimeNoticeActivityType.guildrobber);   // GuildWindow.OnClickJionActivities
+        TimeNoticeInfo robbers = null;
+        Assert.True(Game.Until(() => (robbers = TimeNoticeManager.Instance.GetGuildActiveTimeNotice((int)TimeNoticeActivityType.guildrobber)).inTime), "robbers in time");
+        Assert.InRange(robbers.leftTime, 1700, 1800);
+        int count = robbers.count;
+        Assert.True(count >= 1);
+        Assert.Equal(1, GameSetting.GuildActivityIsLook);
+
+        // Running already: a second start is refused.
+        MsgManager.Instance.SendGuildActivitiesReq((int)TimeNoticeActivityType.guildrobber);
+        Game.Frames(20);
+        Assert.Equal(count, robbers.count);
+    }
+
+    static MultiTeamInfo MyTeam(int members)
+    {
+        MultiTeamInfo team = null;
+        Assert.True(Game.Until(() => (team = MultiTeamManager.Instance.GetMyMultiTeamInfo()) != null && team.teamlist.Count == members), members + " in my team");
+        return team;
+    }
+
+    [Fact]
+    public void AnInvitationToATeamIsAcceptedInTheNoticeAndTheLeaderDisbands()
+    {
+        Game.ToTown();
+        using (OtherPlayer other = new OtherPlayer(3101, "Captain"))
+        {
+            other.net.SendMsgToServer(new TeamInviteReq { id = MyTeamInfo.Instance.id, tasktype = 2, levelstr = "1,20" });
+            Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "invitation");
+            Assert.Contains("Captain invites you to a team. Join?", Game.Do("show ComfirmWindow"));
+            Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
+            long teamid = long.Parse(other.Expect("sTeamCreate")[1]);
+            MultiTeamInfo team = MyTeam(2);
+            Assert.Equal(teamid, MyTeamInfo.Instance.teamid);
+            Assert.Equal(other.id, team.GetTeamByPos(1).id);
+            Assert.Equal(2, team.TaskType);
+            Assert.Equal("1,20", team.LevelType);
+
+            other.net.SendMsgToServer(new TeamChargeLeadReq { id = 0 });
+            Assert.True(Game.Until(() => MyTeamInfo.Instance.teamid == 0), "disbanded");
+        }
+    }
+
+    [Fact]
+    public void TheLeaderInvitesThenDeclinesAndAcceptsAJoinRequestAndAMemberWhoLogsOffLeaves()
+    {
+        Game.ToTown();
+        long me = MyTeamInfo.Instance.id;
+        using (OtherPlayer mate = new OtherPlayer(3102, "Mate"))
+        using (OtherPlayer asker = new OtherPlayer(3103, "Asker"))
+        {
+            MsgManager.Instance.SendTeamInviteReq(mate.id);   // GuildWindow.OnClickGuildNumberMakeTeam
+            string[] invite = mate.Expect("sTeamInvite");
+            Assert.Equal(me.ToString(), invite[1]);
+            mate.net.SendMsgToServer(new TeamInviteJoinReq { playerid = me, tasktype = int.Parse(invite[3]), levelstr = invite[4], state = 1 });
+            MultiTeamInfo team = MyTeam(2);
+            Assert.Equal(me, team.GetTeamByPos(1).id);
+            Assert.NotNull(team.GetTeamByID(mate.id));
+
+            asker.net.SendMsgToServer(new TeamApplyReq { teamid = team.teamID });
+            Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "join request");
+            Assert.Contains("Asker (level 1) asks to join your team. Accept?", Game.Do("show ComfirmWindow"));
+            Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickCancel"));
+            Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() == null), "declined");
+            asker.net.SendMsgToServer(new TeamApplyReq { teamid = team.teamID });
+            Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "asked again");
+            Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
+            Assert.Equal(team.teamID.ToString(), asker.Expect("sTeamJoin")[1]);
+            MyTeam(3);
+
+            asker.Dispose();
+            MyTeam(2);
+            NetworkManager.Instance.SendMsgToServer(new TeamChargeLeadReq { id = 0 });
+            Assert.True(Game.Until(() => MyTeamInfo.Instance.teamid == 0), "disbanded");
+        }
+    }
+
     static void SocialTestsCurrencyBar()
     {
         typeof(SocialTests).GetMethod("CurrencyBarCells", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
