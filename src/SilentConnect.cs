@@ -49,6 +49,9 @@ public abstract class SilentConnect
         Stop();
         int attempt = ++mAttempt;
         SetStep(Step.connect);
+        // No heartbeat on the new connection before its serial starts again at 1: the server
+        // would drop it and the heartbeat would wait for its answer for ever.
+        MainGame.Instance.StartHeartConn(false);
         NetworkManager.Connect((NetworkType _type) =>
         {
             if (attempt != mAttempt || mStep != Step.connect)
@@ -58,6 +61,7 @@ public abstract class SilentConnect
             {
                 // The protocol serial starts again at 1 on every new connection.
                 NetworkManager.Instance.InitSerialNum();
+                MainGame.Instance.StartHeartConn(true);
                 // As when going back to the own server, the old session's data is dropped before
                 // the server sends it all again.
                 GameDataManager.Instance.Reinstall();

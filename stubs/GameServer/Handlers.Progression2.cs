@@ -52,10 +52,12 @@ namespace GameServerStandIn
                 Role role = NeedRole(s);
                 if (!role.attrs.ContainsKey("hangpoint"))
                     role.attrs["hangpoint"] = StartHangPoint;
-                // A reconnected role does not idle on: hang-up stops with the connection.
+                // A reconnected role does not idle on: hang-up stops with the connection. Its copy progress is told again.
                 mHanging.Remove(role);
                 role.attrs["is_hang_state"] = HangNone;
                 loadUser(s, f);
+                if (mCopies.ContainsKey(role))
+                    SendCopyProgress(s, role);
             };
         }
 
