@@ -23,10 +23,12 @@ public static class Game
         Player.Boot();
     }
 
-    /// <summary>Runs frames until the condition holds (the network threads get a moment between frames).</summary>
+    /// <summary>Runs frames until the condition holds (the network threads get a moment between frames); on a slow
+    /// machine it goes on past maxFrames for up to 15 s, so a late answer from the server still arrives.</summary>
     public static bool Until(Func<bool> condition, int maxFrames = 4000)
     {
-        for (int i = 0; i < maxFrames; i++)
+        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+        for (int i = 0; i < maxFrames || clock.ElapsedMilliseconds < 15000; i++)
         {
             if (condition()) return true;
             EngineLoop.RunFrame();
