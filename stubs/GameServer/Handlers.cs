@@ -36,6 +36,14 @@ namespace GameServerStandIn
             RegisterProgression();
             RegisterProgression2();
             RegisterStart();
+            RegisterCombat3();
+            RegisterEconomy3();
+            RegisterEconomy4();
+            RegisterSocial3();
+            RegisterProgression3();
+            RegisterProgression4();
+            RegisterProgression5();
+            RegisterProgression6();
         }
 
         /// <summary>Each area's handlers, added to the table (Handlers.Combat.cs, Handlers.Economy.cs, …).</summary>
@@ -47,6 +55,14 @@ namespace GameServerStandIn
         partial void RegisterProgression();
         partial void RegisterProgression2();
         partial void RegisterStart();
+        partial void RegisterCombat3();
+        partial void RegisterEconomy3();
+        partial void RegisterEconomy4();
+        partial void RegisterSocial3();
+        partial void RegisterProgression3();
+        partial void RegisterProgression4();
+        partial void RegisterProgression5();
+        partial void RegisterProgression6();
 
         /// <summary>Handles one checked request line "cTag f1 f2 …" under the world's lock. A request without a handler,
         /// with bad fields, or that needs a login or a role the connection lacks is logged and dropped.</summary>
