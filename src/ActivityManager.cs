@@ -363,7 +363,7 @@ public class ActivityManager : IGameData
         }
         // 默认使用这两种符合，不需要本地化
         string[] infos = _msg.info.Split(DraviLix.WinUtils.defineColumnSplitChar, StringSplitOptions.RemoveEmptyEntries);
-        if(infos.Length >= 3)
+        if(infos.Length >= 4)
         {
             info.dExpStartTime = int.Parse(infos[0]);
             info.dExpLastTime = int.Parse(infos[1]);

@@ -332,12 +332,9 @@ public class AddPartnerExpWindow : MonoBehaviour
                     //快速
                     if (fastUse)
                     {
-                        // Caps a bulk use at QuickUseCount items. The left side is items needed to
-                        // fill the current level's gap, but it is compared against QuickUseCount
-                        // times itemValue, so larger item values make the partial branch more
-                        // likely. Example: gap 1000, itemValue 100: 10 < 5000, so 10 items are
-                        // used.
-                        if ((mPartnerInfo.maxExp - mPartnerInfo.exp) / nowItemInfo.itemValue < QuickUseCount * nowItemInfo.itemValue)
+                        // Caps a bulk use at QuickUseCount items: the items needed to fill the
+                        // current level's gap, when fewer.
+                        if ((mPartnerInfo.maxExp - mPartnerInfo.exp) / nowItemInfo.itemValue < QuickUseCount)
                         {
                             // Integer division rounds down, so the request never overshoots the
                             // gap except through the floor of 1. With gap 90 and itemValue 100 the
@@ -373,7 +370,7 @@ public class AddPartnerExpWindow : MonoBehaviour
                     {
                         // Same bulk-use cap as the partner branch, using the mount's experience
                         // gap.
-                        if ((mMountInfo.maxExp - mMountInfo.exp) / nowItemInfo.itemValue < QuickUseCount * nowItemInfo.itemValue)
+                        if ((mMountInfo.maxExp - mMountInfo.exp) / nowItemInfo.itemValue < QuickUseCount)
                         {
                             _num = Mathf.Max((int)(mMountInfo.maxExp - mMountInfo.exp) / nowItemInfo.itemValue, 1);
                         }

@@ -191,7 +191,7 @@ public class ArenaManager : IGameData {
 				{
 					return false;
 				}
-				else if(idx > mListBattleTeam.Count)
+				else if(idx >= mListBattleTeam.Count)
 				{
 					return false;
 				}

@@ -462,7 +462,9 @@ public class ChatItemUI : ChatScrollObj
             {
                 return;
             }
-            var originalLang = LoaderManager.Instance.GetConfigData<LanguageDefineData>(chatInfo.language).lanTag;
+            // A line without a language (0) goes with an empty source language, as a mail does.
+            var originalData = LoaderManager.Instance.GetConfigData<LanguageDefineData>(chatInfo.language);
+            var originalLang = originalData == null ? string.Empty : originalData.lanTag;
             var targetLang = LoaderManager.Instance.GetConfigData<LanguageDefineData>(((int)GameSetting.languagePackage)).lanTag;
             translating = true;
             // The reply comes back asynchronously; if the row has been recycled by then,

@@ -85,7 +85,7 @@ public class ColosseumManager : IGameData
     }
 
     /// <summary>
-    /// The last daily bonus answer (group above 0: claimed for that group); null before any.
+    /// The last daily bonus answer (group above 0: the bonus of that group waits to be claimed); null before any.
     /// </summary>
     public PADailyBonusAck GetDailyBonusAck()
     {

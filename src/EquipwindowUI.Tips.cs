@@ -138,7 +138,7 @@ public class EquipWindowTips : MonoBehaviour {
         //装备等级
         mLabShowEquipNeedLevel.text = "Lv." + mEquipInfo.showLevel;
         //装备耐久
-        mLabShowEquipNaijiu.text = (mEquipInfo.maxDurable / mEquipInfo.maxDurable) * 100 + "%";
+        mLabShowEquipNaijiu.text = mEquipInfo.durable * 100 / mEquipInfo.maxDurable + "%";
         mLabShowEquipQuality.text = mEquipInfo.qualityLevel;
         mLabShowEquipNeedCareer.text = mEquipInfo.careerStr;
         mLabShowEquipCombat.text = mEquipInfo.combatValue.ToString();

@@ -111,6 +111,11 @@ public class GameConfigManager
         return getConfigByKey("test_deviceid");
     }
 
+    public static string getTranslateUrl()
+    {
+        return getConfigByKey("translate_url");
+    }
+
     public static string getSpecialServerList()
     {
         return getConfigByKey("specialserverlist");

@@ -4514,6 +4514,7 @@ public class GameUtils
 		if (_tasktype == 10 && !MyTeamInfo.Instance.hasTeam)
 		{
 			UIManager.Instance.OpenWindowByParamList<KindWindow>(new List<object>{KindWindow.KindMatchType.matching, null});
+			MsgManager.Instance.SendAcceptTaskReq (_tasktype, 0);
 		}	
 		else if (_tasktype == 1)
 		{

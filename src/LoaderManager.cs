@@ -153,6 +153,7 @@ public class LoaderManager : MonoBehaviour
         LoadTable<MpSoulExchangeTable, MpSoulExchangeData>((value) => { return value.id; });
         LoadTable<PofaSoulExchangeTable, PofaSoulExchangeData>((value) => { return value.id; });
         LoadTable<JinghuaExchangeTable, JinghuaExchangeData>((value) => { return value.id; });
+        LoadTable<PartnerExchangeTable, PartnerExchangeData>((value) => { return value.id; });
         LoadTable<PartnerExchangeNewTable, PartnerExchangeNewData>((value) => { return value.id; });
         LoadTable<EquipTable, EquipData>((value) => { return value.id; });
         LoadTable<EquipAttributeTable, EquipAttributeData>((value) => { return value.id; });
@@ -298,6 +299,7 @@ public class LoaderManager : MonoBehaviour
         LoadTable<PvPRolltextTable, PvPRolltextData>((value) => { return value.id; });
         LoadTable<PvPRankGroupAwardTable, PvPRankGroupAwardData>((value) => { return value.id; });
         LoadTable<PvPparamTable, PvPparamData>((value) => { return value.id; }, (value) => { value.Init(); });
+        LoadTable<PVPAwardTable, PVPAwardData>((value) => { return value.id; });
 
         LoadTable<LikeAwardTable, LikeAwardData>((value) => { return value.id; });          //送赞活动
         LoadTable<InviteAwardTable, InviteAwardData>((value) => { return value.id; }); //邀请活动

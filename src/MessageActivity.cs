@@ -94,6 +94,43 @@ public class PacketStringAck : SCNetMsgBaseAck
 }
 
 /// <summary>
+/// 目标信息，每项 "configID:state:progress" 以 ';' 分隔，无为 "0"；state 0 未完成、1 已完成、2 已领奖，
+/// progress 为各条件的计数，以 ',' 分隔
+/// sGameTarget(info):s1
+/// </summary>
+public class GameTargetAck : SCNetMsgBaseAck
+{
+    public string info;
+
+    public GameTargetAck()
+    {
+        SetTag("sGameTarget");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        info = _datas[0];
+    }
+
+    public List<ServerGameTargetData> GetTargetList()
+    {
+        List<ServerGameTargetData> list = new List<ServerGameTargetData>();
+        if (info == "0")
+            return list;
+        foreach (string each in info.Split(WinUtils.defineSemicolonSplitChar, StringSplitOptions.RemoveEmptyEntries))
+        {
+            string[] fields = each.Split(WinUtils.defineColonSplitChar);
+            ServerGameTargetData data = new ServerGameTargetData();
+            data.configID = int.Parse(fields[0]);
+            data.state = int.Parse(fields[1]);
+            data.progress = fields.Length > 2 ? fields[2] : string.Empty;
+            list.Add(data);
+        }
+        return list;
+    }
+}
+
+/// <summary>
 /// 双倍经验活动信息 "start|last|times*10|acts"，无为 "0"
 /// sDoubleActInfo(info):s1
 /// </summary>

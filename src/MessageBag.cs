@@ -226,3 +226,41 @@ public class ItemCombinAck : SCNetMsgBaseAck
         configid = int.Parse(_datas[0]);
     }
 }
+
+/// <summary>
+/// 修理完成，equipid 为0表示全部修理
+/// sEquipFix(equipid):n1
+/// </summary>
+public class EquipFixAck : SCNetMsgBaseAck
+{
+    public long equipid;
+
+    public EquipFixAck()
+    {
+        SetTag("sEquipFix");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        equipid = long.Parse(_datas[0]);
+    }
+}
+
+/// <summary>
+/// 使用藏宝图，id 为抽中的 TreasureMapData 的id，领奖见 TreasureMapAwardReq
+/// sTreasureMap(id):n1
+/// </summary>
+public class TreasureMapAck : SCNetMsgBaseAck
+{
+    public int id;
+
+    public TreasureMapAck()
+    {
+        SetTag("sTreasureMap");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        id = int.Parse(_datas[0]);
+    }
+}

@@ -286,3 +286,137 @@ public class TimeNoticeAck : Message.SCNetMsgBaseAck
         endtime = long.Parse(_datas[3]);
     }
 }
+
+/// <summary>
+/// The guild list to browse (the answer to cGuildQuery 0); each entry is what
+/// GuildInfo(string) reads: id,rank,name,level,prestige,numbercount,mastername,0,topEndTime,language,
+/// country,masterid,icon; "0" when there is none.
+/// sGuildList(info):s1
+/// </summary>
+public class GuildListAck : Message.SCNetMsgBaseAck
+{
+    public string info;
+
+    public GuildListAck()
+    {
+        SetTag("sGuildList");
+    }
+
+    public List<GuildInfo> GetGuildInfoList()
+    {
+        List<GuildInfo> list = new List<GuildInfo>();
+        if (info == "0")
+        {
+            return list;
+        }
+        foreach (string str in info.Split(WinUtils.defineSemicolonSplitChar, StringSplitOptions.RemoveEmptyEntries))
+        {
+            list.Add(new GuildInfo(str));
+        }
+        return list;
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        info = _datas[0];
+    }
+}
+
+/// <summary>
+/// The talents of the player's guild, "configid,level;…" ("0" for none learned).
+/// sGuildTalent(info):s1
+/// </summary>
+public class GuildTalentAck : Message.SCNetMsgBaseAck
+{
+    public string info;
+
+    public GuildTalentAck()
+    {
+        SetTag("sGuildTalent");
+    }
+
+    public List<ServerGuildTalentdData> GetServerGuildTalentdDataList()
+    {
+        List<ServerGuildTalentdData> list = new List<ServerGuildTalentdData>();
+        if (info == "0")
+        {
+            return list;
+        }
+        foreach (string str in info.Split(WinUtils.defineSemicolonSplitChar, StringSplitOptions.RemoveEmptyEntries))
+        {
+            string[] parts = str.Split(WinUtils.defineCommaSplitChar);
+            ServerGuildTalentdData data = new ServerGuildTalentdData();
+            data.configid = int.Parse(parts[0]);
+            data.level = int.Parse(parts[1]);
+            list.Add(data);
+        }
+        return list;
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        info = _datas[0];
+    }
+}
+
+/// <summary>
+/// One attribute (GuildTalentAttribute) of a talent of the player's guild changed.
+/// sGuildTalentAttr(configid:name:value):n1:s2:s3
+/// </summary>
+public class GuildTalentAttrAck : Message.SCNetMsgBaseAck
+{
+    public int configid;
+    public string name;
+    public string value;
+
+    public GuildTalentAttrAck()
+    {
+        SetTag("sGuildTalentAttr");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        configid = int.Parse(_datas[0]);
+        name = _datas[1];
+        value = _datas[2];
+    }
+}
+
+/// <summary>
+/// Events of the player's guild, oldest first: "eventId|time|param;…" (time in Unix seconds, param
+/// the comma list the GameNoticeData text takes); "0" when there is none.
+/// sGuildHistory(info):s1
+/// </summary>
+public class GuildHistoryAck : Message.SCNetMsgBaseAck
+{
+    public string info;
+
+    public GuildHistoryAck()
+    {
+        SetTag("sGuildHistory");
+    }
+
+    public List<GuildEventItemData> GetGuildEventItemDataList()
+    {
+        List<GuildEventItemData> list = new List<GuildEventItemData>();
+        if (info == "0")
+        {
+            return list;
+        }
+        foreach (string str in info.Split(WinUtils.defineSemicolonSplitChar, StringSplitOptions.RemoveEmptyEntries))
+        {
+            string[] parts = str.Split('|');
+            GuildEventItemData data = new GuildEventItemData();
+            data.eventId = int.Parse(parts[0]);
+            data.dateTime = GameTime.GetCurDataTime(long.Parse(parts[1]));
+            data.param = parts.Length > 2 ? parts[2] : string.Empty;
+            list.Add(data);
+        }
+        return list;
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        info = _datas[0];
+    }
+}

@@ -165,3 +165,118 @@ public class SealedToBoxAck : SCNetMsgBaseAck
         npcid = long.Parse(_datas[0]);
     }
 }
+
+/// <summary>
+/// 竞技场对手与宝箱状态，cArenaQuery/cArenaRefresh 的回复；state 为每个宝箱一项的逗号表(1已领取，大于1为冷却)，
+/// teams 为 "id,name,combatval,level,cloth,career,hasFight" 以分号连接
+/// sArenaQuery(state:worldRefreshCD:teams):s1:s2:s3
+/// </summary>
+public class ArenaQueryAck : SCNetMsgBaseAck
+{
+    public string state;
+    public string worldRefreshCD;
+    public string teams;
+
+    public ArenaQueryAck()
+    {
+        SetTag("sArenaQuery");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        state = _datas[0];
+        worldRefreshCD = _datas[1];
+        teams = _datas[2];
+    }
+
+    public System.Collections.Generic.List<ServerArenaTeam> GetTeamList()
+    {
+        System.Collections.Generic.List<ServerArenaTeam> list = new System.Collections.Generic.List<ServerArenaTeam>();
+        foreach (string each in teams.Split(WinUtils.defineSemicolonSplitChar, System.StringSplitOptions.RemoveEmptyEntries))
+        {
+            string[] f = each.Split(',');
+            if (f.Length < 7)
+                continue;
+            ServerArenaTeam team = new ServerArenaTeam();
+            team.id = long.Parse(f[0]);
+            team.name = f[1];
+            team.combatval = int.Parse(f[2]);
+            team.level = int.Parse(f[3]);
+            team.cloth = int.Parse(f[4]);
+            team.career = int.Parse(f[5]);
+            team.hasFight = int.Parse(f[6]);
+            list.Add(team);
+        }
+        return list;
+    }
+}
+
+/// <summary>
+/// 竞技场宝箱状态(领取后)
+/// sArenaBoxState(state):s1
+/// </summary>
+public class ArenaBoxStateAck : SCNetMsgBaseAck
+{
+    public string state;
+
+    public ArenaBoxStateAck()
+    {
+        SetTag("sArenaBoxState");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        state = _datas[0];
+    }
+}
+
+/// <summary>
+/// 竞技场宝箱冷却已消除
+/// sArenaKillBoxDelay(boxID):n1
+/// </summary>
+public class ArenaKillBoxDelayAck : SCNetMsgBaseAck
+{
+    public int boxID;
+
+    public ArenaKillBoxDelayAck()
+    {
+        SetTag("sArenaKillBoxDelay");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        boxID = int.Parse(_datas[0]);
+    }
+}
+
+/// <summary>
+/// 竞技场战报，"enemyId,enemyName,isWin,rank,time" 以分号连接，0为无
+/// sArenaHistoryQuery(history):s1
+/// </summary>
+public class ArenaHistoryQueryAck : SCNetMsgBaseAck
+{
+    public System.Collections.Generic.List<ArenaHistoryInfo> history = new System.Collections.Generic.List<ArenaHistoryInfo>();
+
+    public ArenaHistoryQueryAck()
+    {
+        SetTag("sArenaHistoryQuery");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        history.Clear();
+        foreach (string each in _datas[0].Split(WinUtils.defineSemicolonSplitChar, System.StringSplitOptions.RemoveEmptyEntries))
+        {
+            string[] f = each.Split(',');
+            if (f.Length < 5)
+                continue;
+            ArenaHistoryInfo info = new ArenaHistoryInfo();
+            info.enemyId = long.Parse(f[0]);
+            info.enemyName = f[1];
+            info.isWin = f[2] == "1";
+            info.rank = int.Parse(f[3]);
+            info.time = long.Parse(f[4]);
+            history.Add(info);
+        }
+    }
+}

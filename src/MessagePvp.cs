@@ -73,6 +73,31 @@ public class PvpCombatResultAck : SCNetMsgBaseAck
 }
 
 /// <summary>
+/// PVP活动战绩，PVPQueryReq 的回复，npvpType 为 PvpActivityType
+/// sPVPQuery(npvpType:combatCount:winCount:score):n1:n2:n3:n4
+/// </summary>
+public class PVPQueryAck : SCNetMsgBaseAck
+{
+    public int npvpType;
+    public int combatCount;
+    public int winCount;
+    public int score;
+
+    public PVPQueryAck()
+    {
+        SetTag("sPVPQuery");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        npvpType = int.Parse(_datas[0]);
+        combatCount = int.Parse(_datas[1]);
+        winCount = int.Parse(_datas[2]);
+        score = int.Parse(_datas[3]);
+    }
+}
+
+/// <summary>
 /// 跨服活动通知(需同意登录跨服)，type 为 ServiceMapType
 /// sCrossActivity(type):n1
 /// </summary>
@@ -223,5 +248,227 @@ public class PAGroupLevelUpAck : SCNetMsgBaseAck
     public override void OnDeserialize(string[] _datas)
     {
         group = int.Parse(_datas[0]);
+    }
+}
+
+/// <summary>
+/// 斗兽场信息，PAQueryReq 的回复：所在组和名次，同列的玩家 "serverId,roleId,name,job,level,head,country,group,rank" 以分号连接，
+/// 蛋 "id,quality,status,left_seconds" 以分号连接(left_seconds 为孵化结束时间)，无为 "0"
+/// sPAQuery(group:rank:players:eggs):n1:n2:s3:s4
+/// </summary>
+public class PAQueryAck : SCNetMsgBaseAck
+{
+    public ColosseumPlayerInfo playerInfo = new ColosseumPlayerInfo();
+    public List<ColosseumPosInfo> players = new List<ColosseumPosInfo>();
+    public List<PAEggsInfo> eggs = new List<PAEggsInfo>();
+
+    public PAQueryAck()
+    {
+        SetTag("sPAQuery");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        playerInfo.group = int.Parse(_datas[0]);
+        playerInfo.rank = int.Parse(_datas[1]);
+        players.Clear();
+        foreach (string each in _datas[2].Split(WinUtils.defineSemicolonSplitChar, StringSplitOptions.RemoveEmptyEntries))
+        {
+            string[] f = each.Split(',');
+            if (f.Length < 9)
+                continue;
+            ColosseumPosInfo info = new ColosseumPosInfo();
+            info.serverId = int.Parse(f[0]);
+            info.roleId = long.Parse(f[1]);
+            info.name = f[2];
+            info.job = int.Parse(f[3]);
+            info.level = int.Parse(f[4]);
+            info.head = int.Parse(f[5]);
+            info.country = int.Parse(f[6]);
+            info.group = int.Parse(f[7]);
+            info.rank = int.Parse(f[8]);
+            players.Add(info);
+        }
+        eggs.Clear();
+        foreach (string each in _datas[3].Split(WinUtils.defineSemicolonSplitChar, StringSplitOptions.RemoveEmptyEntries))
+        {
+            PAEggsInfo egg = PAEggAck.ToEgg(each.Split(','));
+            if (egg != null)
+                eggs.Add(egg);
+        }
+    }
+}
+
+/// <summary>
+/// 斗兽场一个蛋的变化，status 1空 2未孵化 3孵化中 4可领取，left_seconds 为孵化结束时间
+/// sPAEgg(id:quality:status:left_seconds):n1:n2:n3:n4
+/// </summary>
+public class PAEggAck : SCNetMsgBaseAck
+{
+    public PAEggsInfo egg;
+
+    public PAEggAck()
+    {
+        SetTag("sPAEgg");
+    }
+
+    public static PAEggsInfo ToEgg(string[] _f)
+    {
+        if (_f.Length < 4)
+            return null;
+        PAEggsInfo egg = new PAEggsInfo();
+        egg.id = int.Parse(_f[0]);
+        egg.quality = int.Parse(_f[1]);
+        egg.status = int.Parse(_f[2]);
+        egg.left_seconds = long.Parse(_f[3]);
+        return egg;
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        egg = ToEgg(_datas);
+    }
+}
+
+/// <summary>
+/// 阵型，MatrixQueryReq/MatrixSetReq 的回复，first 为 "pos,1,partnerId" 以分号连接，无为 "0"
+/// sMatrixQuery(type:first):n1:s2
+/// </summary>
+public class MatrixQueryAck : SCNetMsgBaseAck
+{
+    public int type;
+    public List<FormPosInfo> form = new List<FormPosInfo>();
+
+    public MatrixQueryAck()
+    {
+        SetTag("sMatrixQuery");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        type = int.Parse(_datas[0]);
+        form.Clear();
+        foreach (string each in _datas[1].Split(WinUtils.defineSemicolonSplitChar, StringSplitOptions.RemoveEmptyEntries))
+        {
+            string[] f = each.Split(',');
+            if (f.Length < 3)
+                continue;
+            FormPosInfo info = new FormPosInfo();
+            info.pos = int.Parse(f[0]);
+            info.id = long.Parse(f[2]);
+            form.Add(info);
+        }
+    }
+}
+
+/// <summary>
+/// 斗兽场战报，"type,time,enemy_name,enemy_id,rank_pos,battle_record_id" 以分号连接，旧的在前，无为 "0"
+/// sPABattleHistory(history):s1
+/// </summary>
+public class PABattleHistoryAck : SCNetMsgBaseAck
+{
+    public List<HistoryInfo> history = new List<HistoryInfo>();
+
+    public PABattleHistoryAck()
+    {
+        SetTag("sPABattleHistory");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        history.Clear();
+        foreach (string each in _datas[0].Split(WinUtils.defineSemicolonSplitChar, StringSplitOptions.RemoveEmptyEntries))
+        {
+            string[] f = each.Split(',');
+            if (f.Length < 6)
+                continue;
+            HistoryInfo info = new HistoryInfo();
+            info.type = int.Parse(f[0]);
+            info.time = long.Parse(f[1]);
+            info.enemy_name = f[2];
+            info.enemy_id = long.Parse(f[3]);
+            info.rank_pos = int.Parse(f[4]);
+            info.battle_record_id = long.Parse(f[5]);
+            history.Add(info);
+        }
+    }
+}
+
+/// <summary>
+/// 跨服单挑的阶段(CrossCombatState)及其计时起点(毫秒)
+/// sCrossCombatState(state:time):n1:n2
+/// </summary>
+public class CrossCombatStateAck : SCNetMsgBaseAck
+{
+    public int state;
+    public long time;
+
+    public CrossCombatStateAck()
+    {
+        SetTag("sCrossCombatState");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        state = int.Parse(_datas[0]);
+        time = long.Parse(_datas[1]);
+    }
+}
+
+/// <summary>
+/// 跨服单挑中某玩家的属性(CrossCombatAttribute)，id 为0或自己时是自己的
+/// sCrossCombatAttr(id:attr:value):n1:n2:n3
+/// </summary>
+public class CrossCombatAttrAck : SCNetMsgBaseAck
+{
+    public long id;
+    public int attr;
+    public int value;
+
+    public CrossCombatAttrAck()
+    {
+        SetTag("sCrossCombatAttr");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        id = long.Parse(_datas[0]);
+        attr = int.Parse(_datas[1]);
+        value = int.Parse(_datas[2]);
+    }
+}
+
+/// <summary>
+/// 跨服单挑排行，每行 "name,kill,dead,continuekill,exp,honor,server,country"，以分号分隔，"0" 为空
+/// sCrossQueryRank(info):s1
+/// </summary>
+public class CrossQueryRankAck : SCNetMsgBaseAck
+{
+    public List<ServerCrossQueryRankData> rankList = new List<ServerCrossQueryRankData>();
+
+    public CrossQueryRankAck()
+    {
+        SetTag("sCrossQueryRank");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        rankList.Clear();
+        foreach (string each in _datas[0].Split(WinUtils.defineSemicolonSplitChar, StringSplitOptions.RemoveEmptyEntries))
+        {
+            string[] f = each.Split(',');
+            if (f.Length < 8)
+                continue;
+            ServerCrossQueryRankData data = new ServerCrossQueryRankData();
+            data.name = f[0];
+            data.kill = int.Parse(f[1]);
+            data.dead = int.Parse(f[2]);
+            data.continuekill = int.Parse(f[3]);
+            data.exp = int.Parse(f[4]);
+            data.honor = int.Parse(f[5]);
+            data.server = int.Parse(f[6]);
+            data.country = int.Parse(f[7]);
+            rankList.Add(data);
+        }
     }
 }

@@ -468,3 +468,143 @@ public class MallRecordAck : Message.SCNetMsgBaseAck
         buyinfo = _datas[1];
     }
 }
+
+/// <summary>
+/// 宠物商店一页：petconfigid 为 0 时 info 是自己的全部托售；page 从 0 开始，sumPage 为总页数；
+/// info 为 "petshopid,id,configid,ownerid,price,endtime,rare,basegrowth,growstar,assistantSkills,petsoulskillcount;..."，
+/// assistantSkills 为 ServerSkill 以 '|' 相连(无则 "0")，price 小于等于 0 为已售出待领取；无则 "0"
+/// sPetShopQuery(petconfigid:page:sumPage:info):n1:n2:n3:s4
+/// </summary>
+public class PetShopQueryAck : Message.SCNetMsgBaseAck
+{
+    public int petconfigid;
+    public int page;
+    public int sumPage;
+    public string info;
+
+    public PetShopQueryAck()
+    {
+        SetTag("sPetShopQuery");
+    }
+
+    public static List<ServerPetShopData> ParseServerPetShopDataList(string _info)
+    {
+        List<ServerPetShopData> list = new List<ServerPetShopData>();
+        if (string.IsNullOrEmpty(_info) || _info == "0")
+        {
+            return list;
+        }
+        foreach (string item in _info.Split(WinUtils.defineSemicolonSplitChar, StringSplitOptions.RemoveEmptyEntries))
+        {
+            string[] f = item.Split(WinUtils.defineCommaSplitChar, StringSplitOptions.None);
+            ServerPetShopData data = new ServerPetShopData();
+            data.petshopid = long.Parse(f[0]);
+            data.id = long.Parse(f[1]);
+            data.configid = int.Parse(f[2]);
+            data.ownerid = long.Parse(f[3]);
+            data.price = int.Parse(f[4]);
+            data.endtime = long.Parse(f[5]);
+            data.rare = int.Parse(f[6]);
+            data.basegrowth = int.Parse(f[7]);
+            data.growstar = long.Parse(f[8]);
+            if (f[9] != "0")
+            {
+                foreach (string skill in f[9].Split(WinUtils.defineColumnSplitChar, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    data.assistantSkills.Add(new ServerSkill(skill, PetSkillType.assist));
+                }
+            }
+            data.petsoulskillcount = int.Parse(f[10]);
+            list.Add(data);
+        }
+        return list;
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        petconfigid = int.Parse(_datas[0]);
+        page = int.Parse(_datas[1]);
+        sumPage = int.Parse(_datas[2]);
+        info = _datas[3];
+    }
+}
+
+/// <summary>
+/// 自己的一条宠物托售，新上架或有变化(售出后 price 小于等于 0)，info 格式同 sPetShopQuery 的一条
+/// sPetShopSale(info):s1
+/// </summary>
+public class PetShopSaleAck : Message.SCNetMsgBaseAck
+{
+    public ServerPetShopData data;
+
+    public PetShopSaleAck()
+    {
+        SetTag("sPetShopSale");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        data = PetShopQueryAck.ParseServerPetShopDataList(_datas[0])[0];
+    }
+}
+
+/// <summary>
+/// 购买宠物成功，宠物随 sPet 到达
+/// sPetShopBuy(petshopid):n1
+/// </summary>
+public class PetShopBuyAck : Message.SCNetMsgBaseAck
+{
+    public long petshopid;
+
+    public PetShopBuyAck()
+    {
+        SetTag("sPetShopBuy");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        petshopid = long.Parse(_datas[0]);
+    }
+}
+
+/// <summary>
+/// 取回托售的宠物或领取售出所得，该托售结束
+/// sPetShopGet(petshopid):n1
+/// </summary>
+public class PetShopGetAck : Message.SCNetMsgBaseAck
+{
+    public long petshopid;
+
+    public PetShopGetAck()
+    {
+        SetTag("sPetShopGet");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        petshopid = long.Parse(_datas[0]);
+    }
+}
+
+/// <summary>
+/// 宠物摊位属性变化，id 为摊主ID，attr 为 PetStallAttribute，value 在行尾(文字为空时为 "0")
+/// sPetStallAttr(id:attr:value):n1:n2:s3
+/// </summary>
+public class PetStallAttrAck : Message.SCNetMsgBaseAck
+{
+    public long id;
+    public int attr;
+    public string value;
+
+    public PetStallAttrAck()
+    {
+        SetTag("sPetStallAttr");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        id = long.Parse(_datas[0]);
+        attr = int.Parse(_datas[1]);
+        value = string.Join(" ", _datas, 2, _datas.Length - 2);
+    }
+}

@@ -125,3 +125,106 @@ public class SkillDelAck : Message.SCNetMsgBaseAck
         skillid = long.Parse(_datas[1]);
     }
 }
+
+/// <summary>
+/// 兽心锁定或解锁，islock 1 为锁定
+/// sSkillLock(partnerid:skillid:islock):n1:n2:n3
+/// </summary>
+public class SkillLockAck : Message.SCNetMsgBaseAck
+{
+    public long partnerid;
+    public long skillid;
+    public int islock;
+
+    public SkillLockAck()
+    {
+        SetTag("sSkillLock");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        partnerid = long.Parse(_datas[0]);
+        skillid = long.Parse(_datas[1]);
+        islock = int.Parse(_datas[2]);
+    }
+}
+
+/// <summary>
+/// 生活技能，info 为 ServerLiveSkillData
+/// sLiveSkill(info):s1  info = "configid,level,state,proficiency"
+/// </summary>
+public class LiveSkillAck : Message.SCNetMsgBaseAck
+{
+    public ServerLiveSkillData data;
+
+    public LiveSkillAck()
+    {
+        SetTag("sLiveSkill");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        data = new ServerLiveSkillData(_datas[0]);
+    }
+}
+
+/// <summary>
+/// 遗忘生活技能
+/// sLiveSkillDel(configid):n1
+/// </summary>
+public class LiveSkillDelAck : Message.SCNetMsgBaseAck
+{
+    public int configid;
+
+    public LiveSkillDelAck()
+    {
+        SetTag("sLiveSkillDel");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        configid = int.Parse(_datas[0]);
+    }
+}
+
+/// <summary>
+/// 生活技能属性变化，attr 为 LiveSkillAttribute
+/// sLiveSkillAttr(configid:attr:value):n1:n2:s3
+/// </summary>
+public class LiveSkillAttrAck : Message.SCNetMsgBaseAck
+{
+    public int configid;
+    public int attr;
+    public string value;
+
+    public LiveSkillAttrAck()
+    {
+        SetTag("sLiveSkillAttr");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        configid = int.Parse(_datas[0]);
+        attr = int.Parse(_datas[1]);
+        value = _datas[2];
+    }
+}
+
+/// <summary>
+/// 采集完成一次，configid 为采到的道具
+/// sLiveSkillCaiji(configid):n1
+/// </summary>
+public class LiveSkillCaijiAck : Message.SCNetMsgBaseAck
+{
+    public int configid;
+
+    public LiveSkillCaijiAck()
+    {
+        SetTag("sLiveSkillCaiji");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        configid = int.Parse(_datas[0]);
+    }
+}

@@ -64,6 +64,25 @@ public class FiveRingTaskDoneAck : SCNetMsgBaseAck
 }
 
 /// <summary>
+/// 仙山奇缘匹配取消：id 的一方拒绝、取消或换人，等待的邀请作废
+/// sFiveRingTaskCancel(id):n1
+/// </summary>
+public class FiveRingTaskCancelAck : SCNetMsgBaseAck
+{
+    public long id;
+
+    public FiveRingTaskCancelAck()
+    {
+        SetTag("sFiveRingTaskCancel");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        id = long.Parse(_datas[0]);
+    }
+}
+
+/// <summary>
 /// 跑环任务发奖，id 为 TreasureKingData 的id
 /// sAwardCircleTask(id):n1
 /// </summary>

@@ -59,6 +59,10 @@ public class MsgManager
     /// The battle last started by the server.
     /// </summary>
     private long mCombatId;
+    /// <summary>
+    /// An auto pet battle's start, kept until its recorded turns arrive.
+    /// </summary>
+    private CombatStartAck mAutoPetStart;
 
     private Dictionary<string, Type> mDicAckType;
     private Dictionary<Type, Action<SCNetMsgBaseAck>> mDicHandler;
@@ -216,9 +220,13 @@ public class MsgManager
         Register<BossDamageRankAck>(a => GuildManager.Instance.bossDamageRankList = a.GetDamageRankInfoList());
         Register<MyBossDamageAck>(a => GuildManager.Instance.myBossDamage = a.value);
         Register<ConnectPKAck>(a => MainGame.Instance.ChangeServer(a));
+        Register<CrossCombatStateAck>(a => LiveDekaronManager.Instance.SetState((CrossCombatState)a.state, a.time));
+        Register<CrossCombatAttrAck>(a => LiveDekaronManager.Instance.SetCrossCombatAttribute(a.id, (CrossCombatAttribute)a.attr, a.value));
+        Register<CrossQueryRankAck>(a => LiveDekaronManager.Instance.UpdateRank(a.rankList));
 
         // 战斗
-        Register<CombatStartAck>(OnCombatStartAck);
+        Register<CombatStartAck>(a => OnCombatStartAck(a, null));
+        Register<AutoPetBattleAck>(a => { if (mAutoPetStart != null) OnCombatStartAck(mAutoPetStart, a); mAutoPetStart = null; });
         Register<WinCombatStartAck>(a => AddWinResult(a.combatid, new WinCombatStartResult()));
         Register<WinWaitAck>(a => AddWinResult(a.combatid, a.GetWinWaitResult()));
         Register<WinReadyAck>(a => { if (CombatStage.Instance != null) CombatStage.Instance.SetWaitReady(a.GetWinReadyResult()); });
@@ -231,6 +239,10 @@ public class MsgManager
         // 战斗结算
         Register<LevelResultAck>(a => { if (CombatStage.Instance != null) CombatStage.Instance.OnShowResult(a); });
         Register<ArenaResultAck>(a => { if (CombatStage.Instance != null) CombatStage.Instance.OnShowResult(a); });
+        Register<ArenaQueryAck>(a => ArenaManager.Instance.OnRefreshBattePlayer(a.GetTeamList(), a.state, a.worldRefreshCD));
+        Register<ArenaBoxStateAck>(a => ArenaManager.Instance.OnRefreshBoxState(a.state));
+        Register<ArenaKillBoxDelayAck>(a => ArenaManager.Instance.OnResetBoxCDByIndex(a.boxID));
+        Register<ArenaHistoryQueryAck>(a => ArenaManager.Instance.OnRefreshHistoryInfo(a.history));
         Register<CrossCrFightResultAck>(a => { if (CombatStage.Instance != null) CombatStage.Instance.OnShowResult(a); });
         Register<LevelAck>(a => HangUpManager.Instance.updateCopyInfo(a));
         Register<HangStateAck>(a => HangUpManager.Instance.OnUpdateHangUpState(HangUpInfo.NewHangUpInfoList(a)));
@@ -238,15 +250,24 @@ public class MsgManager
 
         // 伙伴、技能
         Register<PetAck>(a => MyTeamInfo.Instance.AddPartner(a.GetServerPet()));
+        Register<PetCatchAck>(a => TownNoticeManager.Instance.OnGrabPetResult(a.itemid, a.petid));
         Register<PetDisbandAck>(a => MyTeamInfo.Instance.RemovePartner(a.petid));
         Register<DisbandQueryAck>(a => MyTeamInfo.Instance.SetPetDisbandQuery(a));
         Register<PetAddGrowPointAck>(a => MyTeamInfo.Instance.AddPointUpdateSuccess());
         Register<PetUpdateStarAck>(a => MyTeamInfo.Instance.CareerUpdateSuccess(a.id));
+        Register<PetAttrAck>(OnPetAttrAck);
+        Register<PokedexQueryAck>(a => HandBookManager.Instance.UpdateGetFlag(a.info));
+        Register<PartnerCollectAttrAck>(a => HandBookManager.Instance.OnUpdatePartnerCollectAttr(a.race, a.attr, a.value));
+        Register<PetExchangeQueryAck>(a => HandBookManager.Instance.UpdatePetExchange(a.GetExchangeList()));
+        Register<PetExchangeNumAck>(a => HandBookManager.Instance.UpdatePetExchangeNum(a.configid, a.num));
+        Register<HorseAck>(a => MountManager.Instance.UpdateMount(a.id, a.configid, a.level, a.exp, a.career, a.skills));
+        Register<HorseAttrAck>(a => MountManager.Instance.UpdateMountAttribute(a.id, a.attr, a.value));
         Register<SkillAck>(OnSkillAck);
         Register<SkillSoulAck>(OnSkillSoulAck);
         Register<SkillStateAck>(OnSkillStateAck);
         Register<SkillUpAck>(OnSkillUpAck);
         Register<SkillDelAck>(OnSkillDelAck);
+        Register<SkillLockAck>(OnSkillLockAck);
 
         // 背包、装备
         Register<ItemAck>(a => BagManager.Instance.UpdateItem(a.id, a.configid, a.count, (Place)a.place, a.unlocktime, !mbEnterGame));
@@ -258,6 +279,14 @@ public class MsgManager
         Register<ItemCombinAck>(a => CombinManager.Instance.OnCombinSuccess(a.configid));
         Register<EquipStrengthenAck>(a => { if (EquipManager.Instance.actionStrengthenResult != null) EquipManager.Instance.actionStrengthenResult(a); });
         Register<EquipUpAck>(a => { if (EquipManager.Instance.actionEquipUpAck != null) EquipManager.Instance.actionEquipUpAck(a); });
+        Register<EquipFixAck>(a => BagManager.Instance.FixEquipSuccess());
+        Register<TreasureMapAck>(a => UIManager.Instance.OpenWindowByParamList<TreasureMapWindow>(new List<object>() { a.id }));
+
+        // 生活技能、采集
+        Register<LiveSkillAck>(a => LiveManager.Instance.AddLiveSkill(a.data));
+        Register<LiveSkillDelAck>(a => LiveManager.Instance.DelLiveSkill(a.configid));
+        Register<LiveSkillAttrAck>(a => LiveManager.Instance.OnUpdateLiveSkillAttribute(a.configid, (LiveSkillAttribute)a.attr, a.value));
+        Register<LiveSkillCaijiAck>(a => LiveManager.Instance.OnCaijiSuccess());
 
         // 任务
         Register<TaskAck>(a => TaskManager.Instance.AddTask(a.task, !mbEnterGame));
@@ -278,8 +307,20 @@ public class MsgManager
         Register<PetStallLeaveAck>(a => MallManager.Instance.OnPetStallLeave(a));
         Register<MyStallAck>(a => MallManager.Instance.AddMyPetStall(a));
         Register<PetStallAck>(a => MallManager.Instance.UpdateMyPetStall(a));
+        Register<PetStallAttrAck>(a => MallManager.Instance.OnPetStallAttrUpdate(a.id, (PetStallAttribute)a.attr, a.value));
         Register<MysteryShopInfoAck>(a => MysteryShopManager.Instance.UpdateShopInfo(a));
         Register<ShopBuyCountAck>(a => ShopManager.Instance.UpdateBuyCount(a.configid, a.count));
+        Register<PetShopQueryAck>(a =>
+        {
+            List<ServerPetShopData> list = PetShopQueryAck.ParseServerPetShopDataList(a.info);
+            if (a.petconfigid == 0)
+                PetShopManager.Instance.SetMyPetShopList(list);
+            else
+                PetShopManager.Instance.OnPetShopPage(a.page, a.sumPage, list);
+        });
+        Register<PetShopSaleAck>(a => PetShopManager.Instance.UpdateMyPetShop(a.data));
+        Register<PetShopBuyAck>(a => PetShopManager.Instance.RemovePetShop(a.petshopid));
+        Register<PetShopGetAck>(a => PetShopManager.Instance.RemovePetShop(a.petshopid));
 
         // 充值
         Register<RechargeAck>(a => BuyGoldManager.Instance.RechargeCallBack(a.result));
@@ -296,10 +337,16 @@ public class MsgManager
         Register<GrabRedEnvelopeAck>(a => ActivityManager.Instance.RedEnvData(a));
         Register<PacketStringAck>(a => ActivityManager.Instance.RefreshRedEnvDataWhenStartUp(a));
         Register<sDoubleActInfoAck>(a => ActivityManager.Instance.UpdateDexpActivityInfo(a));
+        Register<GameTargetAck>(a => GameTargetManager.Instance.RefreshTargetInfo(a.GetTargetList()));
         Register<PvpCombatResultAck>(a => PvpActivityManager.Instance.OnPvpCombatResult(a));
+        Register<PVPQueryAck>(a => PvpActivityManager.Instance.UpdatePvpActivityInfo((PvpActivityType)a.npvpType, a.combatCount, a.winCount, a.score));
         Register<PADailyBonusAck>(a => ColosseumManager.Instance.OnDailyBonusAck(a));
         Register<PABattleAck>(a => ColosseumManager.Instance.OnPABattleAck(a));
         Register<PAGroupLevelUpAck>(a => ColosseumManager.Instance.PAGroupLevelUp(a));
+        Register<PAQueryAck>(a => { ColosseumManager.Instance.UpdatePlayerInfo(a.playerInfo, a.players); ColosseumManager.Instance.SetEggs(a.eggs); });
+        Register<PAEggAck>(a => ColosseumManager.Instance.UpdateEgg(a.egg));
+        Register<MatrixQueryAck>(a => ColosseumManager.Instance.OnFormUpdate(a.form));
+        Register<PABattleHistoryAck>(a => ColosseumManager.Instance.OnHistoryInfoUpdate(a.history));
         Register<TowerInfoAck>(a => ClimbTowerManager.Instance.OnTowerInfoAck(a));
         Register<QuitTowerVoteAck>(a => ClimbTowerManager.Instance.OnTeamVoteQuit(a));
 
@@ -346,6 +393,10 @@ public class MsgManager
         Register<GuildConfirmJoinAck>(OnGuildConfirmJoinAck);
         Register<GuildOnlineListAck>(OnGuildOnlineListAck);
         Register<GuildAttrAck>(OnGuildAttrAck);
+        Register<GuildListAck>(a => GuildManager.Instance.ShowGuildInfoList(a.GetGuildInfoList()));
+        Register<GuildTalentAck>(OnGuildTalentAck);
+        Register<GuildTalentAttrAck>(a => GuildManager.Instance.UpdateGuildTalentAttribute(a.configid, ParseEnum<GuildTalentAttribute>(a.name), a.value));
+        Register<GuildHistoryAck>(a => GuildManager.Instance.AddEventList(a.GetGuildEventItemDataList()));
         Register<TimeNoticeAck>(a => TimeNoticeManager.Instance.UpdateTimeNoticeActivity((TimeNoticeActivityType)a.type, a.count, a.state, a.endtime));
 
         // FaceBook
@@ -371,6 +422,7 @@ public class MsgManager
         RegisterTownNotice<FiveRingTaskInviteAck>();
         RegisterTownNotice<FiveRingTaskAcceptAck>();
         RegisterTownNotice<FiveRingTaskDoneAck>();
+        Register<FiveRingTaskCancelAck>(a => TownNoticeManager.Instance.CancelTaskRingNotice(a.id));
         RegisterTownNotice<CrossActivityAck>();
         Register<EnterTowerVoteAck>(OnTeamVoteAck);
         Register<ComfirmCrossServAck>(OnTeamVoteAck);
@@ -440,9 +492,10 @@ public class MsgManager
     }
 
     /// <summary>
-    /// The battle the server has started: the combat stage is entered on its combat map.
+    /// The battle the server has started: the combat stage is entered on its combat map. An auto
+    /// pet battle first waits for its recorded turns, which the stage then plays by itself.
     /// </summary>
-    private void OnCombatStartAck(CombatStartAck _ack)
+    private void OnCombatStartAck(CombatStartAck _ack, AutoPetBattleAck _allBattleMsg)
     {
         LevelInfo levelInfo = LevelManager.Instance.GetLevelInfo(_ack.levelid);
         if (levelInfo == null)
@@ -450,8 +503,15 @@ public class MsgManager
             Debug.LogError("MsgManager combat start, can not find level id = " + _ack.levelid);
             return;
         }
+        if (_ack.battleType == WinBattleType.autopet && _allBattleMsg == null)
+        {
+            mAutoPetStart = _ack;
+            return;
+        }
         mCombatId = _ack.combatid;
-        MainGame.Instance.ToCombatStage(levelInfo, _ack.GetCombatChangeArgs());
+        CombatChangeArgs args = _ack.GetCombatChangeArgs();
+        args.allBattleMsg = _allBattleMsg;
+        MainGame.Instance.ToCombatStage(levelInfo, args);
     }
 
     /// <summary>
@@ -547,6 +607,15 @@ public class MsgManager
             case TeamAttribute.guild_join:
                 info.guildJionList = ParseLongList(value);
                 return;
+            case TeamAttribute.dexp_point_pool:
+                info.nowDExpCount = int.Parse(value);
+                break;
+            case TeamAttribute.dexp_point_pool_sys:
+                info.canGetDExpCount = int.Parse(value);
+                break;
+            case TeamAttribute.dexp_point_buy_count:
+                info.dExpBuyCount = int.Parse(value);
+                break;
             case TeamAttribute.guide_fun:
                 // The open functions, one bit per GuideFunType.
                 info.SetTeamLongAttribute(_ack.attr, long.Parse(value));
@@ -582,6 +651,48 @@ public class MsgManager
             Debug.LogError("MsgManager can not find partner id = " + _partnerid);
         }
         return partner;
+    }
+
+    /// <summary>
+    /// One attribute of a partner; each goes through its setter, so the windows hear of it.
+    /// </summary>
+    private void OnPetAttrAck(PetAttrAck _ack)
+    {
+        PartnerInfo partner = FindMyPartner(_ack.id);
+        if (partner == null)
+        {
+            return;
+        }
+        switch (_ack.attr)
+        {
+            case WinAttributeType.level:
+                partner.level = (int)_ack.value;
+                break;
+            case WinAttributeType.exp:
+                partner.exp = _ack.value;
+                break;
+            case WinAttributeType.intimacy:
+                partner.intimacy = (int)_ack.value;
+                break;
+            case WinAttributeType.crystalnum:
+                partner.crystalNum = (int)_ack.value;
+                break;
+            case WinAttributeType.stargrow:
+                partner.SetGrowStar(_ack.value);
+                break;
+            case WinAttributeType.petsoulskillcount:
+                partner.petsoulSkillCount = (int)_ack.value;
+                break;
+            case WinAttributeType.tamecount:
+                partner.tameCount = (int)_ack.value;
+                break;
+            case WinAttributeType.tametime:
+                partner.tameTime = (int)_ack.value;
+                break;
+            default:
+                Debug.LogWarning("MsgManager PetAttrAck not handled attr = " + _ack.attr);
+                break;
+        }
     }
 
     private void OnSkillAck(SkillAck _ack)
@@ -632,6 +743,21 @@ public class MsgManager
             if (skill != null)
             {
                 SkillManager.Instance.OnSkillDropSuccess(skill);
+            }
+        }
+    }
+
+    private void OnSkillLockAck(SkillLockAck _ack)
+    {
+        PartnerInfo partner = FindMyPartner(_ack.partnerid);
+        if (partner != null)
+        {
+            SkillInfo skill = partner.GetPetSoulSkill().Find(s => s.id == _ack.skillid);
+            if (skill != null)
+            {
+                // A soul skill's place is its lock (isOn).
+                skill.isOn = _ack.islock == 1;
+                SkillManager.Instance.OnLeanLockSuccess(skill, _ack.islock);
             }
         }
     }
@@ -722,8 +848,26 @@ public class MsgManager
         {
             return;
         }
-        MailManager.Instance.AddMail(_ack);
+        // A mail the player holds comes again when its state changed (an attachment taken); AddMail keeps
+        // the first copy, so the new state is set on it.
+        MailInfo held = MailManager.Instance.GetAllMailList().Find(m => m.id == _ack.id);
+        if (held != null)
+        {
+            MailManager.Instance.OnModifyMail(held, (MailStatus)_ack.state);
+        }
+        else
+        {
+            MailManager.Instance.AddMail(_ack);
+        }
         MailManager.Instance.UpdateMail();
+    }
+
+    private void OnGuildTalentAck(GuildTalentAck _ack)
+    {
+        foreach (ServerGuildTalentdData data in _ack.GetServerGuildTalentdDataList())
+        {
+            GuildManager.Instance.AddGuildTalentInfo(data);
+        }
     }
 
     private void OnGuildJoinListAck(GuildJoinListAck _ack)

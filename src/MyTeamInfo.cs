@@ -36,7 +36,8 @@ public class MyTeamInfo : TeamInfo, IGameData
     /// </summary>
     public Action<long> actionCareerUpdateSuccess;
 
-    // Double experience: today's count still to take, the count taken, the count bought today.
+    // Double experience: today's count still to take (dexp_point_pool_sys), the points held (dexp_point_pool), the
+    // count bought today (dexp_point_buy_count).
     public int canGetDExpCount;
     public int nowDExpCount;
     public int dExpBuyCount;

@@ -2,7 +2,7 @@ using System;
 
 /// <summary>
 /// Config row of a PvP activity award, looked up by activity type * 100 + award index
-/// (PvpActivityInfo). No table in LoaderManager loads it, so the lookup gives null until one does.
+/// (PvpActivityInfo); loaded from PVPAwardTable.
 /// </summary>
 [Serializable]
 public class PVPAwardData

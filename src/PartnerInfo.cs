@@ -173,6 +173,7 @@ public class PartnerInfo : WinInfo
 		_sk.level = intimacyLevel;
 		SkillInfo skillinfo = AddSkill(_sk,true);
 		SkillManager.Instance.OnLeanSkillSuccess(skillinfo);
+		SkillManager.Instance.OnLeanSoulSuccess(skillinfo);
     }
 	protected void ResetPartnerData( int _partnerid)
 	{

@@ -346,8 +346,7 @@ public class PetShopSellWindow : MyWindow
             return;
         }
 
-        // The money check uses the sale price, not the fee shown on the button.
-        if (!GameUtils.hasEnoughMoney(ShopCostType.mallmoney, price))
+        if (!GameUtils.hasEnoughMoney(ShopCostType.mallmoney, GameParamData.Instance.petshopcoeff))
         {
             return;
         }

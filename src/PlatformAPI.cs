@@ -823,7 +823,8 @@ public class PlatformAPI : MonoBehaviour
 		origin.Append(sourceLan).Append(targetLan).Append("hom").Append(timeStamp).Append("YOUR_TRANSLATE_KEY");
 		string sig = Algorithm.GetMD5_32(origin.ToString());
 		StringBuilder path = new StringBuilder();
-		path.Append("http://translate.example/translate3.php?")
+		string url = GameConfigManager.getTranslateUrl();
+		path.Append(string.IsNullOrEmpty(url) ? "http://translate.example/translate3.php" : url).Append("?")
 			.Append("sc=").Append(WWW.EscapeURL(content,System.Text.Encoding.UTF8))
 				.Append("&sf=").Append(sourceLan)
 				.Append("&tf=").Append(targetLan)

@@ -29,9 +29,7 @@ public class QuickUseItemWindow :MyWindow
 
     private ShowUI GetShowUI(QuickNoticeData _qndata)
     {
-        // newUI is never null after this, so the null branches below never run and a new prefab is
-        // never loaded; each call hands back an empty ShowUI unless an item match is found.
-        ShowUI newUI = new ShowUI();
+        ShowUI newUI = null;
         if (_qndata.bagInfo.itemType == ItemType.item)
         {
             foreach (ShowUI mSU in mListShowIngUI)

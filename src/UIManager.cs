@@ -773,7 +773,8 @@ public class UIManager : MonoBehaviour
     //删除所有窗口
     public void DestoryWnds()
     {
-        foreach (MyWindow wnd in mDicWnd.Values)
+        // A copy: closing a window may open or drop another one.
+        foreach (MyWindow wnd in new List<MyWindow>(mDicWnd.Values))
         {
             if (wnd.hasOpen)
             {

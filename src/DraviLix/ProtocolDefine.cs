@@ -295,7 +295,7 @@ namespace DraviLix
         treasure_map_times,  //PVP藏宝图次数
         draw_month_times,   //天降横财月购买累计次数
         pit_point,
-        nameModifyTime, dexp_point_pool_sys, dexp_point_buy_count,
+        nameModifyTime, dexp_point_pool_sys, dexp_point_buy_count, dexp_point_pool,
     }
 
 

@@ -74,6 +74,8 @@ public class GameServer
         string assets = args.Length > 1 ? args[1] : FindAssets();
         GameServer server = new GameServer(assets);
         server.Start(port);
+        try { TranslateService.Start(port + 1); }   // gameconfig translate_url
+        catch (SocketException e) { Log("translation stand-in not started: " + e.Message); }
         ManualResetEvent stop = new ManualResetEvent(false);
         Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };
         stop.WaitOne();
@@ -233,6 +235,12 @@ namespace GameServerStandIn
         public Role role
         {
             get { return account == null ? null : account.role; }
+        }
+
+        /// <summary>The server's own address and port, as this connection reached it.</summary>
+        public IPEndPoint local
+        {
+            get { return (IPEndPoint)mClient.Client.LocalEndPoint; }
         }
 
         public override string ToString()

@@ -93,6 +93,10 @@ namespace GameServerStandIn
         public List<string> record = new List<string>();
         /// <summary>The connections watching the battle.</summary>
         public List<Session> watchers = new List<Session>();
+        /// <summary>The role fought instead of mobs (a duel, an arena opponent), and what ends the battle in place of the
+        /// chapter level's result (Handlers.Progression5.cs).</summary>
+        public Role foe;
+        public Action<Session> ended;
 
         public Fighter Find(long _id)
         {
@@ -156,6 +160,7 @@ namespace GameServerStandIn
             if (mobs.Count == 0 && Config.Int(chapter.Value, "showMob") > 0)
                 mobs.Add(Config.Int(chapter.Value, "showMob").ToString());
             Battle b = NewBattle(role, chapterid, mobs);
+            AddWildPets(b, chapterid);
             if (needVp > 0)
             {
                 role.attrs["vp"] = vp - needVp;
@@ -177,6 +182,7 @@ namespace GameServerStandIn
             if (role.level < Config.Int(level.Value, "combatLevelMin") || role.level > Config.Int(level.Value, "combatLevelMax"))
                 throw new RequestException("level " + role.level + " outside the encounters of map " + role.map);
             Battle b = NewBattle(role, 0, CombatMobs(role.map));
+            AddWildPets(b, role.map);
             b.startLine = CombatStart(b, 2);
             _session.Send(CombatStart(b));
         }
@@ -194,9 +200,9 @@ namespace GameServerStandIn
             return mobs;
         }
 
-        /// <summary>A new battle of the role against these mobs (by slot) on the first combat map. A battle of the role the
-        /// client never finished (it left or lost the connection) ends here.</summary>
-        private Battle NewBattle(Role _role, int _chapterid, List<string> _mobs)
+        /// <summary>A new battle of the role against these mobs (by slot), or against another role's team, on the first combat
+        /// map. A battle of the role the client never finished (it left or lost the connection) ends here.</summary>
+        private Battle NewBattle(Role _role, int _chapterid, List<string> _mobs, Role _foe = null)
         {
             int levelid = CombatLevel();
             if (levelid == 0)
@@ -206,7 +212,10 @@ namespace GameServerStandIn
             b.role = _role;
             b.chapterid = _chapterid;
             b.levelid = levelid;
-            AddRoleFighters(b);
+            AddRoleFighters(b, _role, Fighter.CampPartner);
+            b.foe = _foe;
+            if (_foe != null)
+                AddRoleFighters(b, _foe, Fighter.CampEnemy);
             for (int pos = 0; pos < _mobs.Count; pos++)
             {
                 if (string.IsNullOrEmpty(_mobs[pos]))
@@ -242,16 +251,19 @@ namespace GameServerStandIn
             return level;
         }
 
-        /// <summary>The role's fighters: its master partner in the back row (slot 7) and its combat partner (combat state 2)
-        /// in front of it (slot 2).</summary>
-        private void AddRoleFighters(Battle _b)
+        /// <summary>A role's fighters on a side: its master partner in the back row (slot 7) and its combat partner (combat
+        /// state 2) in front of it (slot 2).</summary>
+        private void AddRoleFighters(Battle _b, Role role, int _camp)
         {
-            Role role = _b.role;
             foreach (Partner p in role.partners)
             {
                 bool master = p.id == role.masterPartnerId;
                 if (master || (p.combatState == 2 && !_b.fighters.Exists(f => f.ownerId == role.id && f.id != role.masterPartnerId)))
-                    _b.fighters.Add(NewPartner(role, p));
+                {
+                    Fighter f = NewPartner(role, p);
+                    f.camp = _camp;
+                    _b.fighters.Add(f);
+                }
             }
         }
 
@@ -331,14 +343,18 @@ namespace GameServerStandIn
         {
             Role role = _b.role;
             List<string> owners = new List<string>();
-            Fighter master = _b.Find(role.masterPartnerId);
-            Fighter partner = _b.fighters.Find(f => f.ownerId == role.id && f != master);
-            owners.Add(role.id + "#0#0#" + role.cloth + "#0#0#0#" + role.country + "#0#" + master.ToWinPbPlayer(mWorld.config) + "#"
-                + (partner == null ? "0" : partner.ToWinPbPlayer(mWorld.config)) + "#0");
+            foreach (Role r in new Role[] { role, _b.foe })
+            {
+                Fighter master = r == null ? null : _b.Find(r.masterPartnerId);
+                Fighter partner = r == null ? null : _b.fighters.Find(f => f.ownerId == r.id && f != master);
+                if (master != null)
+                    owners.Add(r.id + "#" + master.camp + "#0#" + r.cloth + "#0#0#0#" + r.country + "#0#" + master.ToWinPbPlayer(mWorld.config) + "#"
+                        + (partner == null ? "0" : partner.ToWinPbPlayer(mWorld.config)) + "#0");
+            }
             foreach (Fighter mob in _b.fighters)
             {
-                if (mob.camp == Fighter.CampEnemy)
-                    owners.Add(mob.id + "#1#0#0#0#0#0#0#0#" + mob.ToWinPbPlayer(mWorld.config) + "#0#0");
+                if (mob.type == Fighter.TypeMob)
+                    owners.Add(mob.id + "#1#0#0#0#0#0#0#0#" + mob.ToWinPbPlayer(mWorld.config) + "#" + WildPetOf(_b, mob) + "#0");
             }
             StringBuilder partners = new StringBuilder();
             foreach (Partner p in role.partners)
@@ -462,13 +478,10 @@ namespace GameServerStandIn
                         escaped = true;
                         break;
                     case CmdItem:
-                        // No battle items are kept yet: WinItemCommandResult.noitem.
-                        string[] item = cmd.Value.Split(';');
-                        cmds.Add(CmdItem + "&" + f.id + "," + (item.Length > 1 ? item[1] : "0") + ",5");
+                        cmds.AddRange(UseItem(_session, _b, f, cmd.Value));
                         break;
                     case CmdGrabPet:
-                        string[] grab = cmd.Value.Split(',');
-                        cmds.Add(CmdGrabPet + "&" + f.id + "," + (grab.Length > 1 ? grab[1] : "0") + ",1");
+                        cmds.Add(GrabPet(_session, _b, f, cmd.Value));
                         break;
                     case CmdSummon:
                         cmds.Add(Summon(_b, f, cmd.Value));
@@ -771,9 +784,15 @@ namespace GameServerStandIn
         {
             _b.state = Battle.State.over;
             mBattles.Remove(_b.id);
+            WearDown(_b);
             Play(_session, _b, "sCombatResult " + _b.battleType + " " + _b.resultType + " " + _b.extraCode + " "
                 + (_b.winners.Count == 0 ? "0" : string.Join(",", _b.winners)));
             _b.watchers.Clear();
+            if (_b.ended != null)
+            {
+                _b.ended(_session);
+                return;
+            }
             if (_b.chapterid != 0 && _b.winners.Contains(_b.role.id))
                 mRecords[_b.chapterid] = _b;
             string award = "0";

@@ -245,16 +245,25 @@ namespace GameServerStandIn
                 SetAttr(_session, role, "soul", AttrOf(role, "soul") - soul);
             role.exchanged[configid] = done + count;
             for (int i = 0; i < count; i++)
-            {
-                Partner p = new Partner();
-                p.id = NextObjectId(role);
-                p.configid = configid;
-                p.career = Config.Int(data, "career");
-                p.skillPos = Config.Int(data, "initSkillCount");
-                p.baseGrowth = BaseGrowth(Config.Int(data, "baseGrowthPool"));
-                role.partners.Add(p);
-                _session.Send("sPet " + p.ToServerPet());
-            }
+                _session.Send("sPet " + NewPet(role, configid).ToServerPet());
+        }
+
+        /// <summary>A new partner of PartnerData configid for the role.</summary>
+        private Partner NewPet(Role _role, int _configid)
+        {
+            JsonElement data = NeedRow("PartnerTable", _configid);
+            Partner p = new Partner();
+            p.id = NextObjectId(_role);
+            p.configid = _configid;
+            p.career = Config.Int(data, "career");
+            p.skillPos = Config.Int(data, "initSkillCount");
+            p.baseGrowth = BaseGrowth(Config.Int(data, "baseGrowthPool"));
+            // Its assist skill: the first of PartnerData.assistantSkillPool ("skillid,weight;…"), at level 1.
+            string[] pool = Config.Str(data, "assistantSkillPool").Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+            if (pool.Length > 0)
+                p.assistSkills.Add(new PartnerSkill { id = NextObjectId(_role), configid = int.Parse(pool[0].Split(',')[0]) });
+            _role.partners.Add(p);
+            return p;
         }
 
         /// <summary>Soul a released partner gives back: SoulPerLevel for each of its levels.</summary>

@@ -157,7 +157,7 @@ namespace GameServerStandIn
             Attr(_session, "hangpoint", points - needVp);
             Attr(_session, "gold", role.attrs["gold"]);
             Attr(_session, "exp", role.exp);
-            _session.Send("sHangState " + HangResult + " " + chapterid + " " + gold + "," + exp + ",0");
+            _session.Send("sHangState " + HangResult + " " + chapterid + " " + gold + "," + exp + "," + HangItems(_session, role, chapter));
         }
     
         // ---------------- copies ----------------

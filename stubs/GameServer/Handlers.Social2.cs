@@ -229,9 +229,10 @@ namespace GameServerStandIn
                 players.Add(r.id + "_" + r.name + "_" + r.partnerid + "_" + r.career + "_" + r.level + "_0");
             }
             string line = "sTeamInfo " + _t.id + " " + _t.tasktype + " " + _t.levelstr + " " + string.Join(";", players)
-                + " 0 0 " + _t.applied.Count;
+                + " " + TeamLeaveList(_t) + " 0 " + _t.applied.Count;   // who stepped away: Handlers.Social3.cs
             foreach (long id in _t.members)
                 SendTo(mWorld.FindRole(id), line);
+            SendTeamPositions(_t);
         }
 
         /// <summary>Puts the role in the team (at most MaxTeam members): sTeamJoin to it, sTeamInfo to all.</summary>
@@ -340,7 +341,7 @@ namespace GameServerStandIn
                 JoinTeam(team, NeedOnline(id));
         }
 
-        /// <summary>cTeamChargeLead id → the leader passes the lead to a member, or with 0 disbands the team.</summary>
+        /// <summary>cTeamChargeLead id → the leader offers the lead to a member, or with 0 disbands the team.</summary>
         private void TeamChargeLead(Session _session, string[] _f)
         {
             Role me = NeedRole(_session);
@@ -354,10 +355,9 @@ namespace GameServerStandIn
                     LeaveTeam(team, m);
                 return;
             }
-            if (!team.members.Remove(id))
-                throw new RequestException(id + " is not in the team");
-            team.members.Insert(0, id);
-            SendTeamInfo(team);
+            if (id == me.id || !team.members.Contains(id))
+                throw new RequestException(id + " is not another member");
+            OfferLead(me, id);   // the member answers with cTeamAcceptLead (Handlers.Social3.cs)
         }
 
         // ---------------- FaceBook (stand-in: no FaceBook sign-in here) ----------------

@@ -43,6 +43,19 @@ namespace GameServerStandIn
         public int baseGrowth;
         /// <summary>Learned attack skills (Handlers.Progression.cs).</summary>
         public List<PartnerSkill> skills = new List<PartnerSkill>();
+        /// <summary>Holy stones used (crystalnum), intimacy, soul-skill places (petsoulskillcount), tame items fed
+        /// (tamecount) and when the running tame ends (server clock, 0: none), and the learned soul skills
+        /// (Handlers.Progression3.cs).</summary>
+        public int crystalNum, intimacy, soulPlaces, tameCount;
+        public DateTime tameEnd;
+        public List<PartnerSkill> soulSkills = new List<PartnerSkill>();
+        /// <summary>Assist skills, drawn from PartnerData.assistantSkillPool when the partner is made (Handlers.Progression.cs).</summary>
+        public List<PartnerSkill> assistSkills = new List<PartnerSkill>();
+        /// <summary>tametime: the seconds the running tame has left.</summary>
+        public int TameLeft()
+        {
+            return tameEnd > DateTime.UtcNow ? (int)Math.Ceiling((tameEnd - DateTime.UtcNow).TotalSeconds) : 0;
+        }
         /// <summary>Points each level gives to allocate (server units).</summary>
         public const int PointsPerLevel = 5000;
 
@@ -58,7 +71,7 @@ namespace GameServerStandIn
         /// <summary>"id,configid,name,level,exp,hp,mp,career,combat_state,assistcombatpos,skillPos,free_point,
         /// tili,liliang,lingqiao,sudu,jinsheng,star_point_grow,tmpstargrow,basegrowth,tmpbasegrowth,crystalnum,
         /// crystalPoint,intimacy,petsoulskillcount,exchange_unlock_time,tamecount,tametime,huangstate,skills,
-        /// assistantSkills,soulSkills"; what the stand-in does not keep yet is 0.</summary>
+        /// assistantSkills,soulSkills"; what the stand-in does not keep is 0.</summary>
         public string ToServerPet()
         {
             StringBuilder sb = new StringBuilder();
@@ -68,10 +81,10 @@ namespace GameServerStandIn
             foreach (int p in points)
                 sb.Append(',').Append(p);
             sb.Append(',').Append(starGrow).Append(',').Append(tmpStarGrow).Append(',').Append(baseGrowth);
-            for (int i = 0; i < 8; i++)
-                sb.Append(",0");
+            sb.Append(",0,").Append(crystalNum).Append(",0,").Append(intimacy).Append(',').Append(soulPlaces)
+              .Append(",0,").Append(tameCount).Append(',').Append(TameLeft());
             sb.Append(',').Append(hangState);
-            sb.Append(',').Append(PartnerSkill.Join(skills, id)).Append(",0,0");  // no assist or soul skills
+            sb.Append(',').Append(PartnerSkill.Join(skills, id)).Append(',').Append(PartnerSkill.Join(assistSkills, id)).Append(',').Append(PartnerSkill.Join(soulSkills, id));
             return sb.ToString();
         }
     }
@@ -106,6 +119,11 @@ namespace GameServerStandIn
         public Dictionary<int, int> shopBuyCounts = new Dictionary<int, int>();
         public long lastObjectId;
         public bool kitGiven;
+        /// <summary>The TreasureMapData / TreasureKingData id drawn for the role and not yet claimed, 0 for none
+        /// (Handlers.Economy4.cs).</summary>
+        public int treasureMapDraw, treasureKingDraw;
+        /// <summary>The role's pet stall (Handlers.Economy4.cs).</summary>
+        public PetStall stall = new PetStall();
 
         /// <summary>The map (LevelData id), its line and the position * 10 on it.</summary>
         public int map;
@@ -137,6 +155,12 @@ namespace GameServerStandIn
         public readonly List<MallListing> mallListings = new List<MallListing>();
         public readonly List<MallRecord> mallRecords = new List<MallRecord>();
         public long lastMallId;
+        /// <summary>Recorded colosseum (pet arena) fights by battle_record_id: the lines a replay sends, in order (sCombatStart
+        /// as a replay of an autopet battle, then sAutoPetBattle); recorded by Handlers.Progression5.cs.</summary>
+        public readonly Dictionary<long, List<string>> PetArenaRecords = new Dictionary<long, List<string>>();
+        /// <summary>The pet shop's listings and the last listing id handed out (Handlers.Economy4.cs).</summary>
+        public readonly List<PetListing> petListings = new List<PetListing>();
+        public long lastPetShopId;
 
         public World(Config _config)
         {
