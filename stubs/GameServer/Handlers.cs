@@ -44,6 +44,10 @@ namespace GameServerStandIn
             RegisterProgression4();
             RegisterProgression5();
             RegisterProgression6();
+            RegisterCombat4();
+            RegisterEconomy5();
+            RegisterProgression7();
+            RegisterProgression8();
         }
 
         /// <summary>Each area's handlers, added to the table (Handlers.Combat.cs, Handlers.Economy.cs, …).</summary>
@@ -63,6 +67,10 @@ namespace GameServerStandIn
         partial void RegisterProgression4();
         partial void RegisterProgression5();
         partial void RegisterProgression6();
+        partial void RegisterCombat4();
+        partial void RegisterEconomy5();
+        partial void RegisterProgression7();
+        partial void RegisterProgression8();
 
         /// <summary>Handles one checked request line "cTag f1 f2 …" under the world's lock. A request without a handler,
         /// with bad fields, or that needs a login or a role the connection lacks is logged and dropped.</summary>
