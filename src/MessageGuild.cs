@@ -136,6 +136,25 @@ public class GuildJoinAck : Message.SCNetMsgBaseAck
 }
 
 /// <summary>
+/// Another guild's purpose, answering cGuildGetPurpose; "~none~" when it has none (spaces come as U+3000).
+/// sGuildGetPurpose(purpose):s1
+/// </summary>
+public class GuildGetPurposeAck : Message.SCNetMsgBaseAck
+{
+    public string purpose;
+
+    public GuildGetPurposeAck()
+    {
+        SetTag("sGuildGetPurpose");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        purpose = string.Join(" ", _datas);
+    }
+}
+
+/// <summary>
 /// 帮派升级回应
 /// sGuildLevelUpdate(guildid):s1:s2:s3:s4:s5
 /// </summary>

@@ -439,6 +439,25 @@ public class CrossCombatAttrAck : SCNetMsgBaseAck
 }
 
 /// <summary>
+/// 跨服单挑中开始开宝箱: npcid 为宝箱的 NpcData id
+/// sStartOpenBox(npcid):n1
+/// </summary>
+public class StartOpenBoxAck : SCNetMsgBaseAck
+{
+    public int npcid;
+
+    public StartOpenBoxAck()
+    {
+        SetTag("sStartOpenBox");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        npcid = int.Parse(_datas[0]);
+    }
+}
+
+/// <summary>
 /// 跨服单挑排行，每行 "name,kill,dead,continuekill,exp,honor,server,country"，以分号分隔，"0" 为空
 /// sCrossQueryRank(info):s1
 /// </summary>

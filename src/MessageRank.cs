@@ -83,6 +83,23 @@ public class QuitTowerVoteAck : Message.SCNetMsgBaseAck
     }
 }
 
+/// <summary>
+/// sTeamVoteConfirm(playerId):n1, a member confirmed the running team vote
+/// </summary>
+public class ConfirmTowerVoteAck : Message.SCNetMsgBaseAck
+{
+    public long playerId;
+    public ConfirmTowerVoteAck()
+    {
+        SetTag("sTeamVoteConfirm");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        playerId = long.Parse(_datas[0]);
+    }
+}
+
 public class EnterTowerVoteAck : Message.SCNetMsgBaseAck
 {
     public int type;

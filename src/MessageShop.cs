@@ -247,6 +247,51 @@ public class PetStallAck : Message.SCNetMsgBaseAck
 }
 
 /// <summary>
+/// Another player's pet stall goods: the owner (id, name, level, career), the seconds the stall has left and its
+/// market listings, info as sMallQuery's ("0" for none).
+/// sPetStallQuery(id:name:level:career:lefttime:info):n1:s2:n3:n4:n5:s6
+/// </summary>
+public class PetStallQueryAck : Message.SCNetMsgBaseAck
+{
+    public long id;
+    public string name;
+    public int level;
+    public int career;
+    public long lefttime;
+    public string info;
+
+    public PetStallQueryAck()
+    {
+        SetTag("sPetStallQuery");
+    }
+
+    public TeamInfo GetTeamInfo()
+    {
+        TeamInfo team = new TeamInfo();
+        team.id = id;
+        team.name = name;
+        team.level = level;
+        team.SetCareer(career);
+        return team;
+    }
+
+    public List<ServerMallItemData> GetServerMallItemDataList()
+    {
+        return MallQueryAck.ParseServerMallItemDataList(info);
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        id = long.Parse(_datas[0]);
+        name = _datas[1];
+        level = int.Parse(_datas[2]);
+        career = int.Parse(_datas[3]);
+        lefttime = long.Parse(_datas[4]);
+        info = _datas[5];
+    }
+}
+
+/// <summary>
 /// 神秘商店信息，str 为 "configid,a,b;..." (见 MysteryShopManager.UpdateShopInfo)
 /// sMysteryShopInfo(str):s1
 /// </summary>

@@ -223,6 +223,7 @@ public class MsgManager
         Register<CrossCombatStateAck>(a => LiveDekaronManager.Instance.SetState((CrossCombatState)a.state, a.time));
         Register<CrossCombatAttrAck>(a => LiveDekaronManager.Instance.SetCrossCombatAttribute(a.id, (CrossCombatAttribute)a.attr, a.value));
         Register<CrossQueryRankAck>(a => LiveDekaronManager.Instance.UpdateRank(a.rankList));
+        Register<StartOpenBoxAck>(a => LiveDekaronManager.Instance.OnStartOpenBox(a.npcid));
 
         // 战斗
         Register<CombatStartAck>(a => OnCombatStartAck(a, null));
@@ -308,6 +309,7 @@ public class MsgManager
         Register<MyStallAck>(a => MallManager.Instance.AddMyPetStall(a));
         Register<PetStallAck>(a => MallManager.Instance.UpdateMyPetStall(a));
         Register<PetStallAttrAck>(a => MallManager.Instance.OnPetStallAttrUpdate(a.id, (PetStallAttribute)a.attr, a.value));
+        Register<PetStallQueryAck>(a => MallManager.Instance.UpdatePetStallQuery(a.GetTeamInfo(), a.GetServerMallItemDataList(), a.lefttime));
         Register<MysteryShopInfoAck>(a => MysteryShopManager.Instance.UpdateShopInfo(a));
         Register<ShopBuyCountAck>(a => ShopManager.Instance.UpdateBuyCount(a.configid, a.count));
         Register<PetShopQueryAck>(a =>
@@ -349,6 +351,7 @@ public class MsgManager
         Register<PABattleHistoryAck>(a => ColosseumManager.Instance.OnHistoryInfoUpdate(a.history));
         Register<TowerInfoAck>(a => ClimbTowerManager.Instance.OnTowerInfoAck(a));
         Register<QuitTowerVoteAck>(a => ClimbTowerManager.Instance.OnTeamVoteQuit(a));
+        Register<ConfirmTowerVoteAck>(a => ClimbTowerManager.Instance.OnTeamVoteConfirm(a.playerId));
 
         // 聊天、公告
         Register<ChatAck>(a => ChatManager.Instance.AddChatInfo(a));
@@ -397,6 +400,7 @@ public class MsgManager
         Register<GuildTalentAck>(OnGuildTalentAck);
         Register<GuildTalentAttrAck>(a => GuildManager.Instance.UpdateGuildTalentAttribute(a.configid, ParseEnum<GuildTalentAttribute>(a.name), a.value));
         Register<GuildHistoryAck>(a => GuildManager.Instance.AddEventList(a.GetGuildEventItemDataList()));
+        Register<GuildGetPurposeAck>(a => { if (GuildManager.Instance.viewOtherGuildPurpose != null) GuildManager.Instance.viewOtherGuildPurpose(a.purpose); });
         Register<TimeNoticeAck>(a => TimeNoticeManager.Instance.UpdateTimeNoticeActivity((TimeNoticeActivityType)a.type, a.count, a.state, a.endtime));
 
         // FaceBook
@@ -1457,6 +1461,13 @@ public class MsgManager
     public void SendPetStallFinishReq()
     {
         Send(new PetStallFinishReq());
+    }
+
+    public void SendPetStallQueryReq(long _id)
+    {
+        PetStallQueryReq req = new PetStallQueryReq();
+        req.id = _id;
+        Send(req);
     }
 
     // ---------------- 充值 ----------------

@@ -3735,6 +3735,24 @@ public class PetStallReq : CSNetMsgBaseReq
 	}
 }
 
+/// <summary>
+/// Asks for the goods of another player's pet stall (its owner's market listings); id is the stall owner.
+/// </summary>
+public class PetStallQueryReq : CSNetMsgBaseReq
+{
+	public long id=0;
+
+	public PetStallQueryReq()
+	{
+		SetTag("cPetStallQuery");
+	}
+
+	public override string Serialize()
+	{
+		return GetTag() + " " + id;
+	}
+}
+
 public class PetStallSetReq : CSNetMsgBaseReq
 {
 	public int type=0;		//PetStallAttribute

@@ -124,6 +124,10 @@ namespace GameServerStandIn
         public int treasureMapDraw, treasureKingDraw;
         /// <summary>The role's pet stall (Handlers.Economy4.cs).</summary>
         public PetStall stall = new PetStall();
+        /// <summary>Experience recovery (Handlers.Economy5.cs): the day of the last login (none yet for a fresh role), and
+        /// the role's level on each day missed before it, oldest first (negative once claimed).</summary>
+        public DateTime lastLogin;
+        public List<int> expBackLevels = new List<int>();
 
         /// <summary>The map (LevelData id), its line and the position * 10 on it.</summary>
         public int map;

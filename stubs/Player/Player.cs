@@ -87,7 +87,8 @@ public static class Commands
     public static string Run(string line)
     {
         string[] parts = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
-        if (parts.Length < 2) return "usage: click W[/child/path].Method [args] | type W.field text | show W | quit";
+        if (parts.Length < 2) return "usage: click W[/child/path].Method [args] | type W.field text | show W | press x y frames | quit";
+        if (parts[0] == "press") return Press(line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
         string verb = parts[0], target = parts[1], rest = parts.Length > 2 ? parts[2] : "";
         string wndName = target.Split('.')[0].Split('/')[0];
         MyWindow wnd = UIManager.Instance.FindWindow(wndName);
@@ -104,6 +105,15 @@ public static class Commands
                     .Where(l => !string.IsNullOrEmpty(l.text)).Select(l => l.name + ": " + l.text));
         }
         return "unknown command " + verb;
+    }
+
+    /// <summary>A finger (the mouse button) held on the screen point x y (pixels from the bottom left) for that many frames.</summary>
+    static string Press(string[] parts)
+    {
+        if (parts.Length < 3) return "usage: press x y [frames]";
+        System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
+        Input.PressMouse(new Vector3(float.Parse(parts[1], inv), float.Parse(parts[2], inv), 0f), parts.Length > 3 ? int.Parse(parts[3]) : 1);
+        return "ok";
     }
 
     static FieldInfo Field(Type t, string name)

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input, KeyCode, Touch and TouchPhase: plain state, no device (no key, button or touch is ever down).
+// Stand-in for UnityEngine.Input, KeyCode, Touch and TouchPhase: plain state, no device (no key or touch is ever down; mouse button 0 only as the host presses it).
 using System;
 
 namespace UnityEngine
@@ -41,9 +41,9 @@ namespace UnityEngine
         public static bool GetKeyDown(string name) { return false; }
         public static bool GetKeyUp(KeyCode key) { return false; }
         public static bool GetKeyUp(string name) { return false; }
-        public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
+        public static bool GetMouseButton(int button) { return button == 0 && Time.frameCount >= s_pressFrame && Time.frameCount < s_releaseFrame; }
+        public static bool GetMouseButtonDown(int button) { return button == 0 && Time.frameCount == s_pressFrame; }
+        public static bool GetMouseButtonUp(int button) { return button == 0 && Time.frameCount == s_releaseFrame; }
         public static bool GetButton(string name) { return false; }
         public static bool GetButtonDown(string name) { return false; }
         public static bool GetButtonUp(string name) { return false; }
@@ -51,7 +51,18 @@ namespace UnityEngine
         public static float GetAxisRaw(string name) { return 0f; }
         public static void ResetInputAxes() { }
 
-        internal static void Reset() { s_mouse = Vector3.zero; }
+        internal static void Reset() { s_mouse = Vector3.zero; s_pressFrame = s_releaseFrame = -1; }
+
+        static int s_pressFrame = -1, s_releaseFrame = -1;
+
+        /// <summary>Not Unity's: the host (a user's press) holds mouse button 0 at the screen point from the next frame on for
+        /// the given frames; it is down in the first of them and up in the frame after the last.</summary>
+        public static void PressMouse(Vector3 position, int frames)
+        {
+            s_mouse = position;
+            s_pressFrame = Time.frameCount + 1;
+            s_releaseFrame = s_pressFrame + Math.Max(frames, 1);
+        }
     }
 
     public enum KeyCode

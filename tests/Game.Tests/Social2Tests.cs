@@ -188,6 +188,11 @@ public class Social2Tests
             Assert.Contains("Asker (level 1) asks to join your team. Accept?", Game.Do("show ComfirmWindow"));
             Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickCancel"));
             Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() == null), "declined");
+            // The decline is on the server before the second request goes: a beat sent after it comes back after it.
+            NetworkManager net = NetworkManager.Instance;
+            ulong beat = net.sendHeartIndex++;
+            net.SendMsgToServer(new HeartReq { idx = beat });
+            Assert.True(Game.Until(() => net.ackHeartIndex == beat + 1), "decline delivered");
             asker.net.SendMsgToServer(new TeamApplyReq { teamid = team.teamID });
             Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "asked again");
             Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));

@@ -1,0 +1,122 @@
+using System.Collections.Generic;
+using DraviLix;
+using Xunit;
+
+public class Progression7Tests
+{
+    // LevelData: the town; the arena, the PK server's live dekaron map (its fights on combat map 2). NpcData: the town's
+    // steward; the arena's chests (award, subtype livedekaron: chapter levels 10051, 10052 give AwardData 900101, 100 gold).
+    const int Town = 1, Arena = 51, ArenaFight = 2, Steward = 162, Chest = 174, OtherChest = 175, OtherChestLevel = 10052;
+
+    static bool OnMap(int level)
+    {
+        return MainGame.Instance.curstage is TownStage && MainGame.Instance.GetCurLevelInfo().levelID == level
+            && MasterBehaviour.Instance != null && Game.Open<TownWindow>() != null;
+    }
+
+    /// <summary>The steward's PK server function, as its window's button runs it.</summary>
+    static void ToArena()
+    {
+        Assert.True(Game.Until(() => NpcManager.Instance.FindNpcInfoByConfigID(Steward) != null), "the steward");
+        NpcInfo npc = NpcManager.Instance.FindNpcInfoByConfigID(Steward);
+        UIManager.Instance.OpenWindowByParamList<NpcFunWindow>(new List<object> { npc, null });
+        typeof(NpcFunWindow).GetMethod("OnClickNpcOp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            .Invoke(Game.Open<NpcFunWindow>(), new object[] { npc.GetFunInfoList().Find(f => f.funType == NpcFunType.serverpvp) });
+        Assert.True(Game.Until(() => OnMap(Arena), 20000), "on the arena");
+    }
+
+    static void ToArena(OtherPlayer other, long account, string name)
+    {
+        other.net.SendMsgToServer(new PVPEnlistReq { npvpType = (int)ServiceMapType.livedekaron });
+        string key = other.Expect("sConnectPK")[6];
+        other.net.InitSerialNum();
+        other.net.SendMsgToServer(new PkLoginReq { account = account, idActor = other.id, type = 1, idKey = key, name = name });
+        other.net.SendMsgToServer(new LoadUserReq { idAcconut = other.id });
+        Assert.Equal(Arena.ToString(), other.Expect("sEnterMap")[1]);
+    }
+
+    /// <summary>The rank window's leave button, confirmed; or, after a failure elsewhere, back to the town somehow.</summary>
+    static void BackToTown()
+    {
+        Game.Until(() => Game.Open<ComfirmWindow>() == null, 100);
+        if (Game.Open<ComfirmWindow>() != null) Game.Do("click ComfirmWindow.OnClickCancel");
+        if (OnMap(Town)) return;
+        if (OnMap(Arena))
+        {
+            UIManager.Instance.OpenWindowByParam<LiveDekaronRankWindow>(LiveDekaronRankWindow.OpenType.normal);
+            Game.Until(() => Game.Open<LiveDekaronRankWindow>() != null);
+            Game.Do("click LiveDekaronRankWindow.OnClickLeave");
+            Game.Until(() => Game.Open<ComfirmWindow>() != null);
+            Game.Do("click ComfirmWindow.OnClickOk");
+        }
+        Assert.True(Game.Until(() => OnMap(Town), 20000), "back home");
+    }
+
+    [Fact]
+    public void OnTheArenaAChestOpensAfterItsBarAndTheOthersLearnWhoOpensIt()
+    {
+        Game.ToTown();
+        try
+        {
+            ToArena();
+            using (OtherPlayer other = new OtherPlayer(7701, "Picker7"))
+            {
+                ToArena(other, 7701, "Picker7");
+                int gold = MyTeamInfo.Instance.gold;
+                // The master walks to the chest: its arrival asks to open it, the server starts the bar (TaskProgressData 3).
+                Assert.NotNull(LevelManager.Instance.GoFinder(Chest));
+                Assert.Equal(MyTeamInfo.Instance.id.ToString(), other.Expect("sPickBoxPlayer")[1]);
+                Assert.True(Game.Until(() => MyTeamInfo.Instance.gold == gold + 100, 20000), "the chest's award after its bar");
+            }
+        }
+        finally
+        {
+            BackToTown();
+        }
+    }
+
+    [Fact]
+    public void AChallengeBreaksAChestsOpeningAndAnOpenChestStaysShut()
+    {
+        Game.ToTown();
+        try
+        {
+            ToArena();
+            using (OtherPlayer holder = new OtherPlayer(7702, "Holder7"))
+            using (OtherPlayer grabber = new OtherPlayer(7703, "Grabber7"))
+            {
+                ToArena(holder, 7702, "Holder7");
+                ToArena(grabber, 7703, "Grabber7");
+                LevelChallengeReq open = new LevelChallengeReq { levelid = OtherChestLevel, type = 25 };
+                for (int round = 0; round < 2; round++)
+                {
+                    holder.net.SendMsgToServer(open);
+                    Assert.Equal(OtherChest.ToString(), holder.Expect("sStartOpenBox")[1]);
+                    Assert.Equal(holder.id.ToString(), grabber.Expect("sPickBoxPlayer")[1]);
+                    // The master is asked whether to challenge the opener; it lets him be.
+                    Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null
+                        && Game.Do("show ComfirmWindow").Contains("Holder7 is opening a chest")), "the notice");
+                    Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickCancel"));
+                    if (round == 1) break;
+                    // The grabber's challenge breaks the opening: its bar, done after, gives nothing (the chest opens again).
+                    grabber.net.SendMsgToServer(new CrossChallengeReq { idActor = holder.id, levelid = ArenaFight });
+                    long combat = long.Parse(grabber.Expect("sCombatStart")[2]);
+                    grabber.net.SendMsgToServer(new WinCombatStartReq { combatid = combat });
+                    grabber.net.SendMsgToServer(new CombatGiveUpReq { combatid = combat });
+                    Assert.Equal("1", grabber.Expect("sCombatGiveUp")[2]);
+                    holder.net.SendMsgToServer(new TaskProgressReq { progressid = 3 });
+                }
+                holder.net.SendMsgToServer(new TaskProgressReq { progressid = 3 });
+                holder.Expect("sUserAttr gold");
+                // Open, the chest is nobody's any more: no one is told of a new opener.
+                grabber.net.SendMsgToServer(open);
+                Game.Frames(100);
+                Assert.Null(Game.Open<ComfirmWindow>());
+            }
+        }
+        finally
+        {
+            BackToTown();
+        }
+    }
+}
