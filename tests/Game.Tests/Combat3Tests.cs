@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using DraviLix;
 using Xunit;
+using static Game;
 
 public class Combat3Tests
 {
@@ -25,11 +26,6 @@ public class Combat3Tests
     {
         GameUtils.OnChallengeChapterLevel(_chapter, 0, (int)NpcFunType.challenge);
         Assert.True(Game.Until(() => CombatStage.Instance != null && CombatStage.Instance.nowCommandCtrl != null, 20000), "first command asked for");
-    }
-
-    static void BackInTown()
-    {
-        Assert.True(Game.Until(() => MainGame.Instance.curstage is TownStage && Game.Open<TownWindow>() != null, 40000), "back in town");
     }
 
     /// <summary>Lets a partner go again, so later tests see the partners they saw before.</summary>

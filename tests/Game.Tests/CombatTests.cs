@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using DraviLix;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 public class CombatTests
 {
@@ -16,11 +17,6 @@ public class CombatTests
         GameUtils.OnChallengeChapterLevel(Chapter, 0, (int)NpcFunType.challenge);
         Assert.True(Game.Until(() => CombatStage.Instance != null && Game.Open<CombatWindow>() != null, 20000), "combat");
         Assert.True(Game.Until(() => CombatStage.Instance.nowCommandCtrl != null, 20000), "first command asked for");
-    }
-
-    static void BackInTown()
-    {
-        Assert.True(Game.Until(() => MainGame.Instance.curstage is TownStage && Game.Open<TownWindow>() != null, 40000), "back in town");
     }
 
     [Fact]

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DraviLix;
 using Xunit;
+using static Game;
 
 /// <summary>Items and economy, the fourth part: the pet shop, the pet stall, the treasure wheel and treasure maps.
 /// PartnerData 1003 (a Glimmer Fox, rare 3 whose PartnerRareData may be sold, taskPrice 40) comes free by exchange;
@@ -148,8 +149,6 @@ public class Economy4Tests
         Assert.True(Game.Until(() => MyTeamInfo.Instance.GetPartnerInfo(foxId).partnerCombatState == PartnerCombatState.free), "idle");
         Release(foxId);
     }
-
-    static int Count(int configId) { return BagManager.Instance.GetItemCountByConfigID(configId, Place.BAG); }
 
     static int DrawnId(MyWindow window)
     {

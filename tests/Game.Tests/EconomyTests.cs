@@ -4,6 +4,7 @@ using System.Reflection;
 using DraviLix;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 /// <summary>Items and economy: the bag, using, selling and wearing things, shops, the market, VP, payments. A new role starts with the
 /// stand-in's start kit (AwardData 900001: 1000 gold, 100 diamonds, 3 Gold Pouches, 5 Herbs, 2 Iron Ore, three pieces of
@@ -55,8 +56,6 @@ public class EconomyTests
         Assert.True(Game.Until(() => Game.Open<T>() == null && Game.Open<ComfirmWindow>() == null && Game.Open<NoticeWindow>() == null),
             "still open: " + string.Join(",", new MyWindow[] { Game.Open<T>(), Game.Open<ComfirmWindow>(), Game.Open<NoticeWindow>() }.Where(w => w != null).Select(w => w.GetType().Name)));
     }
-
-    static int Count(int configId) { return BagManager.Instance.GetItemCountByConfigID(configId, Place.BAG); }
 
     static EquipInfo BagEquip(int configId)
     {

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using DraviLix;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -67,5 +69,65 @@ public static class Game
         Assert.Equal("ok", Do("type CreateRoleWindow.mInputUser Hero"));
         Assert.Equal("ok", Do("click CreateRoleWindow.OnClickCreateRole"));
         Assert.True(Until(() => MainGame.Instance.curstage is TownStage && Open<TownWindow>() != null), "town");
+    }
+
+    /// <summary>The count of that item in the bag.</summary>
+    public static int Count(int configId) { return BagManager.Instance.GetItemCountByConfigID(configId, Place.BAG); }
+
+    public static void BackInTown()
+    {
+        Assert.True(Until(() => MainGame.Instance.curstage is TownStage && Open<TownWindow>() != null, 40000), "back in town");
+    }
+
+    /// <summary>In the town stage on that map, with the master and the town window there.</summary>
+    public static bool OnMap(int level)
+    {
+        return MainGame.Instance.curstage is TownStage && MainGame.Instance.GetCurLevelInfo().levelID == level
+            && MasterBehaviour.Instance != null && Open<TownWindow>() != null;
+    }
+
+    public static NpcInfo Npc(int id)
+    {
+        Assert.True(Until(() => NpcManager.Instance.FindNpcInfoByConfigID(id) != null), "npc " + id);
+        return NpcManager.Instance.FindNpcInfoByConfigID(id);
+    }
+
+    /// <summary>Chooses the NPC's function of that type in its function window, as a press on its entry does.</summary>
+    public static void ChooseNpcFun(NpcInfo npc, NpcFunType type)
+    {
+        NpcFunInfo fun = npc.GetFunInfoList().Find(f => f.funType == type);
+        Assert.NotNull(fun);
+        UIManager.Instance.OpenWindowByParamList<NpcFunWindow>(new List<object> { npc, null });
+        typeof(NpcFunWindow).GetMethod("OnClickNpcOp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            .Invoke(Open<NpcFunWindow>(), new object[] { fun });
+    }
+
+    public static TaskInfo TaskOfType(int type)
+    {
+        return TaskManager.Instance.GetTaskList().Find(t => t.taskType == type);
+    }
+
+    public static MultiTeamInfo MyTeam(int members)
+    {
+        MultiTeamInfo team = null;
+        Assert.True(Until(() => (team = MultiTeamManager.Instance.GetMyMultiTeamInfo()) != null && team.teamlist.Count == members), members + " in my team");
+        return team;
+    }
+
+    /// <summary>The player's guild "Iron Wolves", created from the chat window's create-guild button when there is none.</summary>
+    public static GuildInfo MyGuild()
+    {
+        if (MyTeamInfo.Instance.guildId != 0)
+            return GuildManager.Instance.GetMyGuild();
+        Assert.Equal("ok", Do("click ChatSmallWindow.OnClickChat"));
+        Assert.True(Until(() => Open<ChatWindow>() != null), "chat window");
+        Assert.Equal("ok", Do("click ChatWindow.OnCreateGuild"));
+        Assert.True(Until(() => Open<GuildCreateWindow>() != null && Open<ChatWindow>() == null), "guild create window");
+        Assert.Equal("ok", Do("type GuildCreateWindow.mInputName Iron Wolves"));
+        Assert.Equal("ok", Do("click GuildCreateWindow.OnClickCreate"));
+        Assert.True(Until(() => GuildManager.Instance.GetMyGuild() != null && GuildManager.Instance.GetMyGuild().purpose != string.Empty), "guild");
+        Assert.Null(Open<GuildCreateWindow>());
+        Assert.True(Until(() => TownNoticeManager.Instance.AnnounceListIsEmpty() && Open<AnnouncementWindow>() == null), "its announcement scrolls away");   // the sText came before the purpose
+        return GuildManager.Instance.GetMyGuild();
     }
 }

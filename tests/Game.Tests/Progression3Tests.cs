@@ -1,13 +1,13 @@
 using System.Collections.Generic;
 using DraviLix;
 using Xunit;
+using static Game;
 
 public class Progression3Tests
 {
     // The start kit (AwardData 900001) brings: 20301 exp pills (itemValue 150) x12, 20302 holy stones x3, 20303
     // intimacy fruit (itemValue 60) x6, 20304 tame charms x5, 20305 pet cards x2, 20306 soul book (skill 501) x1,
     // 20307 soul-place keys x3, 20308 partner shards x2, 20309 mount tokens x2.
-    static int Count(int configId) { return BagManager.Instance.GetItemCountByConfigID(configId, Place.BAG); }
 
     /// <summary>A new partner of PartnerData 1001 by exchange (PartnerExchangeData 1001: no soul).</summary>
     static PartnerInfo NewPet()

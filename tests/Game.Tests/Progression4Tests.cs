@@ -1,15 +1,11 @@
 using System.Collections.Generic;
 using DraviLix;
 using Xunit;
+using static Game;
 
 public class Progression4Tests
 {
     const int Token = 20401;   // ItemData taskNeed 7: what task 3004 asks for; the guild task 5001 gives one
-
-    static TaskInfo TaskOfType(int type)
-    {
-        return TaskManager.Instance.GetTaskList().Find(t => t.taskType == type);
-    }
 
     static int Bag(int configid)
     {

@@ -3,14 +3,10 @@ using System.Collections.Generic;
 using DraviLix;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 public class Progression5Tests
 {
-    static void BackInTown()
-    {
-        Assert.True(Game.Until(() => MainGame.Instance.curstage is TownStage && Game.Open<TownWindow>() != null, 40000), "back in town");
-    }
-
     /// <summary>The arena window, open with its 15 challengers listed.</summary>
     static void OpenArena()
     {

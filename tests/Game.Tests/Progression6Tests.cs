@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using DraviLix;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 public class Progression6Tests
 {
@@ -10,27 +11,6 @@ public class Progression6Tests
     // NpcData: the town's steward (guild hall, world map, PK server, sealed grounds), the village's villager, the sealed
     // grounds' warden (their boss), chest and gate.
     const int Steward = 162, Villager = 163, Warden = 171, Chest = 172, Gate = 173;
-
-    static NpcInfo Npc(int id)
-    {
-        Assert.True(Game.Until(() => NpcManager.Instance.FindNpcInfoByConfigID(id) != null), "npc " + id);
-        return NpcManager.Instance.FindNpcInfoByConfigID(id);
-    }
-
-    /// <summary>The NPC's function, as its window's button runs it.</summary>
-    static void ChooseNpcFun(NpcInfo npc, NpcFunType type)
-    {
-        NpcFunInfo fun = npc.GetFunInfoList().Find(f => f.funType == type);
-        UIManager.Instance.OpenWindowByParamList<NpcFunWindow>(new List<object> { npc, null });
-        typeof(NpcFunWindow).GetMethod("OnClickNpcOp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-            .Invoke(Game.Open<NpcFunWindow>(), new object[] { fun });
-    }
-
-    static bool OnMap(int level)
-    {
-        return MainGame.Instance.curstage is TownStage && MainGame.Instance.GetCurLevelInfo().levelID == level
-            && MasterBehaviour.Instance != null && Game.Open<TownWindow>() != null;
-    }
 
     /// <summary>World map → the city → one of its NPCs: the master walks there, through the ferryman when it is on another map.</summary>
     static void TravelTo(int city, int level, int npcid)

@@ -1,18 +1,13 @@
 using System.Collections.Generic;
 using DraviLix;
 using Xunit;
+using static Game;
 
 public class Progression7Tests
 {
     // LevelData: the town; the arena, the PK server's live dekaron map (its fights on combat map 2). NpcData: the town's
     // steward; the arena's chests (award, subtype livedekaron: chapter levels 10051, 10052 give AwardData 900101, 100 gold).
     const int Town = 1, Arena = 51, ArenaFight = 2, Steward = 162, Chest = 174, OtherChest = 175, OtherChestLevel = 10052;
-
-    static bool OnMap(int level)
-    {
-        return MainGame.Instance.curstage is TownStage && MainGame.Instance.GetCurLevelInfo().levelID == level
-            && MasterBehaviour.Instance != null && Game.Open<TownWindow>() != null;
-    }
 
     /// <summary>The steward's PK server function, as its window's button runs it.</summary>
     static void ToArena()

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using DraviLix;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 public class Progression8Tests
 {
@@ -11,27 +12,6 @@ public class Progression8Tests
     // The server's clock on a Tuesday and on a Wednesday (noon, UTC).
     static readonly long Tuesday = new DateTimeOffset(2026, 12, 15, 12, 0, 0, TimeSpan.Zero).ToUnixTimeSeconds();
     static readonly long Wednesday = Tuesday + GameTime.daySecond;
-
-    static NpcInfo Npc(int id)
-    {
-        Assert.True(Game.Until(() => NpcManager.Instance.FindNpcInfoByConfigID(id) != null), "npc " + id);
-        return NpcManager.Instance.FindNpcInfoByConfigID(id);
-    }
-
-    /// <summary>The NPC's function, as its window's button runs it.</summary>
-    static void ChooseNpcFun(NpcInfo npc, NpcFunType type)
-    {
-        NpcFunInfo fun = npc.GetFunInfoList().Find(f => f.funType == type);
-        UIManager.Instance.OpenWindowByParamList<NpcFunWindow>(new List<object> { npc, null });
-        typeof(NpcFunWindow).GetMethod("OnClickNpcOp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-            .Invoke(Game.Open<NpcFunWindow>(), new object[] { fun });
-    }
-
-    static bool OnMap(int level)
-    {
-        return MainGame.Instance.curstage is TownStage && MainGame.Instance.GetCurLevelInfo().levelID == level
-            && MasterBehaviour.Instance != null && Game.Open<TownWindow>() != null;
-    }
 
     static readonly string[] ClockFields = { "mbSynced", "mSyncServerMilliTime", "mSyncRealTime" };
     static readonly object[] Clock = Array.ConvertAll(ClockFields, f => Field(f).GetValue(null));

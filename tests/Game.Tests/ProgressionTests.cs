@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using DraviLix;
 using Xunit;
+using static Game;
 
 public class ProgressionTests
 {
@@ -146,21 +147,6 @@ public class ProgressionTests
         down.idskilldown = MasterSkill(101).id;
         NetworkManager.Instance.SendMsgToServer(down);
         Assert.True(Game.Until(() => MasterSkill(101) == null), "skill taken off");
-    }
-
-    /// <summary>Chooses the NPC's function of that type in its function window, as a press on its entry does.</summary>
-    static void ChooseNpcFun(NpcInfo npc, NpcFunType type)
-    {
-        NpcFunInfo fun = npc.GetFunInfoList().Find(f => f.funType == type);
-        Assert.NotNull(fun);
-        UIManager.Instance.OpenWindowByParamList<NpcFunWindow>(new List<object> { npc, null });
-        typeof(NpcFunWindow).GetMethod("OnClickNpcOp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-            .Invoke(Game.Open<NpcFunWindow>(), new object[] { fun });
-    }
-
-    static TaskInfo TaskOfType(int type)
-    {
-        return TaskManager.Instance.GetTaskList().Find(t => t.taskType == type);
     }
 
     [Fact]

@@ -2,26 +2,10 @@ using System.Collections.Generic;
 using System.Reflection;
 using DraviLix;
 using Xunit;
+using static Game;
 
 public class Social2Tests
 {
-    /// <summary>The player's guild, created from the chat window's create-guild button when there is none (as
-    /// SocialTests does).</summary>
-    static GuildInfo MyGuild()
-    {
-        if (MyTeamInfo.Instance.guildId != 0)
-            return GuildManager.Instance.GetMyGuild();
-        Assert.Equal("ok", Game.Do("click ChatSmallWindow.OnClickChat"));
-        Assert.True(Game.Until(() => Game.Open<ChatWindow>() != null), "chat window");
-        Assert.Equal("ok", Game.Do("click ChatWindow.OnCreateGuild"));
-        Assert.True(Game.Until(() => Game.Open<GuildCreateWindow>() != null && Game.Open<ChatWindow>() == null), "guild create window");
-        Assert.Equal("ok", Game.Do("type GuildCreateWindow.mInputName Iron Wolves"));
-        Assert.Equal("ok", Game.Do("click GuildCreateWindow.OnClickCreate"));
-        Assert.True(Game.Until(() => GuildManager.Instance.GetMyGuild() != null && GuildManager.Instance.GetMyGuild().purpose != string.Empty), "guild");
-        Assert.True(Game.Until(() => TownNoticeManager.Instance.AnnounceListIsEmpty() && Game.Open<AnnouncementWindow>() == null), "its announcement scrolls away");   // the sText came before the purpose
-        return GuildManager.Instance.GetMyGuild();
-    }
-
     [Fact]
     public void AGoldDonationFundsTheGuildWhoseLevelUpMailsAGiftOfGold()
     {
@@ -136,13 +120,6 @@ public class Social2Tests
         MsgManager.Instance.SendGuildActivitiesReq((int)TimeNoticeActivityType.guildrobber);
         Game.Frames(20);
         Assert.Equal(count, robbers.count);
-    }
-
-    static MultiTeamInfo MyTeam(int members)
-    {
-        MultiTeamInfo team = null;
-        Assert.True(Game.Until(() => (team = MultiTeamManager.Instance.GetMyMultiTeamInfo()) != null && team.teamlist.Count == members), members + " in my team");
-        return team;
     }
 
     [Fact]

@@ -2,14 +2,10 @@ using System.Collections.Generic;
 using System.Reflection;
 using DraviLix;
 using Xunit;
+using static Game;
 
 public class Social3Tests
 {
-    static GuildInfo MyGuild()
-    {
-        return (GuildInfo)typeof(Social2Tests).GetMethod("MyGuild", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
-    }
-
     /// <summary>Closes the window with its own close button; the currency bar it opened beside it goes with it.</summary>
     static void Close<T>(string button = "OnClickClose") where T : MyWindow
     {
@@ -160,13 +156,6 @@ public class Social3Tests
             Assert.True(Game.Until(() => MyTeamInfo.Instance.guildId == 0), "left the gift guild");
         }
         if (had) MyGuild();
-    }
-
-    static MultiTeamInfo MyTeam(int members)
-    {
-        MultiTeamInfo team = null;
-        Assert.True(Game.Until(() => (team = MultiTeamManager.Instance.GetMyMultiTeamInfo()) != null && team.teamlist.Count == members), members + " in my team");
-        return team;
     }
 
     static void Answer(bool ok)

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using DraviLix;
 using Xunit;
+using static Game;
 
 public class SocialTests
 {
@@ -217,22 +218,6 @@ public class SocialTests
             Assert.Equal("ok", Game.Do("click RoleInformationWindow.OnClickClose"));
             Assert.True(Game.Until(() => Game.Open<RoleInformationWindow>() == null), "closes");
         }
-    }
-
-    /// <summary>The player's guild "Iron Wolves", created from the chat window's create-guild button when there is none.</summary>
-    static GuildInfo MyGuild()
-    {
-        if (MyTeamInfo.Instance.guildId != 0)
-            return GuildManager.Instance.GetMyGuild();
-        Assert.Equal("ok", Game.Do("click ChatSmallWindow.OnClickChat"));
-        Assert.True(Game.Until(() => Game.Open<ChatWindow>() != null), "chat window");
-        Assert.Equal("ok", Game.Do("click ChatWindow.OnCreateGuild"));
-        Assert.True(Game.Until(() => Game.Open<GuildCreateWindow>() != null && Game.Open<ChatWindow>() == null), "guild create window");
-        Assert.Equal("ok", Game.Do("type GuildCreateWindow.mInputName Iron Wolves"));
-        Assert.Equal("ok", Game.Do("click GuildCreateWindow.OnClickCreate"));
-        Assert.True(Game.Until(() => GuildManager.Instance.GetMyGuild() != null && GuildManager.Instance.GetMyGuild().purpose != string.Empty), "guild");
-        Assert.Null(Game.Open<GuildCreateWindow>());
-        return GuildManager.Instance.GetMyGuild();
     }
 
     [Fact]
