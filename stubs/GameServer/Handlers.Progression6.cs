@@ -508,12 +508,12 @@ namespace GameServerStandIn
             return rows[0];
         }
 
-        /// <summary>The map of a floor of the tower (TowerSetData, not on a hard map), 0 when there is none.</summary>
-        private int TowerMap(long _floor)
+        /// <summary>The map of a floor of the easy tower, or of the hard one (TowerSetData on a hard map), 0 when there is none.</summary>
+        private int TowerMap(long _floor, bool _hard = false)
         {
             foreach (JsonElement row in mWorld.config.Rows("TowerSetTable"))
             {
-                if (Config.Int(row, "TowerLevel") == _floor && FloorMode(row) != TowerHard)
+                if (Config.Int(row, "TowerLevel") == _floor && (FloorMode(row) == TowerHard) == _hard)
                     return Config.Int(row, "LevelId");
             }
             return 0;

@@ -40,17 +40,6 @@ namespace GameServerStandIn
             return level.HasValue ? Config.Int(level.Value, "copyMap") : 0;
         }
 
-        /// <summary>The map of a floor of the hard tower (TowerSetData on a hard map), 0 when there is none.</summary>
-        private int HardTowerMap(long _floor)
-        {
-            foreach (JsonElement row in mWorld.config.Rows("TowerSetTable"))
-            {
-                if (Config.Int(row, "TowerLevel") == _floor && FloorMode(row) == TowerHard)
-                    return Config.Int(row, "LevelId");
-            }
-            return 0;
-        }
-
         /// <summary>Puts the role on a floor of the hard tower (0: out, back on the config's BackLevelId): tower_type,
         /// tower_level_hard, sTowerInfo, the floor's map.</summary>
         private void ToHardFloor(Session _session, Role _role, long _floor)
@@ -58,7 +47,7 @@ namespace GameServerStandIn
             SetAttr(_session, _role, "tower_type", _floor == 0 ? 0 : TowerHard);
             SetAttr(_session, _role, "tower_level_hard", _floor);
             _session.Send("sTowerInfo " + _floor);
-            int map = _floor == 0 ? Config.Int(TowerConfig(), "BackLevelId") : HardTowerMap(_floor);
+            int map = _floor == 0 ? Config.Int(TowerConfig(), "BackLevelId") : TowerMap(_floor, true);
             mWorld.SetBornPos(_role, map);
             mWorld.EnterMap(_session, map);
         }
@@ -84,7 +73,7 @@ namespace GameServerStandIn
             JsonElement config = TowerConfig();
             if (guard)
             {
-                if (HardTowerMap(AttrOf(role, "tower_level_hard")) != role.map)
+                if (TowerMap(AttrOf(role, "tower_level_hard"), true) != role.map)
                     throw new RequestException("not on a floor of the hard tower");
                 LevelChallenge(_session, new string[] { Config.Int(npc.Value, "chapterLevelID").ToString(), "0", "0" });
                 foreach (Battle b in mBattles.Values)
@@ -144,7 +133,7 @@ namespace GameServerStandIn
         {
             Role role = _session.role;
             long floor = role == null ? 0 : AttrOf(role, "tower_level_hard");
-            if (floor == 0 || HardTowerMap(floor) == role.map)
+            if (floor == 0 || TowerMap(floor, true) == role.map)
                 return;
             SetAttr(_session, role, "tower_type", 0);
             SetAttr(_session, role, "tower_level_hard", 0);
