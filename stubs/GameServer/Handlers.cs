@@ -48,6 +48,9 @@ namespace GameServerStandIn
             RegisterEconomy5();
             RegisterProgression7();
             RegisterProgression8();
+            RegisterProgression9();
+            RegisterProgression10();
+            RegisterProgression11();
         }
 
         /// <summary>Each area's handlers, added to the table (Handlers.Combat.cs, Handlers.Economy.cs, …).</summary>
@@ -71,6 +74,9 @@ namespace GameServerStandIn
         partial void RegisterEconomy5();
         partial void RegisterProgression7();
         partial void RegisterProgression8();
+        partial void RegisterProgression9();
+        partial void RegisterProgression10();
+        partial void RegisterProgression11();
 
         /// <summary>Handles one checked request line "cTag f1 f2 …" under the world's lock. A request without a handler,
         /// with bad fields, or that needs a login or a role the connection lacks is logged and dropped.</summary>
