@@ -116,6 +116,11 @@ public class GameConfigManager
         return getConfigByKey("translate_url");
     }
 
+    public static string getVoiceIP()
+    {
+        return getConfigByKey("voice_ip");
+    }
+
     public static string getSpecialServerList()
     {
         return getConfigByKey("specialserverlist");

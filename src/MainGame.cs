@@ -250,6 +250,7 @@ public class MainGame : MonoBehaviour
             GameConfigManager.SetConfig(www.text);
         }
         AssetLoader.Instance.Init();
+        AssetLoader.Instance.SetVoiceIP(GameConfigManager.getVoiceIP());
         PlatformAPI.Instance.TraceGameStep(1);
         this.CreateStage<LaunchStage>();
     }

@@ -162,6 +162,73 @@ public class CrossKingFightAwardAck : SCNetMsgBaseAck
 }
 
 /// <summary>
+/// 跨服活动(PvpServerActivity)的阶段(CrossKingFightState)，endTime 为阶段结束时间(毫秒)，roundInfo 为自己各轮的 CrossKingFightWinState 以逗号连接，无为 "0"
+/// sPvpServerActivityState(type:state:endTime:roundInfo):n1:n2:n3:s4
+/// </summary>
+public class PvpServerActivityStateAck : SCNetMsgBaseAck
+{
+    public int type;
+    public int state;
+    public long endTime;
+    public string roundInfo;
+
+    public PvpServerActivityStateAck()
+    {
+        SetTag("sPvpServerActivityState");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        type = int.Parse(_datas[0]);
+        state = int.Parse(_datas[1]);
+        endTime = long.Parse(_datas[2]);
+        roundInfo = _datas[3];
+    }
+}
+
+/// <summary>
+/// 王者之战本轮双方的出战者，KingCombatQueryReq 的回复，每个 "career,icon,isRole,level,showName" 以分号连接，无为 "0"
+/// sKingCombatQuery(type:my:other):n1:s2:s3
+/// </summary>
+public class KingCombatQueryAck : SCNetMsgBaseAck
+{
+    public int type;
+    public List<ServerKingCombatPlayerInfo> myList;
+    public List<ServerKingCombatPlayerInfo> otherList;
+
+    public KingCombatQueryAck()
+    {
+        SetTag("sKingCombatQuery");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        type = int.Parse(_datas[0]);
+        myList = ToPlayers(_datas[1]);
+        otherList = ToPlayers(_datas[2]);
+    }
+
+    private static List<ServerKingCombatPlayerInfo> ToPlayers(string _data)
+    {
+        List<ServerKingCombatPlayerInfo> list = new List<ServerKingCombatPlayerInfo>();
+        foreach (string each in _data.Split(WinUtils.defineSemicolonSplitChar, StringSplitOptions.RemoveEmptyEntries))
+        {
+            string[] f = each.Split(',');
+            if (f.Length < 5)
+                continue;
+            ServerKingCombatPlayerInfo info = new ServerKingCombatPlayerInfo();
+            info.career = int.Parse(f[0]);
+            info.icon = f[1];
+            info.isRole = f[2] == "1";
+            info.level = int.Parse(f[3]);
+            info.showName = f[4];
+            list.Add(info);
+        }
+        return list;
+    }
+}
+
+/// <summary>
 /// 连接PK(跨)服，登录时用 account,idActor,idKey,name,type 发 cPkLogin；type 为4时保留当前窗口
 /// sConnectPK(ip:port:type:account:idActor:idKey:name):s1:n2:n3:n4:n5:s6:s7
 /// </summary>
@@ -189,6 +256,111 @@ public class ConnectPKAck : SCNetMsgBaseAck
         idActor = long.Parse(_datas[4]);
         idKey = _datas[5];
         name = _datas[6];
+    }
+}
+
+/// <summary>
+/// 报名跨服(PVPEnlistReq)已受理，开始匹配；npvpType 为 ServiceMapType
+/// sPVPEnlist(npvpType):n1
+/// </summary>
+public class PVPEnlistAck : SCNetMsgBaseAck
+{
+    public int npvpType;
+
+    public PVPEnlistAck()
+    {
+        SetTag("sPVPEnlist");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        npvpType = int.Parse(_datas[0]);
+    }
+}
+
+/// <summary>
+/// 乱斗战场(Cr)界面数据，CrWndReq 的回复：isentry 为1时打开界面；赛季剩余秒数、胜场、胜率、皇冠、皇冠排名(0为未上榜)
+/// sCrWnd(isentry:remaintime:winfight:winrate:crown:crownrank):n1:n2:n3:s4:n5:n6
+/// </summary>
+public class CrWndAck : SCNetMsgBaseAck
+{
+    public int isentry;
+    public int remaintime;
+    public int winfight;
+    public string winrate;
+    public int crown;
+    public int crownrank;
+
+    public CrWndAck()
+    {
+        SetTag("sCrWnd");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        isentry = int.Parse(_datas[0]);
+        remaintime = int.Parse(_datas[1]);
+        winfight = int.Parse(_datas[2]);
+        winrate = _datas[3];
+        crown = int.Parse(_datas[4]);
+        crownrank = int.Parse(_datas[5]);
+    }
+}
+
+/// <summary>
+/// 乱斗战场匹配成功：双方 "id,name,level,career,cloth,country,guildname,crown"(guildname 无为0)
+/// sCrMatch(my:other):s1:s2
+/// </summary>
+public class CrMatchAck : SCNetMsgBaseAck
+{
+    public TeamInfo myTeam;
+    public TeamInfo otherTeam;
+
+    public CrMatchAck()
+    {
+        SetTag("sCrMatch");
+    }
+
+    private static TeamInfo ToTeam(string _data)
+    {
+        string[] f = _data.Split(',');
+        TeamInfo team = new TeamInfo();
+        team.id = long.Parse(f[0]);
+        team.name = f[1];
+        team.level = int.Parse(f[2]);
+        team.career = int.Parse(f[3]);
+        team.clotheID = int.Parse(f[4]);
+        team.SetTeamAttribute(TeamAttribute.country, int.Parse(f[5]));
+        team.guildName = f[6];
+        team.crCrown = int.Parse(f[7]);
+        return team;
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        myTeam = ToTeam(_datas[0]);
+        otherTeam = ToTeam(_datas[1]);
+    }
+}
+
+/// <summary>
+/// 乱斗战场对方的加载进度(0-100)
+/// sCrLoading(id:rate):n1:n2
+/// </summary>
+public class CrLoadingAck : SCNetMsgBaseAck
+{
+    public long id;
+    public int rate;
+
+    public CrLoadingAck()
+    {
+        SetTag("sCrLoading");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        id = long.Parse(_datas[0]);
+        rate = int.Parse(_datas[1]);
     }
 }
 

@@ -220,6 +220,7 @@ public class MsgManager
         Register<BossDamageRankAck>(a => GuildManager.Instance.bossDamageRankList = a.GetDamageRankInfoList());
         Register<MyBossDamageAck>(a => GuildManager.Instance.myBossDamage = a.value);
         Register<ConnectPKAck>(a => MainGame.Instance.ChangeServer(a));
+        Register<PVPEnlistAck>(a => MainGame.Instance.OnStartChangeServer((ServiceMapType)a.npvpType));
         Register<CrossCombatStateAck>(a => LiveDekaronManager.Instance.SetState((CrossCombatState)a.state, a.time));
         Register<CrossCombatAttrAck>(a => LiveDekaronManager.Instance.SetCrossCombatAttribute(a.id, (CrossCombatAttribute)a.attr, a.value));
         Register<CrossQueryRankAck>(a => LiveDekaronManager.Instance.UpdateRank(a.rankList));
@@ -342,6 +343,11 @@ public class MsgManager
         Register<GameTargetAck>(a => GameTargetManager.Instance.RefreshTargetInfo(a.GetTargetList()));
         Register<PvpCombatResultAck>(a => PvpActivityManager.Instance.OnPvpCombatResult(a));
         Register<PVPQueryAck>(a => PvpActivityManager.Instance.UpdatePvpActivityInfo((PvpActivityType)a.npvpType, a.combatCount, a.winCount, a.score));
+        Register<CrWndAck>(OnCrWndAck);
+        Register<CrMatchAck>(a => PvpActivityManager.Instance.SetCrMatchTeam(a.myTeam, a.otherTeam));
+        Register<CrLoadingAck>(a => PvpActivityManager.Instance.OnCrLoadingUpdate(a.id, a.rate));
+        Register<PvpServerActivityStateAck>(a => PvpActivityManager.Instance.UpdatePvpServerActivityState((PvpServerActivity)a.type, (CrossKingFightState)a.state, a.endTime, a.roundInfo));
+        Register<KingCombatQueryAck>(a => PvpActivityManager.Instance.UpdateKingCombatPlayers((PvpServerActivity)a.type, a.myList, a.otherList));
         Register<PADailyBonusAck>(a => ColosseumManager.Instance.OnDailyBonusAck(a));
         Register<PABattleAck>(a => ColosseumManager.Instance.OnPABattleAck(a));
         Register<PAGroupLevelUpAck>(a => ColosseumManager.Instance.PAGroupLevelUp(a));
@@ -557,6 +563,19 @@ public class MsgManager
         }
         MyTeamInfo.Instance.position = _ack.pos;
         MainGame.Instance.EnterToMap(levelInfo, _ack.line);
+    }
+
+    /// <summary>
+    /// The player's Cr record; the window opens when the player entered (isentry 1).
+    /// </summary>
+    private void OnCrWndAck(CrWndAck _ack)
+    {
+        MyTeamInfo.Instance.crRemainTime = _ack.remaintime;
+        MyTeamInfo.Instance.crWinFight = _ack.winfight;
+        MyTeamInfo.Instance.crWinRate = _ack.winrate;
+        MyTeamInfo.Instance.crCrown = _ack.crown;
+        MyTeamInfo.Instance.crCrownRank = _ack.crownrank;
+        PvpActivityManager.Instance.OnCrWndUpdate(_ack.isentry == 1);
     }
 
     /// <summary>

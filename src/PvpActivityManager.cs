@@ -18,8 +18,8 @@ public class PvpActivityManager : IGameData
     public static int awardBoxNum = 5;
 
     /// <summary>
-    /// Set when a Cr match was found: the stages wait (up to 20 s) for the match's fight before
-    /// going on, and clear it.
+    /// Set when a Cr match was found: a stage loading a Cr map waits (up to 20 s) until the other
+    /// side has loaded too, and clears it.
     /// </summary>
     public static bool hasCrTeamReady;
     /// <summary>
@@ -222,6 +222,10 @@ public class PvpActivityManager : IGameData
     /// </summary>
     public void OnCrLoadingUpdate(long _id, int _rate)
     {
+        if (_rate >= 100)
+        {
+            hasCrTeamReady = false;
+        }
         if (actionCrLoadingUpdate != null)
         {
             actionCrLoadingUpdate(_id, _rate);

@@ -224,7 +224,7 @@ public class PvpMatchingWindow : MyWindow
         }else
         {
             Utils.SetActive(mLabRound, true);
-            // The round label reads current/total, e.g. "2/5". It is hidden only in the none
+            // The round label reads current/total, e.g. "2/5". It is hidden only in the wait
             // state.
             mLabRound.text = mKingFightInfo.curRound + "/" + mKingFightInfo.round;
         }

@@ -76,6 +76,8 @@ public class GameServer
         server.Start(port);
         try { TranslateService.Start(port + 1); }   // gameconfig translate_url
         catch (SocketException e) { Log("translation stand-in not started: " + e.Message); }
+        try { VoiceService.Start(port + 2); }   // gameconfig voice_ip
+        catch (SocketException e) { Log("voice stand-in not started: " + e.Message); }
         ManualResetEvent stop = new ManualResetEvent(false);
         Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };
         stop.WaitOne();

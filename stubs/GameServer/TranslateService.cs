@@ -24,6 +24,13 @@ public static class TranslateService
     /// <summary>Listens on 127.0.0.1:port (0 = any free port) and returns the port.</summary>
     public static int Start(int port)
     {
+        return Listen(port, "translate", Serve);
+    }
+
+    /// <summary>A plain HTTP listener on 127.0.0.1:port (0 = any free port), each connection served on the thread pool;
+    /// returns the port. The voice stand-in listens the same way.</summary>
+    internal static int Listen(int port, string name, Action<TcpClient> serve)
+    {
         TcpListener listener = new TcpListener(IPAddress.Loopback, port);
         listener.Start();
         Thread accept = new Thread(() =>
@@ -33,14 +40,14 @@ public static class TranslateService
                 TcpClient client;
                 try { client = listener.AcceptTcpClient(); }
                 catch (Exception) { return; }
-                ThreadPool.QueueUserWorkItem(_ => Serve(client));
+                ThreadPool.QueueUserWorkItem(_ => serve(client));
             }
         });
         accept.IsBackground = true;
-        accept.Name = "TranslateService accept";
+        accept.Name = name + " accept";
         accept.Start();
         int bound = ((IPEndPoint)listener.LocalEndpoint).Port;
-        Console.WriteLine("[translate] listening on 127.0.0.1:" + bound);
+        Console.WriteLine("[" + name + "] listening on 127.0.0.1:" + bound);
         return bound;
     }
 

@@ -32,6 +32,7 @@ public class Economy5Tests
 
             // Not open yet: nothing to view.
             NetworkManager.Instance.SendMsgToServer(new PetStallQueryReq { id = keeper.id });
+            Game.Handled();
             keeper.net.SendMsgToServer(new PetStallSetReq { type = (int)PetStallAttribute.stalltype, value = "1" });
             keeper.net.SendMsgToServer(new PetStallReq { partnerid = long.Parse(pet[0]), x = 10, y = 0, z = 10, name = "Caps" });
             Assert.True(Game.Until(() => MallManager.Instance.GetStallPartnerInfo(keeper.id) != null), "stall seen");

@@ -71,6 +71,14 @@ public static class Game
         Assert.True(Until(() => MainGame.Instance.curstage is TownStage && Open<TownWindow>() != null), "town");
     }
 
+    /// <summary>Waits for the answer to the next heartbeat: the server has then handled every request this client sent
+    /// before it (another player's requests come on another connection, in no set order with these).</summary>
+    public static void Handled()
+    {
+        ulong beat = NetworkManager.Instance.sendHeartIndex;
+        Assert.True(Until(() => NetworkManager.Instance.ackHeartIndex > beat), "requests handled");
+    }
+
     /// <summary>The count of that item in the bag.</summary>
     public static int Count(int configId) { return BagManager.Instance.GetItemCountByConfigID(configId, Place.BAG); }
 

@@ -8,10 +8,14 @@ internal sealed class OtherPlayer : IDisposable
     public readonly NetworkManager net = new NetworkManager();
     public readonly long id;
     public readonly int map;
+    readonly long account;
+    readonly string name;
     readonly List<string> received = new List<string>();
 
     public OtherPlayer(long account, string name)
     {
+        this.account = account;
+        this.name = name;
         net.pipe = new TcpPipe("127.0.0.1", Game.Port);
         net.pipe.Connect();
         Assert.True(Game.Until(() => net.pipe.Connected), "other player connects");
@@ -39,6 +43,17 @@ internal sealed class OtherPlayer : IDisposable
         Assert.True(found != null, "other player gets " + tag);
         received.Remove(found);
         return found.Split(' ');
+    }
+
+    /// <summary>The trip to the PK server of that service, as the client makes it: the enlist, then the login there with
+    /// the trip's key, and the load.</summary>
+    public void ToPkServer(DraviLix.ServiceMapType type)
+    {
+        net.SendMsgToServer(new PVPEnlistReq { npvpType = (int)type });
+        string key = Expect("sConnectPK")[6];
+        net.InitSerialNum();
+        net.SendMsgToServer(new PkLoginReq { account = account, idActor = id, type = (int)type, idKey = key, name = name });
+        net.SendMsgToServer(new LoadUserReq { idAcconut = id });
     }
 
     public void Dispose() { net.pipe.Disconnect(); }

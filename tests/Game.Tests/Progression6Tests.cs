@@ -154,11 +154,7 @@ public class Progression6Tests
 
     static void ToArena(OtherPlayer other)
     {
-        other.net.SendMsgToServer(new PVPEnlistReq { npvpType = (int)ServiceMapType.livedekaron });
-        string key = other.Expect("sConnectPK")[6];
-        other.net.InitSerialNum();
-        other.net.SendMsgToServer(new PkLoginReq { account = 6603, idActor = other.id, type = 1, idKey = key, name = "Rival6" });
-        other.net.SendMsgToServer(new LoadUserReq { idAcconut = other.id });
+        other.ToPkServer(ServiceMapType.livedekaron);
         Assert.Equal(Arena.ToString(), other.Expect("sEnterMap")[1]);
     }
 
@@ -210,7 +206,7 @@ public class Progression6Tests
         Game.ToTown();
         using (OtherPlayer other = new OtherPlayer(6602, "Traveller6"))
         {
-            other.net.SendMsgToServer(new PVPEnlistReq { npvpType = (int)ServiceMapType.cr });           // no map of that service
+            other.net.SendMsgToServer(new PVPEnlistReq { npvpType = (int)ServiceMapType.guildfight });   // no map of that service
             other.net.SendMsgToServer(new PVPEnlistReq { npvpType = (int)ServiceMapType.livedekaron });
             string[] pk = other.Expect("sConnectPK");
             Assert.Equal(new[] { "127.0.0.1", Game.Port.ToString(), "1", "6602", other.id.ToString() }, pk[1..6]);

@@ -20,13 +20,9 @@ public class Progression7Tests
         Assert.True(Game.Until(() => OnMap(Arena), 20000), "on the arena");
     }
 
-    static void ToArena(OtherPlayer other, long account, string name)
+    static void ToArena(OtherPlayer other)
     {
-        other.net.SendMsgToServer(new PVPEnlistReq { npvpType = (int)ServiceMapType.livedekaron });
-        string key = other.Expect("sConnectPK")[6];
-        other.net.InitSerialNum();
-        other.net.SendMsgToServer(new PkLoginReq { account = account, idActor = other.id, type = 1, idKey = key, name = name });
-        other.net.SendMsgToServer(new LoadUserReq { idAcconut = other.id });
+        other.ToPkServer(ServiceMapType.livedekaron);
         Assert.Equal(Arena.ToString(), other.Expect("sEnterMap")[1]);
     }
 
@@ -56,7 +52,7 @@ public class Progression7Tests
             ToArena();
             using (OtherPlayer other = new OtherPlayer(7701, "Picker7"))
             {
-                ToArena(other, 7701, "Picker7");
+                ToArena(other);
                 int gold = MyTeamInfo.Instance.gold;
                 // The master walks to the chest: its arrival asks to open it, the server starts the bar (TaskProgressData 3).
                 Assert.NotNull(LevelManager.Instance.GoFinder(Chest));
@@ -80,8 +76,8 @@ public class Progression7Tests
             using (OtherPlayer holder = new OtherPlayer(7702, "Holder7"))
             using (OtherPlayer grabber = new OtherPlayer(7703, "Grabber7"))
             {
-                ToArena(holder, 7702, "Holder7");
-                ToArena(grabber, 7703, "Grabber7");
+                ToArena(holder);
+                ToArena(grabber);
                 LevelChallengeReq open = new LevelChallengeReq { levelid = OtherChestLevel, type = 25 };
                 for (int round = 0; round < 2; round++)
                 {

@@ -1,0 +1,51 @@
+using System.Reflection;
+using Xunit;
+using static Game;
+
+public class Progression11Tests
+{
+    // LevelData: the town, the village (through the town's ferryman). NpcData: the village's villager; its hero ghost
+    // (award, npcAwardID hero_ghost, model 34 with icon Wizard4). HeroghostData mob_ghost: every day from 0h, a ghost each 20 s.
+    const int Town = 1, Village = 11, Villager = 163, Ghost = 165;
+
+    static T Field<T>(object window, string name)
+    {
+        return (T)window.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window);
+    }
+
+    [Fact]
+    public void InTheVillageTheHeroGhostIsBornWithItsSummonBarWhichClosesItselfWhenFull()
+    {
+        Game.ToTown();
+        try
+        {
+            Assert.NotNull(LevelManager.Instance.GoFinder(Villager));
+            Assert.True(Game.Until(() => OnMap(Village), 20000), "in the village");
+            TriggerHeroghostWindow w = null;
+            Assert.True(Game.Until(() => (w = Game.Open<TriggerHeroghostWindow>()) != null, 20000), "the summon bar");
+            Assert.NotNull(NpcManager.Instance.FindNpcInfo(Ghost));
+            Assert.Equal("Wizard4", Field<UISprite>(w, "mSprIcon").spriteName);
+            UISlider bar = Field<UISlider>(w, "mSlider");
+            Game.Frames(1);
+            float first = bar.value, last = first;
+            // The bar runs to the slot's end (at most 20 s) and the window then closes itself.
+            Assert.True(Game.Until(() =>
+            {
+                if (Game.Open<TriggerHeroghostWindow>() == null) return true;
+                last = bar.value;
+                return false;
+            }, 2000), "closes itself");
+            Assert.True(last > first && last > 0.9f, "the bar filled up: " + first + " → " + last);
+        }
+        finally
+        {
+            if (!OnMap(Town))
+            {
+                MainGame.Instance.OnBackTown();
+                Game.Until(() => OnMap(Town), 20000);
+            }
+            Game.Frames(10);
+            if (Game.Open<TriggerHeroghostWindow>() != null) Game.Do("click TriggerHeroghostWindow.OnClickClose");
+        }
+    }
+}
