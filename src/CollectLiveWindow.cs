@@ -135,7 +135,7 @@ public class CollectLiveWindow : MyWindow
 
     private void OnConnectPkServerResult(NetworkType _result)
     {
-        if (_result == NetworkType.DisConnect)
+        if (_result == NetworkType.ConnectFail)
         {
             OnClickCloseWindow();
         }

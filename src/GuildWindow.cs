@@ -623,7 +623,7 @@ public class GuildWindow : MyWindow
 	
 	private void OnConnectPkServerResult(NetworkType _result)
 	{
-		if (_result == NetworkType.DisConnect)
+		if (_result == NetworkType.ConnectFail)
 		{
 			OnClickClose();
 		}

@@ -288,8 +288,8 @@ public class MakeLiveWindow : MyWindow
 
     void OnConnectPkServerResult(NetworkType _result)
     {
-        // A lost server connection closes the window. Closing clears the chosen skill and recipe.
-        if (_result == NetworkType.DisConnect)
+        // A failed connection to the PK server closes the window. Closing clears the chosen skill and recipe.
+        if (_result == NetworkType.ConnectFail)
         {
             OnClickCloseWindow();
         }
