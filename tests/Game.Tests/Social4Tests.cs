@@ -46,11 +46,12 @@ public class Social4Tests
         using (OtherPlayer other = new OtherPlayer(3401, "Crier"))
         try
         {
+            SayByVoice(other, 3);
+            Assert.True(Game.Until(() => ChatManager.Instance.GetChatInfoList(ChatChannel.world).Exists(c => c.playerId == other.id && c.isTalk)), "the voice line comes");
             Assert.Equal("ok", Game.Do("click ChatSmallWindow.OnClickChat"));
             Assert.True(Game.Until(() => Game.Open<ChatWindow>() != null), "chat window");
             Game.Frames(5);
             Assert.Equal("ok", Game.Do("click ChatWindow.OnClickChangePage chatPanelTrans/btn/world"));
-            SayByVoice(other, 3);
             ChatWindow chat = Game.Open<ChatWindow>();
             ChatItemUI item = null;
             Assert.True(Game.Until(() => (item = System.Array.Find(chat.GetComponentsInChildren<ChatItemUI>(true),

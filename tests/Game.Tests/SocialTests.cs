@@ -302,8 +302,8 @@ public class SocialTests
         {
             other.net.SendMsgToServer(new GuildCreateReq { guildname = "Night\u3000Owls", guildLanugage = (int)LanguageType.English });
             Assert.Equal("Night\u3000Owls", other.Expect("sGuildJoin")[1]);
-            Assert.True(Game.Until(() => Game.Open<AnnouncementWindow>() != null), "announcement");
-            Assert.Contains("Owl founded the guild Night Owls.", Game.Do("show AnnouncementWindow"));
+            // An earlier guild's announcement may still be scrolling: this one follows it.
+            Assert.True(Game.Until(() => Game.Do("show AnnouncementWindow").Contains("Owl founded the guild Night Owls."), 20000), "announcement");
             Assert.True(Game.Until(() => Game.Open<AnnouncementWindow>() == null), "the bar scrolls away");
         }
     }
