@@ -143,8 +143,9 @@ namespace UnityEngine
         static Dictionary<string, string> wiring;
 
         /// <summary>Assets/PrefabWiring.json: "Prefab/child/field" -> the game component that blank child carries
-        /// (what a real prefab would hold there, e.g. the item class of a scroll view's item prefab); a bare "Prefab" key
-        /// names the component of a prefab that is not named after its script.</summary>
+        /// (what a real prefab would hold there, e.g. the item class of a scroll view's item prefab), or "=otherField" when
+        /// the field holds the same object as another field; a bare "Prefab" key names the component of a prefab that is
+        /// not named after its script.</summary>
         static Dictionary<string, string> Wiring()
         {
             if (wiring != null) return wiring;
@@ -166,8 +167,11 @@ namespace UnityEngine
 
         static object Blank(Component owner, string fieldName, Type t, int depth)
         {
-            Transform child = Child(owner.transform, fieldName);
             string carried;
+            // "=otherField": the field holds the object of that other field (e.g. a label's own transform)
+            if (Wiring().TryGetValue(PathOf(owner.transform) + "/" + fieldName, out carried) && carried.StartsWith("="))
+                fieldName = carried.Substring(1);
+            Transform child = Child(owner.transform, fieldName);
             if (Wiring().TryGetValue(PathOf(child), out carried))
                 AddBlank(child.gameObject, Serialized.FindType(carried, typeof(MonoBehaviour)), depth + 1);
             if (t == typeof(GameObject)) return child.gameObject;
