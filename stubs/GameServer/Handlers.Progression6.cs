@@ -578,23 +578,37 @@ namespace GameServerStandIn
             }
             if (floor == 0 || TowerMap(floor) != role.map)
                 throw new RequestException("not on a floor of the tower");
-            LevelChallenge(_session, new string[] { Config.Int(npc.Value, "chapterLevelID").ToString(), "0", "0" });
+            FightGuard(_session, role, npc.Value, mTowerBattles);
+            return true;
+        }
+
+        /// <summary>The fight with a tower guard's chapter level, kept in _tracked for the role until it is over.</summary>
+        private void FightGuard(Session _session, Role _role, JsonElement _npc, Dictionary<Role, Battle> _tracked)
+        {
+            LevelChallenge(_session, new string[] { Config.Int(_npc, "chapterLevelID").ToString(), "0", "0" });
             foreach (Battle b in mBattles.Values)
             {
-                if (b.role == role)
-                    mTowerBattles[role] = b;
+                if (b.role == _role)
+                    _tracked[_role] = b;
             }
-            return true;
+        }
+
+        /// <summary>The session's role once the fight kept for it in _tracked is over: forgotten there, and given back
+        /// only when the role won it (else null).</summary>
+        private Role WonTracked(Session _session, Dictionary<Role, Battle> _tracked)
+        {
+            Role role = _session.role;
+            Battle b;
+            if (role == null || !_tracked.TryGetValue(role, out b) || mBattles.ContainsKey(b.id))
+                return null;
+            _tracked.Remove(role);
+            return b.state == Battle.State.over && b.winners != null && b.winners.Contains(role.id) ? role : null;
         }
 
         private void TowerBattleOver(Session _session)
         {
-            Role role = _session.role;
-            Battle b;
-            if (role == null || !mTowerBattles.TryGetValue(role, out b) || mBattles.ContainsKey(b.id))
-                return;
-            mTowerBattles.Remove(role);
-            if (b.state != Battle.State.over || b.winners == null || !b.winners.Contains(role.id))
+            Role role = WonTracked(_session, mTowerBattles);
+            if (role == null)
                 return;
             long floor = AttrOf(role, "tower_level");
             if (floor >= Config.Int(TowerConfig(), "LevelCnt"))

@@ -75,12 +75,7 @@ namespace GameServerStandIn
             {
                 if (TowerMap(AttrOf(role, "tower_level_hard"), true) != role.map)
                     throw new RequestException("not on a floor of the hard tower");
-                LevelChallenge(_session, new string[] { Config.Int(npc.Value, "chapterLevelID").ToString(), "0", "0" });
-                foreach (Battle b in mBattles.Values)
-                {
-                    if (b.role == role)
-                        mHardBattles[role] = b;
-                }
+                FightGuard(_session, role, npc.Value, mHardBattles);
                 return true;
             }
             Team team = TeamOf(role);
@@ -117,12 +112,8 @@ namespace GameServerStandIn
 
         private void HardBattleOver(Session _session)
         {
-            Role role = _session.role;
-            Battle b;
-            if (role == null || !mHardBattles.TryGetValue(role, out b) || mBattles.ContainsKey(b.id))
-                return;
-            mHardBattles.Remove(role);
-            if (b.state != Battle.State.over || b.winners == null || !b.winners.Contains(role.id))
+            Role role = WonTracked(_session, mHardBattles);
+            if (role == null)
                 return;
             long floor = AttrOf(role, "tower_level_hard");
             ToHardFloor(_session, role, floor >= Config.Int(TowerConfig(), "hardLevelCnt") ? 0 : floor + 1);

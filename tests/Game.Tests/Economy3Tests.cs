@@ -3,6 +3,7 @@ using System.Linq;
 using DraviLix;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 /// <summary>Items and economy, the third part: gathering with a live skill at the town's Miner (NpcData 102), the
 /// gathered and hang-up places taken to the bag, equipment wear and repair.</summary>
@@ -11,20 +12,6 @@ public class Economy3Tests
     const int Mining = 1, CopperOre = 20201, GoblinTooth = 20202, IronSword = 30001;
 
     static int Count(int configId, Place place) { return BagManager.Instance.GetItemCountByConfigID(configId, place); }
-
-    static void Confirm()
-    {
-        Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "confirm window");
-        Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
-    }
-
-    static void Leave<T>() where T : MyWindow
-    {
-        if (Game.Open<T>() != null) UIManager.Instance.CloseWindow<T>();
-        if (Game.Open<EasyBuyWindow>() != null) UIManager.Instance.CloseWindow<EasyBuyWindow>();
-        if (Game.Open<NoticeWindow>() != null) UIManager.Instance.CloseWindow<NoticeWindow>();
-        Assert.True(Game.Until(() => Game.Open<T>() == null && Game.Open<ComfirmWindow>() == null && Game.Open<NoticeWindow>() == null), "windows left open");
-    }
 
     static bool Bar(LiveSkillWindow w)
     {

@@ -41,22 +41,6 @@ public class EconomyTests
         return Cell(bag, u => u.nowInfo != null && u.nowInfo.configID == configId);
     }
 
-    static void Confirm()
-    {
-        Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "confirm window");
-        Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
-    }
-
-    static void Leave<T>() where T : MyWindow
-    {
-        if (Game.Open<T>() != null) UIManager.Instance.CloseWindow<T>();
-        if (Game.Open<EasyBuyWindow>() != null) UIManager.Instance.CloseWindow<EasyBuyWindow>();
-        // The notice toasts close when their tween ends, which the engine stand-in does not play: closed here.
-        if (Game.Open<NoticeWindow>() != null) UIManager.Instance.CloseWindow<NoticeWindow>();
-        Assert.True(Game.Until(() => Game.Open<T>() == null && Game.Open<ComfirmWindow>() == null && Game.Open<NoticeWindow>() == null),
-            "still open: " + string.Join(",", new MyWindow[] { Game.Open<T>(), Game.Open<ComfirmWindow>(), Game.Open<NoticeWindow>() }.Where(w => w != null).Select(w => w.GetType().Name)));
-    }
-
     static EquipInfo BagEquip(int configId)
     {
         return BagManager.Instance.GetAllEquip().FirstOrDefault(e => e.configID == configId && e.owner == null);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using DraviLix;
 using System.Threading;
 using UnityEngine;
@@ -113,6 +114,34 @@ public static class Game
     public static TaskInfo TaskOfType(int type)
     {
         return TaskManager.Instance.GetTaskList().Find(t => t.taskType == type);
+    }
+
+    /// <summary>Presses OK on the confirm window once it opens.</summary>
+    public static void Confirm()
+    {
+        Assert.True(Until(() => Open<ComfirmWindow>() != null), "confirm window");
+        Assert.Equal("ok", Do("click ComfirmWindow.OnClickOk"));
+    }
+
+    /// <summary>Closes that window and the currency bar and notice beside it, and waits till none of them (nor a confirm)
+    /// is open.</summary>
+    public static void Leave<T>() where T : MyWindow
+    {
+        if (Open<T>() != null) UIManager.Instance.CloseWindow<T>();
+        if (Open<EasyBuyWindow>() != null) UIManager.Instance.CloseWindow<EasyBuyWindow>();
+        // The notice toasts close when their tween ends, which the engine stand-in does not play: closed here.
+        if (Open<NoticeWindow>() != null) UIManager.Instance.CloseWindow<NoticeWindow>();
+        Assert.True(Until(() => Open<T>() == null && Open<ComfirmWindow>() == null && Open<NoticeWindow>() == null),
+            "still open: " + string.Join(",", new MyWindow[] { Open<T>(), Open<ComfirmWindow>(), Open<NoticeWindow>() }.Where(w => w != null).Select(w => w.GetType().Name)));
+    }
+
+    /// <summary>A team of two: the player invites the mate, who joins.</summary>
+    internal static MultiTeamInfo TeamWith(OtherPlayer mate)
+    {
+        MsgManager.Instance.SendTeamInviteReq(mate.id);
+        string[] invite = mate.Expect("sTeamInvite");
+        mate.net.SendMsgToServer(new TeamInviteJoinReq { playerid = MyTeamInfo.Instance.id, tasktype = int.Parse(invite[3]), levelstr = invite[4], state = 1 });
+        return MyTeam(2);
     }
 
     public static MultiTeamInfo MyTeam(int members)

@@ -184,11 +184,7 @@ public class Progression4Tests
         Game.ToTown();
         using (OtherPlayer mate = new OtherPlayer(7403, "Listener"))
         {
-            MsgManager.Instance.SendTeamInviteReq(mate.id);
-            string[] invite = mate.Expect("sTeamInvite");
-            mate.net.SendMsgToServer(new TeamInviteJoinReq { playerid = MyTeamInfo.Instance.id, tasktype = int.Parse(invite[3]), levelstr = invite[4], state = 1 });
-            MultiTeamInfo team = null;
-            Assert.True(Game.Until(() => (team = MultiTeamManager.Instance.GetMyMultiTeamInfo()) != null && team.teamlist.Count == 2), "team");
+            MultiTeamInfo team = TeamWith(mate);
             Assert.Equal(MyTeamInfo.Instance.id, team.GetTeamByPos(1).id);
 
             // A story the leader plays for the team (as an NPC's challenge story does for the head) sends each step it shows.

@@ -312,14 +312,9 @@ public class Progression6Tests
     public void ATeamClimbsTheTowerOnlyWhenEveryMemberAgrees()
     {
         Game.ToTown();
-        long me = MyTeamInfo.Instance.id;
         using (OtherPlayer mate = new OtherPlayer(6604, "Climber6"))
         {
-            MsgManager.Instance.SendTeamInviteReq(mate.id);
-            string[] invite = mate.Expect("sTeamInvite");
-            mate.net.SendMsgToServer(new TeamInviteJoinReq { playerid = me, tasktype = int.Parse(invite[3]), levelstr = invite[4], state = 1 });
-            Assert.True(Game.Until(() => MultiTeamManager.Instance.GetMyMultiTeamInfo() != null
-                && MultiTeamManager.Instance.GetMyMultiTeamInfo().teamlist.Count == 2), "a team of two");
+            TeamWith(mate);
             try
             {
                 foreach (bool agree in new[] { false, true })

@@ -74,11 +74,7 @@ public class Progression8Tests
         ClimbTowerManager tower = ClimbTowerManager.Instance;
         using (OtherPlayer mate = new OtherPlayer(6801, "Climber8"))
         {
-            MsgManager.Instance.SendTeamInviteReq(mate.id);
-            string[] invite = mate.Expect("sTeamInvite");
-            mate.net.SendMsgToServer(new TeamInviteJoinReq { playerid = me, tasktype = int.Parse(invite[3]), levelstr = invite[4], state = 1 });
-            Assert.True(Game.Until(() => MultiTeamManager.Instance.GetMyMultiTeamInfo() != null
-                && MultiTeamManager.Instance.GetMyMultiTeamInfo().teamlist.Count == 2), "a team of two");
+            TeamWith(mate);
             try
             {
                 GameTime.SyncServerTime(Wednesday);
