@@ -87,18 +87,36 @@ public static class Commands
     public static string Run(string line)
     {
         string[] parts = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
-        if (parts.Length < 2) return "usage: click W[/child/path].Method [args] | type W.field text | show W | press x y frames | quit";
+        if (parts.Length == 1 && (parts[0] == "pause" || parts[0] == "resume"))
+        {
+            // the host's part: the phone sends the application to the background and brings it back
+            EngineLoop.ApplicationPause(parts[0] == "pause");
+            return "ok";
+        }
+        if (parts.Length < 2) return "usage: click W[/child/path].Method [args] | type W[/child/path].field text | show W | press x y frames | pause | resume | quit";
         if (parts[0] == "press") return Press(line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
         string verb = parts[0], target = parts[1], rest = parts.Length > 2 ? parts[2] : "";
         string wndName = target.Split('.')[0].Split('/')[0];
-        MyWindow wnd = UIManager.Instance.FindWindow(wndName);
+        UIManager ui = UIManager.TryGetInstance();
+        MyWindow wnd = ui == null ? null : ui.FindWindow(wndName);
         if (wnd == null || !wnd.hasOpen) return wndName + " is not open";
         switch (verb)
         {
             case "click": return Click(wnd, target.Substring(wndName.Length + 1), rest);
             case "type":
-                FieldInfo f = Field(wnd.GetType(), target.Substring(wndName.Length + 1));
-                ((UIInput)f.GetValue(wnd)).value = rest;
+                // "field" is the window's; "child/path.field" is an input of a component inside it (a page's, say)
+                string member = target.Substring(wndName.Length + 1);
+                object owner = wnd;
+                int dot = member.LastIndexOf('.');
+                if (dot >= 0)
+                {
+                    Transform child = Child(wnd.transform, member.Substring(0, dot));
+                    if (child == null) return "no " + member.Substring(0, dot) + " in " + wnd.name;
+                    member = member.Substring(dot + 1);
+                    owner = child.GetComponents<MonoBehaviour>().FirstOrDefault(c => Field(c.GetType(), member, false) != null);
+                    if (owner == null) return "no " + member + " on " + child.name;
+                }
+                ((UIInput)Field(owner.GetType(), member).GetValue(owner)).value = rest;
                 return "ok";
             case "show":
                 return string.Join("\n", wnd.GetComponentsInChildren<UILabel>(true)
@@ -116,14 +134,38 @@ public static class Commands
         return "ok";
     }
 
-    static FieldInfo Field(Type t, string name)
+    static FieldInfo Field(Type t, string name, bool required = true)
     {
         for (; t != null; t = t.BaseType)
         {
             FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             if (f != null) return f;
         }
+        if (!required) return null;
         throw new ArgumentException("no field " + name);
+    }
+
+    /// <summary>The child at path; a segment "name[n]" is the n-th (from 0) of the children of that name, as when a list
+    /// holds several clones of one prefab.</summary>
+    static Transform Child(Transform parent, string path)
+    {
+        if (path.IndexOf('[') < 0) return parent.Find(path);
+        Transform t = parent;
+        foreach (string seg in path.Split('/'))
+        {
+            int open = seg.LastIndexOf('[');
+            if (open < 0 || !seg.EndsWith("]")) t = t.Find(seg);
+            else
+            {
+                string name = seg.Substring(0, open);
+                int n = int.Parse(seg.Substring(open + 1, seg.Length - open - 2));
+                Transform found = null;
+                foreach (Transform c in t) if (c.name == name && n-- == 0) { found = c; break; }
+                t = found;
+            }
+            if (t == null) return null;
+        }
+        return t;
     }
 
     /// <summary>"Method" is the window's; "child/path.Method" is a button's inside it (an item of a list, say), found on
@@ -134,7 +176,7 @@ public static class Commands
         int dot = method.LastIndexOf('.');
         if (dot >= 0)
         {
-            Transform child = wnd.transform.Find(method.Substring(0, dot));
+            Transform child = Child(wnd.transform, method.Substring(0, dot));
             if (child == null) return "no " + method.Substring(0, dot) + " in " + wnd.name;
             method = method.Substring(dot + 1);
             target = child.GetComponents<MonoBehaviour>().FirstOrDefault(c => Methods(c, method).Any());

@@ -135,9 +135,9 @@ public class ConnectionTests
     public void PauseAndResumeAreToldToTheServer()
     {
         Game.ToTown();
-        EngineLoop.ApplicationPause(true);
+        Assert.Equal("ok", Game.Do("pause"));
         Assert.True(Game.Until(() => MyTeamInfo.Instance.GetTeamAttribute(TeamAttribute._pause) == 1), "paused");
-        EngineLoop.ApplicationPause(false);
+        Assert.Equal("ok", Game.Do("resume"));
         Assert.True(Game.Until(() => MyTeamInfo.Instance.GetTeamAttribute(TeamAttribute._pause) == 0), "resumed");
     }
 

@@ -101,14 +101,49 @@ public static class Game
         return NpcManager.Instance.FindNpcInfoByConfigID(id);
     }
 
-    /// <summary>Chooses the NPC's function of that type in its function window, as a press on its entry does.</summary>
+    /// <summary>The user's road to an NPC of this city: the town's map button, the city map's NPC search (the plain NPCs,
+    /// then the functional ones), the NPC's row; the master walks there, and what the NPC does on arrival follows.</summary>
+    public static void WalkToNpc(int npcId)
+    {
+        Assert.Equal("ok", Do("click TownWindow.OnClickBigMap"));
+        Assert.True(Until(() => Open<CityMapWindow>() != null), "city map");
+        string row = null;
+        foreach (string search in new[] { "OnClickNpcSearch", "OnClickFuncNpcSearch" })
+        {
+            Assert.Equal("ok", Do("click CityMapWindow." + search));
+            Assert.True(Until(() => Open<CityMapPopMenuWindow>() != null), "npc search");
+            row = Row<CityMapNpcSelectItemUI>(Open<CityMapPopMenuWindow>(), d => ((NpcInfo)((SimpleSelectInfo)d).param).configID == npcId);
+            if (row != null) break;
+            Assert.Equal("ok", Do("click CityMapPopMenuWindow.OnClickClose"));
+        }
+        Assert.True(row != null, "npc " + npcId + " on the city map");
+        Assert.Equal("ok", Do("click CityMapPopMenuWindow/" + row + ".OnClickSelect"));
+    }
+
+    /// <summary>Walks to the NPC, whose function window opens on arrival.</summary>
+    public static NpcFunWindow ToNpc(int npcId)
+    {
+        WalkToNpc(npcId);
+        Assert.True(Until(() => Open<NpcFunWindow>() != null && ((NpcInfo)typeof(NpcFunWindow).GetField("mNpcInfo", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Open<NpcFunWindow>())).configID == npcId), "at npc " + npcId);
+        return Open<NpcFunWindow>();
+    }
+
+    /// <summary>Walks to the NPC and presses its function of that type in its function window.</summary>
     public static void ChooseNpcFun(NpcInfo npc, NpcFunType type)
     {
-        NpcFunInfo fun = npc.GetFunInfoList().Find(f => f.funType == type);
-        Assert.NotNull(fun);
-        UIManager.Instance.OpenWindowByParamList<NpcFunWindow>(new List<object> { npc, null });
-        typeof(NpcFunWindow).GetMethod("OnClickNpcOp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-            .Invoke(Open<NpcFunWindow>(), new object[] { fun });
+        string row = Row<NpcFunUI>(ToNpc(npc.configID), d => ((NpcFunInfo)d).funType == type);
+        Assert.True(row != null, "npc " + npc.configID + " offers " + type);
+        Assert.Equal("ok", Do("click NpcFunWindow/" + row + ".OnClickFun"));
+    }
+
+    /// <summary>The path (from the window) of the shown list row of type T whose data fits, or null.</summary>
+    public static string Row<T>(MyWindow wnd, Func<object, bool> fits) where T : BetterScrollObject
+    {
+        T cell = wnd.GetComponentsInChildren<T>().FirstOrDefault(c => c.Data != null && fits(c.Data));
+        if (cell == null) return null;
+        string path = cell.name;
+        for (Transform t = cell.transform.parent; t != wnd.transform; t = t.parent) path = t.name + "/" + path;
+        return path;
     }
 
     public static TaskInfo TaskOfType(int type)

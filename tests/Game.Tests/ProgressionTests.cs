@@ -164,9 +164,8 @@ public class ProgressionTests
         Assert.Equal(3001, task.taskID);
         Assert.Null(Game.Open<NpcFunWindow>());
 
-        // The same entry now carries the task, whose target is this NPC: choosing it turns the task in.
-        Assert.Same(task, npc.GetFunInfoList().Find(f => f.funType == NpcFunType.taskType).taskInfo);
-        ChooseNpcFun(npc, NpcFunType.taskType);
+        // The task's target is this NPC: walking there again turns the task in.
+        Game.WalkToNpc(101);
         Assert.True(Game.Until(() => TaskManager.Instance.FindTask(task.id) == null), "task turned in");
         Assert.True(Game.Until(() => MyTeamInfo.Instance.gold == gold + 200), "award gold");
         Assert.Null(Game.Open<NpcFunWindow>());
