@@ -51,6 +51,12 @@ namespace GameServerStandIn
             RegisterProgression9();
             RegisterProgression10();
             RegisterProgression11();
+            RegisterEconomy6();
+            RegisterEconomy7();
+            RegisterProgression12();
+            RegisterProgression13();
+            RegisterSocial5();
+            RegisterCombat5();
         }
 
         /// <summary>Each area's handlers, added to the table (Handlers.Combat.cs, Handlers.Economy.cs, …).</summary>
@@ -77,6 +83,12 @@ namespace GameServerStandIn
         partial void RegisterProgression9();
         partial void RegisterProgression10();
         partial void RegisterProgression11();
+        partial void RegisterEconomy6();
+        partial void RegisterEconomy7();
+        partial void RegisterProgression12();
+        partial void RegisterProgression13();
+        partial void RegisterSocial5();
+        partial void RegisterCombat5();
 
         /// <summary>Handles one checked request line "cTag f1 f2 …" under the world's lock. A request without a handler,
         /// with bad fields, or that needs a login or a role the connection lacks is logged and dropped.</summary>
