@@ -233,7 +233,6 @@ namespace GameServerStandIn
             master.id = role.masterPartnerId;
             master.configid = _partnerid;
             master.career = role.career;
-            master.combatState = 2;
             master.skillPos = partner.HasValue ? Config.Int(partner.Value, "initSkillCount") : 0;
             role.partners.Add(master);
 

@@ -131,6 +131,7 @@ public class Combat3Tests
     {
         Game.ToTown();
         Buy(ShopCard, Card);
+        int cards = InBag(Card);
         MakeRoom();
         EnterBattle(WildChapter);
         WinCtrl master = CombatStage.Instance.FindWinCtrl(MasterId);
@@ -142,61 +143,9 @@ public class Combat3Tests
         Assert.True(Game.Until(() => CombatStage.Instance.FindWinCtrl(Rabbit) == null, 20000), "the rabbit leaves the field");
         PartnerInfo caught = MyTeamInfo.Instance.GetPartnerList(p => p.configID == RabbitPet).Find(p => true);
         Assert.NotNull(caught);
-        Assert.Equal(0, InBag(Card));
+        Assert.Equal(cards - 1, InBag(Card));
         BackInTown();
         Release(caught.id);
-    }
-
-    [Fact]
-    public void ACatchMissesAnythingButAWildPetAndWithAWornCard()
-    {
-        Game.ToTown();
-        using (OtherPlayer other = new OtherPlayer(2392, "Trapper"))
-        {
-            Dictionary<int, long> items = new Dictionary<int, long>();
-            long combat = StartBattle(other, WildChapter, items);
-            WinGrabPetCommandRes grab = (WinGrabPetCommandRes)Turn(other, combat, WinCommandType.grabpet, items[WornCard] + "," + Rabbit)[0];
-            Assert.Equal(WinGrabPetCommandResult.fail, grab.result);
-            grab = (WinGrabPetCommandRes)Turn(other, combat, WinCommandType.grabpet, items[Card] + "," + Goblin0)[0];
-            Assert.Equal(WinGrabPetCommandResult.fail, grab.result);
-            // Both cards were spent: none is left to throw.
-            grab = (WinGrabPetCommandRes)Turn(other, combat, WinCommandType.grabpet, items[Card] + "," + Rabbit)[0];
-            Assert.Equal(WinGrabPetCommandResult.fail, grab.result);
-        }
-    }
-
-    [Fact]
-    public void TheCatchersRabbitIsCaughtWithACardAndMissedWithAWornOne()
-    {
-        Game.ToTown();
-        Buy(ShopCard, Card);
-        Buy(ShopWornCard, WornCard);
-        MakeRoom();
-        Assert.True(Game.Until(() => NpcManager.Instance.FindNpcInfoByConfigID(Catcher) != null), "the catcher in town");
-        List<long> results = new List<long>();
-        System.Action<int, long> seen = (item, pet) => results.Add(pet);
-        TownNoticeManager.Instance.actionGrabPetResult += seen;
-        try
-        {
-            // The catcher's grabpet function, as NpcFunWindow.OnFun runs it; the rows list GameParamData.grabPetItemID.
-            UIManager.Instance.OpenWindowByParam<GrabPetWindow>(NpcManager.Instance.FindNpcInfoByConfigID(Catcher));
-            Assert.Equal("ok", Game.Do("click GrabPetWindow/mScrollItem/itemPrefab1.OnClickUseItem"));
-            Assert.True(Game.Until(() => results.Count == 1), "the worn card's throw");
-            Assert.Equal(0, results[0]);
-            Assert.Equal(0, InBag(WornCard));
-            UIManager.Instance.CloseWindow<GrabPetWindow>();
-
-            UIManager.Instance.OpenWindowByParam<GrabPetWindow>(NpcManager.Instance.FindNpcInfoByConfigID(Catcher));
-            Assert.Equal("ok", Game.Do("click GrabPetWindow/mScrollItem/itemPrefab0.OnClickUseItem"));
-            Assert.True(Game.Until(() => results.Count == 2), "the card's throw");
-            Assert.Equal(RabbitPet, MyTeamInfo.Instance.FindPartnerById(results[1]).configID);
-            UIManager.Instance.CloseWindow<GrabPetWindow>();
-            Release(results[1]);
-        }
-        finally
-        {
-            TownNoticeManager.Instance.actionGrabPetResult -= seen;
-        }
     }
 
     [Fact]

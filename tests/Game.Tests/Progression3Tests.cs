@@ -24,82 +24,6 @@ public class Progression3Tests
     }
 
     [Fact]
-    public void APetGainsIntimacyFromTheIntimacyWindowUpToItsLastLevel()
-    {
-        Game.ToTown();
-        PartnerInfo pet = NewPet();
-        int fruit = Count(20303);
-        Assert.Equal(1, pet.intimacyLevel);
-        UIManager.Instance.OpenWindowByParam<AddIntimacyWindow>(pet);
-        AddIntimacyWindow w = Game.Open<AddIntimacyWindow>();
-        Assert.NotNull(w);
-        // A short press on the item uses one.
-        w.mLisBk.onPress(w.mLisBk.gameObject, true);
-        Game.Frames(2);
-        w.mLisBk.onPress(w.mLisBk.gameObject, false);
-        Assert.True(Game.Until(() => pet.intimacy == 60), "intimacy");
-        Assert.Equal(fruit - 1, Count(20303));
-        w.mLisBk.onPress(w.mLisBk.gameObject, true);
-        Game.Frames(2);
-        w.mLisBk.onPress(w.mLisBk.gameObject, false);
-        Assert.True(Game.Until(() => pet.intimacy == 120), "intimacy 2");
-        Assert.Equal(2, pet.intimacyLevel);                          // IntimacyData 2 from 100
-        Assert.StartsWith("Lv.2", w.mLabLevel.text);                 // the window heard of it
-        Assert.Equal("ok", Game.Do("click AddIntimacyWindow.OnClickClose"));
-
-        // Past the last level (300) no more is taken: 120 + 3*60 = 300, then refused.
-        UseOn(pet, 20303, 3);
-        Assert.True(Game.Until(() => pet.intimacy == 300), "intimacy 3");
-        UseOn(pet, 20303, 1);
-        Game.Frames(100);
-        Assert.Equal(300, pet.intimacy);
-        Assert.Equal(fruit - 5, Count(20303));
-    }
-
-    [Fact]
-    public void ExpPillsLevelAPetOnlyUpToTheCapAndStonesAndStarsStopAtTheirMost()
-    {
-        Game.ToTown();
-        PartnerInfo pet = NewPet();
-        int pills = Count(20301);
-        // 2 x 150 exp: level 2 (100), then 200 more needed, 200 there... level 3 (200), 0 left.
-        UseOn(pet, 20301, 2);
-        Assert.True(Game.Until(() => pet.level == 3 && pet.exp == 0), "level 3, no exp over");
-        Assert.Equal(300, pet.maxExp);                                   // LevelUpData 3 PartnerLevelUpExp
-        Assert.Equal(pills - 2, Count(20301));
-        // The master (and a level at the cap: the role's level + 5, the last LevelUpData row 5) takes none.
-        UseOn(MyTeamInfo.Instance.masterPartner, 20301, 1);
-        UseOn(pet, 20301, 8);                                            // 1200: level 5 (300 + 400), 500 over
-        Assert.True(Game.Until(() => pet.level == 5 && pet.exp == 500), "level 5, 500 over");
-        UseOn(pet, 20301, 1);
-        Game.Frames(100);
-        Assert.Equal(5, pet.level);
-        Assert.Equal(pills - 10, Count(20301));
-
-        // Holy stones: growth 100 + 10 a stone, up to 120 (PartnerData maxBaseGrowth).
-        UseOn(pet, 20302, 1);
-        UseOn(pet, 20302, 1);
-        Assert.True(Game.Until(() => pet.crystalNum == 2), "stones");
-        Assert.Equal(120, pet.sumGrow);
-        UseOn(pet, 20302, 1);
-        Game.Frames(100);
-        Assert.Equal(2, pet.crystalNum);
-        Assert.Equal(1, Count(20302));
-
-        // A star on tili for one wash item (task 3001's award; updatePointGrowData 0: one); the master takes none.
-        MsgManager.Instance.SendAcceptTaskReq(3, 3001);
-        Assert.True(Game.Until(() => TaskManager.Instance.GetTaskList().Exists(t => t.taskID == 3001)), "task");
-        int wash = Count(20101);
-        MsgManager.Instance.SendSubmitTaskReq(NpcManager.Instance.FindNpcInfoByConfigID(101), ItemType.equip, 0, 0);
-        Assert.True(Game.Until(() => Count(20101) == wash + 1), "wash item");
-        NetworkManager.Instance.SendMsgToServer(new PetAddStarPointReq { petid = MyTeamInfo.Instance.masterPartner.id, type = 0 });
-        NetworkManager.Instance.SendMsgToServer(new PetAddStarPointReq { petid = pet.id, type = 0 });
-        Assert.True(Game.Until(() => pet.GetGrowStar(WinAttributeType.tilipoint) == 1), "star");
-        Assert.Equal(0, pet.GetGrowStar(WinAttributeType.liliangpoint));
-        Assert.Equal(wash, Count(20101));
-    }
-
-    [Fact]
     public void APetIsTamedWithCharmsOneTameAtATimeUpToTheTameCount()
     {
         Game.ToTown();
@@ -219,48 +143,6 @@ public class Progression3Tests
         Assert.True(Game.Until(() => Soul(pet) == null), "forgotten");
         Assert.Equal(gold - 30, MyTeamInfo.Instance.gold);
         Assert.Equal("ok", Game.Do("click PartnerWindow.OnClickClose"));
-    }
-
-    [Fact]
-    public void TheHandBookShowsWhatWasGotAndItsOffersAndPartnersAreExchangedAndCombined()
-    {
-        Game.ToTown();
-        bool offers = false;
-        System.Action answered = () => offers = true;
-        HandBookManager.Instance.actionExchangeInfoUpdate += answered;
-        try
-        {
-            UIManager.Instance.OpenWindowByParamList<HandBookWindow>(new List<object> { HandBookPage.exchange });
-            Assert.True(Game.Until(() => offers), "offers");
-        }
-        finally { HandBookManager.Instance.actionExchangeInfoUpdate -= answered; }
-        PartnerExchangeInfo offer = HandBookManager.Instance.GetPartnerExchangeInfo(1001);
-        Assert.Equal(1001, offer.partnerInfo.configID);
-        int taken = offer.buyCount;
-        int pets = MyTeamInfo.Instance.GetPartnerList(p => p.configID == 1001).Count;
-        UIManager.Instance.OpenWindowByParamList<PartnerExchangeWindow>(new List<object> { offer.partnerInfo, offer });
-        Assert.Equal("ok", Game.Do("click PartnerExchangeWindow.OnClickExchange"));
-        Assert.True(Game.Until(() => offer.buyCount == taken + 1), "count taken");
-        Assert.True(Game.Until(() => Game.Open<PartnerExchangeWindow>() == null), "exchange window closes");
-        Assert.True(Game.Until(() => MyTeamInfo.Instance.GetPartnerList(p => p.configID == 1001).Count == pets + 1), "partner");
-        Assert.Equal("ok", Game.Do("click HandBookWindow.OnClickClose"));
-
-        // The book page: partner 1001 is marked got, and counted for its race.
-        UIManager.Instance.OpenWindowByParamList<HandBookWindow>(new List<object> { HandBookPage.book });
-        Assert.True(Game.Until(() => HandBookManager.Instance.HasGetPartner(1001)), "got");
-        Assert.True(Game.Until(() => HandBookManager.Instance.GetPartnerCollectInfo(1).num > 0), "race 1 collected");
-        Assert.Equal("ok", Game.Do("click HandBookWindow.OnClickClose"));
-
-        // Combining (CombinItemData 2: two 20308 and 50 gold make a 1001) once; no more material, no second one.
-        int gold = MyTeamInfo.Instance.gold;
-        NetworkManager.Instance.SendMsgToServer(new PetCombinReq { combinID = 2 });
-        NetworkManager.Instance.SendMsgToServer(new PetCombinReq { combinID = 2 });
-        NetworkManager.Instance.SendMsgToServer(new PetCombinReq { combinID = 1 });       // makes an item, not a partner
-        Assert.True(Game.Until(() => MyTeamInfo.Instance.GetPartnerList(p => p.configID == 1001).Count == pets + 2), "combined");
-        Game.Frames(100);
-        Assert.Equal(pets + 2, MyTeamInfo.Instance.GetPartnerList(p => p.configID == 1001).Count);
-        Assert.Equal(gold - 50, MyTeamInfo.Instance.gold);
-        Assert.Equal(0, Count(20308));
     }
 
     static void Press(object page, string method, params object[] args)

@@ -9,53 +9,6 @@ public class ProgressionTests
     static PartnerInfo Master { get { return MyTeamInfo.Instance.masterPartner; } }
 
     [Fact]
-    public void MasterAddsAttributePointsAndResetsThem()
-    {
-        Game.ToTown();
-        int free = Master.freeePoint;
-        Assert.True(free >= 2 * GameUtils.pointBase, "free points to spend");
-        int tili = Master.GetPoint(WinAttributeType.tilipoint);
-
-        UIManager.Instance.OpenWindowByParam<AddPointWindow>(Master);
-        Assert.NotNull(Game.Open<AddPointWindow>());
-        Assert.Equal("ok", Game.Do("click AddPointWindow.OnAddPoint tilipoint true false"));
-        Assert.Equal("ok", Game.Do("click AddPointWindow.OnAddPoint tilipoint true false"));
-        Assert.Equal("ok", Game.Do("click AddPointWindow.OnClickSaveAddPoint"));
-        Assert.True(Game.Until(() => Master.GetPoint(WinAttributeType.tilipoint) == tili + 2 * GameUtils.pointBase), "points saved");
-        Assert.Equal(free - 2 * GameUtils.pointBase, Master.freeePoint);
-        // The window reloaded from the new free points, and the save notice is up.
-        Assert.Contains("mLabFreepoint: " + (free / GameUtils.pointBase - 2), Game.Do("show AddPointWindow"));
-        Assert.True(Game.Until(() => Game.Open<NoticeWindow>() != null), "saved notice");
-
-        Assert.Equal("ok", Game.Do("click AddPointWindow.OnClickReSetPoint"));
-        Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "reset confirm");
-        Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
-        Assert.True(Game.Until(() => Master.GetPoint(WinAttributeType.tilipoint) == 0), "points reset");
-        Assert.Equal(free + tili, Master.freeePoint);
-        Assert.Equal("ok", Game.Do("click AddPointWindow.OnClickClose"));
-    }
-
-    [Fact]
-    public void MorePointsThanAreFreeAreRefused()
-    {
-        Game.ToTown();
-        int free = Master.freeePoint;
-        MasterAddGrowPointReq req = new MasterAddGrowPointReq();
-        req.id = Master.id;
-        req.sudu = free + GameUtils.pointBase;
-        NetworkManager.Instance.SendMsgToServer(req);
-        req.sudu = -GameUtils.pointBase;
-        NetworkManager.Instance.SendMsgToServer(req);
-        // A valid request after the refused ones is answered, and only it counts.
-        req.sudu = GameUtils.pointBase;
-        NetworkManager.Instance.SendMsgToServer(req);
-        Assert.True(Game.Until(() => Master.freeePoint != free), "answer");
-        Assert.Equal(free - GameUtils.pointBase, Master.freeePoint);
-        NetworkManager.Instance.SendMsgToServer(new PetResetGrowPointReq { petid = Master.id });
-        Assert.True(Game.Until(() => Master.GetPoint(WinAttributeType.sudupoint) == 0), "reset");
-    }
-
-    [Fact]
     public void SignInOncePerDay()
     {
         Game.ToTown();
@@ -220,42 +173,6 @@ public class ProgressionTests
     }
 
     [Fact]
-    public void APartnerIsRenamedFollowsInTownAndFights()
-    {
-        Game.ToTown();
-        // A partner of PartnerData 1001 by exchange (PartnerExchangeData 1001: no soul, five at most).
-        NetworkManager.Instance.SendMsgToServer(new PetExchangeReq { configid = 1001, count = 1 });
-        Assert.True(Game.Until(() => MyTeamInfo.Instance.GetPartnerList(p => p.configID == 1001 && p.name != "Rex").Count > 0), "partner");
-        PartnerInfo pet = MyTeamInfo.Instance.GetPartnerList(p => p.configID == 1001 && p.name != "Rex")[0];
-
-        UIManager.Instance.OpenWindowByParamList<ChangeNameWindow>(new List<object> { pet });
-        Assert.Equal("ok", Game.Do("type ChangeNameWindow.mInput Rex"));
-        Assert.Equal("ok", Game.Do("click ChangeNameWindow.OnChangeName"));
-        Assert.True(Game.Until(() => pet.name == "Rex"), "renamed");
-        Assert.Equal("ok", Game.Do("click ChangeNameWindow.OnClickClose"));
-
-        // Follow in town, then stop following (the same button).
-        UIManager.Instance.OpenWindowByParamList<PartnerWindow>(new List<object> { pet, PartnerWindow.PartnerPage.data });
-        Assert.Same(pet, Game.Open<PartnerWindow>().mPartnerInfo);   // in the list: the role has free partner slots
-        Assert.Equal("ok", Game.Do("click PartnerWindow.OnClickPartnerFollow"));
-        Assert.True(Game.Until(() => MyTeamInfo.Instance.showPartnerID == pet.id), "follows");
-        Assert.Equal("ok", Game.Do("click PartnerWindow.OnClickPartnerFollow"));
-        Assert.True(Game.Until(() => MyTeamInfo.Instance.showPartnerID == 0), "follows no more");
-        Assert.Equal("ok", Game.Do("click PartnerWindow.OnClickClose"));
-
-        // Into the fight, then the master's row swaps; the master itself cannot be sent out of it.
-        MsgManager.Instance.SendPetSetStateReq(pet.id, PartnerCombatState.combat);
-        Assert.True(Game.Until(() => pet.partnerCombatState == PartnerCombatState.combat), "fights");
-        MsgManager.Instance.SendPetSetStateReq(Master.id, PartnerCombatState.free);
-        int seat = MyTeamInfo.Instance.combatSeat;
-        NetworkManager.Instance.SendMsgToServer(new ChangeSeatReq());
-        Assert.True(Game.Until(() => MyTeamInfo.Instance.combatSeat != seat), "seat");
-        Assert.Equal(PartnerCombatState.combat, Master.partnerCombatState);
-        MsgManager.Instance.SendPetSetStateReq(pet.id, PartnerCombatState.free);
-        Assert.True(Game.Until(() => pet.partnerCombatState == PartnerCombatState.free), "back to free");
-    }
-
-    [Fact]
     public void TheCityMapWalksTheMasterToAnNpcAndTheOthersSeeIt()
     {
         Game.ToTown();
@@ -272,37 +189,6 @@ public class ProgressionTests
             Assert.Equal(MyTeamInfo.Instance.id.ToString(), move[1]);
             Assert.True(Vector3.Distance(new Vector3(int.Parse(move[2]), 0, int.Parse(move[4])) / 10f, npc.position) < 5f);
         }
-    }
-
-    [Fact]
-    public void APartnerIsReleasedForSoulButNeverTheMaster()
-    {
-        Game.ToTown();
-        int before = MyTeamInfo.Instance.GetPartnerList(p => p.configID == 1001).Count;
-        NetworkManager.Instance.SendMsgToServer(new PetExchangeReq { configid = 1001, count = 1 });
-        Assert.True(Game.Until(() => MyTeamInfo.Instance.GetPartnerList(p => p.configID == 1001).Count == before + 1), "partner");
-        PartnerInfo pet = MyTeamInfo.Instance.GetPartnerList(p => p.configID == 1001).Find(p => p.name != "Rex");
-        long petId = pet.id;
-        long asked = 0;
-        int offered = 0;
-        System.Action<long, int, int, int> query = (id, soul, gold, mall) => { asked = id; offered = soul; };
-        MyTeamInfo.Instance.actionPetDisbandQuery += query;
-        try
-        {
-            NetworkManager.Instance.SendMsgToServer(new PetDisbandReq { type = 0, petid = Master.id.ToString() });
-            NetworkManager.Instance.SendMsgToServer(new PetDisbandReq { type = 0, petid = petId.ToString() });
-            Assert.True(Game.Until(() => asked != 0), "query answered");
-        }
-        finally { MyTeamInfo.Instance.actionPetDisbandQuery -= query; }
-        Assert.Equal(petId, asked);
-        Assert.Equal(pet.level * 10, offered);
-
-        int soulBefore = MyTeamInfo.Instance.soul;
-        NetworkManager.Instance.SendMsgToServer(new PetDisbandReq { type = 1, petid = Master.id.ToString() });
-        NetworkManager.Instance.SendMsgToServer(new PetDisbandReq { type = 1, petid = petId.ToString() });
-        Assert.True(Game.Until(() => MyTeamInfo.Instance.GetPartnerInfo(petId) == null), "released");
-        Assert.True(Game.Until(() => MyTeamInfo.Instance.soul == soulBefore + offered), "soul");
-        Assert.NotNull(Master);
     }
 
     [Fact]
@@ -360,30 +246,6 @@ public class ProgressionTests
             Assert.Equal(102, pet.careerID);
         }
         finally { MyTeamInfo.Instance.actionCareerUpdateSuccess -= done; }
-    }
-
-    [Fact]
-    public void APartnerSlotIsBoughtAtThePriceOfTheNextPlace()
-    {
-        Game.ToTown();
-        // Gold first: task 3001 turned in at its NPC gives 200.
-        MsgManager.Instance.SendAcceptTaskReq(3, 3001);
-        Assert.True(Game.Until(() => TaskOfType(3) != null), "task");
-        int gold = MyTeamInfo.Instance.gold;
-        MsgManager.Instance.SendSubmitTaskReq(NpcManager.Instance.FindNpcInfoByConfigID(101), ItemType.equip, 0, 0);
-        Assert.True(Game.Until(() => MyTeamInfo.Instance.gold == gold + 200), "task gold");
-
-        // PartnerPlaceData: three free places, the fourth for 100 gold.
-        int slots = MyTeamInfo.Instance.maxPartnerCount;
-        Assert.Equal(3, slots);
-        gold = MyTeamInfo.Instance.gold;
-        UIManager.Instance.OpenWindowByParamList<PartnerWindow>(new List<object> { null, PartnerWindow.PartnerPage.data });
-        Assert.Equal("ok", Game.Do("click PartnerWindow.OnClickOpenPlace"));
-        Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "price asked");
-        Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
-        Assert.True(Game.Until(() => MyTeamInfo.Instance.maxPartnerCount == slots + 1), "slot bought");
-        Assert.Equal(gold - 100, MyTeamInfo.Instance.gold);
-        Assert.Equal("ok", Game.Do("click PartnerWindow.OnClickClose"));
     }
 
     [Fact]

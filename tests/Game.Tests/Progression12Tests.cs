@@ -1,0 +1,294 @@
+using System.Collections.Generic;
+using DraviLix;
+using UnityEngine;
+using Xunit;
+using static Game;
+
+/// <summary>Progression roads P1–P17, each walked from the town with the Player's lines.</summary>
+public class Progression12Tests
+{
+    static PartnerInfo Master { get { return MyTeamInfo.Instance.masterPartner; } }
+
+    /// <summary>The partner the role was created with (the oldest one).</summary>
+    static PartnerInfo FirstPet()
+    {
+        List<PartnerInfo> pets = MyTeamInfo.Instance.GetPartnerList(p => !p.isMasterPartner);
+        pets.Sort((a, b) => a.id.CompareTo(b.id));
+        return pets[0];
+    }
+
+    const string DataPage = "PartnerWindow/mTrData/PwDataPage(Clone)";
+    const string AttributePage = "MasterWindow/page/AttributeAddPointUI(Clone)";
+
+    /// <summary>The town's master icon, then that tab of the master window (MasterWndPage order).</summary>
+    static T MasterPage<T>(int tab) where T : MonoBehaviour
+    {
+        if (Open<MasterWindow>() == null) Assert.Equal("ok", Do("click TownWindow.OnClickIcon"));
+        Assert.True(Until(() => Open<MasterWindow>() != null), "master window");
+        Assert.Equal("ok", Do("click MasterWindow.OnClickChangePage mListCommonPageBtn" + (tab == 0 ? "" : tab.ToString())));
+        T page = Open<MasterWindow>().GetComponentInChildren<T>();
+        Assert.True(page != null, typeof(T).Name + " shown");
+        return page;
+    }
+
+    /// <summary>The town's partner icon, then the partner's row in the list.</summary>
+    static PartnerWindow Partners(PartnerInfo pet = null)
+    {
+        if (Open<PartnerWindow>() == null) Assert.Equal("ok", Do("click TownWindow.OnClickPartnerIcon"));
+        Assert.True(Until(() => Open<PartnerWindow>() != null), "partner window");
+        if (pet != null && Open<PartnerWindow>().mPartnerInfo != pet)
+        {
+            string row = Row<PartnerHeadUI>(Open<PartnerWindow>(), d => d == pet);
+            Assert.True(row != null, "partner " + pet.id + " listed");
+            Assert.Equal("ok", Do("click PartnerWindow/" + row + ".OnClickPartner"));
+        }
+        return Open<PartnerWindow>();
+    }
+
+    /// <summary>Waits for the notice with that text, then lets the toast go.</summary>
+    static void Noticed(string text)
+    {
+        Assert.True(Until(() => Open<NoticeWindow>() != null && Do("show NoticeWindow").Contains(text)), "notice: " + text + " (shown: " + Do("show NoticeWindow") + ")");
+        UIManager.Instance.CloseWindow<NoticeWindow>();
+    }
+
+    [Fact]
+    public void TheMastersAndAPartnersPointsAreAddedAndReset()
+    {
+        ToTown();
+        int free = Master.freeePoint, tili = Master.GetPoint(WinAttributeType.tilipoint);
+        Assert.True(free >= 2 * GameUtils.pointBase, "free points");
+        MasterPage<AttributeAddPointUI>(0);
+        Assert.Equal("ok", Do("click " + AttributePage + "/pointtr/tilipoint/add.OnClick"));
+        Assert.Equal("ok", Do("click " + AttributePage + "/pointtr/tilipoint/add.OnClick"));
+        Assert.Equal("ok", Do("click " + AttributePage + ".OnClickSaveAddPoint"));
+        Assert.True(Until(() => Master.GetPoint(WinAttributeType.tilipoint) == tili + 2 * GameUtils.pointBase), "points saved");
+        Assert.Equal(free - 2 * GameUtils.pointBase, Master.freeePoint);
+        Noticed("Attribute points saved.");
+        Assert.Equal("ok", Do("click " + AttributePage + ".OnClickReSetPoint"));
+        Confirm();
+        Assert.True(Until(() => Master.GetPoint(WinAttributeType.tilipoint) == 0), "points reset");
+        Assert.Equal(free + tili, Master.freeePoint);
+        Leave<MasterWindow>();
+
+        // The partner's points, from the partner window's point button: no more than are free.
+        PartnerInfo pet = FirstPet();
+        Partners(pet);
+        Assert.Equal("ok", Do("click PartnerWindow.OnClickPointBtn"));
+        Assert.True(Until(() => Open<AddPointWindow>() != null), "add point window");
+        int left = pet.freeePoint / GameUtils.pointBase, sudu = pet.GetPoint(WinAttributeType.sudupoint);
+        for (int i = 0; i < left; i++)
+            Assert.Equal("ok", Do("click AddPointWindow/pointtr/sudupoint/add.OnClick"));
+        Assert.Equal("ok", Do("click AddPointWindow/pointtr/sudupoint/add.OnClick"));
+        Noticed("No points left to add.");
+        Assert.Equal("ok", Do("click AddPointWindow.OnClickSaveAddPoint"));
+        Assert.True(Until(() => pet.freeePoint == 0), "partner's points saved");
+        Assert.Equal(sudu + left * GameUtils.pointBase, pet.GetPoint(WinAttributeType.sudupoint));
+        Assert.Equal("ok", Do("click AddPointWindow.OnClickReSetPoint"));
+        Confirm();
+        Assert.True(Until(() => pet.GetPoint(WinAttributeType.sudupoint) == 0), "partner's points reset");
+        Assert.Equal("ok", Do("click AddPointWindow.OnClickClose"));
+        Leave<PartnerWindow>();
+    }
+
+    const string ExpRow = "PartnerWindow/mTrAddExp/AddPartnerExpWindow(Clone)/mScroll/itemPrefab0/mLisBk";
+
+    /// <summary>A short press on the row's item, as a tap is.</summary>
+    static void Tap(string listener)
+    {
+        Assert.Equal("ok", Do("click " + listener + ".OnPress true"));
+        Frames(2);
+        Assert.Equal("ok", Do("click " + listener + ".OnPress false"));
+    }
+
+    [Fact]
+    public void APartnerIsRaisedWithExpPillsHolyStonesStarsAndIntimacy()
+    {
+        ToTown();
+        PartnerInfo pet = FirstPet();
+        long exp = pet.exp;
+        int level = pet.level, pills = Count(20301);
+        Partners(pet);
+        Assert.Equal("ok", Do("click PartnerWindow.OnClickExpBtn"));
+        Tap(ExpRow);
+        Assert.True(Until(() => pet.level > level || pet.exp > exp), "exp");
+        Assert.Equal(pills - 1, Count(20301));
+
+        // Intimacy from the data page's button.
+        int fruit = Count(20303), intimacy = pet.intimacy;
+        Assert.Equal("ok", Do("click PartnerWindow.OnClickIntiMacyBtn"));
+        Assert.True(Until(() => Open<AddIntimacyWindow>() != null), "intimacy window");
+        Tap("AddIntimacyWindow/mLisBk");
+        Assert.True(Until(() => pet.intimacy == intimacy + 60), "intimacy");
+        Assert.Equal(fruit - 1, Count(20303));
+        Assert.Equal("ok", Do("click AddIntimacyWindow.OnClickClose"));
+
+        // The wash page's holy stones: growth 100 + 10 a stone, up to 120 (PartnerData maxBaseGrowth), then refused.
+        Assert.Equal("ok", Do("click PartnerWindow.OnClickChangePage mListCommonPageBtn1"));
+        int stones = Count(20302);
+        Assert.Equal("ok", Do("click PartnerWindow.OnClickCrtstalBtn"));
+        Tap(ExpRow);
+        Tap(ExpRow);
+        Assert.True(Until(() => pet.crystalNum == 2 && Count(20302) == stones - 2), "holy stones");
+        Assert.Equal(120, pet.sumGrow);
+        Tap(ExpRow);
+        Noticed("The growth is at its most.");
+        Assert.Equal(stones - 2, Count(20302));
+        Leave<PartnerWindow>();
+    }
+
+    [Fact]
+    public void APartnerIsRenamedFollowsFightsAndASlotIsBought()
+    {
+        ToTown();
+        PartnerInfo pet = FirstPet();
+        Partners(pet);
+        Assert.Equal("ok", Do("click PartnerWindow.OnClickRename"));
+        Assert.True(Until(() => Open<ChangeNameWindow>() != null), "rename window");
+        Assert.Equal("ok", Do("type ChangeNameWindow.mInput "));
+        Assert.Equal("ok", Do("click ChangeNameWindow.OnChangeName"));
+        Noticed("Enter a new name.");
+        string name = pet.name == "Rex" ? "Max" : "Rex";
+        Assert.Equal("ok", Do("type ChangeNameWindow.mInput " + name));
+        Assert.Equal("ok", Do("click ChangeNameWindow.OnChangeName"));
+        Assert.True(Until(() => pet.name == name && Open<ChangeNameWindow>() == null), "renamed");
+
+        // Follow in town, then stop following (the same button).
+        bool follows = MyTeamInfo.Instance.showPartnerID == pet.id;
+        Assert.Equal("ok", Do("click " + DataPage + ".OnClickPartnerFollow"));
+        Assert.True(Until(() => (MyTeamInfo.Instance.showPartnerID == pet.id) != follows), "follow toggled");
+        Assert.Equal("ok", Do("click " + DataPage + ".OnClickPartnerFollow"));
+        Assert.True(Until(() => (MyTeamInfo.Instance.showPartnerID == pet.id) == follows), "follow toggled back");
+
+        // Into the fight: with no partner fighting it goes at once; another one then asks to take its place.
+        PartnerInfo fighting = MyTeamInfo.Instance.GetFirstCombatPartner();
+        if (fighting != null && fighting != pet)
+            Assert.Equal(PartnerCombatState.combat, fighting.partnerCombatState);
+        Assert.Equal("ok", Do("click " + DataPage + ".OnClickChooseCombat"));
+        if (fighting != null) Confirm();
+        Assert.True(Until(() => pet.partnerCombatState == PartnerCombatState.combat), "fights");
+        Assert.Same(pet, MyTeamInfo.Instance.GetFirstCombatPartner());
+        int seat = MyTeamInfo.Instance.combatSeat;
+        Assert.Equal("ok", Do("click " + DataPage + ".OnClickSetCombatPos"));
+        Assert.True(Until(() => MyTeamInfo.Instance.combatSeat != seat), "seat");
+
+        // PartnerPlaceData: three free places, the fourth for 100 gold.
+        int slots = MyTeamInfo.Instance.maxPartnerCount, gold = MyTeamInfo.Instance.gold;
+        Assert.Equal("ok", Do("click PartnerWindow.OnClickOpenPlace"));
+        Confirm();
+        Assert.True(Until(() => MyTeamInfo.Instance.maxPartnerCount == slots + 1), "slot bought");
+        Assert.True(gold - MyTeamInfo.Instance.gold > 0, "paid");
+        Leave<PartnerWindow>();
+    }
+
+    const int Card = 29302, WornCard = 29303, Rabbit = 1093, Catcher = 193;
+
+    /// <summary>Lets a partner go through the data page's release button.</summary>
+    static void Release(PartnerInfo pet)
+    {
+        Partners(pet);
+        Assert.Equal("ok", Do("click " + DataPage + ".OnClickDisband"));
+        Confirm();
+        Assert.True(Until(() => MyTeamInfo.Instance.GetPartnerInfo(pet.id) == null), "released");
+    }
+
+    /// <summary>Free partner slots, as a player makes room: of the partners the window lists (the first of each slot),
+    /// the newest that neither fights nor assists goes; the role's first partner stays.</summary>
+    static void Room(int free = 1)
+    {
+        while (MyTeamInfo.Instance.partnerCount + free > MyTeamInfo.Instance.maxPartnerCount)
+        {
+            List<PartnerInfo> listed = MyTeamInfo.Instance.GetAllPartnerInfo(PartnerSortType.define).GetRange(0, System.Math.Min(MyTeamInfo.Instance.partnerCount, MyTeamInfo.Instance.maxPartnerCount));
+            listed.RemoveAll(p => p.partnerCombatState != PartnerCombatState.free || p == FirstPet());
+            listed.Sort((a, b) => b.id.CompareTo(a.id));
+            Release(listed[0]);
+        }
+        Leave<PartnerWindow>();
+    }
+
+    /// <summary>The catcher's grab function and a card thrown from its list; the new pet, or 0 when it got away.</summary>
+    static long Throw(int card)
+    {
+        Room();
+        ChooseNpcFun(Npc(Catcher), NpcFunType.grabpet);
+        Assert.True(Until(() => Open<GrabPetWindow>() != null), "grab window");
+        List<long> before = MyTeamInfo.Instance.GetPartnerList(p => true).ConvertAll(p => p.id);
+        int cards = Count(card);
+        string row = Row<GrabPetItemUI>(Open<GrabPetWindow>(), d => ((ItemInfo)d).configID == card);
+        Assert.Equal("ok", Do("click GrabPetWindow/" + row + ".OnClickUseItem"));
+        Assert.True(Until(() => Count(card) == cards - 1), "thrown");
+        long caught = 0;
+        if (card == Card)
+        {
+            Assert.True(Until(() => Open<PetGetWindow>() != null), "the pet's window");
+            caught = MyTeamInfo.Instance.GetPartnerList(p => !before.Contains(p.id))[0].id;
+            Assert.Equal("ok", Do("click PetGetWindow.OnClickClose"));
+        }
+        Assert.True(Until(() => Do("click GrabPetWindow.OnClickClose") == "ok" && Open<GrabPetWindow>() == null), "grab window closes");
+        return caught;
+    }
+
+    [Fact]
+    public void TheCatchersRabbitIsCaughtWithACardAndMissedWithAWornOne()
+    {
+        ToTown();
+        Room();
+        int pets = MyTeamInfo.Instance.partnerCount;
+        Assert.Equal(0, Throw(WornCard));
+        Assert.Equal(pets, MyTeamInfo.Instance.partnerCount);
+        PartnerInfo rabbit = MyTeamInfo.Instance.FindPartnerById(Throw(Card));
+        Assert.Equal(Rabbit, rabbit.configID);
+    }
+
+    [Fact]
+    public void ACaughtPartnerIsReleasedForSoul()
+    {
+        ToTown();
+        PartnerInfo pet = MyTeamInfo.Instance.FindPartnerById(Throw(Card));
+        int soul = MyTeamInfo.Instance.soul;
+        Release(pet);
+        Assert.True(Until(() => MyTeamInfo.Instance.soul > soul), "soul");
+        Leave<PartnerWindow>();
+    }
+
+    /// <summary>The handbook, from an empty slot of the partner list.</summary>
+    static HandBookWindow HandBook()
+    {
+        Partners();
+        string empty = null;
+        foreach (PartnerHeadUI cell in Open<PartnerWindow>().GetComponentsInChildren<PartnerHeadUI>())
+            if (empty == null && cell.Data == null && cell.CurIndex == MyTeamInfo.Instance.partnerCount && cell.CurIndex < MyTeamInfo.Instance.maxPartnerCount)
+                empty = cell.name;
+        Assert.True(empty != null, "an empty slot");
+        Assert.Equal("ok", Do("click PartnerWindow/mPartnerScroll/" + empty + ".OnClickPartner"));
+        Assert.True(Until(() => Open<HandBookWindow>() != null), "handbook");
+        return Open<HandBookWindow>();
+    }
+
+    [Fact]
+    public void TheHandBookShowsWhatWasGotAndCombinesAPartnerOnce()
+    {
+        ToTown();
+        Room(2);
+        HandBook();
+        Assert.True(Until(() => HandBookManager.Instance.HasGetPartner(FirstPet().configID)), "the first partner marked got");
+        // The exchange tab is not open in this version.
+        Assert.Equal("ok", Do("click HandBookWindow.OnClickChangeHandBookPage mListCommonPageBtn1"));
+        Noticed("Not open yet.");
+
+        // The Wolf's page: combined of two shards (CombinItemData 2) and 50 gold, once; with no shards left it is refused.
+        int gold = MyTeamInfo.Instance.gold, shards = Count(20308), pets = MyTeamInfo.Instance.partnerCount;
+        Assert.Equal("ok", Do("click HandBookWindow/" + Row<HandBookPartnerUI>(Open<HandBookWindow>(), d => ((PartnerInfo)d).configID == 1001) + ".OnClickView"));
+        Assert.True(Until(() => Open<HandBookPartnerWindow>() != null), "the partner's page");
+        Assert.Equal("ok", Do("click HandBookPartnerWindow.OnClickCombin"));
+        Assert.True(Until(() => MyTeamInfo.Instance.partnerCount == pets + 1), "combined");
+        Assert.Equal(gold - 50, MyTeamInfo.Instance.gold);
+        Assert.Equal(shards - 2, Count(20308));
+        Assert.Equal("ok", Do("click HandBookPartnerWindow.OnClickCombin"));
+        Noticed("Not enough items.");
+        Assert.Equal("ok", Do("click HandBookPartnerWindow.OnClickClose"));
+        Assert.Equal("ok", Do("click HandBookWindow.OnClickClose"));
+        Leave<PartnerWindow>();
+    }
+
+}
