@@ -466,21 +466,25 @@ namespace GameServerStandIn
 
         // ---------------- tasks (P15, P16) ----------------
 
-        /// <summary>The first TaskData of the type (by id) the role's level allows and it has not accepted, or the one
-        /// asked for when it is of that type.</summary>
+        /// <summary>The TaskData of the type the role's level allows and it has not accepted: the one asked for when it is
+        /// of that type, else the next (by id) after the last one given of the type, round the type's ring.</summary>
         private JsonElement? TaskOfType(Role _role, int _type, int _configid)
         {
-            JsonElement? found = null;
+            int last;
+            _role.lastTasks.TryGetValue(_type, out last);
+            JsonElement? found = null, first = null;
             foreach (JsonElement row in mWorld.config.Rows("TaskTable"))
             {
                 int id = Config.Int(row, "id");
                 if (Config.Int(row, "type") != _type || (_configid != 0 && id != _configid)
                     || Config.Int(row, "needLevel") > _role.level || _role.tasks.Exists(t => t.configid == id))
                     continue;
-                if (!found.HasValue || id < Config.Int(found.Value, "id"))
+                if (!first.HasValue || id < Config.Int(first.Value, "id"))
+                    first = row;
+                if (id > last && (!found.HasValue || id < Config.Int(found.Value, "id")))
                     found = row;
             }
-            return found;
+            return found ?? first;
         }
 
         /// <summary>cAcceptTask tasktype taskconfigid (0: the server picks) → sTask. One task of a type at a time.</summary>
@@ -499,6 +503,7 @@ namespace GameServerStandIn
             task.configid = Config.Int(row.Value, "id");
             task.type = type;
             role.tasks.Add(task);
+            role.lastTasks[type] = task.configid;
             _session.Send(task.ToAck());
         }
 

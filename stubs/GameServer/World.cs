@@ -112,6 +112,8 @@ namespace GameServerStandIn
         public Dictionary<int, int> exchanged = new Dictionary<int, int>();
         /// <summary>Accepted tasks (Handlers.Progression.cs).</summary>
         public List<RoleTask> tasks = new List<RoleTask>();
+        /// <summary>The last TaskData given of each task type (Handlers.Progression.cs).</summary>
+        public Dictionary<int, int> lastTasks = new Dictionary<int, int>();
         /// <summary>Bag and equipment (Handlers.Economy.cs): the items, the equipment (worn or not), the shop items
         /// bought (ShopItemData id → count) and the last object id handed out; kitGiven once the start kit is in.</summary>
         public List<BagItem> items = new List<BagItem>();

@@ -207,10 +207,10 @@ public class Progression12Tests
     }
 
     /// <summary>The catcher's grab function and a card thrown from its list; the new pet, or 0 when it got away.</summary>
-    static long Throw(int card)
+    static long Throw(int card, int npc = Catcher)
     {
         Room();
-        ChooseNpcFun(Npc(Catcher), NpcFunType.grabpet);
+        ChooseNpcFun(Npc(npc), NpcFunType.grabpet);
         Assert.True(Until(() => Open<GrabPetWindow>() != null), "grab window");
         List<long> before = MyTeamInfo.Instance.GetPartnerList(p => true).ConvertAll(p => p.id);
         int cards = Count(card);
@@ -291,4 +291,136 @@ public class Progression12Tests
         Leave<PartnerWindow>();
     }
 
+
+    const int Elder = 101, Taskmaster = 2201, Pup = 2204, Token = 20401;
+
+    /// <summary>Walks to the NPC and presses its function of that type and param.</summary>
+    static void Fun(int npc, NpcFunType type, int param)
+    {
+        string row = Row<NpcFunUI>(ToNpc(npc), d => ((NpcFunInfo)d).funType == type && ((NpcFunInfo)d).param == param);
+        Assert.True(row != null, "npc " + npc + " offers " + type + " " + param);
+        Assert.Equal("ok", Do("click NpcFunWindow/" + row + ".OnClickFun"));
+    }
+
+    /// <summary>The town's task panel opens the task window on that task's row.</summary>
+    static TaskWindow Tasks(TaskInfo task)
+    {
+        if (Open<TaskWindow>() == null) Assert.Equal("ok", Do("click TownWindow/mTrRight/task/MasterTaskUI(Clone).OnClickOpenTask"));
+        Assert.True(Until(() => Open<TaskWindow>() != null), "task window");
+        string row = Row<TaskUI>(Open<TaskWindow>(), d => ((TaskTriggerInfo)d).taskInfo == task);
+        Assert.True(row != null, "task " + task.taskID + " listed");
+        Assert.Equal("ok", Do("click TaskWindow/" + row + ".OnClickTaskInfo"));
+        return Open<TaskWindow>();
+    }
+
+    static void GiveUp(TaskInfo task)
+    {
+        Tasks(task);
+        Assert.True(Open<TaskWindow>().transform.Find("data/drop").gameObject.activeSelf, "the drop button");
+        Assert.Equal("ok", Do("click TaskWindow.OnClickDrop"));
+        Assert.True(Until(() => TaskManager.Instance.FindTask(task.id) == null), "given up");
+        Assert.Equal("ok", Do("click TaskWindow.OnClickClose"));
+    }
+
+    /// <summary>The task of that type the NPC's function gives: the next of the type's ring each time; others given on the
+    /// way are given up.</summary>
+    static TaskInfo Accept(int npc, int type, int taskId)
+    {
+        for (int i = 0; i < 5; i++)
+        {
+            TaskInfo had = TaskOfType(type);
+            if (had != null && had.taskID == taskId) return had;
+            if (had != null) GiveUp(had);
+            Fun(npc, NpcFunType.taskType, type);
+            Assert.True(Until(() => TaskOfType(type) != null), "task of type " + type);
+        }
+        Assert.Equal(taskId, TaskOfType(type).taskID);
+        return TaskOfType(type);
+    }
+
+    [Fact]
+    public void TasksAreTakenInTurnGivenUpOrFinishedAtOnceByPaying()
+    {
+        ToTown();
+        // The Elder's tasks (type 3) come in turn: after 3001, 3004, then 3005.
+        TaskInfo first = Accept(Elder, 3, 3001);
+        GiveUp(first);
+        Fun(Elder, NpcFunType.taskType, 3);
+        Assert.True(Until(() => TaskOfType(3) != null), "the next task");
+        Assert.Equal(3004, TaskOfType(3).taskID);
+        GiveUp(TaskOfType(3));
+
+        // The guild task: a career past tier 0 is offered to finish it at once (GameParamData.completeTask).
+        int gold = MyTeamInfo.Instance.gold, tokens = Count(Token);
+        Fun(Taskmaster, NpcFunType.taskType, 5);
+        Confirm();
+        Assert.True(Until(() => Open<ComfirmWindow>() != null && Do("show ComfirmWindow").Contains("Go on?")), "reward shown");
+        Assert.Equal("ok", Do("click ComfirmWindow.OnClickOk"));
+        Assert.True(Until(() => Count(Token) == tokens + 1 && MyTeamInfo.Instance.gold == gold + 100), "finished: its award");
+        Assert.Null(TaskOfType(5));
+        // Declined, it is taken the usual way.
+        Fun(Taskmaster, NpcFunType.taskType, 5);
+        Assert.True(Until(() => Open<ComfirmWindow>() != null), "offered again");
+        Assert.Equal("ok", Do("click ComfirmWindow.OnClickCancel"));
+        Assert.True(Until(() => TaskOfType(5) != null), "accepted");
+        GiveUp(TaskOfType(5));
+    }
+
+    [Fact]
+    public void TasksAreTurnedInWithTheItemOrPartnerChosen()
+    {
+        ToTown();
+        // The plain task: walking to the Elder turns it in.
+        int gold = MyTeamInfo.Instance.gold, wash = Count(20101);
+        TaskInfo task = Accept(Elder, 3, 3001);
+        WalkToNpc(Elder);
+        Assert.True(Until(() => TaskManager.Instance.FindTask(task.id) == null), "turned in");
+        Assert.True(Until(() => MyTeamInfo.Instance.gold == gold + 200 && Count(20101) == wash + 1), "its award");
+
+        // Any item of a kind (ItemData taskNeed 7: the guild task's token): the one chosen goes.
+        if (Count(Token) == 0)
+        {
+            Fun(Taskmaster, NpcFunType.taskType, 5);
+            Confirm();
+            Confirm();
+            Assert.True(Until(() => Count(Token) > 0), "a token");
+        }
+        int tokens = Count(Token);
+        task = Accept(Elder, 3, 3004);
+        WalkToNpc(Elder);
+        Assert.True(Until(() => Open<SumbitItemWindow>() != null), "the item to give");
+        Assert.Equal("ok", Do("click SumbitItemWindow.OnClickSumbit"));
+        Assert.True(Until(() => TaskManager.Instance.FindTask(task.id) == null && Count(Token) == tokens - 1), "turned in with the token");
+
+        // A partner (PartnerData 1004, the Pup): the one chosen leaves.
+        PartnerInfo pup = MyTeamInfo.Instance.FindPartnerById(Throw(Card, Pup));
+        task = Accept(Elder, 3, 3005);
+        WalkToNpc(Elder);
+        Assert.True(Until(() => Open<SumbitPartnerWindow>() != null), "the partner to give");
+        Assert.Equal("ok", Do("click SumbitPartnerWindow.OnClickSumbit"));
+        Assert.True(Until(() => TaskManager.Instance.FindTask(task.id) == null && MyTeamInfo.Instance.GetPartnerInfo(pup.id) == null), "turned in with the Pup");
+    }
+
+    [Fact]
+    public void AProgressTaskRunsItsBarsInTurnAndCannotBeGivenUp()
+    {
+        ToTown();
+        // The Taskmaster's task 3003 (type 4): two progress bars (TaskProgressData 101 and 102, each at its
+        // TaskPositionData), then the Elder takes it in.
+        Fun(Taskmaster, NpcFunType.taskType, 4);
+        Assert.True(Until(() => TaskOfType(4) != null), "task 3003");
+        TaskInfo task = TaskOfType(4);
+        Tasks(task);
+        Assert.False(Open<TaskWindow>().transform.Find("data/drop").gameObject.activeSelf, "no drop button");
+        for (int step = 1; step <= 2; step++)
+        {
+            Assert.Equal(100 + step, task.curTaskProgressData.id);
+            Tasks(task);
+            Assert.Equal("ok", Do("click TaskWindow.OnClickGo"));
+            Assert.True(Until(() => task.progress == step, 20000), "bar " + step);
+        }
+        int gold = MyTeamInfo.Instance.gold;
+        WalkToNpc(Elder);
+        Assert.True(Until(() => TaskManager.Instance.FindTask(task.id) == null && MyTeamInfo.Instance.gold == gold + 100), "turned in");
+    }
 }

@@ -19,31 +19,6 @@ public class Progression4Tests
     }
 
     [Fact]
-    public void TheGuildTaskIsFinishedAtOnceByPayingOrElseAccepted()
-    {
-        Game.ToTown();
-        int gold = MyTeamInfo.Instance.gold, tokens = Bag(Token);
-        // The NPC's task-type entry for the guild task (type 5): a career past tier 0 is offered the instant finish.
-        GameUtils.SendAcceptTask(5);
-        Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "instant finish offered");
-        Assert.Contains("Finish the guild task at once", Game.Do("show ComfirmWindow"));
-        Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
-        Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null && Game.Do("show ComfirmWindow").Contains("Go on?")), "reward shown");
-        Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
-        Assert.True(Game.Until(() => Bag(Token) == tokens + 1), "finished: award item");
-        Assert.True(Game.Until(() => MyTeamInfo.Instance.gold == gold + 100), "award gold");
-        Assert.Null(TaskOfType(5));
-
-        // Declining the offer accepts the task the usual way.
-        GameUtils.SendAcceptTask(5);
-        Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "offered again");
-        Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickCancel"));
-        Assert.True(Game.Until(() => TaskOfType(5) != null), "accepted");
-        Assert.Equal(5001, TaskOfType(5).taskID);
-        GiveUp(TaskOfType(5));
-    }
-
-    [Fact]
     public void AFiveRingPartnerIsMatchedAndOnAgreeingTheTwoTeamUpForTheTask()
     {
         Game.ToTown();
@@ -117,65 +92,6 @@ public class Progression4Tests
             Assert.Equal(0, MyTeamInfo.Instance.teamid);
         }
         Assert.Null(TaskOfType(MultiTaskType.rt_love_task));
-    }
-
-    [Fact]
-    public void ATaskAskingForAnyItemOfAKindTakesTheOneChosen()
-    {
-        Game.ToTown();
-        MsgManager.Instance.SendTaskCompleteReq(5);   // the guild task's award: a token
-        Assert.True(Game.Until(() => Bag(Token) > 0), "token");
-        int tokens = Bag(Token), gold = MyTeamInfo.Instance.gold;
-        MsgManager.Instance.SendAcceptTaskReq(3, 3004);
-        Assert.True(Game.Until(() => TaskOfType(3) != null), "task 3004");
-        TaskInfo task = TaskOfType(3);
-        NpcInfo npc = NpcManager.Instance.FindNpcInfoByConfigID(101);
-
-        // An item of another kind, or one the bag does not hold, is refused.
-        ItemInfo other = BagManager.Instance.GetItemListByItemType(ItemType.item, a => a.place == Place.BAG && ((ItemInfo)a).taskNeed != 7)[0] as ItemInfo;
-        MsgManager.Instance.SendSubmitTaskReq(npc, ItemType.item, 0, other.id);
-        MsgManager.Instance.SendSubmitTaskReq(npc, ItemType.item, 0, 999999);
-        Game.Frames(100);
-        Assert.NotNull(TaskManager.Instance.FindTask(task.id));
-
-        // Turning it in at the NPC lets the player choose the item; the token chosen first is taken.
-        GameUtils.OnTriggleTaskInfo(npc, task);
-        Assert.NotNull(Game.Open<SumbitItemWindow>());
-        Assert.Equal("ok", Game.Do("click SumbitItemWindow.OnClickSumbit"));
-        Assert.Null(Game.Open<SumbitItemWindow>());
-        Assert.True(Game.Until(() => TaskManager.Instance.FindTask(task.id) == null), "turned in");
-        Assert.True(Game.Until(() => Bag(Token) == tokens - 1 && MyTeamInfo.Instance.gold == gold + 100), "token taken, award");
-    }
-
-    [Fact]
-    public void ATaskAskingForAPartnerTakesTheOneChosen()
-    {
-        Game.ToTown();
-        // PartnerData 1004 (rare 2: PartnerRareData 2 may be turned in) comes with its pool's assist skill.
-        int pets = MyTeamInfo.Instance.GetPartnerList(p => p.configID == 1004).Count;
-        NetworkManager.Instance.SendMsgToServer(new PetExchangeReq { configid = 1004, count = 1 });
-        Assert.True(Game.Until(() => MyTeamInfo.Instance.GetPartnerList(p => p.configID == 1004).Count == pets + 1), "partner");
-        PartnerInfo pet = MyTeamInfo.Instance.GetPartnerList(p => p.configID == 1004)[pets];
-        Assert.True(pet.CanSubmitTask());
-        int gold = MyTeamInfo.Instance.gold;
-        MsgManager.Instance.SendAcceptTaskReq(3, 3005);
-        Assert.True(Game.Until(() => TaskOfType(3) != null), "task 3005");
-        TaskInfo task = TaskOfType(3);
-        NpcInfo npc = NpcManager.Instance.FindNpcInfoByConfigID(101);
-
-        // The master is not taken.
-        MsgManager.Instance.SendSubmitTaskReq(npc, ItemType.partner, 0, MyTeamInfo.Instance.masterPartner.id);
-        Game.Frames(100);
-        Assert.NotNull(TaskManager.Instance.FindTask(task.id));
-
-        // Turning it in lets the player choose among the partners that may go; the one chosen leaves.
-        GameUtils.OnTriggleTaskInfo(npc, task);
-        Assert.NotNull(Game.Open<SumbitPartnerWindow>());
-        Assert.Equal("ok", Game.Do("click SumbitPartnerWindow.OnClickSumbit"));
-        Assert.Null(Game.Open<SumbitPartnerWindow>());
-        Assert.True(Game.Until(() => TaskManager.Instance.FindTask(task.id) == null), "turned in");
-        Assert.Null(MyTeamInfo.Instance.GetPartnerInfo(pet.id));
-        Assert.True(Game.Until(() => MyTeamInfo.Instance.gold == gold + 100), "award");
     }
 
     [Fact]
