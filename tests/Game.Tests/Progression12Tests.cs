@@ -423,4 +423,185 @@ public class Progression12Tests
         WalkToNpc(Elder);
         Assert.True(Until(() => TaskManager.Instance.FindTask(task.id) == null && MyTeamInfo.Instance.gold == gold + 100), "turned in");
     }
+
+    const int Tamer = 2202, Charm = 20304;
+
+    /// <summary>The partner goes into the fight from its data page (in place of the one fighting, once confirmed).</summary>
+    static void ToFight(PartnerInfo pet)
+    {
+        Partners(pet);
+        if (pet.partnerCombatState != PartnerCombatState.combat)
+        {
+            bool other = MyTeamInfo.Instance.GetFirstCombatPartner() != null;
+            Assert.Equal("ok", Do("click " + DataPage + ".OnClickChooseCombat"));
+            if (other) Confirm();
+            Assert.True(Until(() => pet.partnerCombatState == PartnerCombatState.combat), "fights");
+        }
+        Leave<PartnerWindow>();
+    }
+
+    [Fact]
+    public void TheFightingPartnerIsTamedWithCharmsUpToTheTameCount()
+    {
+        ToTown();
+        PartnerInfo pet = FirstPet();
+        ToFight(pet);
+        int charms = Count(Charm), tamed = pet.tameCount;
+        ChooseNpcFun(Npc(Tamer), NpcFunType.pettame);
+        Assert.True(Until(() => Open<PetTameWindow>() != null), "tame window");
+        Assert.Equal("ok", Do("click PetTameWindow.OnClickUse"));
+        Noticed("Choose how many charms");
+        // More than GameParamData.tameCount (3) in all are not offered.
+        for (int i = 0; i < 5; i++)
+            Assert.Equal("ok", Do("click PetTameWindow.OnClickAdd"));
+        Assert.Equal("ok", Do("click PetTameWindow.OnClickUse"));
+        Assert.True(Until(() => pet.tameCount == 3 && pet.tameTime > 0), "tamed");
+        Assert.Equal(charms - (3 - tamed), Count(Charm));
+        Assert.True(MyTeamInfo.Instance.HasTeamBuff(TeamBuff.pettame));
+        Assert.Equal("ok", Do("click PetTameWindow.OnClickClose"));
+    }
+
+    /// <summary>The path of the master window's page of that prefab.</summary>
+    static string Page(string prefab) { return "MasterWindow/page/" + prefab + "(Clone)"; }
+
+    [Fact]
+    public void TheMasterTakesAPetCardAndReplacesItOnceConfirmed()
+    {
+        ToTown();
+        int cards = Count(20305);
+        Assert.Equal(0, MyTeamInfo.Instance.petCard);
+        MasterPage<MwPetCardPage>(5);
+        // No card yet: card 1 (for good) is taken at once; card 5 (two hours) replaces it once confirmed.
+        foreach (int card in new[] { 1, 5 })
+        {
+            Assert.Equal("ok", Do("click MasterWindow/" + Row<PetCardUI>(Open<MasterWindow>(), d => ((MasterWuXingData)d).id == card) + ".OnClickCard"));
+            Assert.Equal("ok", Do("click " + Page("MwPetCardPage") + ".OnClickUse"));
+            if (card == 5) Confirm();
+            Assert.True(Until(() => MyTeamInfo.Instance.petCard == card), "card " + card);
+        }
+        Assert.Equal(cards - 2, Count(20305));
+        Assert.True(MyTeamInfo.Instance.HasTeamBuff(TeamBuff.petcard));
+        // Card 6 needs level 30: the page sends nothing for it.
+        Assert.Equal("ok", Do("click MasterWindow/" + Row<PetCardUI>(Open<MasterWindow>(), d => ((MasterWuXingData)d).id == 6) + ".OnClickCard"));
+        Assert.Equal("ok", Do("click " + Page("MwPetCardPage") + ".OnClickUse"));
+        Handled();
+        Assert.Equal(5, MyTeamInfo.Instance.petCard);
+        Leave<MasterWindow>();
+    }
+
+    [Fact]
+    public void AMountIsGotRiddenRaisedAndAdvancedInItsCareer()
+    {
+        ToTown();
+        MountInfo mount = MountManager.Instance.FindMountInfoByConfigID(1);
+        Assert.False(mount.hasGet);
+        int keys = Count(20309), gold = MyTeamInfo.Instance.gold;
+        string page = Page("MwMountsPage");
+        MwMountsPage mounts = MasterPage<MwMountsPage>(3);
+        Assert.Same(mount, mounts.getCurMountsInfo);
+        Assert.Equal("ok", Do("click " + page + ".OnClickGetMount mTrGetOp"));   // MountData 1: one 20309
+        Assert.True(Until(() => mount.hasGet), "got");
+        Assert.Equal(keys - 1, Count(20309));
+
+        // The ride button rides, and pressed again gets off.
+        Assert.Equal("ok", Do("click " + page + ".OnClickMountRide"));
+        Assert.True(Until(() => MyTeamInfo.Instance.mountID == 1 && mount.isRide), "riding");
+        Assert.Equal("ok", Do("click " + page + ".OnClickMountRide"));
+        Assert.True(Until(() => MyTeamInfo.Instance.mountID == 0), "got off");
+
+        // Career 901 → 902 needs mount level 2: an exp pill (150) from the exp button raises it; 30 gold and a 20309.
+        Assert.Equal("ok", Do("click " + page + ".OnClickExpBtn"));
+        Tap(page + "/mTrAddExp/AddPartnerExpWindow(Clone)/mScroll/itemPrefab0/mLisBk");
+        Assert.True(Until(() => mount.level == 2), "mount level 2");
+        Assert.Equal("ok", Do("click " + page + ".OnClickMountCareerUp"));
+        Assert.Equal("ok", Do("click " + page + ".OnClickMountCareerUpReq"));
+        Confirm();
+        Assert.True(Until(() => mount.careerId == 902), "advanced");
+        Assert.Equal(gold - 30, MyTeamInfo.Instance.gold);
+        Assert.Equal(keys - 2, Count(20309));
+        Leave<MasterWindow>();
+    }
+
+    static SkillInfo MasterSkill(int configid)
+    {
+        return Master.GetSkillList().Find(k => k.configID == configid);
+    }
+
+    [Fact]
+    public void TheMasterLearnsASkillAndLevelsItUpToTheCap()
+    {
+        ToTown();
+        string page = Page("MwSkillPage");
+        MasterPage<MwSkillPage>(2);
+        // The learn list offers what the career may learn at this level first: 101 (102 needs level 3).
+        Assert.Equal("ok", Do("click " + page + ".OnClickLearnSkill"));
+        Assert.True(Until(() => Open<SkillWindow>() != null), "learn window");
+        Assert.Equal("ok", Do("click SkillWindow.OnClickLearn"));
+        Assert.True(Until(() => MasterSkill(101) != null && Open<SkillWindow>() == null), "learned");
+        Assert.Equal(1, MasterSkill(101).level);
+        MasterPage<AttributeAddPointUI>(0);   // the page shows the new skill once shown again
+        MasterPage<MwSkillPage>(2);
+
+        // Each press of the level-up button raises it, up to LevelUpData.normalMaxSkillLevel (3 at level 1).
+        for (int level = 2; level <= 3; level++)
+        {
+            Assert.Equal("ok", Do("click " + page + "/mTrLevelUp.OnClick"));
+            Assert.True(Until(() => MasterSkill(101).level == level && SkillManager.Instance.GetSkillTmpValue == 0), "level " + level);
+        }
+        Assert.Equal("ok", Do("click " + page + "/mTrLevelUp.OnClick"));
+        Handled();
+        Assert.Equal(3, MasterSkill(101).level);
+        Leave<MasterWindow>();
+    }
+
+    const string SoulPage = "PartnerWindow/mTrSoul/PwSoulPage(Clone)";
+
+    /// <summary>The pet's soul skill chosen on the soul page, then that button, confirmed.</summary>
+    static void SoulPress(PartnerInfo pet, string button)
+    {
+        Assert.Equal("ok", Do("click PartnerWindow/" + Row<PetSoulUI>(Open<PartnerWindow>(), d => d == Soul(pet)) + ".OnClickPetSoulUI"));
+        Assert.Equal("ok", Do("click " + SoulPage + "." + button));
+        Confirm();
+    }
+
+    static SkillInfo Soul(PartnerInfo pet) { return pet.GetPetSoulSkill().Count > 0 ? pet.GetPetSoulSkill()[0] : null; }
+
+    [Fact]
+    public void ASoulSkillIsLearnedIntoABoughtPlaceLockedAndForgotten()
+    {
+        ToTown();
+        PartnerInfo pet = FirstPet();
+        Assert.Null(Soul(pet));
+        Partners(pet);
+        Assert.Equal("ok", Do("click PartnerWindow.OnClickChangePage mListCommonPageBtn4"));
+        int keys = Count(20307), places = pet.petsoulSkillCount;
+        Assert.Equal("ok", Do("click " + SoulPage + ".OnClickOpenSoulGrid"));   // OpenBeastColumnData: one or two keys
+        Confirm();
+        Assert.True(Until(() => pet.petsoulSkillCount == places + 1), "place bought");
+        Assert.True(Count(20307) < keys, "keys spent");
+
+        // The soul library lists the book (20306, soul skill 501); learning it takes the book.
+        Assert.Equal("ok", Do("click " + SoulPage + ".OnClickAddSoul"));
+        Assert.True(Until(() => Open<PetSoulWindow>() != null), "soul library");
+        Assert.Equal("ok", Do("click PetSoulWindow/" + Row<PetSoulLearnUI>(Open<PetSoulWindow>(), d => ((BagObjectInfo)d).configID == 20306) + ".OnClickLearn"));
+        Confirm();
+        Assert.True(Until(() => Soul(pet) != null && Open<PetSoulWindow>() == null), "learned");
+        Assert.Equal(501, Soul(pet).configID);
+        Assert.Equal(0, Count(20306));
+
+        // Locked (20 gold) it cannot be forgotten; unlocked for nothing, it is forgotten for 10 gold.
+        int gold = MyTeamInfo.Instance.gold;
+        SoulPress(pet, "OnClickLockSoul");
+        Assert.True(Until(() => Soul(pet).isOn), "locked");
+        Assert.Equal(gold - 20, MyTeamInfo.Instance.gold);
+        SoulPress(pet, "OnClickLockSoul");
+        Assert.True(Until(() => !Soul(pet).isOn), "unlocked");
+        Assert.Equal(gold - 20, MyTeamInfo.Instance.gold);
+        Assert.Equal("ok", Do("click PartnerWindow/" + Row<PetSoulUI>(Open<PartnerWindow>(), d => d == Soul(pet)) + ".OnClickPetSoulUI"));
+        Assert.Equal("ok", Do("click " + SoulPage + ".OnClickForgetSoul"));
+        Confirm();
+        Assert.True(Until(() => Soul(pet) == null), "forgotten");
+        Assert.Equal(gold - 30, MyTeamInfo.Instance.gold);
+        Leave<PartnerWindow>();
+    }
 }

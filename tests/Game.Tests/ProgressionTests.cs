@@ -43,66 +43,6 @@ public class ProgressionTests
     }
 
     [Fact]
-    public void MasterLearnsASkillLevelsItUpToTheCapAndTakesItOff()
-    {
-        Game.ToTown();
-        // The learn list offers what the career may learn at this level first: 101 (102 needs level 3).
-        UIManager.Instance.OpenWindowByParamList<SkillWindow>(new List<object> { Master, SkillPage.learn, null });
-        Assert.Equal("ok", Game.Do("click SkillWindow.OnClickLearn"));
-        Assert.True(Game.Until(() => MasterSkill(101) != null), "skill learned");
-        Assert.Equal(1, MasterSkill(101).level);
-        Assert.True(Game.Until(() => Game.Open<SkillWindow>() == null), "learn window closes");
-
-        // The skill page's level-up button: each press raises the level, up to LevelUpData.normalMaxSkillLevel (3).
-        UIManager.Instance.OpenWindowByParamList<MasterWindow>(new List<object> { MasterWindow.MasterWndPage.Skill, 1 });
-        MwSkillPage page = Game.Open<MasterWindow>().GetComponentInChildren<MwSkillPage>(true);
-        long id = MasterSkill(101).id;
-        page.mTrLevelUp.gameObject.SendMessage("OnClick");
-        Assert.True(Game.Until(() => MasterSkill(101).level == 2 && SkillManager.Instance.GetSkillTmpValue == 0), "level 2");
-        page.mTrLevelUp.gameObject.SendMessage("OnClick");
-        Assert.True(Game.Until(() => MasterSkill(101).level == 3), "level 3");
-        // Past the cap the server refuses, and the level stays.
-        MsgManager.Instance.SendSkillUpReq(id, 1);
-        Game.Frames(100);
-        Assert.Equal(3, MasterSkill(101).level);
-
-        // Taking the skill off (what the page's DownSkill sends) removes it.
-        Assert.Equal("ok", Game.Do("click MasterWindow.OnClickClose"));
-        Assert.Null(Game.Open<EasyBuyWindow>());
-        SkillUseReq down = new SkillUseReq();
-        down.idpet = Master.id;
-        down.idskilldown = id;
-        NetworkManager.Instance.SendMsgToServer(down);
-        Assert.True(Game.Until(() => MasterSkill(101) == null), "skill taken off");
-    }
-
-    [Fact]
-    public void SkillsAreLearnedOnlyByTheRightCareerAndLevelIntoAFreeSlot()
-    {
-        Game.ToTown();
-        int count = Master.GetSkillList().Count;
-        SkillUseReq req = new SkillUseReq();
-        req.idpet = Master.id;
-        req.idskillup = 102;   // learnCareer asks level 3
-        NetworkManager.Instance.SendMsgToServer(req);
-        req.idskillup = 2;     // not taught (id < 100)
-        NetworkManager.Instance.SendMsgToServer(req);
-        req.idskillup = 101;
-        NetworkManager.Instance.SendMsgToServer(req);
-        Assert.True(Game.Until(() => MasterSkill(101) != null), "101 learned");
-        // The one skill slot (initSkillCount 1) is taken: a second learn is refused even when allowed.
-        NetworkManager.Instance.SendMsgToServer(req);
-        Game.Frames(100);
-        Assert.Null(MasterSkill(102));
-        Assert.Equal(count + 1, Master.GetSkillList().Count);
-        SkillUseReq down = new SkillUseReq();
-        down.idpet = Master.id;
-        down.idskilldown = MasterSkill(101).id;
-        NetworkManager.Instance.SendMsgToServer(down);
-        Assert.True(Game.Until(() => MasterSkill(101) == null), "skill taken off");
-    }
-
-    [Fact]
     public void TheCityMapWalksTheMasterToAnNpcAndTheOthersSeeIt()
     {
         Game.ToTown();
