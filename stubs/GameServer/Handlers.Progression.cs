@@ -519,11 +519,14 @@ namespace GameServerStandIn
             return false;
         }
 
-        /// <summary>sTaskFinish, then the task's award (AwardData of TaskData.awardID).</summary>
+        /// <summary>sTaskFinish, then the task's award (AwardData of TaskData.awardID). A career task (type 1) done lets the
+        /// master advance its career: career_up_task 1.</summary>
         private void FinishTask(Session _session, Role _role, RoleTask _task, JsonElement _data)
         {
             _role.tasks.Remove(_task);
             _session.Send("sTaskFinish " + _task.id);
+            if (_task.type == 1)
+                SetAttr(_session, _role, "career_up_task", 1);
             GiveAward(_session, _role, Config.Int(_data, "awardID"), 1);
         }
 

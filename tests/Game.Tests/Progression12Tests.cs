@@ -135,6 +135,20 @@ public class Progression12Tests
         Noticed("The growth is at its most.");
         Assert.Equal(stones - 2, Count(20302));
         Leave<PartnerWindow>();
+
+        // A star on tili for one wash item (PartnerData transformItem 20101, updatePointGrowData 0: one), which task
+        // 3001 gives.
+        TaskInfo task = Accept(Elder, 3, 3001);
+        WalkToNpc(Elder);
+        Assert.True(Until(() => TaskManager.Instance.FindTask(task.id) == null && Count(20101) > 0), "a wash item");
+        int wash = Count(20101), star = pet.GetGrowStar(WinAttributeType.tilipoint);
+        Partners(pet);
+        Assert.Equal("ok", Do("click PartnerWindow.OnClickChangePage mListCommonPageBtn1"));
+        Assert.Equal("ok", Do("click PartnerWindow/mTrPetWash/PwPetWashPage(Clone)/wash/attr/Grid/tilipoint.OnClickBtn"));
+        Tap(ExpRow);
+        Assert.True(Until(() => pet.GetGrowStar(WinAttributeType.tilipoint) == star + 1), "a star");
+        Assert.Equal(wash - 1, Count(20101));
+        Leave<PartnerWindow>();
     }
 
     [Fact]
@@ -603,5 +617,72 @@ public class Progression12Tests
         Assert.True(Until(() => Soul(pet) == null), "forgotten");
         Assert.Equal(gold - 30, MyTeamInfo.Instance.gold);
         Leave<PartnerWindow>();
+    }
+
+    [Fact]
+    public void APartnerAdvancesItsCareerFromTheCareerPage()
+    {
+        ToTown();
+        PartnerInfo pet = FirstPet();
+        Assert.Equal(101, pet.careerID);   // CareerData 101 (needlevel 1) leads to 102, the last tier
+        Partners(pet);
+        Assert.Equal("ok", Do("click PartnerWindow.OnClickChangePage mListCommonPageBtn3"));
+        Assert.Equal("ok", Do("click PartnerWindow/mTrQuality/MwCareerUpPage(Clone)/mTrPetJinJieBtn.OnClick"));
+        Confirm();
+        Assert.True(Until(() => pet.careerID == 102), "advanced");
+        Noticed(" is now a ");
+        Leave<PartnerWindow>();
+    }
+
+    const int CareerMaster = 2203;
+
+    [Fact]
+    public void TheMasterAdvancesItsCareerAfterItsCareerTask()
+    {
+        ToTown();
+        int career = Master.careerID, seals = Count(20310);
+        Assert.True(career < 10, "a first-tier career");
+        // The career page asks for the career task first.
+        MasterPage<MwCareerUpPage>(4);
+        Assert.Equal("ok", Do("click " + Page("MwCareerUpPage") + "/mTrMasterCareerUpBtn.OnClick"));
+        Noticed("Finish the career task first.");
+        Leave<MasterWindow>();
+
+        // The Career Master's career task (type 1), taken and turned in there.
+        Fun(CareerMaster, NpcFunType.taskType, 1);
+        Assert.True(Until(() => Open<ComfirmWindow>() != null), "instant finish offered");
+        Assert.Equal("ok", Do("click ComfirmWindow.OnClickCancel"));
+        Assert.True(Until(() => TaskOfType(1) != null), "career task");
+        TaskInfo task = TaskOfType(1);
+        WalkToNpc(CareerMaster);
+        Assert.True(Until(() => TaskManager.Instance.FindTask(task.id) == null && MyTeamInfo.Instance.hasFinishCareerTask), "career task done");
+        Leave<NpcFunWindow>();
+
+        // His careerUp function opens the career window: a seal (CareerData needItem) for the next tier.
+        ChooseNpcFun(Npc(CareerMaster), NpcFunType.careerUp);
+        Assert.True(Until(() => Open<CareerUpWindow>() != null), "career window");
+        Assert.Equal("ok", Do("click CareerUpWindow/mTrMasterCareerUpBtn.OnClick"));
+        Confirm();
+        Assert.True(Until(() => Master.careerID == career + 10 && MyTeamInfo.Instance.career == career + 10), "advanced");
+        Assert.Equal(seals - 1, Count(20310));
+        Assert.False(MyTeamInfo.Instance.hasFinishCareerTask);
+        Leave<CareerUpWindow>();
+    }
+
+    [Fact]
+    public void TheMasterChangesCareerWithinItsTierAtTheCareerMaster()
+    {
+        ToTown();
+        int career = Master.careerID;
+        ChooseNpcFun(Npc(CareerMaster), NpcFunType.careerChange);
+        Assert.True(Until(() => Open<ChangeCareerWindow>() != null), "career change window");
+        string row = Row<ShowChangeCareerUI>(Open<ChangeCareerWindow>(), d => ((CareerData)d).id != career);
+        int target = ((CareerData)Open<ChangeCareerWindow>().transform.Find(row).GetComponent<ShowChangeCareerUI>().Data).id;
+        Assert.Equal("ok", Do("click ChangeCareerWindow/" + row + ".OnClickCareerIcon"));
+        Assert.Equal("ok", Do("click ChangeCareerWindow.OnClickChangeNormolCareer"));
+        Confirm();
+        Assert.True(Until(() => Master.careerID == target && Open<ChangeCareerWindow>() == null), "changed");
+        Assert.Equal(LoaderManager.Instance.GetConfigData<CareerData>(career).qualityCount, LoaderManager.Instance.GetConfigData<CareerData>(target).qualityCount);
+        Noticed("Your career has changed.");
     }
 }
