@@ -9,6 +9,13 @@ public class Progression12Tests
 {
     static PartnerInfo Master { get { return MyTeamInfo.Instance.masterPartner; } }
 
+    /// <summary>In the town, past the welcome story a new role is told first.</summary>
+    static void Town()
+    {
+        ToTown();
+        while (Open<NpcTalkWindow>() != null) Assert.Equal("ok", Do("click NpcTalkWindow.OnClickClose"));
+    }
+
     /// <summary>The partner the role was created with (the oldest one).</summary>
     static PartnerInfo FirstPet()
     {
@@ -55,7 +62,7 @@ public class Progression12Tests
     [Fact]
     public void TheMastersAndAPartnersPointsAreAddedAndReset()
     {
-        ToTown();
+        Town();
         int free = Master.freeePoint, tili = Master.GetPoint(WinAttributeType.tilipoint);
         Assert.True(free >= 2 * GameUtils.pointBase, "free points");
         MasterPage<AttributeAddPointUI>(0);
@@ -104,7 +111,7 @@ public class Progression12Tests
     [Fact]
     public void APartnerIsRaisedWithExpPillsHolyStonesStarsAndIntimacy()
     {
-        ToTown();
+        Town();
         PartnerInfo pet = FirstPet();
         long exp = pet.exp;
         int level = pet.level, pills = Count(20301);
@@ -154,7 +161,7 @@ public class Progression12Tests
     [Fact]
     public void APartnerIsRenamedFollowsFightsAndASlotIsBought()
     {
-        ToTown();
+        Town();
         PartnerInfo pet = FirstPet();
         Partners(pet);
         Assert.Equal("ok", Do("click PartnerWindow.OnClickRename"));
@@ -245,7 +252,7 @@ public class Progression12Tests
     [Fact]
     public void TheCatchersRabbitIsCaughtWithACardAndMissedWithAWornOne()
     {
-        ToTown();
+        Town();
         Room();
         int pets = MyTeamInfo.Instance.partnerCount;
         Assert.Equal(0, Throw(WornCard));
@@ -257,7 +264,7 @@ public class Progression12Tests
     [Fact]
     public void ACaughtPartnerIsReleasedForSoul()
     {
-        ToTown();
+        Town();
         PartnerInfo pet = MyTeamInfo.Instance.FindPartnerById(Throw(Card));
         int soul = MyTeamInfo.Instance.soul;
         Release(pet);
@@ -282,7 +289,7 @@ public class Progression12Tests
     [Fact]
     public void TheHandBookShowsWhatWasGotAndCombinesAPartnerOnce()
     {
-        ToTown();
+        Town();
         Room(2);
         HandBook();
         Assert.True(Until(() => HandBookManager.Instance.HasGetPartner(FirstPet().configID)), "the first partner marked got");
@@ -355,7 +362,7 @@ public class Progression12Tests
     [Fact]
     public void TasksAreTakenInTurnGivenUpOrFinishedAtOnceByPaying()
     {
-        ToTown();
+        Town();
         // The Elder's tasks (type 3) come in turn: after 3001, 3004, then 3005.
         TaskInfo first = Accept(Elder, 3, 3001);
         GiveUp(first);
@@ -383,7 +390,7 @@ public class Progression12Tests
     [Fact]
     public void TasksAreTurnedInWithTheItemOrPartnerChosen()
     {
-        ToTown();
+        Town();
         // The plain task: walking to the Elder turns it in.
         int gold = MyTeamInfo.Instance.gold, wash = Count(20101);
         TaskInfo task = Accept(Elder, 3, 3001);
@@ -418,7 +425,7 @@ public class Progression12Tests
     [Fact]
     public void AProgressTaskRunsItsBarsInTurnAndCannotBeGivenUp()
     {
-        ToTown();
+        Town();
         // The Taskmaster's task 3003 (type 4): two progress bars (TaskProgressData 101 and 102, each at its
         // TaskPositionData), then the Elder takes it in.
         Fun(Taskmaster, NpcFunType.taskType, 4);
@@ -457,7 +464,7 @@ public class Progression12Tests
     [Fact]
     public void TheFightingPartnerIsTamedWithCharmsUpToTheTameCount()
     {
-        ToTown();
+        Town();
         PartnerInfo pet = FirstPet();
         ToFight(pet);
         int charms = Count(Charm), tamed = pet.tameCount;
@@ -481,7 +488,7 @@ public class Progression12Tests
     [Fact]
     public void TheMasterTakesAPetCardAndReplacesItOnceConfirmed()
     {
-        ToTown();
+        Town();
         int cards = Count(20305);
         Assert.Equal(0, MyTeamInfo.Instance.petCard);
         MasterPage<MwPetCardPage>(5);
@@ -506,7 +513,7 @@ public class Progression12Tests
     [Fact]
     public void AMountIsGotRiddenRaisedAndAdvancedInItsCareer()
     {
-        ToTown();
+        Town();
         MountInfo mount = MountManager.Instance.FindMountInfoByConfigID(1);
         Assert.False(mount.hasGet);
         int keys = Count(20309), gold = MyTeamInfo.Instance.gold;
@@ -544,7 +551,7 @@ public class Progression12Tests
     [Fact]
     public void TheMasterLearnsASkillAndLevelsItUpToTheCap()
     {
-        ToTown();
+        Town();
         string page = Page("MwSkillPage");
         MasterPage<MwSkillPage>(2);
         // The learn list offers what the career may learn at this level first: 101 (102 needs level 3).
@@ -583,7 +590,7 @@ public class Progression12Tests
     [Fact]
     public void ASoulSkillIsLearnedIntoABoughtPlaceLockedAndForgotten()
     {
-        ToTown();
+        Town();
         PartnerInfo pet = FirstPet();
         Assert.Null(Soul(pet));
         Partners(pet);
@@ -622,7 +629,7 @@ public class Progression12Tests
     [Fact]
     public void APartnerAdvancesItsCareerFromTheCareerPage()
     {
-        ToTown();
+        Town();
         PartnerInfo pet = FirstPet();
         Assert.Equal(101, pet.careerID);   // CareerData 101 (needlevel 1) leads to 102, the last tier
         Partners(pet);
@@ -639,7 +646,7 @@ public class Progression12Tests
     [Fact]
     public void TheMasterAdvancesItsCareerAfterItsCareerTask()
     {
-        ToTown();
+        Town();
         int career = Master.careerID, seals = Count(20310);
         Assert.True(career < 10, "a first-tier career");
         // The career page asks for the career task first.
@@ -672,7 +679,7 @@ public class Progression12Tests
     [Fact]
     public void TheMasterChangesCareerWithinItsTierAtTheCareerMaster()
     {
-        ToTown();
+        Town();
         int career = Master.careerID;
         ChooseNpcFun(Npc(CareerMaster), NpcFunType.careerChange);
         Assert.True(Until(() => Open<ChangeCareerWindow>() != null), "career change window");
@@ -684,5 +691,137 @@ public class Progression12Tests
         Assert.True(Until(() => Master.careerID == target && Open<ChangeCareerWindow>() == null), "changed");
         Assert.Equal(LoaderManager.Instance.GetConfigData<CareerData>(career).qualityCount, LoaderManager.Instance.GetConfigData<CareerData>(target).qualityCount);
         Noticed("Your career has changed.");
+    }
+
+    static KindWindow.KindMatchType KindPage()
+    {
+        return (KindWindow.KindMatchType)typeof(KindWindow).GetField("mKindMatchType", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            .GetValue(Open<KindWindow>());
+    }
+
+    [Fact]
+    public void AFiveRingPartnerIsMatchedAndOnAgreeingTheTwoTeamUpForTheTask()
+    {
+        Town();
+        // The Taskmaster's switch for task matching (fiveMatch 1) turns it on, and then offers the way back.
+        Fun(Taskmaster, NpcFunType.fiveMatch, 1);
+        Assert.True(GameSetting.GetGameSetting(GameSettingType.taskmatch));
+        Assert.NotNull(Row<NpcFunUI>(ToNpc(Taskmaster), d => ((NpcFunInfo)d).funType == NpcFunType.fiveMatch && ((NpcFunInfo)d).param == 0));
+        Leave<NpcFunWindow>();
+        using (OtherPlayer other = new OtherPlayer(7401, "Ringer"))
+        {
+            // Without a team the five-ring task looks for a partner; closing the window keeps looking.
+            Fun(Taskmaster, NpcFunType.taskType, MultiTaskType.rt_love_task);
+            Assert.True(Until(() => Open<KindWindow>() != null), "looking for a partner");
+            Assert.Equal("ok", Do("click KindWindow.OnClickClose"));
+            Frames(20);
+
+            // The next one to look is matched with the Hero, who is asked to agree.
+            other.net.SendMsgToServer(new AcceptTaskReq { tasktype = MultiTaskType.rt_love_task });
+            string[] invite = other.Expect("sFiveRingTaskInvite");
+            Assert.Equal(MyTeamInfo.Instance.id.ToString(), invite[1]);
+            Assert.True(Until(() => Open<KindWindow>() != null), "asked to agree");
+            Assert.Equal("ok", Do("click KindWindow.OnClickAgress"));
+
+            // The asker leads the new team, and both have the task.
+            MultiTeamInfo team = MyTeam(2);
+            Assert.Equal(other.id, team.GetTeamByPos(1).id);
+            Assert.Equal(MultiTaskType.rt_love_task, team.TaskType);
+            Assert.Equal("10001", other.Expect("sTask")[2]);
+            Assert.True(Until(() => TaskOfType(MultiTaskType.rt_love_task) != null), "task");
+            Assert.Null(Open<KindWindow>());
+
+            GiveUp(TaskOfType(MultiTaskType.rt_love_task));
+            other.net.SendMsgToServer(new TeamChargeLeadReq { id = 0 });
+            Assert.True(Until(() => MyTeamInfo.Instance.teamid == 0), "disbanded");
+        }
+    }
+
+    [Fact]
+    public void AFiveRingMatchEndsWhenCancelledOrRefused()
+    {
+        Town();
+        long me = MyTeamInfo.Instance.id;
+        using (OtherPlayer other = new OtherPlayer(7402, "RingSeeker"))
+        {
+            // The other looks first; the Hero's search finds it and waits on the match page for its answer.
+            other.net.SendMsgToServer(new AcceptTaskReq { tasktype = MultiTaskType.rt_love_task });
+            Frames(20);
+            Fun(Taskmaster, NpcFunType.taskType, MultiTaskType.rt_love_task);
+            Assert.Equal(me.ToString(), other.Expect("sFiveRingTaskAccept")[1]);
+            Assert.True(Until(() => Open<KindWindow>() != null && KindPage() == KindWindow.KindMatchType.match), "match page");
+
+            // The Hero cancels: the other's offer ends, and agreeing to it after that makes no team.
+            Assert.Equal("ok", Do("click KindWindow.OnClickChancelMatch"));
+            Assert.Equal(me.ToString(), other.Expect("sFiveRingTaskCancel")[1]);
+            other.net.SendMsgToServer(new TaskAcceptMatchReq { id = me, type = 1 });
+
+            // Matched again, the other refuses: the Hero's window goes back to searching.
+            other.net.SendMsgToServer(new AcceptTaskReq { tasktype = MultiTaskType.rt_love_task });
+            Frames(20);
+            Fun(Taskmaster, NpcFunType.taskType, MultiTaskType.rt_love_task);
+            Assert.Equal(me.ToString(), other.Expect("sFiveRingTaskAccept")[1]);
+            Assert.True(Until(() => Open<KindWindow>() != null && KindPage() == KindWindow.KindMatchType.match), "matched again");
+            other.net.SendMsgToServer(new TaskAcceptMatchReq { id = me, type = 0 });
+            Assert.True(Until(() => KindPage() == KindWindow.KindMatchType.matching), "searching again");
+            Assert.Equal("ok", Do("click KindWindow.OnClickChancelMatchIng"));
+            Assert.Null(Open<KindWindow>());
+            Frames(35 * 6);   // the search that the refusal scheduled stays stopped
+            Assert.Equal(0, MyTeamInfo.Instance.teamid);
+        }
+        Assert.Null(TaskOfType(MultiTaskType.rt_love_task));
+    }
+
+    const int Gossip = 141, Ferryman = 161, Warden = 2205;
+
+    [Fact]
+    public void AnNpcWithoutFunctionsTalksAndAFerrymanTakesTheMasterAcross()
+    {
+        Town();
+        // NpcData 141 has no functions: reaching it plays its lines (14101, 14102) in turn.
+        string first = null;
+        for (int i = 0; i < 2; i++)
+        {
+            WalkToNpc(Gossip);
+            Assert.True(Until(() => Open<NpcTalkWindow>() != null), "talk");
+            string said = Do("show NpcTalkWindow");
+            Assert.True(said.Contains("Fine weather for a walk.") || said.Contains("The ferry runs all day."), said);
+            Assert.NotEqual(first, said);
+            first = said;
+            Assert.Equal("ok", Do("click NpcTalkWindow.OnClickClose"));
+            Assert.Null(Open<NpcTalkWindow>());
+        }
+
+        // A transfer NPC (type 2) triggers on arrival (cTriggerNpc, function 18): map 11, and its ferryman back.
+        WalkToNpc(Ferryman);
+        Assert.True(Until(() => OnMap(11), 20000), "across");
+        WalkToNpc(164);
+        Assert.True(Until(() => OnMap(1), 20000), "back");
+    }
+
+    [Fact]
+    public void TheTeamLeadersStoryTalkReachesTheMembers()
+    {
+        Town();
+        using (OtherPlayer mate = new OtherPlayer(7403, "Listener"))
+        {
+            MultiTeamInfo team = TeamWith(mate);
+            Assert.Equal(MyTeamInfo.Instance.id, team.GetTeamByPos(1).id);
+            // The Warden's challenge plays story 51 first; the leader's steps go to the team.
+            Fun(Warden, NpcFunType.challenge, 51);
+            Assert.True(Until(() => Open<NpcTalkWindow>() != null), "story");
+            string[] talk = mate.Expect("sTeamTalk");
+            Assert.Equal("51", talk[1]);
+            Assert.Equal("0", talk[2]);
+            // The story goes on by itself, then the fight of the Warden's chapter level (19301) starts.
+            Assert.True(Until(() => CombatStage.Instance != null && CombatStage.Instance.nowCommandCtrl != null, 20000), "the fight");
+            Assert.Equal("ok", Do("click CombatWindow.OnClickAoto"));
+            BackInTown();
+            Assert.Equal("ok", Do("click TownWindow.OnClickTeam"));
+            Assert.True(Until(() => Open<MultiTeamWindow>() != null), "team window");
+            Assert.Equal("ok", Do("click MultiTeamWindow.OnClickDisband"));
+            Assert.True(Until(() => MyTeamInfo.Instance.teamid == 0), "disbanded");
+            Assert.Equal("ok", Do("click MultiTeamWindow.OnClickClose"));
+        }
     }
 }
