@@ -599,6 +599,7 @@ namespace GameServerStandIn
                 task.configid = Config.Int(row.Value, "id");
                 task.type = type;
                 role.tasks.Add(task);
+                role.lastTasks[type] = task.configid;
                 _session.Send(task.ToAck());
             }
             FinishTask(_session, role, task, row.Value);

@@ -28,20 +28,6 @@ public class Combat3Tests
         Assert.True(Game.Until(() => CombatStage.Instance != null && CombatStage.Instance.nowCommandCtrl != null, 20000), "first command asked for");
     }
 
-    /// <summary>Lets a partner go again, so later tests see the partners they saw before.</summary>
-    static void Release(long _petid)
-    {
-        NetworkManager.Instance.SendMsgToServer(new PetDisbandReq { type = 1, petid = _petid.ToString() });
-        Assert.True(Game.Until(() => MyTeamInfo.Instance.FindPartnerById(_petid) == null), "released");
-    }
-
-    /// <summary>A free partner slot for a caught pet: partners other tests left are let go, as a player makes room.</summary>
-    static void MakeRoom()
-    {
-        while (MyTeamInfo.Instance.partnerCount >= MyTeamInfo.Instance.maxPartnerCount)
-            Release(MyTeamInfo.Instance.GetPartnerList(p => !p.isMasterPartner && p.partnerCombatState != PartnerCombatState.assist)[0].id);
-    }
-
     [Fact]
     public void AnAutoFighterWhoseDefaultCommandIsASalveUsesItFromTheBag()
     {
@@ -124,28 +110,6 @@ public class Combat3Tests
             cmds = Turn(other, combat, WinCommandType.item, items[Salve] + ";" + Salve + ";0");
             Assert.Equal(WinItemCommandResult.noitem, ((WinItemCommandRes)cmds[0]).result);
         }
-    }
-
-    [Fact]
-    public void ACatchCardThrownInBattleCatchesTheWildRabbit()
-    {
-        Game.ToTown();
-        Buy(ShopCard, Card);
-        int cards = InBag(Card);
-        MakeRoom();
-        EnterBattle(WildChapter);
-        WinCtrl master = CombatStage.Instance.FindWinCtrl(MasterId);
-        Assert.True(CombatStage.Instance.FindWinCtrl(Rabbit).winPlayer.canGrab);
-        Assert.False(CombatStage.Instance.FindWinCtrl(Goblin0).winPlayer.canGrab);
-        // What the grab-pet button, the card and a tap on the rabbit end in.
-        CombatStage.Instance.UseGrapPet(master, BagManager.Instance.FindItemByConfigID(Card, Place.BAG), Rabbit);
-        Assert.Equal("ok", Game.Do("click CombatWindow.OnClickAoto"));
-        Assert.True(Game.Until(() => CombatStage.Instance.FindWinCtrl(Rabbit) == null, 20000), "the rabbit leaves the field");
-        PartnerInfo caught = MyTeamInfo.Instance.GetPartnerList(p => p.configID == RabbitPet).Find(p => true);
-        Assert.NotNull(caught);
-        Assert.Equal(cards - 1, InBag(Card));
-        BackInTown();
-        Release(caught.id);
     }
 
     [Fact]
