@@ -181,14 +181,19 @@ public class Progression12Tests
         Assert.Equal("ok", Do("click " + DataPage + ".OnClickPartnerFollow"));
         Assert.True(Until(() => (MyTeamInfo.Instance.showPartnerID == pet.id) == follows), "follow toggled back");
 
-        // Into the fight: with no partner fighting it goes at once; another one then asks to take its place.
-        PartnerInfo fighting = MyTeamInfo.Instance.GetFirstCombatPartner();
-        if (fighting != null && fighting != pet)
-            Assert.Equal(PartnerCombatState.combat, fighting.partnerCombatState);
-        Assert.Equal("ok", Do("click " + DataPage + ".OnClickChooseCombat"));
-        if (fighting != null) Confirm();
-        Assert.True(Until(() => pet.partnerCombatState == PartnerCombatState.combat), "fights");
+        // Into the fight: with no partner fighting it goes at once (the master fights anyway, by no state of its own);
+        // another one then takes its place once that is confirmed.
+        Leave<PartnerWindow>();
+        PartnerInfo other = MyTeamInfo.Instance.GetAllPartnerInfo(PartnerSortType.define).Find(p => p != pet && p.partnerCombatState == PartnerCombatState.free)
+            ?? MyTeamInfo.Instance.FindPartnerById(Throw(Card));
+        foreach (PartnerInfo p in MyTeamInfo.Instance.GetPartnerList(p => p.partnerCombatState == PartnerCombatState.combat))
+            Assert.False(p.isMasterPartner);
+        ToFight(pet);
         Assert.Same(pet, MyTeamInfo.Instance.GetFirstCombatPartner());
+        Partners(other);
+        Assert.Equal("ok", Do("click " + DataPage + ".OnClickChooseCombat"));
+        Confirm();
+        Assert.True(Until(() => other.partnerCombatState == PartnerCombatState.combat && pet.partnerCombatState == PartnerCombatState.free), "in its place");
         int seat = MyTeamInfo.Instance.combatSeat;
         Assert.Equal("ok", Do("click " + DataPage + ".OnClickSetCombatPos"));
         Assert.True(Until(() => MyTeamInfo.Instance.combatSeat != seat), "seat");
