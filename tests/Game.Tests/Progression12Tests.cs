@@ -4,7 +4,11 @@ using UnityEngine;
 using Xunit;
 using static Game;
 
-/// <summary>Progression roads P1–P17, each walked from the town with the Player's lines.</summary>
+/// <summary>Progression roads P1–P17, each walked from the town with the Player's lines. The start kit (AwardData
+/// 900001) brings: 20301 exp pills (itemValue 150) x12, 20302 holy stones x3, 20303 intimacy fruit (itemValue 60) x6,
+/// 20304 tame charms x5, 20305 pet cards x2, 20306 soul book (skill 501) x1, 20307 soul-place keys x3, 20308 partner
+/// shards x2, 20309 mount tokens x2, 20310 career seals x2, 29302 catch cards x5, 29303 a worn catch card; the role's
+/// first partner is a Wolf (PartnerData 1001, career 101).</summary>
 public class Progression12Tests
 {
     static PartnerInfo Master { get { return MyTeamInfo.Instance.masterPartner; } }
