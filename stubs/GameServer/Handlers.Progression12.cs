@@ -1,4 +1,4 @@
-// The game-server stand-in: progression roads (the new role's first partner, …) (formats: src/Message*.cs).
+// The game-server stand-in: a new role's first partner (formats: src/Message*.cs).
 using System;
 using System.Collections.Generic;
 using System.Text.Json;

@@ -235,6 +235,7 @@ namespace GameServerStandIn
             master.id = role.masterPartnerId;
             master.configid = _partnerid;
             master.career = role.career;
+            // Its own state stays free: combat marks the pet fighting beside it (TeamInfo.GetFirstCombatPartner).
             master.skillPos = partner.HasValue ? Config.Int(partner.Value, "initSkillCount") : 0;
             role.partners.Add(master);
 
