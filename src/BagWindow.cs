@@ -431,10 +431,10 @@ public class BagWindow : MyWindow
         if (_item == null) return;
 
         // In sell mode a click toggles membership in the sale list instead of moving the detail
-        // selection. Items with price 0 can't be added.
+        // selection. Items with neither a price nor a gold price can't be added.
         if (mBagOp == BagOp.sell )//操作类型
         {
-            if (_item.price > 0)
+            if (_item.price > 0 || _item is ItemInfo && ((ItemInfo)_item).priceGlod > 0)
             {
                 if (this.mListSelectItem.Contains(_item))
                 {

@@ -23,96 +23,9 @@ public class EconomyTests
         throw new System.ArgumentException(field);
     }
 
-    static BagWindow OpenBag()
-    {
-        // What the bag button of the master menu (MasterMenuUI) opens.
-        UIManager.Instance.OpenWindowByParamList<BagWindow>(new List<object> { BagWindow.BagMainPage.all, 0 });
-        Assert.True(Game.Until(() => Game.Open<BagWindow>() != null), "bag window");
-        return Game.Open<BagWindow>();
-    }
-
-    static BagUI Cell(BagWindow bag, System.Func<BagUI, bool> which)
-    {
-        return Get<List<BagUI>>(bag, "mListBagItemUI").First(u => u.gameObject.activeSelf && which(u));
-    }
-
-    static BagUI ItemCell(BagWindow bag, int configId)
-    {
-        return Cell(bag, u => u.nowInfo != null && u.nowInfo.configID == configId);
-    }
-
     static EquipInfo BagEquip(int configId)
     {
         return BagManager.Instance.GetAllEquip().FirstOrDefault(e => e.configID == configId && e.owner == null);
-    }
-
-    [Fact]
-    public void BagShowsTheItemsAndBuysMoreSlots()
-    {
-        Game.ToTown();
-        BagWindow bag = OpenBag();
-        int slots = MyTeamInfo.Instance.bagcount;
-        int gold = MyTeamInfo.Instance.gold;
-        Assert.Equal(BagManager.Instance.GetBagSumCount(Place.BAG) + "/" + slots, Get<UILabel>(bag, "mLabBagNum").text);
-        Assert.Contains(Get<List<BagUI>>(bag, "mListBagItemUI"), u => u.nowInfo != null && u.nowInfo.configID == GoldPouch);
-
-        // Sort by quality: the sort picker lists ItemPageTypeData(page + 1).sortType; a pick closes it.
-        Assert.Equal("ok", Game.Do("click BagWindow.OnClickChangeSortPage"));
-        BagPageSelectWindow picker = Game.Open<BagPageSelectWindow>();
-        Assert.NotNull(picker);
-        Get<List<BagPageSelectUI>>(picker, "mListBagSortPage").First(u => ((BagPageInfo)u.Data).pageType == (int)BagSortType.quality).OnClickSort();
-        Assert.True(Game.Until(() => Game.Open<BagPageSelectWindow>() == null), "picker closed");
-        Assert.Equal("Quality", Get<UILabel>(bag, "mLabSortPage").text);
-        List<int> qualities = Get<List<BagUI>>(bag, "mListBagItemUI").Where(u => u.gameObject.activeSelf && u.nowInfo != null)
-            .OrderBy(u => u.CurIndex).Select(u => u.nowInfo.quality).ToList();
-        Assert.Equal(qualities.OrderByDescending(q => q), qualities);
-
-        // The cell after the owned slots is the lock (BagUI.OnClickLock): BagData(step + 1) costs 100 gold per step and
-        // gives 5 slots, once the price is confirmed. The player scrolls down to it.
-        Get<BetterScrollView>(bag, "mScorllBag").ToEnd();
-        int step = BagManager.Instance.GetNowBagState() + 1;
-        Cell(bag, u => u.CurIndex == slots).OnClickLock();
-        Confirm();
-        Assert.True(Game.Until(() => MyTeamInfo.Instance.bagcount == slots + 5), "bag expanded");
-        Assert.Equal(gold - 100 * step, MyTeamInfo.Instance.gold);
-        Assert.Equal(step + 1, BagManager.Instance.GetNowBagState() + 1);
-        Assert.EndsWith("/" + (slots + 5), Get<UILabel>(bag, "mLabBagNum").text);
-        Leave<BagWindow>();
-    }
-
-    [Fact]
-    public void UsingAGoldPouchOpensItIntoGold()
-    {
-        Game.ToTown();
-        BagWindow bag = OpenBag();
-        int pouches = Count(GoldPouch);
-        int gold = MyTeamInfo.Instance.gold;
-        ItemCell(bag, GoldPouch).OnClickItem();
-        Assert.Equal("ok", Game.Do("click BagWindow.OnClickItemUse"));
-        Assert.True(Game.Until(() => Count(GoldPouch) == pouches - 1 && MyTeamInfo.Instance.gold == gold + 100), "pouch used");
-        // The award's list (sItemLottery) shows the gold as the gold item (2).
-        List<BagObjectInfo> lottery = BagManager.Instance.GetLotteryItemList();
-        Assert.Contains(lottery, o => o.configID == 2 && o.count == 100);
-        Leave<BagWindow>();
-    }
-
-    [Fact]
-    public void SellingPicksPricedItemsAndPaysMallMoney()
-    {
-        Game.ToTown();
-        BagWindow bag = OpenBag();
-        int herbs = Count(Herb);
-        int ore = Count(IronOre);
-        int mall = MyTeamInfo.Instance.mallMoney;
-        Assert.Equal("ok", Game.Do("click BagWindow.OnClickSell"));
-        ItemCell(bag, IronOre).OnClickItem();   // no price: refused with a notice, not picked
-        ItemCell(bag, Herb).OnClickItem();
-        Assert.Single(Get<List<BagObjectInfo>>(bag, "mListSelectItem"));
-        Assert.Equal("ok", Game.Do("click BagWindow.OnClickSell"));
-        Confirm();
-        Assert.True(Game.Until(() => Count(Herb) == 0 && MyTeamInfo.Instance.mallMoney == mall + 10 * herbs), "herbs sold");
-        Assert.Equal(ore, Count(IronOre));
-        Leave<BagWindow>();
     }
 
     [Fact]

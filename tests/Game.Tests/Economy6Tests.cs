@@ -1,0 +1,157 @@
+using System.Collections.Generic;
+using System.Linq;
+using DraviLix;
+using UnityEngine;
+using Xunit;
+using static Game;
+
+/// <summary>Items and economy from the town by the Player's lines: the bag and the equipment bag, using and selling
+/// things, wearing, strengthening, raising, washing and repairing equipment, combining, gathering with a live skill. A
+/// new role starts with the stand-in's start kit (AwardData 900001: 1000 gold, 100 diamonds, 3 Gold Pouches, 5 Herbs,
+/// 2 Iron Ore, an Iron Sword, a Leather Cap and a Knight Plate).</summary>
+public class Economy6Tests
+{
+    const int GoldPouch = 20001, Herb = 20002, IronOre = 20003, LuckyBox = 20005, IronSword = 30001;
+    const string Menu = "mTrRightDown/menu/MasterMenuUI(Clone)";
+
+    static int Purse() { return MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney; }
+
+    /// <summary>The bag button of the town's master menu.</summary>
+    static BagWindow ToBag()
+    {
+        Assert.True(Open<TownWindow>().transform.Find(Menu + "/bag").gameObject.activeInHierarchy, "the bag button shows");
+        Assert.Equal("ok", Do("click TownWindow/" + Menu + ".OnClickMenu " + Menu + "/bag"));
+        Assert.True(Until(() => Open<BagWindow>() != null), "bag window");
+        return Open<BagWindow>();
+    }
+
+    /// <summary>The bag's shown cell of that item.</summary>
+    static string BagCell(int configId)
+    {
+        string row = Row<BagUI>(Open<BagWindow>(), d => ((BagObjectInfo)d).configID == configId);
+        Assert.True(row != null, "item " + configId + " shown");
+        return row;
+    }
+
+    /// <summary>The shown cell of a list at that index (an empty or locked slot has no data).</summary>
+    static string CellAt<T>(MyWindow wnd, int index) where T : BetterScrollObject
+    {
+        T cell = wnd.GetComponentsInChildren<T>().FirstOrDefault(c => c.CurIndex == index);
+        Assert.True(cell != null, "cell " + index + " shown");
+        string path = cell.name;
+        for (Transform t = cell.transform.parent; t != wnd.transform; t = t.parent) path = t.name + "/" + path;
+        return path;
+    }
+
+    [Fact]
+    public void TheBagShowsItsPagesSortsAndBuysSlotsAndSoDoesTheEquipmentBag()
+    {
+        ToTown();
+        MyTeamInfo team = MyTeamInfo.Instance;
+        BagWindow bag = ToBag();
+        int slots = team.bagcount, gold = team.gold;
+        Assert.Contains("mLabBagNum: " + BagManager.Instance.GetBagSumCount(Place.BAG) + "/" + slots, Do("show BagWindow"));
+        Assert.Contains("value: " + gold.ToString("N0"), Do("show EasyBuyWindow"));   // the currency bar beside it
+
+        // The materials tab (BagMainPage.makelive) shows only the things of ItemPageTypeData 5, such as herbs and ore.
+        Assert.Equal("ok", Do("click BagWindow.OnClickChangePage mListCommonPageBtn5"));
+        List<BagObjectInfo> shown = bag.GetComponentsInChildren<BagUI>().Where(u => u.nowInfo != null).Select(u => u.nowInfo).ToList();
+        Assert.Equal(BagManager.Instance.GetItemList(i => i.place == Place.BAG && i.pageType == 5).Count, shown.Count);
+        Assert.All(shown, o => Assert.Equal(5, o.pageType));
+
+        // All things, sorted by quality: the picker lists ItemPageTypeData(page + 1).sortType; a pick closes it.
+        Assert.Equal("ok", Do("click BagWindow.OnClickChangePage mListCommonPageBtn"));
+        Assert.Equal("ok", Do("click BagWindow.OnClickChangeSortPage"));
+        Assert.True(Until(() => Open<BagPageSelectWindow>() != null), "sort picker");
+        string pick = Row<BagPageSelectUI>(Open<BagPageSelectWindow>(), d => ((BagPageInfo)d).pageType == (int)BagSortType.quality);
+        Assert.Equal("ok", Do("click BagPageSelectWindow/" + pick + ".OnClickSort"));
+        Assert.True(Until(() => Open<BagPageSelectWindow>() == null), "picker closed");
+        Assert.Contains("mLabSortPage: Quality", Do("show BagWindow"));
+        List<int> qualities = bag.GetComponentsInChildren<BagUI>().Where(u => u.nowInfo != null).OrderBy(u => u.CurIndex).Select(u => u.nowInfo.quality).ToList();
+        Assert.Equal(qualities.OrderByDescending(q => q), qualities);
+
+        // The cell after the owned slots is locked: scrolled down to it (the wheel over the list), it offers BagData(step)'s
+        // 5 slots for 100 gold a step.
+        Assert.Equal("ok", Do("click BagWindow/mScorllBag.Scroll -30"));
+        Frames(2);
+        int step = BagManager.Instance.GetNowBagState() + 1;
+        Assert.Equal("ok", Do("click BagWindow/" + CellAt<BagUI>(bag, slots) + ".OnClickLock"));
+        Assert.True(Until(() => Open<ComfirmWindow>() != null), "price asked");
+        Assert.Contains("Spend " + 100 * step + " Gold for 5 more slots?", Do("show ComfirmWindow"));
+        Confirm();
+        Assert.True(Until(() => team.bagcount == slots + 5), "bag expanded");
+        Assert.Equal(gold - 100 * step, team.gold);
+        Assert.Contains("mLabBagNum: " + BagManager.Instance.GetBagSumCount(Place.BAG) + "/" + (slots + 5), Do("show BagWindow"));
+        Assert.Equal("ok", Do("click BagWindow.OnClickClose"));
+        Leave<BagWindow>();
+
+        // The equipment bag: the hero's window (the town's head icon), its Equip tab; the same lock after its slots.
+        int equipSlots = team.equipBagCount;
+        Assert.Equal("ok", Do("click TownWindow.OnClickIcon"));
+        Assert.True(Until(() => Open<MasterWindow>() != null), "hero window");
+        Assert.Equal("ok", Do("click MasterWindow.OnClickChangePage mListCommonPageBtn1"));
+        MasterWindow hero = Open<MasterWindow>();
+        Assert.Equal("ok", Do("click MasterWindow/page/MwEquipPage(Clone)/mBagScroll.Scroll -30"));
+        Frames(2);
+        gold = team.gold;
+        step = BagManager.Instance.GetNowEquipBagState() + 1;
+        Assert.Equal("ok", Do("click MasterWindow/" + CellAt<EquipPutItemUI>(hero, equipSlots) + ".OnClickLock"));
+        Confirm();
+        Assert.True(Until(() => team.equipBagCount == equipSlots + 5), "equipment bag expanded");
+        Assert.Equal(gold - 100 * step, team.gold);
+        Leave<MasterWindow>();
+    }
+
+    [Fact]
+    public void LuckyBoxesOpenTogetherAndAGoldPouchOpensIntoGold()
+    {
+        // Lucky Box (ItemData 20005, a lottery box): AwardData 900102, a Gold Pouch; Gold Pouch: AwardData 900101, 100 gold.
+        ToTown();
+        MyTeamInfo team = MyTeamInfo.Instance;
+        BagWindow bag = ToBag();
+        int boxes = Count(LuckyBox), pouches = Count(GoldPouch);
+        Assert.True(boxes > 1, "boxes");
+        Assert.Equal("ok", Do("click BagWindow/" + BagCell(LuckyBox) + ".OnClickItem"));
+        Assert.True(bag.mTrUseMoreBtn.gameObject.activeSelf, "a box can be opened by the handful");
+        Assert.Equal("ok", Do("click BagWindow.OnClickUseMoreBtn"));
+        Assert.True(Until(() => Open<TreasureEffectWindow>() != null), "the boxes open");
+        Assert.True(Until(() => Count(LuckyBox) == 0 && Count(GoldPouch) == pouches + boxes), "each box gave its pouch");
+        Frames(70);   // the last one is shown
+        Assert.Equal("ok", Do("click TreasureEffectWindow.OnClickClose"));
+        Assert.True(Until(() => Open<TreasureEffectWindow>() == null), "closed");
+
+        pouches = Count(GoldPouch);
+        int gold = team.gold;
+        Assert.Equal("ok", Do("click BagWindow/" + BagCell(GoldPouch) + ".OnClickItem"));
+        Assert.Contains("mLabUseBtn: Use", Do("show BagWindow"));
+        Assert.Equal("ok", Do("click BagWindow.OnClickItemUse"));
+        Assert.True(Until(() => Count(GoldPouch) == pouches - 1 && team.gold == gold + 100), "pouch used");
+        Assert.Contains("value: " + (gold + 100).ToString("N0"), Do("show EasyBuyWindow"));
+        Leave<BagWindow>();
+    }
+
+    [Fact]
+    public void SellingPicksWhatHasAPriceAndPaysGoldAndMallMoney()
+    {
+        // A Herb sells for 10 mall money (ItemData.price), a Gold Pouch for 5 gold (priceGold); Iron Ore has no price.
+        ToTown();
+        MyTeamInfo team = MyTeamInfo.Instance;
+        BagWindow bag = ToBag();
+        int herbs = Count(Herb), pouches = Count(GoldPouch), ore = Count(IronOre), mall = team.mallMoney, gold = team.gold;
+        Assert.True(herbs > 0 && pouches > 0 && ore > 0, "herbs, pouches and ore to pick");
+        Assert.Equal("ok", Do("click BagWindow.OnClickSell"));
+        Assert.Equal("ok", Do("click BagWindow/" + BagCell(IronOre) + ".OnClickItem"));
+        Assert.True(Until(() => Open<NoticeWindow>() != null), "the ore can not be sold");
+        Assert.Equal("ok", Do("click BagWindow/" + BagCell(Herb) + ".OnClickItem"));
+        Assert.Equal("ok", Do("click BagWindow/" + BagCell(GoldPouch) + ".OnClickItem"));
+        Assert.Equal("ok", Do("click BagWindow.OnClickSell"));
+        Assert.True(Until(() => Open<ComfirmWindow>() != null), "price asked");
+        Assert.Contains("Sell 2 items for " + 5 * pouches + " gold and " + 10 * herbs + " mall money?", Do("show ComfirmWindow"));
+        Confirm();
+        Assert.True(Until(() => Count(Herb) == 0 && Count(GoldPouch) == 0), "sold");
+        Assert.True(Until(() => team.mallMoney == mall + 10 * herbs && team.gold == gold + 5 * pouches), "paid");
+        Assert.Equal(ore, Count(IronOre));
+        Assert.Contains("value: " + team.gold.ToString("N0"), Do("show EasyBuyWindow"));
+        Leave<BagWindow>();
+    }
+}
