@@ -114,7 +114,7 @@ public class EquipTipsWindow : MyWindow
 
     protected override void OnOpenWindow()
     {
-        // The background and the action buttons both appear only for the hasbg open type.
+        // The background appears only for the hasbg open type, the action buttons only for bag.
         Utils.SetActive(mTrBg, mType == EquipTipsOpenType.hasbg);
 
         RefreshTips();
@@ -226,7 +226,7 @@ public class EquipTipsWindow : MyWindow
     void SetBtn()
     {
         int opCount = 0;
-        if (mType == EquipTipsOpenType.hasbg)
+        if (mType == EquipTipsOpenType.bag)
         {
             mLabUseBtn.text = LanguageManager.Instance.GetLanguage(261);
             GameUtils.SetBtnColor(BtnColor.blue, mEquipBtnSp, mLabUseBtn);

@@ -313,7 +313,7 @@ namespace GameServerStandIn
 
         /// <summary>cEquipStrengthen equipid useProtect → EquipStrengthenData(strengthen + 1), below the quality's cap
         /// (EquipQualityData(quality + 1).strengthLevel): needGold and needItemNum × needItem are paid, and
-        /// protectItemNum × protectItem when protection is asked for and the bag holds them. rate % succeeds
+        /// protectItemNum × protectItem when protection is asked for and the bag holds them. rate / 100 % succeeds
         /// (strengthen + 1); a failure is failType 2 one level down, 3 the piece destroyed, else nothing lost, and
         /// protection turns a loss into a plain failure. sEquipAttr strengthen (or sEquipDel), then sEquipStrengthen.</summary>
         private void EquipStrengthen(Session _session, string[] _f)
@@ -339,7 +339,7 @@ namespace GameServerStandIn
             if (protect)
                 TakeItem(_session, role, guard, guardNum);
             int result;
-            if (mEconomyRandom.Next(100) < Config.Int(data, "rate"))
+            if (mEconomyRandom.Next(10000) < Config.Int(data, "rate"))
             {
                 result = EquipSuccess;
                 equip.strengthen++;

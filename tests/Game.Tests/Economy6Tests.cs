@@ -11,10 +11,48 @@ using static Game;
 /// 2 Iron Ore, an Iron Sword, a Leather Cap and a Knight Plate).</summary>
 public class Economy6Tests
 {
-    const int GoldPouch = 20001, Herb = 20002, IronOre = 20003, LuckyBox = 20005, IronSword = 30001;
+    const int GoldPouch = 20001, Herb = 20002, IronOre = 20003, LuckyBox = 20005, IronSword = 30001, LeatherCap = 30002, KnightPlate = 30003;
+    const string EquipPage = "page/MwEquipPage(Clone)";
     const string Menu = "mTrRightDown/menu/MasterMenuUI(Clone)";
 
     static int Purse() { return MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney; }
+
+    static PartnerInfo Hero { get { return MyTeamInfo.Instance.masterPartner; } }
+
+    static EquipInfo Piece(int configId)
+    {
+        return BagManager.Instance.GetAllEquip().First(e => e.configID == configId);
+    }
+
+    /// <summary>The hero window (the town's head icon) on its Equip tab.</summary>
+    static MasterWindow ToHeroEquipment()
+    {
+        Assert.Equal("ok", Do("click TownWindow.OnClickIcon"));
+        Assert.True(Until(() => Open<MasterWindow>() != null), "hero window");
+        Assert.Equal("ok", Do("click MasterWindow.OnClickChangePage mListCommonPageBtn1"));
+        return Open<MasterWindow>();
+    }
+
+    /// <summary>The tips of a piece in the hero's equipment bag, or of the piece worn in that slot.</summary>
+    static EquipTipsWindow Tips(int configId)
+    {
+        EquipInfo piece = Piece(configId);
+        string cell = piece.owner == Hero ? EquipPage + "/mGridNowEquip/" + piece.equipType + "/PartnerEquipUI(Clone)"
+            : Row<EquipPutItemUI>(Open<MasterWindow>(), d => d == piece);
+        Assert.Equal("ok", Do("click MasterWindow/" + cell + ".OnClickEquip"));
+        Assert.True(Until(() => Open<EquipTipsWindow>() != null), "tips");
+        return Open<EquipTipsWindow>();
+    }
+
+    /// <summary>A piece's tips, then their upgrade button: the equipment window on its strengthen tab.</summary>
+    static EquipWindow ToEquipWindow(int configId)
+    {
+        ToHeroEquipment();
+        Tips(configId);
+        Assert.Equal("ok", Do("click EquipTipsWindow.OnClickOp mGridBtn/up"));
+        Assert.True(Until(() => Open<EquipWindow>() != null && Open<EquipTipsWindow>() == null), "equipment window");
+        return Open<EquipWindow>();
+    }
 
     /// <summary>The bag button of the town's master menu.</summary>
     static BagWindow ToBag()
@@ -153,5 +191,126 @@ public class Economy6Tests
         Assert.Equal(ore, Count(IronOre));
         Assert.Contains("value: " + team.gold.ToString("N0"), Do("show EasyBuyWindow"));
         Leave<BagWindow>();
+    }
+
+    [Fact]
+    public void EquipmentGoesOnFromItsTipsOrAllAtOnceAndComesOffFromItsSlot()
+    {
+        ToTown();
+        EquipInfo sword = Piece(IronSword), cap = Piece(LeatherCap);
+        Assert.True(sword.owner == null && cap.owner == null, "sword and cap in the equipment bag");
+        ToHeroEquipment();
+        Tips(IronSword);
+        Assert.Equal("ok", Do("click EquipTipsWindow.OnClickOp mGridBtn/equip"));
+        Assert.True(Until(() => Hero.GetEqip(EquipType.weapon) == sword), "sword worn");
+
+        // The page's one-click button puts on the best of each slot: the cap.
+        Assert.Equal("ok", Do("click MasterWindow/" + EquipPage + ".OnClickPutOn " + EquipPage + "/putonlis"));
+        Assert.True(Until(() => Hero.GetEqip(EquipType.hat) == cap), "cap worn");
+        Assert.Null(Piece(KnightPlate).owner);   // it needs level 5
+
+        // The plate's own button is refused for the level too (notice 43), and nothing is sent.
+        Tips(KnightPlate);
+        Assert.Equal("ok", Do("click EquipTipsWindow.OnClickOp mGridBtn/equip"));
+        Handled();
+        Assert.Null(Piece(KnightPlate).owner);
+        Assert.Equal("ok", Do("click EquipTipsWindow.OnClickClose"));
+
+        // The worn ones come off from their slots' tips.
+        foreach (int piece in new[] { IronSword, LeatherCap })
+        {
+            Tips(piece);
+            Assert.Equal("ok", Do("click EquipTipsWindow.OnClickOp mGridBtn/equip"));
+            Assert.True(Until(() => Piece(piece).owner == null), "taken off");
+        }
+        Assert.Null(Hero.GetEqip(EquipType.weapon));
+        Leave<EquipTipsWindow>();
+        Leave<MasterWindow>();
+    }
+
+    [Fact]
+    public void StrengtheningAndRaisingTheQualityFollowTheirTables()
+    {
+        // EquipStrengthenData 1: 50 gold and an Iron Ore, always succeeds; 2: 80 gold and an ore, never succeeds and
+        // costs a level (failType 2). The sword's quality 0 → 1 costs its qualityUpCost of 100 gold and always succeeds
+        // (EquipQualityData 1).
+        ToTown();
+        EquipInfo sword = Piece(IronSword);
+        Assert.Equal(0, sword.strengthenLevel);
+        int ore = Count(IronOre), purse = Purse();
+        Assert.True(ore >= 2, "two ore");
+        ToEquipWindow(IronSword);
+        string strengthen = "click EquipWindow/page/EwStrengthenPage(Clone).OnClickStrengthen page/EwStrengthenPage(Clone)/lisst";
+        Assert.Contains("mLabStrengthenRate: 100%", Do("show EquipWindow"));
+        Assert.Equal("ok", Do(strengthen));
+        Assert.True(Until(() => sword.strengthenLevel == 1), "strengthened");
+        Assert.Equal(ore - 1, Count(IronOre));
+        Assert.Equal(purse - 50, Purse());
+        Assert.Contains("mLabStrengthenRate: 0%", Do("show EquipWindow"));
+        Assert.Equal("ok", Do(strengthen));
+        Assert.True(Until(() => sword.strengthenLevel == 0 && Count(IronOre) == ore - 2), "failed, a level down");
+        Assert.Equal(purse - 130, Purse());
+
+        // Quality: its tab, then its button's window and the confirmation.
+        if (Count(IronOre) == 0)
+        {
+            Assert.Equal("ok", Do(strengthen));   // no ore left: refused (notice 154), nothing sent
+            Handled();
+            Assert.Equal(purse - 130, Purse());
+        }
+        Assert.Equal("ok", Do("click EquipWindow.OnClickChangePage mListCommonPageBtn3"));
+        Assert.Equal("ok", Do("click EquipWindow/page/EwQualityPage(Clone).OnClickQuality page/EwQualityPage(Clone)/lisQua"));
+        Assert.True(Until(() => Open<EquipCombatWindow>() != null), "quality window");
+        Assert.Equal("ok", Do("click EquipCombatWindow.OnClickCombat"));
+        Confirm();
+        Assert.True(Until(() => sword.quality == 1), "quality up");
+        Assert.Equal(purse - 230, Purse());
+        Leave<EquipCombatWindow>();
+        Leave<EquipWindow>();
+    }
+
+    [Fact]
+    public void WashingDrawsNewAttributesThatReplaceTheOldOnlyWhenKept()
+    {
+        // EquipWashCostData 1 and 2: a wash of a piece with one slot (quality 0: EquipQualityData(1).maxBonusAttributeNum)
+        // costs 30, then 60 gold; there is no third row, so the day's washes end there. The draw is one of the
+        // EquipSpecialData rows up to quality 1 (skills 1 and 2).
+        ToTown();
+        EquipInfo plate = Piece(KnightPlate);
+        Assert.Equal(0, MyTeamInfo.Instance.todayWashCount);
+        ToEquipWindow(KnightPlate);
+        Assert.Equal("ok", Do("click EquipWindow.OnClickChangePage mListCommonPageBtn2"));
+        Assert.Equal("ok", Do("click EquipWindow/page/EwWashPage(Clone).OnClickRecast page/EwWashPage(Clone)/lisrewash"));
+        Assert.True(Until(() => Open<EquipWashWindow>() != null), "wash window");
+        Assert.False(plate.hasReplaceSpecialInfo);
+
+        int purse = Purse();
+        Assert.Equal("ok", Do("click EquipWashWindow.OnClickRecast data/wash"));
+        Assert.True(Until(() => plate.hasReplaceSpecialInfo && MyTeamInfo.Instance.todayWashCount == 1), "washed");
+        List<int> drawn = plate.GetSpecialInfoList(EquipInfo.SpecialAttriType.temp).Select(a => a.skillID).ToList();
+        Assert.Single(drawn);
+        Assert.Contains(drawn[0], new[] { 1, 2 });
+        Assert.Empty(plate.GetSpecialInfoList(EquipInfo.SpecialAttriType.now));
+        Assert.Equal(purse - 30, Purse());
+        Assert.Contains(drawn[0] == 1 ? "Keen Edge" : "Iron Skin", Do("show EquipWashWindow"));
+
+        // Kept: the drawn attribute becomes the plate's and nothing is left to keep.
+        Assert.Equal("ok", Do("click EquipWashWindow.OnClickReplace data/replace"));
+        Assert.True(Until(() => !plate.hasReplaceSpecialInfo), "kept");
+        Assert.Equal(drawn, plate.GetSpecialInfoList(EquipInfo.SpecialAttriType.now).Select(a => a.skillID).ToList());
+
+        // The second wash of the day costs 60 and leaves the kept attribute as it is until kept again.
+        Assert.Equal("ok", Do("click EquipWashWindow.OnClickRecast data/wash"));
+        Assert.True(Until(() => plate.hasReplaceSpecialInfo && MyTeamInfo.Instance.todayWashCount == 2), "washed again");
+        Assert.Equal(purse - 90, Purse());
+        Assert.Equal(drawn, plate.GetSpecialInfoList(EquipInfo.SpecialAttriType.now).Select(a => a.skillID).ToList());
+
+        // No third wash today: nothing is sent, nothing paid.
+        Assert.Equal("ok", Do("click EquipWashWindow.OnClickRecast data/wash"));
+        Handled();
+        Assert.Equal(2, MyTeamInfo.Instance.todayWashCount);
+        Assert.Equal(purse - 90, Purse());
+        Leave<EquipWashWindow>();
+        Leave<EquipWindow>();
     }
 }

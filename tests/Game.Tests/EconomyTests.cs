@@ -29,36 +29,6 @@ public class EconomyTests
     }
 
     [Fact]
-    public void EquipmentGoesOnAndComesOffTheHero()
-    {
-        Game.ToTown();
-        PartnerInfo hero = MyTeamInfo.Instance.masterPartner;
-        EquipInfo sword = BagEquip(IronSword) ?? hero.GetEqip(EquipType.weapon);
-        if (sword.owner == hero)
-        {
-            GameUtils.OnChangeEquip(sword, hero);
-            Assert.True(Game.Until(() => sword.owner == null));
-        }
-        UIManager.Instance.OpenWindowByParamList<EquipTipsWindow>(new List<object> { sword, EquipTipsOpenType.bag });
-        // The tips' "equip" button (a child of its button grid, wired to OnClickOp).
-        GameObject button = Game.Open<EquipTipsWindow>().mGridBtn.transform.Find("equip").gameObject;
-        UIEventListener.Get(button).onClick(button);
-        Assert.True(Game.Until(() => sword.owner == hero && hero.GetEqip(EquipType.weapon) == sword), "sword worn");
-        Leave<EquipTipsWindow>();
-
-        // Taking it off puts it back into the equipment bag.
-        GameUtils.OnChangeEquip(sword, hero);
-        Assert.True(Game.Until(() => sword.owner == null && hero.GetEqip(EquipType.weapon) == null), "sword off");
-
-        // The plate needs level 5: the client refuses it and nothing is sent.
-        EquipInfo plate = BagEquip(KnightPlate);
-        GameUtils.OnChangeEquip(plate, hero);
-        Game.Frames(20);
-        Assert.Null(plate.owner);
-        Leave<NoticeWindow>();
-    }
-
-    [Fact]
     public void TheShopSellsForGoldWithinTheDailyLimit()
     {
         // ShopItemData 10000 in shop 1: a Herb for 20 gold, 5 a day, picked in the shop window and bought one at a time.
@@ -168,66 +138,6 @@ public class EconomyTests
         Assert.True((bool)paying.GetValue(PlatformAPI.Instance));
         PlatformAPI.Instance.OnGetPayJson("");
         Assert.False((bool)paying.GetValue(PlatformAPI.Instance));
-    }
-
-    [Fact]
-    public void StrengtheningAndQualityFollowTheirTables()
-    {
-        // EquipStrengthenData 1: 50 gold and an Iron Ore, always succeeds; 2: 80 gold and an ore, never succeeds and
-        // costs a level (failType 2). What EwStrengthenPage.OnClickStrengthen and EquipCombatWindow.OnClickCombat
-        // send once their checks pass.
-        Game.ToTown();
-        EquipInfo sword = BagManager.Instance.GetAllEquip().First(e => e.configID == IronSword);
-        Assert.Equal(0, sword.strengthenLevel);
-        int ore = Count(IronOre);
-        int purse = MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney;
-        List<EquipStrengthenAck> results = new List<EquipStrengthenAck>();
-        System.Action<EquipStrengthenAck> seen = a => results.Add(a);
-        EquipManager.Instance.actionStrengthenResult += seen;
-        try
-        {
-            MsgManager.Instance.SendEquipStrengthenReq(sword.id, false);
-            Assert.True(Game.Until(() => results.Count == 1), "strengthened");
-            Assert.Equal(EquipOpReslut.success, results[0].resutlt);
-            Assert.Equal(1, sword.strengthenLevel);
-            Assert.Equal(ore - 1, Count(IronOre));
-            Assert.Equal(purse - 50, MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney);
-
-            MsgManager.Instance.SendEquipStrengthenReq(sword.id, false);
-            Assert.True(Game.Until(() => results.Count == 2), "failed");
-            Assert.Equal(EquipOpReslut.failed_down, results[1].resutlt);
-            Assert.Equal(0, sword.strengthenLevel);
-            Assert.Equal(ore - 2, Count(IronOre));
-
-            // No ore left: refused, nothing paid.
-            int left = MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney;
-            MsgManager.Instance.SendEquipStrengthenReq(sword.id, false);
-            Game.Frames(30);
-            Assert.Equal(2, results.Count);
-            Assert.Equal(left, MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney);
-        }
-        finally
-        {
-            EquipManager.Instance.actionStrengthenResult -= seen;
-        }
-
-        // Quality 0 → 1: the sword's qualityUpCost of 100 gold, EquipQualityData(1) always succeeds.
-        int purseUp = MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney;
-        EquipUpAck up = null;
-        System.Action<EquipUpAck> seenUp = a => up = a;
-        EquipManager.Instance.actionEquipUpAck += seenUp;
-        try
-        {
-            MsgManager.Instance.SendEquipUpReq(sword.id);
-            Assert.True(Game.Until(() => up != null), "quality up");
-        }
-        finally
-        {
-            EquipManager.Instance.actionEquipUpAck -= seenUp;
-        }
-        Assert.Equal(EquipOpReslut.success, up.resutlt);
-        Assert.Equal(1, sword.quality);
-        Assert.Equal(purseUp - 100, MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney);
     }
 
     [Fact]
