@@ -749,6 +749,11 @@ public class BagManager : IGameData
                 break;
             case EquipAttribute.durable:
                 equipInfo.durable = int.Parse(_value);
+                // A worn piece that has lost durability offers the repair card.
+                if (equipInfo.owner != null && equipInfo.durable < equipInfo.maxDurable)
+                {
+                    TownNoticeManager.Instance.PushQuickNotice(equipInfo, QuickNoticeData.FunType.equipfix);
+                }
                 break;
             case EquipAttribute.exchange_unlock_time:
                 equipInfo.unlockTime = int.Parse(_value);

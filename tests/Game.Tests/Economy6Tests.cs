@@ -11,7 +11,7 @@ using static Game;
 /// 2 Iron Ore, an Iron Sword, a Leather Cap and a Knight Plate).</summary>
 public class Economy6Tests
 {
-    const int GoldPouch = 20001, Herb = 20002, IronOre = 20003, LuckyBox = 20005, IronSword = 30001, LeatherCap = 30002, KnightPlate = 30003;
+    const int Miner = 102, Artisan = 2000, SparringMaster = 2001, Mining = 1, CopperOre = 20201, GoldPouch = 20001, Herb = 20002, IronOre = 20003, LuckyCharm = 20004, LuckyBox = 20005, Clover = 20006, IronSword = 30001, LeatherCap = 30002, KnightPlate = 30003;
     const string EquipPage = "page/MwEquipPage(Clone)";
     const string Menu = "mTrRightDown/menu/MasterMenuUI(Clone)";
 
@@ -312,5 +312,150 @@ public class Economy6Tests
         Assert.Equal(purse - 90, Purse());
         Leave<EquipWashWindow>();
         Leave<EquipWindow>();
+    }
+
+    static int In(int configId, Place place) { return BagManager.Instance.GetItemCountByConfigID(configId, place); }
+
+    /// <summary>Gathers until at least n more ore are in the gathered place, then presses the button again while its bar
+    /// runs: stop. Returns how many were gathered (the server's clock may hand out one more before the stop).</summary>
+    static int Gather(int n)
+    {
+        MyTeamInfo team = MyTeamInfo.Instance;
+        int had = In(CopperOre, Place.CAIJI_BAG);
+        Assert.Equal("ok", Do("click LiveSkillWindow.OnClickStart"));
+        Assert.True(Until(() => team.isCaiJi), "gathering");
+        System.Reflection.FieldInfo bar = typeof(LiveSkillWindow).GetField("mbCaiji", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+        Assert.True(Until(() => In(CopperOre, Place.CAIJI_BAG) >= had + n && (bool)bar.GetValue(Open<LiveSkillWindow>())), n + " gathered");
+        Assert.Equal("ok", Do("click LiveSkillWindow.OnClickStart"));
+        Assert.True(Until(() => !team.isCaiJi), "stopped");
+        return In(CopperOre, Place.CAIJI_BAG) - had;
+    }
+
+    [Fact]
+    public void TheMinerGathersOreByTimeLevelsMiningAndTheBagTakesWhatWasGathered()
+    {
+        // CollectionSpeedCostData 1: a gather every 2 s, every 1 s while sped up (10 diamonds for 30 s); each costs the
+        // ore's needSp of 1 vp. LiveSkillLevelData: 2 gathers to level 2, the top of the first stage (LiveCareerData 1,
+        // whose advance costs 50 gold and a Copper Ore).
+        ToTown();
+        MyTeamInfo team = MyTeamInfo.Instance;
+        LiveSkillInfo mining = LiveManager.Instance.FindLiveSkill(Mining);
+        Assert.True(mining.hasLearn && mining.state == 1 && mining.level == 1, "mining at its start");
+        ChooseNpcFun(Npc(Miner), NpcFunType.caiji);
+        Assert.True(Until(() => Open<LiveSkillWindow>() != null), "gathering window");
+
+        // Too early to advance: the window refuses after the confirmation and sends nothing.
+        Assert.Equal("ok", Do("click LiveSkillWindow.OnClickJinji"));
+        Confirm();
+        Handled();
+        Assert.Equal(1, mining.state);
+
+        int vp = team.vp, ore = In(CopperOre, Place.BAG);
+        int got = Gather(2);
+        Assert.Equal(vp - got, team.vp);
+        Assert.Equal(2, mining.level);                                  // the top of the stage: the rest is proficiency
+        Assert.Equal(System.Math.Min(got - 2, 3), mining.proficiency);  // up to LiveSkillLevelData 102's exp of 3
+
+        // To the bag: the ore leaves the gathered place.
+        Assert.Equal("ok", Do("click LiveSkillWindow.OnClickToBag"));
+        Assert.True(Until(() => In(CopperOre, Place.BAG) == ore + got), "ore in the bag");
+        Assert.Equal(0, In(CopperOre, Place.CAIJI_BAG));
+
+        // Advance: 50 gold and an ore; mining may now reach its maxlevel of 3.
+        int purse = Purse();
+        Assert.Equal("ok", Do("click LiveSkillWindow.OnClickJinji"));
+        Confirm();
+        Assert.True(Until(() => mining.state == 2), "advanced");
+        Assert.Equal(3, mining.GetMaxLevel());
+        Assert.True(Until(() => In(CopperOre, Place.BAG) == ore + got - 1), "an ore paid");
+        Assert.Equal(purse - 50, Purse());
+
+        // A speed-up: 30 s of 1 s gathers, which each use up their second; then onto the bag's stack.
+        int money = team.money;
+        Assert.Equal("ok", Do("click LiveSkillWindow.OnClickAddSpeed"));
+        Confirm();
+        Assert.True(Until(() => team.caijiAddSpeedTime == 30 && team.caijiSpeedCount == 1), "sped up");
+        Assert.Equal(money - 10, team.money);
+        int more = Gather(1);
+        Assert.Equal(30 - more, team.caijiAddSpeedTime);
+        Assert.Equal("ok", Do("click LiveSkillWindow.OnClickToBag"));
+        Assert.True(Until(() => In(CopperOre, Place.CAIJI_BAG) == 0 && In(CopperOre, Place.BAG) == ore + got - 1 + more), "stacked in the bag");
+        Leave<LiveSkillWindow>();
+    }
+
+    static string PathIn(MyWindow wnd, Component c)
+    {
+        string path = c.name;
+        for (Transform t = c.transform.parent; t != wnd.transform; t = t.parent) path = t.name + "/" + path;
+        return path;
+    }
+
+    [Fact]
+    public void ABattleWearsTheWornSwordAndTheRepairCardRestoresItForGold()
+    {
+        // EquipData 30001: initendure 100, requireCost 20; a battle costs a worn piece 10 durability, so the repair
+        // costs 20 * 10 / 100 = 2 gold. The Sparring Master (NpcData 2001) fights ChapterLevelData 10001, two goblins.
+        ToTown();
+        MyTeamInfo team = MyTeamInfo.Instance;
+        EquipInfo sword = Piece(IronSword);
+        Assert.True(sword.owner == null && sword.durable == sword.maxDurable, "a whole sword in the equipment bag");
+        ToHeroEquipment();
+        Tips(IronSword);
+        Assert.Equal("ok", Do("click EquipTipsWindow.OnClickOp mGridBtn/equip"));
+        Assert.True(Until(() => sword.owner == Hero), "sword worn");
+        Leave<MasterWindow>();
+
+        ChooseNpcFun(Npc(SparringMaster), NpcFunType.challenge);
+        Assert.True(Until(() => CombatStage.Instance != null && Open<CombatWindow>() != null, 20000), "combat");
+        Assert.Equal("ok", Do("click CombatWindow.OnClickAoto"));
+        BackInTown();
+        Assert.Equal(90, sword.durable);
+
+        // Back in town the quick-use window shows the repair card: its button, then the price.
+        EquipFixShowUI card = null;
+        Assert.True(Until(() => Open<QuickUseItemWindow>() != null
+            && (card = Open<QuickUseItemWindow>().GetComponentsInChildren<EquipFixShowUI>().FirstOrDefault()) != null), "repair card");
+        int purse = Purse();
+        string path = PathIn(Open<QuickUseItemWindow>(), card);
+        Assert.Equal("ok", Do("click QuickUseItemWindow/" + path + "/usetr.OnClick"));
+        Assert.True(Until(() => Open<ComfirmWindow>() != null), "price asked");
+        Assert.Contains("Repair the worn equipment (1 pieces) for 2 gold?", Do("show ComfirmWindow"));
+        Confirm();
+        Assert.True(Until(() => sword.durable == 100), "repaired");
+        Assert.Equal(purse - 2, Purse());
+
+        ToHeroEquipment();
+        Tips(IronSword);
+        Assert.Equal("ok", Do("click EquipTipsWindow.OnClickOp mGridBtn/equip"));
+        Assert.True(Until(() => sword.owner == null), "sword off");
+        Leave<MasterWindow>();
+        if (Open<QuickUseItemWindow>() != null) UIManager.Instance.CloseWindow<QuickUseItemWindow>();
+    }
+
+    [Fact]
+    public void TheArtisanCombinesACloverIntoALuckyCharmAndRecyclesTheCharmIntoAClover()
+    {
+        // The Artisan (NpcData 2000) combines (MachingWindow, GemCombinData 1 → CombinItemData 1: a Four-leaf Clover and
+        // 10 gold make a Lucky Charm) and recycles (RecicleWindow, MpSoulExchangeData 1 → CombinItemData 3: a Lucky
+        // Charm back into a clover). Each is sent when the window's 2 s bar has run.
+        ToTown();
+        int clovers = Count(Clover), charms = Count(LuckyCharm), purse = Purse();
+        Assert.True(clovers > 0, "a clover");
+        ChooseNpcFun(Npc(Artisan), NpcFunType.combin);
+        Assert.True(Until(() => Open<MachingWindow>() != null), "combine window");
+        string recipe = Row<JewelMachingUI>(Open<MachingWindow>(), d => ((CombinItemInfo)d).configID == 1);
+        Assert.Equal("ok", Do("click MachingWindow/" + recipe + ".OnClickChoose"));
+        Assert.Contains("mLabTarName: [139821]Lucky Charm[-]", Do("show MachingWindow"));
+        Assert.Equal("ok", Do("click MachingWindow.OnClickMake"));
+        Assert.True(Until(() => Count(Clover) == clovers - 1 && Count(LuckyCharm) == charms + 1), "combined");
+        Assert.Equal(purse - 10, Purse());
+        Leave<MachingWindow>();
+
+        ChooseNpcFun(Npc(Artisan), NpcFunType.soulrecicle);
+        Assert.True(Until(() => Open<RecicleWindow>() != null), "recycle window");
+        Assert.Contains("mLabTarName: [ffffff]Four-leaf Clover[-]", Do("show RecicleWindow"));
+        Assert.Equal("ok", Do("click RecicleWindow.OnClickMake"));
+        Assert.True(Until(() => Count(Clover) == clovers && Count(LuckyCharm) == charms), "recycled");
+        Leave<RecicleWindow>();
     }
 }

@@ -6,12 +6,12 @@ using UnityEngine;
 using Xunit;
 using static Game;
 
-/// <summary>Items and economy: the bag, using, selling and wearing things, shops, the market, VP, payments. A new role starts with the
-/// stand-in's start kit (AwardData 900001: 1000 gold, 100 diamonds, 3 Gold Pouches, 5 Herbs, 2 Iron Ore, three pieces of
-/// equipment).</summary>
+/// <summary>Items and economy: shops, the market, VP, payments. A new role starts with the stand-in's start kit (AwardData
+/// 900001: 1000 gold, 100 diamonds, 3 Gold Pouches, 2 Lucky Boxes, 2 Four-leaf Clovers, 5 Herbs, 2 Iron Ore, three pieces
+/// of equipment).</summary>
 public class EconomyTests
 {
-    const int GoldPouch = 20001, Herb = 20002, IronOre = 20003, IronSword = 30001, LeatherCap = 30002, KnightPlate = 30003;
+    const int Herb = 20002, LeatherCap = 30002, KnightPlate = 30003;
 
     static T Get<T>(object o, string field)
     {
@@ -222,32 +222,6 @@ public class EconomyTests
         Assert.Equal(40, sale.price);
         Assert.Equal(LeatherCap, sale.sellItemInfo.configID);
         Leave<MallHistoryWindow>();
-    }
-
-    [Fact]
-    public void CombiningTurnsAGoldPouchAndTenGoldIntoALuckyCharm()
-    {
-        // CombinItemData 1: one Gold Pouch and 10 gold make a Lucky Charm (20004). What RecicleWindow.OnUpdateComBin
-        // sends once its timer ran out and the materials still cover the recipe.
-        Game.ToTown();
-        int pouches = Count(GoldPouch);
-        int charms = Count(20004);
-        int purse = MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney;
-        int done = 0;
-        System.Action<int> seen = flag => done = flag;
-        CombinManager.Instance.actionCombinSuccess += seen;
-        try
-        {
-            MsgManager.Instance.SendItemCombinReq(0, 1, "0", 1);
-            Assert.True(Game.Until(() => done == 1), "combined");
-        }
-        finally
-        {
-            CombinManager.Instance.actionCombinSuccess -= seen;
-        }
-        Assert.Equal(pouches - 1, Count(GoldPouch));
-        Assert.Equal(charms + 1, Count(20004));
-        Assert.Equal(purse - 10, MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney);
     }
 
     [Fact]
