@@ -11,7 +11,7 @@ using static Game;
 /// 2 Iron Ore, an Iron Sword, a Leather Cap and a Knight Plate).</summary>
 public class Economy6Tests
 {
-    const int Miner = 102, Artisan = 2000, SparringMaster = 2001, Mining = 1, CopperOre = 20201, GoldPouch = 20001, Herb = 20002, IronOre = 20003, LuckyCharm = 20004, LuckyBox = 20005, Clover = 20006, IronSword = 30001, LeatherCap = 30002, KnightPlate = 30003;
+    const int Miner = 102, Artisan = 2000, SparringMaster = 2001, Mining = 1, CopperOre = 20201, GoldPouch = 20001, Herb = 20002, IronOre = 20003, LuckyCharm = 20004, LuckyBox = 20005, Clover = 20006, FadedMap = 20502, IronSword = 30001, LeatherCap = 30002, KnightPlate = 30003, TarnishedRing = 30004;
     const string EquipPage = "page/MwEquipPage(Clone)";
     const string Menu = "mTrRightDown/menu/MasterMenuUI(Clone)";
 
@@ -141,7 +141,7 @@ public class Economy6Tests
     }
 
     [Fact]
-    public void LuckyBoxesOpenTogetherAndAGoldPouchOpensIntoGold()
+    public void BoxesOpenByTheHandfulAPouchIntoGoldAndAMapIntoItsTreasure()
     {
         // Lucky Box (ItemData 20005, a lottery box): AwardData 900102, a Gold Pouch; Gold Pouch: AwardData 900101, 100 gold.
         ToTown();
@@ -149,6 +149,7 @@ public class Economy6Tests
         BagWindow bag = ToBag();
         int boxes = Count(LuckyBox), pouches = Count(GoldPouch);
         Assert.True(boxes > 1, "boxes");
+        Assert.Equal("ok", Do("click BagWindow.OnClickChangePage mListCommonPageBtn1"));   // sundries
         Assert.Equal("ok", Do("click BagWindow/" + BagCell(LuckyBox) + ".OnClickItem"));
         Assert.True(bag.mTrUseMoreBtn.gameObject.activeSelf, "a box can be opened by the handful");
         Assert.Equal("ok", Do("click BagWindow.OnClickUseMoreBtn"));
@@ -163,8 +164,19 @@ public class Economy6Tests
         Assert.Equal("ok", Do("click BagWindow/" + BagCell(GoldPouch) + ".OnClickItem"));
         Assert.Contains("mLabUseBtn: Use", Do("show BagWindow"));
         Assert.Equal("ok", Do("click BagWindow.OnClickItemUse"));
-        Assert.True(Until(() => Count(GoldPouch) == pouches - 1 && team.gold == gold + 100), "pouch used");
-        Assert.Contains("value: " + (gold + 100).ToString("N0"), Do("show EasyBuyWindow"));
+        Assert.True(Until(() => Count(GoldPouch) == pouches - 1 && team.gold >= gold + 100), "pouch used");
+        Assert.Contains(BagManager.Instance.GetLotteryItemList(), o => o.configID == 2 && o.count == 100);   // the award: 100 gold
+        Assert.Contains("value: " + team.gold.ToString("N0"), Do("show EasyBuyWindow"));
+
+        // A treasure map closes the bag; the hero walks to its spot (LevelRadomData 1: the town, LevelPositionData 1) and
+        // digs (TaskProgressData 2), which spends the map on the treasure the window shows (TreasureMapData).
+        int maps = Count(FadedMap);
+        Assert.True(maps > 0, "a map");
+        Assert.Equal("ok", Do("click BagWindow/" + BagCell(FadedMap) + ".OnClickItem"));
+        Assert.Equal("ok", Do("click BagWindow.OnClickItemUse"));
+        Assert.True(Until(() => Open<BagWindow>() == null && Open<TreasureMapWindow>() != null, 20000), "the treasure window");
+        Assert.Equal(maps - 1, Count(FadedMap));
+        Assert.True(Until(() => Open<TreasureMapWindow>() == null, 6000), "dug up");
         Leave<BagWindow>();
     }
 
@@ -178,9 +190,11 @@ public class Economy6Tests
         int herbs = Count(Herb), pouches = Count(GoldPouch), ore = Count(IronOre), mall = team.mallMoney, gold = team.gold;
         Assert.True(herbs > 0 && pouches > 0 && ore > 0, "herbs, pouches and ore to pick");
         Assert.Equal("ok", Do("click BagWindow.OnClickSell"));
+        Assert.Equal("ok", Do("click BagWindow.OnClickChangePage mListCommonPageBtn5"));   // materials
         Assert.Equal("ok", Do("click BagWindow/" + BagCell(IronOre) + ".OnClickItem"));
         Assert.True(Until(() => Open<NoticeWindow>() != null), "the ore can not be sold");
         Assert.Equal("ok", Do("click BagWindow/" + BagCell(Herb) + ".OnClickItem"));
+        Assert.Equal("ok", Do("click BagWindow.OnClickChangePage mListCommonPageBtn1"));   // sundries
         Assert.Equal("ok", Do("click BagWindow/" + BagCell(GoldPouch) + ".OnClickItem"));
         Assert.Equal("ok", Do("click BagWindow.OnClickSell"));
         Assert.True(Until(() => Open<ComfirmWindow>() != null), "price asked");
@@ -191,6 +205,24 @@ public class Economy6Tests
         Assert.Equal(ore, Count(IronOre));
         Assert.Contains("value: " + team.gold.ToString("N0"), Do("show EasyBuyWindow"));
         Leave<BagWindow>();
+
+        // Equipment: the sell button of a piece's tips opens the equipment sale, where the ring (EquipData price 40) is
+        // picked and sold for mall money.
+        EquipInfo ring = Piece(TarnishedRing);
+        mall = team.mallMoney;
+        ToHeroEquipment();
+        Tips(TarnishedRing);
+        Assert.Equal("ok", Do("click EquipTipsWindow.OnClickOp mGridBtn/sell"));
+        Assert.True(Until(() => Open<EquipSellWindow>() != null && Open<EquipTipsWindow>() == null), "equipment sale");
+        Assert.Equal("ok", Do("click EquipSellWindow.OnClickSell"));
+        Assert.Equal("ok", Do("click EquipSellWindow/" + Row<EquipPutItemUI>(Open<EquipSellWindow>(), d => d == ring) + ".OnClickEquip"));
+        Assert.Equal("ok", Do("click EquipSellWindow.OnClickSell"));
+        Assert.True(Until(() => Open<ComfirmWindow>() != null), "price asked");
+        Assert.Contains("Sell 1 pieces for 40?", Do("show ComfirmWindow"));
+        Confirm();
+        Assert.True(Until(() => !BagManager.Instance.GetAllEquip().Contains(ring) && team.mallMoney == mall + 40), "ring sold");
+        Leave<EquipSellWindow>();
+        Leave<MasterWindow>();
     }
 
     [Fact]
