@@ -7,11 +7,14 @@ using static Game;
 
 /// <summary>Items and economy from the town by the Player's lines: the bag and the equipment bag, using and selling
 /// things, wearing, strengthening, raising, washing and repairing equipment, combining, gathering with a live skill. A
-/// new role starts with the stand-in's start kit (AwardData 900001: 1000 gold, 100 diamonds, 3 Gold Pouches, 5 Herbs,
-/// 2 Iron Ore, an Iron Sword, a Leather Cap and a Knight Plate).</summary>
+/// new role starts with the stand-in's start kit (AwardData 900001: 1000 gold, 100 diamonds, 3 Gold Pouches, 2 Lucky Boxes,
+/// 2 Four-leaf Clovers, a Faded Treasure Map, 5 Herbs, 2 Iron Ore, an Iron Sword, a Leather Cap, a Knight Plate and a
+/// Tarnished Ring).</summary>
 public class Economy6Tests
 {
-    const int Miner = 102, Artisan = 2000, SparringMaster = 2001, Mining = 1, CopperOre = 20201, GoldPouch = 20001, Herb = 20002, IronOre = 20003, LuckyCharm = 20004, LuckyBox = 20005, Clover = 20006, FadedMap = 20502, IronSword = 30001, LeatherCap = 30002, KnightPlate = 30003, TarnishedRing = 30004;
+    const int Miner = 102, Artisan = 2000, SparringMaster = 2001, Mining = 1, CopperOre = 20201;
+    const int GoldPouch = 20001, Herb = 20002, IronOre = 20003, LuckyCharm = 20004, LuckyBox = 20005, Clover = 20006, FadedMap = 20502;
+    const int IronSword = 30001, LeatherCap = 30002, KnightPlate = 30003, TarnishedRing = 30004;
     const string EquipPage = "page/MwEquipPage(Clone)";
     const string Menu = "mTrRightDown/menu/MasterMenuUI(Clone)";
 
@@ -461,7 +464,7 @@ public class Economy6Tests
         Assert.Equal("ok", Do("click EquipTipsWindow.OnClickOp mGridBtn/equip"));
         Assert.True(Until(() => sword.owner == null), "sword off");
         Leave<MasterWindow>();
-        if (Open<QuickUseItemWindow>() != null) UIManager.Instance.CloseWindow<QuickUseItemWindow>();
+        if (Open<QuickUseItemWindow>() != null) Assert.Equal("ok", Do("click QuickUseItemWindow.OnClickCloseWindow"));
     }
 
     [Fact]
