@@ -4,7 +4,7 @@ using DraviLix;
 
 /// <summary>
 /// The menu of actions on another player: view their information, chat, add as friend, team up,
-/// blacklist. Parameters: { TeamInfo player, OperateFrom from }.
+/// blacklist (or take off the blacklist). Parameters: { TeamInfo player, OperateFrom from }.
 /// </summary>
 public class FriendsOperateWindow : MyWindow
 {
@@ -173,7 +173,7 @@ public class FriendsOperateWindow : MyWindow
         {
             return;
         }
-        MsgManager.Instance.SendFriendBlackReq(mTeamInfo.id, true);
+        MsgManager.Instance.SendFriendBlackReq(mTeamInfo.id, !FriendsManager.Instance.IsBlack(mTeamInfo.id));
         OnClickClose();
     }
 

@@ -87,7 +87,7 @@ public class MasterMenuUI : MonoBehaviour, IMasterUI
                 UIManager.Instance.OpenWindowByParamList<FriendsMailWindow>(new List<object>() { FriendsMailWindow.WndPage.friend, FriendListType.friend, 0L });
                 break;
             case MasterMenuType.guild:
-                UIManager.Instance.OpenWindow<GuildWindow>();
+                UIManager.Instance.OpenWindowByParam<GuildWindow>(MyTeamInfo.Instance.guildId == 0 ? GuildPage.guildlist : GuildPage.number);
                 break;
             case MasterMenuType.function:
                 if (GuideManager.Instance.actionOpenMasterFunUI != null)

@@ -93,6 +93,85 @@ public class GuildOnlineListAck : Message.SCNetMsgBaseAck
 }
 
 /// <summary>
+/// Opens a fresh member list of the player's guild (GuildManager.ClearGuildMemberList).
+/// sGuildMemberClear
+/// </summary>
+public class GuildMemberClearAck : Message.SCNetMsgBaseAck
+{
+    public GuildMemberClearAck()
+    {
+        SetTag("sGuildMemberClear");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+    }
+}
+
+/// <summary>
+/// A batch of a guild's members (GuildManager.SetGuildMemberList).
+/// sGuildMember(guildid):"id,name,level,career,partnerid,identity,contribution,offtime,teamid,country;…" ("0" for none)
+/// </summary>
+public class GuildMemberAck : Message.SCNetMsgBaseAck
+{
+    public long guildid;
+    public string info;
+
+    public GuildMemberAck()
+    {
+        SetTag("sGuildMember");
+    }
+
+    public List<ServerGuildMember> GetGuildMemberList()
+    {
+        List<ServerGuildMember> list = new List<ServerGuildMember>();
+        if (info == "0")
+        {
+            return list;
+        }
+        foreach (string str in info.Split(WinUtils.defineSemicolonSplitChar, System.StringSplitOptions.RemoveEmptyEntries))
+        {
+            string[] pi = str.Split(WinUtils.defineCommaSplitChar);
+            ServerGuildMember m = new ServerGuildMember();
+            m.id = long.Parse(pi[0]);
+            m.name = pi[1];
+            m.level = int.Parse(pi[2]);
+            m.career = int.Parse(pi[3]);
+            m.partnerid = int.Parse(pi[4]);
+            m.identity = int.Parse(pi[5]);
+            m.contribution = int.Parse(pi[6]);
+            m.offtime = long.Parse(pi[7]);
+            m.teamid = long.Parse(pi[8]);
+            m.country = int.Parse(pi[9]);
+            list.Add(m);
+        }
+        return list;
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        guildid = long.Parse(_datas[0]);
+        info = _datas[1];
+    }
+}
+
+/// <summary>
+/// The member list is complete (GuildManager.EndGuildMemberList).
+/// sGuildMemberEnd
+/// </summary>
+public class GuildMemberEndAck : Message.SCNetMsgBaseAck
+{
+    public GuildMemberEndAck()
+    {
+        SetTag("sGuildMemberEnd");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+    }
+}
+
+/// <summary>
 /// 帮派属性刷新的回应
 /// sGuildAttr(type:name:value):s2:s3
 /// </summary>

@@ -401,6 +401,9 @@ public class MsgManager
         Register<GuildJoinListAck>(OnGuildJoinListAck);
         Register<GuildConfirmJoinAck>(OnGuildConfirmJoinAck);
         Register<GuildOnlineListAck>(OnGuildOnlineListAck);
+        Register<GuildMemberClearAck>(a => GuildManager.Instance.ClearGuildMemberList());
+        Register<GuildMemberAck>(a => GuildManager.Instance.SetGuildMemberList(a.guildid, a.GetGuildMemberList()));
+        Register<GuildMemberEndAck>(a => GuildManager.Instance.EndGuildMemberList());
         Register<GuildAttrAck>(OnGuildAttrAck);
         Register<GuildListAck>(a => GuildManager.Instance.ShowGuildInfoList(a.GetGuildInfoList()));
         Register<GuildTalentAck>(OnGuildTalentAck);

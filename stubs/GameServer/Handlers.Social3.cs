@@ -160,9 +160,7 @@ namespace GameServerStandIn
             long id = long.Parse(_f[0]);
             if (id == 0)
             {
-                List<string> list = mGuilds.Values.Select(g => g.id + ",0," + g.name + "," + GrowthOf(g).level + ",0,"
-                    + g.members.Count + "," + g.masterName + ",0," + TopEnd(g) + "," + g.language + ",0," + g.master + ",0").ToList();
-                _session.Send("sGuildList " + (list.Count == 0 ? "0" : string.Join(";", list)));
+                _session.Send(GuildListLine(mGuilds.Values));
                 return;
             }
             Guild guild;
@@ -171,6 +169,15 @@ namespace GameServerStandIn
             _session.Send(GuildLine(guild));
             if (GuildOf(me) == guild)
                 _session.Send(TalentLine(guild));
+        }
+
+        /// <summary>sGuildList of the guilds as GuildInfo(string) reads them ("id,rank,name,level,prestige,members,mastername,
+        /// 0,topEnd,language,country,masterid,icon;…", "0" for none).</summary>
+        private string GuildListLine(IEnumerable<Guild> _guilds)
+        {
+            List<string> list = _guilds.Select(g => g.id + ",0," + g.name + "," + GrowthOf(g).level + ",0,"
+                + g.members.Count + "," + g.masterName + ",0," + TopEnd(g) + "," + g.language + "," + g.country + "," + g.master + "," + g.icon).ToList();
+            return "sGuildList " + (list.Count == 0 ? "0" : string.Join(";", list));
         }
 
         /// <summary>cGuildTalentLevelUp configid → a member raises the guild's GuildTalentData configid a level,

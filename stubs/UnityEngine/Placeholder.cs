@@ -59,6 +59,8 @@ namespace UnityEngine
                 foreach (Transform c in t.children) if (c != null && c.name == seg) { next = c; break; }
                 if (next == null)
                 {
+                    string absent;
+                    if (Wiring().TryGetValue(PrefabPath(t) + "/" + seg, out absent) && absent == "-") return null;   // the prefab has no such child
                     var go = new GameObject(seg, false);
                     go.isPlaceholder = true;
                     go.layer = t.gameObject.layer;
@@ -96,7 +98,8 @@ namespace UnityEngine
         }
 
         /// <summary>The game's own serialized fields of Component/GameObject types (and arrays/lists of them) get blank
-        /// children named after the field, each carrying the field's type (one element for arrays and lists).</summary>
+        /// children named after the field, each carrying the field's type (one element for arrays and lists); a font
+        /// field gets a blank font.</summary>
         static void FillRefs(Component c, int depth)
         {
             foreach (FieldInfo f in Serialized.Fields(c.GetType()))
@@ -105,7 +108,11 @@ namespace UnityEngine
                 if (asm == "UnityEngine" || asm == "Plugins") continue;   // engine and plug-in stand-ins set up their own state
                 Type ft = f.FieldType;
                 object cur = f.GetValue(c);
-                if (IsRef(ft))
+                if (ft == typeof(Font))
+                {
+                    if (!(cur is Object) || (Object)cur == null) f.SetValue(c, new Font { name = f.Name });   // missing art: a blank font
+                }
+                else if (IsRef(ft))
                 {
                     if (!(cur is Object) || (Object)cur == null) f.SetValue(c, Blank(c, f.Name, ft, depth));
                 }
@@ -144,8 +151,8 @@ namespace UnityEngine
 
         /// <summary>Assets/PrefabWiring.json: "Prefab/child/field" -> the game component that blank child carries
         /// (what a real prefab would hold there, e.g. the item class of a scroll view's item prefab), or "=otherField" when
-        /// the field holds the same object as another field; a bare "Prefab" key names the component of a prefab that is
-        /// not named after its script.</summary>
+        /// the field holds the same object as another field, or "-" when the prefab has no child at that path (a lookup of
+        /// it gives null); a bare "Prefab" key names the component of a prefab that is not named after its script.</summary>
         static Dictionary<string, string> Wiring()
         {
             if (wiring != null) return wiring;
@@ -160,6 +167,14 @@ namespace UnityEngine
         {
             string path = t.name;
             for (Transform p = t.parent; p != null; p = p.parent) path = p.name.Replace("(Clone)", "") + "/" + path;
+            return path;
+        }
+
+        /// <summary>The path of t within its prefab: up to the nearest instance ("(Clone)") or root, without "(Clone)".</summary>
+        static string PrefabPath(Transform t)
+        {
+            string path = t.name.Replace("(Clone)", "");
+            for (Transform p = t; !p.name.EndsWith("(Clone)") && p.parent != null; p = p.parent) path = p.parent.name.Replace("(Clone)", "") + "/" + path;
             return path;
         }
 
