@@ -210,6 +210,7 @@ public class GameUtils
 	private static void InitTeamAttribute ()
 	{
 		RegisterTeamAttribute<string>(TeamAttribute.name);
+		RegisterTeamAttribute<string>(TeamAttribute.nameModifyTime);
 		RegisterTeamAttribute<long>(TeamAttribute.guild_id);
 		RegisterTeamAttribute<string>(TeamAttribute.guild_join);
 		RegisterTeamAttribute<string>(TeamAttribute.guild_name);

@@ -2,7 +2,7 @@ using System.Linq;
 using DraviLix;
 using Xunit;
 
-/// <summary>Items and economy, the fifth part: another player's pet stall goods; another guild's purpose; the exp of
+/// <summary>Items and economy, the fifth part: another player's pet stall goods; the exp of
 /// missed days recovered. ActivityData 4 alone is recoverable: per missed day LevelUpData.circleTaskExp * 2 exp, 70 %
 /// for LevelUpData.gold gold, all of it for LevelUpData.mallmoney (200 a level) diamonds.</summary>
 public class Economy5Tests
@@ -56,41 +56,6 @@ public class Economy5Tests
             keeper.net.SendMsgToServer(new PetStallFinishReq());
             keeper.net.SendMsgToServer(new MallGetReq { mallid = mallid });
             keeper.Expect("sMallGet");
-        }
-    }
-    /// <summary>The guild list's row of that guild (the rows are the window's own).</summary>
-    static GuildJoinUI Row(GuildWindow window, long guildid)
-    {
-        var rows = (System.Collections.Generic.List<GuildJoinUI>)typeof(GuildWindow)
-            .GetField("mListGuildJoinUI", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(window);
-        return rows.FirstOrDefault(r => r.Data != null && ((GuildInfo)r.Data).id == guildid);
-    }
-
-    [Fact]
-    public void AGuildChosenInTheGuildListShowsItsPurpose()
-    {
-        Game.ToTown();
-        using (OtherPlayer owl = new OtherPlayer(7852, "OwlLeader5"))
-        {
-            owl.net.SendMsgToServer(new GuildCreateReq { guildname = "Grey\u3000Owls", guildLanugage = (int)LanguageType.English });
-            long owls = long.Parse(owl.Expect("sGuild")[1]);
-            UIManager.Instance.OpenWindowByParam<GuildWindow>(GuildPage.guildlist);
-            Assert.True(Game.Until(() => Game.Open<GuildWindow>() != null && Row(Game.Open<GuildWindow>(), owls) != null), "guild list");
-            GuildWindow window = Game.Open<GuildWindow>();
-            Game.Frames(20);
-
-            // No purpose yet: the label is cleared.
-            window.mLabGuildPurpose.text = "?";
-            Row(window, owls).OnClickJion();
-            Assert.True(Game.Until(() => window.mLabGuildPurpose.text == string.Empty), "no purpose");
-
-            // The head sets one; chosen again, the guild shows it.
-            owl.net.SendMsgToServer(new GuildModifyPurposeReq { purpose = "Hunt\u3000by\u3000night" });
-            owl.Expect("sGuildAttr");
-            Row(window, owls).OnClickJion();
-            Assert.True(Game.Until(() => window.mLabGuildPurpose.text == "Hunt by night"), "purpose");
-            Close<GuildWindow>();
-            Close<NoticeWindow>();
         }
     }
     /// <summary>The server stand-in's last-login day of the hero's role (its state, not the game's).</summary>

@@ -1,190 +1,293 @@
-using System.Collections.Generic;
-using System.Reflection;
+using System.Linq;
 using DraviLix;
 using Xunit;
 using static Game;
 
+/// <summary>The guild roads: finding and joining one, founding one, its members and its edits.</summary>
 public class Social2Tests
 {
-    [Fact]
-    public void AGoldDonationFundsTheGuildWhoseLevelUpMailsAGiftOfGold()
+    /// <summary>The guild window from the town's menu (the guild list without a guild, the members with one).</summary>
+    internal static GuildWindow Guild(string page = null)
     {
-        Game.ToTown();
-        GuildInfo guild = MyGuild();
-        int level = guild.level, founds = guild.founds, gold = MyTeamInfo.Instance.gold;
-        int contribution = MyTeamInfo.Instance.guildContribution;
+        Soc.Menu("guild");
+        GuildWindow wnd = Soc.Wait<GuildWindow>();
+        if (page != null) Soc.Click("GuildWindow.OnClickChangeType btntr/" + page);
+        return wnd;
+    }
 
-        // GuildDonationData 1: 100 gold → 100 funds and 10 contribution; gold only once.
-        UIManager.Instance.OpenWindow<GuildDonationWindow>();
-        Assert.True(Game.Until(() => Game.Open<GuildDonationWindow>() != null), "donation window");
-        Assert.Equal("ok", Game.Do("click GuildDonationWindow.OnClickDonation data/op1/op"));
-        Assert.True(Game.Until(() => guild.founds == founds + 100), "funds");
-        Assert.Equal(gold - 100, MyTeamInfo.Instance.gold);
-        Assert.Equal(contribution + 10, MyTeamInfo.Instance.guildContribution);
-        Assert.Equal(1, MyTeamInfo.Instance.guildDonationCount);
-        Assert.Equal("ok", Game.Do("click GuildDonationWindow.OnClickDonation data/op1/op"));
-        Game.Frames(20);
-        Assert.Equal(founds + 100, guild.founds);
-        Assert.Equal("ok", Game.Do("click GuildDonationWindow.OnClickClose"));
-        Assert.True(Game.Until(() => Game.Open<GuildDonationWindow>() == null), "donation window closes");
+    /// <summary>The player leaves their guild from the guild list's leave button (a guild left by its last member ends).</summary>
+    internal static void NoGuild()
+    {
+        if (MyTeamInfo.Instance.guildId == 0) return;
+        Guild("guildlist");
+        Soc.Click("GuildWindow/exitbtn.OnClick");
+        Confirm();
+        Assert.True(Until(() => MyTeamInfo.Instance.guildId == 0 && Open<GuildWindow>() == null), "left the guild");
+        Leave<GuildWindow>();
+    }
 
-        // GuildLevelData 1 needs 100 funds (taken); the window closes on success.
-        UIManager.Instance.OpenWindow<GuildLevelUpWindow>();
-        Assert.True(Game.Until(() => Game.Open<GuildLevelUpWindow>() != null), "level-up window");
-        Assert.Equal("ok", Game.Do("click GuildLevelUpWindow.OnClickLevelUp"));
-        Assert.True(Game.Until(() => guild.level == level + 1 && Game.Open<GuildLevelUpWindow>() == null), "levelled up");
-        Assert.Equal(founds, guild.founds);
+    static long Founded(OtherPlayer _head, string _name)
+    {
+        _head.net.SendMsgToServer(new GuildCreateReq { guildname = _name.Replace(' ', '\u3000'), guildLanugage = (int)LanguageType.English });
+        return long.Parse(_head.Expect("sGuild")[1]);
+    }
 
-        // The level-up gift (MailTable 2) carries 200 gold; claiming it from the mail page pays it once.
-        MailInfo mail = null;
-        Assert.True(Game.Until(() => (mail = MailManager.Instance.GetAllMailList().Find(m => m.configID == 2)) != null), "gift mail");
-        Assert.True(mail.hasAward);
-        Assert.Equal("Your guild reached level " + (level + 1) + ". A gift of gold is attached.", mail.info);
-        SocialTestsCurrencyBar();
-        UIManager.Instance.OpenWindowByParamList<FriendsMailWindow>(new List<object>() { FriendsMailWindow.WndPage.mail, FriendListType.friend, 0L });
-        Assert.True(Game.Until(() => Game.Open<FriendsMailWindow>() != null), "mail window");
-        typeof(FriendsMailWindow).GetMethod("OnClickMail", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Game.Open<FriendsMailWindow>(), new object[] { mail });
-        int before = MyTeamInfo.Instance.gold;
-        Assert.Equal("ok", Game.Do("click FriendsMailWindow.OnClickGetBtn"));
-        Assert.True(Game.Until(() => MyTeamInfo.Instance.gold == before + 200), "gold claimed");
-        Assert.Equal("ok", Game.Do("click FriendsMailWindow.OnClickGetBtn"));   // nothing left to take
-        Game.Frames(20);
-        Assert.Equal(before + 200, MyTeamInfo.Instance.gold);
-
-        Assert.Equal("ok", Game.Do("click FriendsMailWindow.OnClickDelBtn"));
-        if (Game.Until(() => Game.Open<ComfirmWindow>() != null, 20))
-            Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
-        Assert.True(Game.Until(() => MailManager.Instance.GetAllMailList().Find(m => m.id == mail.id) == null), "mail deleted");
-        Assert.Equal("ok", Game.Do("click FriendsMailWindow.OnClickCloceWindow"));
-        Assert.True(Game.Until(() => Game.Open<FriendsMailWindow>() == null && Game.Open<ComfirmWindow>() == null), "mail window closes");
+    static string GuildRow(GuildWindow _wnd, long _id)
+    {
+        string row = null;
+        Assert.True(Until(() => (row = Row<GuildJoinUI>(_wnd, d => ((GuildInfo)d).id == _id)) != null), "guild " + _id + " listed");
+        return row;
     }
 
     [Fact]
-    public void TheFaceBookPagesOfAGuestShowNothingSignedInAndNoBoxOpens()
+    public void AGuildFoundBySearchIsAskedOnceCancelledAskedAgainAndJoined()
     {
-        Game.ToTown();
-        bool box = false, likes = false, invites = false;
-        System.Action onBox = () => box = true, onLikes = () => likes = true, onInvites = () => invites = true;
-        TreasureManager.Instance.actionTressureBox += onBox;
-        TreasureManager.Instance.actionLikeCount += onLikes;
-        TreasureManager.Instance.actionInviteGetGiftList += onInvites;
-        try
-        {
-            Assert.Equal("ok", Game.Do("click TownWindow.OnClickFbTreasure"));
-            Assert.True(Game.Until(() => Game.Open<TreasureWindow>() != null && box), "treasure page and its box");
-            Assert.Equal(0, TreasureManager.Instance.GetCurrentTreasureBoxId());
-            Assert.Equal(0, TreasureManager.Instance.GetCurrentTreasureBoxHelpNum());
-            Assert.Equal("ok", Game.Do("click TreasureWindow.OnCloseTreasureWindow"));
-            Assert.True(Game.Until(() => Game.Open<TreasureWindow>() == null), "closes");
-
-            foreach (TreasureWindow.TreasureWndPage page in new[] { TreasureWindow.TreasureWndPage.like, TreasureWindow.TreasureWndPage.invitation })
-            {
-                UIManager.Instance.OpenWindowByParamList<TreasureWindow>(new List<object>() { page });
-                Assert.True(Game.Until(() => Game.Open<TreasureWindow>() != null), page + " page");
-                Assert.Equal("ok", Game.Do("click TreasureWindow.OnCloseTreasureWindow"));
-                Assert.True(Game.Until(() => Game.Open<TreasureWindow>() == null), "closes");
-            }
-            Assert.True(Game.Until(() => likes && invites), "like and invite answers");
-            Assert.Equal(0, TreasureManager.Instance.GetLikeCount());
-            Assert.Equal(0, TreasureManager.Instance.GetInviteCount());
-            Assert.False(TreasureManager.Instance.ISGetThisLikeGift(1));
-
-            // A claim without a sign-in is refused: no box answer comes back.
-            box = false;
-            TreasureManager.Instance.SendFBPreciousAward();   // TreasureWindow.OnClickBox, after its animation
-            Game.Frames(40);
-            Assert.False(box);
-        }
-        finally
-        {
-            TreasureManager.Instance.actionTressureBox -= onBox;
-            TreasureManager.Instance.actionLikeCount -= onLikes;
-            TreasureManager.Instance.actionInviteGetGiftList -= onInvites;
-        }
-    }
-
-    [Fact]
-    public void TheHeadStartsTheGuildRobbersOnceAndTheTimedNoticeTellsTheirEnd()
-    {
-        Game.ToTown();
-        MyGuild();
-        MsgManager.Instance.SendGuildActivitiesReq((int)TimeNoticeActivityType.guildrobber);   // GuildWindow.OnClickJionActivities
-        TimeNoticeInfo robbers = null;
-        Assert.True(Game.Until(() => (robbers = TimeNoticeManager.Instance.GetGuildActiveTimeNotice((int)TimeNoticeActivityType.guildrobber)).inTime), "robbers in time");
-        Assert.InRange(robbers.leftTime, 1700, 1800);
-        int count = robbers.count;
-        Assert.True(count >= 1);
-        Assert.Equal(1, GameSetting.GuildActivityIsLook);
-
-        // Running already: a second start is refused.
-        MsgManager.Instance.SendGuildActivitiesReq((int)TimeNoticeActivityType.guildrobber);
-        Game.Frames(20);
-        Assert.Equal(count, robbers.count);
-    }
-
-    [Fact]
-    public void AnInvitationToATeamIsAcceptedInTheNoticeAndTheLeaderDisbands()
-    {
-        Game.ToTown();
-        using (OtherPlayer other = new OtherPlayer(3101, "Captain"))
-        {
-            other.net.SendMsgToServer(new TeamInviteReq { id = MyTeamInfo.Instance.id, tasktype = 2, levelstr = "1,20" });
-            Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "invitation");
-            Assert.Contains("Captain invites you to a team. Join?", Game.Do("show ComfirmWindow"));
-            Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
-            long teamid = long.Parse(other.Expect("sTeamCreate")[1]);
-            MultiTeamInfo team = MyTeam(2);
-            Assert.Equal(teamid, MyTeamInfo.Instance.teamid);
-            Assert.Equal(other.id, team.GetTeamByPos(1).id);
-            Assert.Equal(2, team.TaskType);
-            Assert.Equal("1,20", team.LevelType);
-
-            other.net.SendMsgToServer(new TeamChargeLeadReq { id = 0 });
-            Assert.True(Game.Until(() => MyTeamInfo.Instance.teamid == 0), "disbanded");
-        }
-    }
-
-    [Fact]
-    public void TheLeaderInvitesThenDeclinesAndAcceptsAJoinRequestAndAMemberWhoLogsOffLeaves()
-    {
-        Game.ToTown();
+        ToTown();
+        NoGuild();
         long me = MyTeamInfo.Instance.id;
-        using (OtherPlayer mate = new OtherPlayer(3102, "Mate"))
-        using (OtherPlayer asker = new OtherPlayer(3103, "Asker"))
+        using (OtherPlayer head = new OtherPlayer(3101, "FoxHead"))
         {
-            MsgManager.Instance.SendTeamInviteReq(mate.id);   // GuildWindow.OnClickGuildNumberMakeTeam
-            string[] invite = mate.Expect("sTeamInvite");
-            Assert.Equal(me.ToString(), invite[1]);
-            mate.net.SendMsgToServer(new TeamInviteJoinReq { playerid = me, tasktype = int.Parse(invite[3]), levelstr = invite[4], state = 1 });
-            MultiTeamInfo team = MyTeam(2);
-            Assert.Equal(me, team.GetTeamByPos(1).id);
-            Assert.NotNull(team.GetTeamByID(mate.id));
-
-            asker.net.SendMsgToServer(new TeamApplyReq { teamid = team.teamID });
-            Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "join request");
-            Assert.Contains("Asker (level 1) asks to join your team. Accept?", Game.Do("show ComfirmWindow"));
-            Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickCancel"));
-            Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() == null), "declined");
-            // The decline is on the server before the second request goes: a beat sent after it comes back after it.
-            NetworkManager net = NetworkManager.Instance;
-            ulong beat = net.sendHeartIndex++;
-            net.SendMsgToServer(new HeartReq { idx = beat });
-            Assert.True(Game.Until(() => net.ackHeartIndex == beat + 1), "decline delivered");
-            asker.net.SendMsgToServer(new TeamApplyReq { teamid = team.teamID });
-            Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "asked again");
-            Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
-            Assert.Equal(team.teamID.ToString(), asker.Expect("sTeamJoin")[1]);
-            MyTeam(3);
-
-            asker.Dispose();
-            MyTeam(2);
-            NetworkManager.Instance.SendMsgToServer(new TeamChargeLeadReq { id = 0 });
-            Assert.True(Game.Until(() => MyTeamInfo.Instance.teamid == 0), "disbanded");
+            long foxes = Founded(head, "Red Foxes");
+            GuildWindow wnd = Guild();
+            Soc.Type("GuildWindow.mInputName", "red fox");
+            Soc.Click("GuildWindow/mTrSearchFind.OnClick");
+            string row = GuildRow(wnd, foxes);
+            Assert.Equal("Red Foxes", ((GuildInfo)wnd.transform.Find(row).GetComponent<GuildJoinUI>().Data).name);
+            Soc.Click("GuildWindow/" + row + ".OnClickJion");
+            Soc.Click("GuildWindow/applybtn.OnClick");
+            Assert.StartsWith(me + ",", head.Expect("sGuildJoinList")[2]);
+            Assert.True(Until(() => MyTeamInfo.Instance.guildJionList.Contains(foxes)), "asked");
+            Soc.Click("GuildWindow/applybtn.OnClick");   // the same button takes the request back
+            Assert.Equal("0", head.Expect("sGuildJoinList")[2]);
+            Assert.True(Until(() => !MyTeamInfo.Instance.guildJionList.Contains(foxes)), "taken back");
+            Soc.Click("GuildWindow/applybtn.OnClick");
+            head.Expect("sGuildJoinList");
+            head.net.SendMsgToServer(new GuildConfirmJoinReq { id = me, agree = 1 });
+            Assert.True(Until(() => MyTeamInfo.Instance.guildId == foxes && GuildManager.Instance.GetMyGuild() != null), "joined");
+            Assert.Equal((int)GuildIdentity.common, MyTeamInfo.Instance.guildIdentity);
+            Assert.True(Until(() => Row<GuildNumberUI>(wnd, d => ((TeamInfo)d).id == head.id) != null), "the members");
+            Leave<GuildWindow>();
+            NoGuild();
         }
     }
 
-    static void SocialTestsCurrencyBar()
+    [Fact]
+    public void AGuildChosenInTheGuildListShowsItsPurpose()
     {
-        typeof(SocialTests).GetMethod("CurrencyBarCells", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+        ToTown();
+        using (OtherPlayer owl = new OtherPlayer(3108, "BarnHead"))
+        {
+            long owls = Founded(owl, "Barn Owls");
+            GuildWindow wnd = Guild("guildlist");
+            Soc.Type("GuildWindow.mInputName", "barn");
+            Soc.Click("GuildWindow/mTrSearchFind.OnClick");
+            Soc.Click("GuildWindow/" + GuildRow(wnd, owls) + ".OnClickJion");
+            Assert.True(Until(() => Do("show GuildWindow").Contains("mLabGuildListName: Barn Owls")), "chosen");
+            Assert.DoesNotContain("mLabGuildPurpose:", Do("show GuildWindow"));   // none yet: the label is empty
+            owl.net.SendMsgToServer(new GuildModifyPurposeReq { purpose = "Hunt\u3000by\u3000night" });
+            owl.Expect("sGuildAttr");
+            Soc.Click("GuildWindow/" + GuildRow(wnd, owls) + ".OnClickJion");
+            Assert.True(Until(() => wnd.mLabGuildPurpose.text == "Hunt by night"), "purpose");
+            Soc.Close<GuildWindow>();
+        }
+    }
+
+    [Fact]
+    public void TheOneButtonAsksEveryGuildAndOneThatTakesApplicantsAtOnceLetsThePlayerIn()
+    {
+        ToTown();
+        NoGuild();
+        using (OtherPlayer slow = new OtherPlayer(3102, "SlowHead"))
+        using (OtherPlayer open = new OtherPlayer(3103, "OpenHead"))
+        {
+            long slowId = Founded(slow, "Slow Snails");
+            long openId = Founded(open, "Open Doors");
+            open.net.SendMsgToServer(new GuildSetAutoJoinReq { isOpen = 1 });
+            open.Expect("sGuildAttr jion_state");
+            GuildWindow wnd = Guild();
+            Soc.Click("GuildWindow/onceapplybtn.OnClick");
+            Assert.True(Until(() => MyTeamInfo.Instance.guildId == openId), "let in at once");
+            Assert.Contains(MyTeamInfo.Instance.id + ",", slow.Expect("sGuildJoinList")[2]);
+            Assert.True(Until(() => !MyTeamInfo.Instance.guildJionList.Contains(slowId)), "the other request ends");
+            Leave<GuildWindow>();
+            NoGuild();
+        }
+    }
+
+    [Fact]
+    public void AGuildIsFoundedFromTheGuildWindowButNotWithoutANameAndItsChannelCarriesTheLine()
+    {
+        ToTown();
+        NoGuild();
+        Guild();
+        Soc.Click("GuildWindow/createbtn.OnClick");
+        Soc.Wait<GuildCreateWindow>();
+        Soc.Click("GuildCreateWindow.OnClickCreate");
+        Frames(20);
+        Assert.Equal(0, MyTeamInfo.Instance.guildId);
+        Soc.Type("GuildCreateWindow.mInputName", "Iron Wolves");
+        Soc.Click("GuildCreateWindow.OnClickCreate");
+        Assert.True(Until(() => GuildManager.Instance.GetMyGuild() != null && GuildManager.Instance.GetMyGuild().purpose != string.Empty), "founded");
+        GuildInfo guild = GuildManager.Instance.GetMyGuild();
+        Assert.Equal("Iron Wolves", guild.name);
+        Assert.Equal((int)GuildIdentity.head, MyTeamInfo.Instance.guildIdentity);
+        Leave<GuildWindow>();
+        Leave<GuildCreateWindow>();
+
+        ChatWindow chat = Soc.Chat("guild");
+        Assert.True(chat.chatInput.gameObject.activeSelf);
+        Frames(40);   // the chat cool-down
+        Soc.Type("ChatWindow.mInput", "wolves gather");
+        Soc.Click("ChatWindow.OnClickSend");
+        Soc.Line(chat, c => c.channel == ChatChannel.guild && c.info.Contains("wolves gather") && c.guildId == guild.id);
+        Soc.Close<ChatWindow>();
+    }
+
+    [Fact]
+    public void TheHeadTakesAnApplicantInMakesThemSubheadAndExpelsThem()
+    {
+        ToTown();
+        GuildInfo guild = MyGuild();
+        using (OtherPlayer recruit = new OtherPlayer(3104, "Recruit"))
+        {
+            recruit.net.SendMsgToServer(new GuildJoinReq { guildid = guild.id, flag = (int)GuildJoinType.apply });
+            Assert.True(Until(() => guild.appyNumberList.Exists(a => a.id == recruit.id)), "the head sees the applicant");
+            GuildWindow wnd = Guild();
+            Soc.Click("GuildWindow.OnClickGuildNumberCheck");
+            GuildApplyWindow apply = Soc.Wait<GuildApplyWindow>();
+            string row = null;
+            Assert.True(Until(() => (row = Row<GuildAppyNumberUI>(apply, d => ((ServerGuildAppyNumber)d).id == recruit.id)) != null), "applicant row");
+            Soc.Click("GuildApplyWindow/" + row + ".OnClickOk");
+            Assert.Equal("Iron\u3000Wolves", recruit.Expect("sGuildJoin")[1]);
+            Soc.Close<GuildApplyWindow>();
+
+            Assert.True(Until(() => (row = Row<GuildNumberUI>(wnd, d => ((TeamInfo)d).id == recruit.id)) != null), "member row");
+            Soc.Click("GuildWindow/" + row + ".OnClickNumber");
+            Soc.Click("GuildWindow.OnClickGuildNumberAppoint");
+            Soc.Wait<GuildAppointWindow>();
+            Soc.Click("GuildAppointWindow/mTrGird/node1.OnClick");   // GuildTitleData 2, the subhead
+            Assert.True(Until(() => guild.FindTeam(recruit.id).guildIdentity == (int)GuildIdentity.subhead), "subhead");
+            Leave<GuildAppointWindow>();
+
+            Soc.Click("GuildWindow.OnClickGuildNumberAppoint");
+            Soc.Wait<GuildAppointWindow>();
+            Soc.Click("GuildAppointWindow/mTrGird/node4.OnClick");   // past the titles: expel
+            GuildOutPlayerWindow expel = Soc.Wait<GuildOutPlayerWindow>();
+            Assert.True(Until(() => (row = Row<GuildOutNumberUI>(expel, d => ((TeamInfo)d).id == recruit.id)) != null), "expel row");
+            Soc.Click("GuildOutPlayerWindow/" + row + ".OnClickNumber");
+            Soc.Click("GuildOutPlayerWindow.OnGetOutMenberClick");
+            Assert.True(Until(() => guild.FindTeam(recruit.id) == null && guild.generalNumberCount == 1), "expelled");
+            Leave<GuildOutPlayerWindow>();
+            Leave<GuildAppointWindow>();
+            Soc.Close<GuildWindow>();
+        }
+    }
+
+    [Fact]
+    public void AllApplicantsAreTurnedAwayOrTakenInAtOnceAndAutoJoinLetsTheNextInDirectly()
+    {
+        ToTown();
+        GuildInfo guild = MyGuild();
+        using (OtherPlayer a = new OtherPlayer(3105, "ApplicantA"))
+        using (OtherPlayer b = new OtherPlayer(3106, "ApplicantB"))
+        using (OtherPlayer c = new OtherPlayer(3107, "ApplicantC"))
+        {
+            a.net.SendMsgToServer(new GuildJoinReq { guildid = guild.id, flag = 1 });
+            Assert.True(Until(() => guild.appyNumberList.Exists(x => x.id == a.id)), "asked");
+            Guild();
+            Soc.Click("GuildWindow.OnClickGuildNumberCheck");
+            Soc.Wait<GuildApplyWindow>();
+            Soc.Click("GuildApplyWindow.OnClickClearAll");
+            Assert.True(Until(() => guild.appyNumberList.Count == 0), "turned away");
+            Assert.Null(guild.FindTeam(a.id));
+            a.net.SendMsgToServer(new GuildJoinReq { guildid = guild.id, flag = 1 });
+            b.net.SendMsgToServer(new GuildJoinReq { guildid = guild.id, flag = 1 });
+            Assert.True(Until(() => guild.appyNumberList.Count == 2), "asked again");
+            Soc.Click("GuildApplyWindow.OnClickAgreeAll");
+            Assert.True(Until(() => guild.FindTeam(a.id) != null && guild.FindTeam(b.id) != null && guild.appyNumberList.Count == 0), "taken in");
+
+            Soc.Click("GuildApplyWindow/mTgAutoJoin.OnClick");   // the toggle flips,
+            Soc.Click("GuildApplyWindow.OnChangeAutoJoin");       // its listener tells the window
+            Assert.True(Until(() => guild.jion_State == 1), "auto join");
+            c.net.SendMsgToServer(new GuildJoinReq { guildid = guild.id, flag = 1 });
+            Assert.True(Until(() => guild.FindTeam(c.id) != null), "let in directly");
+            Soc.Click("GuildApplyWindow/mTgAutoJoin.OnClick");
+            Soc.Click("GuildApplyWindow.OnChangeAutoJoin");
+            Assert.True(Until(() => guild.jion_State == 0), "auto join off");
+            Soc.Close<GuildApplyWindow>();
+            Soc.Close<GuildWindow>();
+            foreach (OtherPlayer m in new[] { a, b, c })
+                m.net.SendMsgToServer(new GuildLeaveReq { id = m.id });
+            Assert.True(Until(() => guild.generalNumberCount == 1), "they leave");
+        }
+    }
+
+    [Fact]
+    public void TheHeadEditsPurposeNoticeIconLanguageCountryAndName()
+    {
+        ToTown();
+        GuildInfo guild = MyGuild();
+        Guild("information");
+        Soc.Click("GuildWindow.OnClickGuildModifyPurpose");
+        Soc.Wait<InputWindow>();
+        Soc.Click("InputWindow.OnClickModity");   // empty: refused
+        Assert.NotNull(Open<InputWindow>());
+        Soc.Type("InputWindow.mInput", "Hunt together");
+        Soc.Click("InputWindow.OnClickModity");
+        Assert.True(Until(() => guild.purpose == "Hunt\u3000together" && Open<InputWindow>() == null), "purpose");
+
+        Soc.Click("GuildWindow.OnClickGuildSendMessage");
+        Soc.Wait<InputWindow>();
+        Soc.Type("InputWindow.mInput", "Meet at dusk");
+        Soc.Click("InputWindow.OnClickSend");
+        Assert.True(Until(() => guild.notice == "Meet\u3000at\u3000dusk" && Open<InputWindow>() == null), "notice");
+
+        Soc.Click("GuildWindow.OpenGuildIconChooseWindow");
+        Soc.Wait<ChooseGuildIconWindow>();
+        Soc.Click("ChooseGuildIconWindow.OnClickGuildIcon 2");
+        Assert.True(Until(() => guild.GuildIconId == 2), "icon");
+
+        Soc.Click("GuildWindow.OnClickLanuageSet");
+        Soc.Wait<ChangeLanguageWindow>();
+        Soc.Click("ChangeLanguageWindow/mGrid/Spain.OnClick");
+        Assert.True(Until(() => guild.guildLanguage == (int)LanguageType.Spain), "language");
+
+        Soc.Click("GuildWindow.OnClickChooseCounty");
+        Soc.Wait<ChooseCountryWindow>();
+        CountryUI country = null;
+        Assert.True(Until(() => (country = Open<ChooseCountryWindow>().GetComponentsInChildren<CountryUI>().FirstOrDefault()) != null), "countries");
+        Soc.Click("ChooseCountryWindow/" + Soc.PathIn(Open<ChooseCountryWindow>(), country) + ".OnClickCountryIcon");
+        Assert.True(Until(() => guild.countryId != 0), "country");
+        Soc.Close<ChooseCountryWindow>("OnClickCloseWindow");
+
+        Soc.Click("GuildWindow.OnClickReGuildName");
+        Soc.Wait<ChangeNameWindow>();
+        Soc.Click("ChangeNameWindow.OnChangeName");   // empty: refused
+        Assert.NotNull(Open<ChangeNameWindow>());
+        Soc.Type("ChangeNameWindow.mInput", "Grey Wolves");
+        Soc.Click("ChangeNameWindow.OnChangeName");
+        Assert.True(Until(() => guild.name == "Grey Wolves" && MyTeamInfo.Instance.guildName == "Grey Wolves" && Open<ChangeNameWindow>() == null), "renamed");
+        Soc.Click("GuildWindow.OnClickReGuildName");
+        Soc.Wait<ChangeNameWindow>();
+        Soc.Type("ChangeNameWindow.mInput", "Iron Wolves");
+        Soc.Click("ChangeNameWindow.OnChangeName");
+        Assert.True(Until(() => guild.name == "Iron Wolves" && Open<ChangeNameWindow>() == null), "renamed back");
+        Soc.Close<GuildWindow>();
+    }
+
+    [Fact]
+    public void TheHeadAsksForAMergerAndTakesItBack()
+    {
+        ToTown();
+        GuildInfo guild = MyGuild();
+        Guild("information");
+        Soc.Click("GuildWindow.OnClickCombin");
+        Soc.Wait<InputWindow>();
+        Soc.Click("InputWindow.OnClickCombin");
+        Confirm();
+        Assert.True(Until(() => guild.isInCombin && Open<InputWindow>() == null), "asked to be merged");
+        Soc.Click("GuildWindow.OnClickCombin");   // asked already: the button takes it back
+        Assert.True(Until(() => !guild.isInCombin), "taken back");
+        Soc.Close<GuildWindow>();
     }
 }

@@ -1,303 +1,300 @@
 using System.Collections.Generic;
-using System.Reflection;
+using System.Linq;
 using DraviLix;
 using Xunit;
 using static Game;
 
+/// <summary>The guild's growth and activities, and teams.</summary>
 public class Social3Tests
 {
-    /// <summary>Closes the window with its own close button; the currency bar it opened beside it goes with it.</summary>
-    static void Close<T>(string button = "OnClickClose") where T : MyWindow
+    /// <summary>A guild of the player's own at level 1 (the one held is left first).</summary>
+    static GuildInfo NewGuild()
     {
-        if (Game.Open<NoticeWindow>() != null) UIManager.Instance.CloseWindow<NoticeWindow>();
-        if (Game.Open<T>() != null) Assert.Equal("ok", Game.Do("click " + typeof(T).Name + "." + button));
-        Assert.True(Game.Until(() => Game.Open<T>() == null && Game.Open<NoticeWindow>() == null && Game.Open<ComfirmWindow>() == null
-            && Game.Open<EasyBuyWindow>() == null), typeof(T).Name + " closes");
-    }
-
-    static GuildWindow OpenGuild(GuildPage page)
-    {
-        UIManager.Instance.OpenWindowByParam<GuildWindow>(page);
-        Assert.True(Game.Until(() => Game.Open<GuildWindow>() != null), "guild window");
-        return Game.Open<GuildWindow>();
+        if (MyTeamInfo.Instance.guildId != 0 && GuildManager.Instance.GetMyGuild().level > 1)
+            Social2Tests.NoGuild();
+        return MyGuild();
     }
 
     [Fact]
-    public void ATalentIsLearnedInTheTalentWindowAndTheGuildHistoryTellsIt()
+    public void AGoldDonationFundsALevelUpWhoseGiftMailIsClaimedOnceFromTheMailPage()
     {
-        Game.ToTown();
-        GuildInfo guild = MyGuild();
-        OpenGuild(GuildPage.information);   // asks for the guild (and its talents)
-        Game.Frames(10);
-        Close<GuildWindow>();
+        ToTown();
+        GuildInfo guild = NewGuild();
+        int level = guild.level, founds = guild.founds, gold = MyTeamInfo.Instance.gold;
+        int contribution = MyTeamInfo.Instance.guildContribution;
 
-        UIManager.Instance.OpenWindow<GuildTalentWindow>();
-        Assert.True(Game.Until(() => Game.Open<GuildTalentWindow>() != null), "talent window");
-        GuildTalentInfo talent = GuildManager.Instance.FindGuildTalentInfoByConfig(1);   // the first, chosen at open
+        // GuildDonationData 1: 100 gold → 100 funds and 10 contribution; gold only once a day.
+        Social2Tests.Guild("information");
+        Soc.Click("GuildWindow.OnClickDonation");
+        Soc.Wait<GuildDonationWindow>();
+        Soc.Click("GuildDonationWindow.OnClickDonation data/op1/op");
+        Assert.True(Until(() => guild.founds == founds + 100), "funds");
+        Assert.Equal(gold - 100, MyTeamInfo.Instance.gold);
+        Assert.Equal(contribution + 10, MyTeamInfo.Instance.guildContribution);
+        Soc.Click("GuildDonationWindow.OnClickDonation data/op1/op");
+        Handled();
+        Assert.Equal(founds + 100, guild.founds);
+        Soc.Close<GuildDonationWindow>();
+
+        // GuildLevelData 1 needs 100 funds (taken); the window closes on success.
+        Soc.Click("GuildWindow.OnClickLevelUp");
+        Soc.Wait<GuildLevelUpWindow>();
+        Soc.Click("GuildLevelUpWindow.OnClickLevelUp");
+        Assert.True(Until(() => guild.level == level + 1 && Open<GuildLevelUpWindow>() == null), "levelled up");
+        Assert.Equal(founds, guild.founds);
+        Soc.Close<GuildWindow>();
+
+        // The level-up gift (MailTable 2) carries 200 gold, paid once.
+        MailInfo mail = null;
+        Assert.True(Until(() => (mail = MailManager.Instance.GetAllMailList().Find(m => m.configID == 2 && m.mailState != MailStatus.ATTACH)) != null), "gift mail");
+        Assert.Equal("Your guild reached level " + (level + 1) + ". A gift of gold is attached.", mail.info);
+        Soc.Menu("social");
+        FriendsMailWindow wnd = Soc.Wait<FriendsMailWindow>();
+        Soc.Click("FriendsMailWindow.OnClickChangePage mListCommonPageBtn1");
+        string row = null;
+        Assert.True(Until(() => (row = Row<MailUI>(wnd, d => d == mail)) != null), "listed");
+        Soc.Click("FriendsMailWindow/" + row + ".OnClickMail");
+        int before = MyTeamInfo.Instance.gold;
+        Soc.Click("FriendsMailWindow.OnClickGetBtn");
+        Assert.True(Until(() => MyTeamInfo.Instance.gold == before + 200 && mail.mailState == MailStatus.ATTACH), "gold claimed");
+        Soc.Click("FriendsMailWindow.OnClickGetBtn");   // nothing left to take
+        Handled();
+        Assert.Equal(before + 200, MyTeamInfo.Instance.gold);
+        Soc.Click("FriendsMailWindow.OnClickDelBtn");   // taken: no "unclaimed award" question
+        Assert.True(Until(() => MailManager.Instance.GetAllMailList().Find(m => m.id == mail.id) == null), "deleted");
+        Assert.Null(Open<ComfirmWindow>());
+        Soc.Close<FriendsMailWindow>("OnClickCloceWindow");
+    }
+
+    [Fact]
+    public void TheTalentButtonWalksToTheSageWhoseTalentIsLearnedOnceAndTheHistoryTellsIt()
+    {
+        ToTown();
+        Social2Tests.NoGuild();   // a new guild: no talent learned, its history not asked yet
+        GuildInfo guild = MyGuild();
+        Social2Tests.Guild("information");
+        Soc.Click("GuildWindow.OnClickGuildTalent");
+        Assert.True(Until(() => Open<GuildWindow>() == null), "off to the sage");
+        NpcFunWindow fun = null;
+        Assert.True(Until(() => (fun = Open<NpcFunWindow>()) != null, 40000), "at the sage");
+        string row = null;
+        Assert.True(Until(() => (row = Row<NpcFunUI>(fun, d => ((NpcFunInfo)d).funType == NpcFunType.guildTalent)) != null), "talent function");
+        Soc.Click("NpcFunWindow/" + row + ".OnClickFun");
+        Soc.Wait<GuildTalentWindow>();
+        GuildTalentInfo talent = null;
+        Assert.True(Until(() => (talent = GuildManager.Instance.FindGuildTalentInfoByConfig(1)) != null), "talents");
         int level = talent.level, contribution = MyTeamInfo.Instance.guildContribution;
-        Assert.Equal("ok", Game.Do("click GuildTalentWindow.OnClickLevelUp"));
-        Assert.True(Game.Until(() => talent.level == level + 1), "talent up");
+        Soc.Click("GuildTalentWindow.OnClickLevelUp");   // the first talent, chosen at open
+        Assert.True(Until(() => talent.level == level + 1), "talent up");
         Assert.Equal(contribution - LoaderManager.Instance.GetConfigData<GuildTalentLevelData>(level + 1).contribution, MyTeamInfo.Instance.guildContribution);
-        Assert.Contains((level + 1) + "/" + talent.GetMaxLevel(guild.level), Game.Do("show GuildTalentWindow"));
+        Assert.Contains((level + 1) + "/" + talent.GetMaxLevel(guild.level), Do("show GuildTalentWindow"));
         // The next level costs more contribution than the player has: the window says so and sends nothing.
         Assert.True(LoaderManager.Instance.GetConfigData<GuildTalentLevelData>(level + 2).contribution > MyTeamInfo.Instance.guildContribution);
-        Assert.Equal("ok", Game.Do("click GuildTalentWindow.OnClickLevelUp"));
-        Assert.True(Game.Until(() => Game.Open<NoticeWindow>() != null), "too little contribution");
-        Game.Frames(20);
+        Soc.Click("GuildTalentWindow.OnClickLevelUp");
+        Assert.True(Until(() => Open<NoticeWindow>() != null), "too little contribution");
+        Handled();
         Assert.Equal(level + 1, talent.level);
-        Close<GuildTalentWindow>();
+        Soc.Close<GuildTalentWindow>();
+        Leave<NpcFunWindow>();
 
-        GuildManager.Instance.ClearEventListData();   // as leaving a guild does: the page asks again
-        OpenGuild(GuildPage.history);
-        Assert.True(Game.Until(() => GuildManager.Instance.GetEventList().Count > 0), "history");
+        Social2Tests.Guild("history");
+        Assert.True(Until(() => GuildManager.Instance.GetEventList().Count > 0), "history");
         List<GuildEventItemData> events = GuildManager.Instance.GetEventList();
         Assert.Equal(53206, events[0].eventId);   // newest first
         Assert.Equal(MyTeamInfo.Instance.name + "," + (level + 1), events[0].param);
         Assert.Equal(53201, events[events.Count - 1].eventId);   // the founding comes first of all
-        Assert.Contains(MyTeamInfo.Instance.name + " raised a guild talent to level " + (level + 1) + ".", Game.Do("show GuildWindow"));
-        Close<GuildWindow>();
+        Assert.Contains(MyTeamInfo.Instance.name + " raised a guild talent to level " + (level + 1) + ".", Do("show GuildWindow"));
+        Soc.Close<GuildWindow>();
     }
 
     [Fact]
-    public void TheGuildListShowsEveryGuildAndAPinnedGuildComesFirst()
+    public void AGuildPinnedForMoneyComesFirstInTheGuildList()
     {
-        Game.ToTown();
+        ToTown();
         GuildInfo guild = MyGuild();
-        List<GuildInfo> shown = null;
-        System.Action<List<GuildInfo>> seen = l => shown = l;
-        GuildManager.Instance.actionGuildInfoListRefresh += seen;
-        using (OtherPlayer other = new OtherPlayer(3201, "FoxLeader"))
+        using (OtherPlayer other = new OtherPlayer(3201, "OwlLeader"))
         {
-            try
-            {
-                other.net.SendMsgToServer(new GuildCreateReq { guildname = "Red\u3000Foxes", guildLanugage = (int)LanguageType.English });
-                long rival = long.Parse(other.Expect("sGuild")[1]);
-                OpenGuild(GuildPage.guildlist);   // asks for the list (cGuildQuery 0)
-                Assert.True(Game.Until(() => shown != null && shown.Exists(g => g.id == rival) && shown.Exists(g => g.id == guild.id)), "guild list");
-                Assert.Equal("Red Foxes", shown.Find(g => g.id == rival).name);
-                Assert.Equal("FoxLeader", shown.Find(g => g.id == rival).masterName);
-
-                // Pinning costs GameParamData.needGold money and puts the guild first for GameParamData.duration.
-                int money = MyTeamInfo.Instance.money;
-                Assert.Equal("ok", Game.Do("click GuildWindow.OnClickTopGuild"));
-                Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "pin asked");
-                Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
-                Assert.True(Game.Until(() => guild.leftTopTime > 0 && shown[0].id == guild.id), "pinned first");
-                Assert.InRange(shown[0].leftTopTime, 3500, 3600);
-                Assert.Equal(money - GameParamData.Instance.needGold, MyTeamInfo.Instance.money);
-                Close<GuildWindow>();
-            }
-            finally
-            {
-                GuildManager.Instance.actionGuildInfoListRefresh -= seen;
-            }
+            other.net.SendMsgToServer(new GuildCreateReq { guildname = "Grey\u3000Owls", guildLanugage = (int)LanguageType.English });
+            other.Expect("sGuild");
+            GuildWindow wnd = Social2Tests.Guild("guildlist");
+            Assert.True(Until(() => Row<GuildJoinUI>(wnd, d => true) != null), "the guild list");
+            int money = MyTeamInfo.Instance.money;
+            Soc.Click("GuildWindow/topbtn.OnClick");
+            Confirm();
+            Assert.True(Until(() => guild.leftTopTime > 0), "pinned");
+            Assert.InRange(guild.leftTopTime, 3500, 3600);
+            Assert.Equal(money - GameParamData.Instance.needGold, MyTeamInfo.Instance.money);
+            Soc.Click("GuildWindow.OnClickChangeType btntr/number");
+            Soc.Click("GuildWindow.OnClickChangeType btntr/guildlist");   // the list asked again
+            Assert.True(Until(() => Row<GuildJoinUI>(wnd, d => ((GuildInfo)d).id == guild.id) == "mScrollView/itemPrefab0"), "first");
+            Soc.Close<GuildWindow>();
         }
     }
 
     [Fact]
-    public void TheHeadStartsTheBonfireFromTheGuildActivityList()
+    public void TheHeadLightsTheBonfireAndStartsTheRobbersOnceWhoseCountdownRunsAndWhoseButtonLeadsToTheGuildHall()
     {
-        Game.ToTown();
-        MyGuild();
+        ToTown();
+        NewGuild();
         TimeNoticeInfo fire = TimeNoticeManager.Instance.FindTimeNoticeInfo(TimeNoticeActivityType.guildfire);
-        Assert.False(fire.inTime);
-        OpenGuild(GuildPage.activities);
-        Assert.Equal("ok", Game.Do("click GuildWindow.OnClickChooseActivities mScrollActive/node1/bk"));   // the bonfire row
-        Assert.Equal("ok", Game.Do("click GuildWindow.OnClickJionActivities"));
-        Assert.True(Game.Until(() => fire.inTime), "bonfire lit");
-        Assert.Contains("mLabActiveCost: ", Game.Do("show GuildWindow"));   // the countdown
-        Close<GuildWindow>();
+        TimeNoticeInfo robbers = TimeNoticeManager.Instance.FindTimeNoticeInfo(TimeNoticeActivityType.guildrobber);
+        Social2Tests.Guild("activities");
+        if (!fire.inTime)
+        {
+            Soc.Click("GuildWindow.OnClickChooseActivities mScrollActive/node1/bk");   // the bonfire row
+            Soc.Click("GuildWindow.OnClickJionActivities");
+            Assert.True(Until(() => fire.inTime), "bonfire lit");
+        }
+        Soc.Click("GuildWindow.OnClickChooseActivities mScrollActive/node2/bk");   // the robbers row
+        if (!robbers.inTime)
+        {
+            Soc.Click("GuildWindow.OnClickJionActivities");
+            Assert.True(Until(() => robbers.inTime), "robbers in time");
+        }
+        Assert.InRange(robbers.leftTime, 1, 1800);
+        Assert.Equal(1, GameSetting.GuildActivityIsLook);
+        Assert.True(Until(() => System.Text.RegularExpressions.Regex.IsMatch(Do("show GuildWindow"), "mLabActiveCost: Ends in 00:[23][0-9]:[0-9][0-9]")), "the countdown");
+        // Running: the button leads to the guild hall, and the guild window's go button back.
+        Soc.Click("GuildWindow.OnClickJionActivities");
+        Assert.True(Until(() => MainGame.Instance.isInGuild && MainGame.Instance.curstage is TownStage && Open<TownWindow>() != null, 20000), "in the guild hall");
+        Social2Tests.Guild();
+        Soc.Click("GuildWindow.OnClickGoGuild");
+        Assert.True(Until(() => !MainGame.Instance.isInGuild && MainGame.Instance.curstage is TownStage && Open<TownWindow>() != null, 20000), "back in town");
+        Leave<GuildWindow>();
+    }
+
+    static void Answer(bool _ok)
+    {
+        Assert.True(Until(() => Open<ComfirmWindow>() != null), "asked");
+        Soc.Click(_ok ? "ComfirmWindow.OnClickOk" : "ComfirmWindow.OnClickCancel");
+        Assert.True(Until(() => Open<ComfirmWindow>() == null), "answered");
+    }
+
+    static void Disband()
+    {
+        Soc.Menu("team");
+        Soc.Wait<MultiTeamWindow>();
+        Soc.Click("MultiTeamWindow.OnClickDisband");
+        Assert.True(Until(() => MyTeamInfo.Instance.teamid == 0), "disbanded");
+        Soc.Close<MultiTeamWindow>();
     }
 
     [Fact]
-    public void AClaimedGiftMailShowsAsTaken()
+    public void TheTeamHeraldsMatchFormsATeamWhoseLeadIsHandedOverAndWhoseAwayMemberIsCalledBack()
     {
-        Game.ToTown();
-        long me = MyTeamInfo.Instance.id;
-        // The gift comes when a guild levels up: the player leaves their guild (it ends with them; it is founded again
-        // at the end) for one that levels up now.
-        bool had = MyTeamInfo.Instance.guildId != 0;
-        if (had)
-        {
-            MsgManager.Instance.SendGuildLeaveReq(me);   // GuildWindow.OnClickLeaveGuild
-            Assert.True(Game.Until(() => MyTeamInfo.Instance.guildId == 0), "left the guild");
-        }
-        using (OtherPlayer head = new OtherPlayer(3202, "Giver"))
-        {
-            head.net.SendMsgToServer(new GuildCreateReq { guildname = "Gift\u3000Givers", guildLanugage = (int)LanguageType.English });
-            long gid = long.Parse(head.Expect("sGuild")[1]);
-            NetworkManager.Instance.SendMsgToServer(new GuildJoinReq { guildid = gid, flag = (int)GuildJoinType.apply });
-            head.Expect("sGuildJoinList");
-            head.net.SendMsgToServer(new GuildConfirmJoinReq { id = me, agree = 1 });
-            Assert.True(Game.Until(() => MyTeamInfo.Instance.guildId == gid), "joined");
-            head.net.SendMsgToServer(new GuildContributionReq { typeid = 1 });
-            head.net.SendMsgToServer(new GuildLevelUpdateReq());
-            MailInfo mail = null;
-            Assert.True(Game.Until(() => (mail = MailManager.Instance.GetAllMailList().Find(m => m.configID == 2 && m.mailState != MailStatus.ATTACH)) != null), "gift mail");
-
-            typeof(SocialTests).GetMethod("CurrencyBarCells", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
-            UIManager.Instance.OpenWindowByParamList<FriendsMailWindow>(new List<object>() { FriendsMailWindow.WndPage.mail, FriendListType.friend, 0L });
-            Assert.True(Game.Until(() => Game.Open<FriendsMailWindow>() != null), "mail window");
-            typeof(FriendsMailWindow).GetMethod("OnClickMail", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Game.Open<FriendsMailWindow>(), new object[] { mail });
-            Assert.Equal("ok", Game.Do("click FriendsMailWindow.OnClickGetBtn"));
-            Assert.True(Game.Until(() => mail.mailState == MailStatus.ATTACH), "taken");
-            // Translated through the translation stand-in: the text comes back marked with the player's language.
-            TranslateHere();
-            Assert.Equal("ok", Game.Do("click FriendsMailWindow.translate"));
-            Assert.True(Game.Until(() => mail.translate), "mail translated");
-            Assert.Equal("[" + MyLanTag() + "] " + GameUtils.GetStringWithNnBBC(mail.info), mail.translateInfo);
-            // Taken, it goes without the "unclaimed award" question.
-            Assert.Equal("ok", Game.Do("click FriendsMailWindow.OnClickDelBtn"));
-            Assert.True(Game.Until(() => !MailManager.Instance.GetAllMailList().Contains(mail)), "deleted");
-            Assert.Null(Game.Open<ComfirmWindow>());
-            Close<FriendsMailWindow>("OnClickCloceWindow");
-
-            MsgManager.Instance.SendGuildLeaveReq(me);
-            Assert.True(Game.Until(() => MyTeamInfo.Instance.guildId == 0), "left the gift guild");
-        }
-        if (had) MyGuild();
-    }
-
-    static void Answer(bool ok)
-    {
-        Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "asked");
-        Assert.Equal("ok", Game.Do(ok ? "click ComfirmWindow.OnClickOk" : "click ComfirmWindow.OnClickCancel"));
-        Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() == null), "answered");
-    }
-
-    [Fact]
-    public void QuickTeamMatchingFormsATeamWhoseLeadIsHandedOverAndWhoseAwayMembersAreCalledBack()
-    {
-        Game.ToTown();
+        ToTown();
         long me = MyTeamInfo.Instance.id;
         using (OtherPlayer mate = new OtherPlayer(3203, "Seeker"))
         {
-            // The quick-team target, as the NPC's team function or the make window set it, then the match button.
-            MultiTeamManager.Instance.SetMyMultiTeamList(7, new List<int> { 1, 100 });
-            UIManager.Instance.OpenWindowByParam<MultiTeamWindow>(MultiTeamPage.AutoTeam);
-            Assert.True(Game.Until(() => Game.Open<MultiTeamWindow>() != null), "team window");
-            Assert.Equal("ok", Game.Do("click MultiTeamWindow.OnClickMatch"));
-            Assert.True(Game.Until(() => MyTeamInfo.Instance.isTeamMatch), "matching");
+            ChooseNpcFun(Npc(2403), NpcFunType.convenientTeam);   // the quick-team target: task 7, levels 1-100
+            MultiTeamWindow wnd = Soc.Wait<MultiTeamWindow>();
+            Soc.Click("MultiTeamWindow.OnClickMatch");
+            Assert.True(Until(() => MyTeamInfo.Instance.isTeamMatch), "matching");
             mate.net.SendMsgToServer(new TeamMatchReq { tasktype = 8, match = 1, levelstr = "1,100" });   // another task: no match
             Assert.Equal("1", mate.Expect("sTeamMatch")[1]);
             mate.net.SendMsgToServer(new TeamMatchReq { tasktype = 7, match = 1, levelstr = "1,100" });
-            Assert.Equal(mate.Expect("sTeamJoin")[1], MyTeam(2).teamID.ToString());
             MultiTeamInfo team = MyTeam(2);
+            Assert.Equal(team.teamID.ToString(), mate.Expect("sTeamJoin")[1]);
             Assert.Equal(me, team.GetTeamByPos(1).id);
             Assert.Equal(7, team.TaskType);
-            Assert.True(Game.Until(() => MyTeamInfo.Instance.isTeamHead), "leader");
-            Assert.Equal("ok", Game.Do("click MultiTeamWindow.OnClickCancelMatch"));
-            Assert.True(Game.Until(() => !MyTeamInfo.Instance.isTeamMatch), "no longer matching");
+            Soc.Click("MultiTeamWindow.OnClickCancelMatch");
+            Assert.True(Until(() => !MyTeamInfo.Instance.isTeamMatch && MyTeamInfo.Instance.isTeamHead), "a leader no longer matching");
+            Leave<MultiTeamMakeWindow>();
 
-            // The lead handed over from the member's menu: the member takes it.
-            UIManager.Instance.OpenWindowByParam<MultiTeamOperateWindow>(team.GetTeamByID(mate.id));
-            Assert.True(Game.Until(() => Game.Open<MultiTeamOperateWindow>() != null), "member menu");
-            Assert.Equal("ok", Game.Do("click MultiTeamOperateWindow.OnClickChargeLead"));
+            // The leader steps away? Not from their own team.
+            Soc.Click("MultiTeamWindow.OnClickLeave");
+            Assert.True(Until(() => Do("show NoticeWindow").Contains("The leader can not step away from the team.")), "refused");
+            Assert.False(MyTeamInfo.Instance.isLeaveTeam);
+
+            // The lead handed over from the member's slot: the member takes it.
+            Soc.Click("MultiTeamWindow/mTrTeam/CommonMultiTeamUI(Clone)[1].OnClick");
+            Soc.Wait<MultiTeamOperateWindow>();
+            Soc.Click("MultiTeamOperateWindow.OnClickChargeLead");
             Assert.Equal(me.ToString(), mate.Expect("sTeamChargeLead")[1]);
             mate.net.SendMsgToServer(new TeamAcceptLeadReq { playerid = me, accept = 1 });
-            Assert.True(Game.Until(() => !MyTeamInfo.Instance.isTeamHead && MyTeam(2).GetTeamByPos(1).id == mate.id), "lead passed");
+            Assert.True(Until(() => !MyTeamInfo.Instance.isTeamHead && MyTeam(2).GetTeamByPos(1).id == mate.id), "lead passed");
 
-            // The new leader calls the player back after they stepped away; the player returns.
-            Assert.Equal("ok", Game.Do("click MultiTeamWindow.OnClickLeave"));
-            Assert.True(Game.Until(() => MyTeamInfo.Instance.isLeaveTeam && MyTeam(2).GetTeamByID(me).isLeaveTeam), "stepped away");
+            // The new leader calls the player back after they stepped away; the player returns, once.
+            Soc.Click("MultiTeamWindow.OnClickLeave");
+            Assert.True(Until(() => MyTeamInfo.Instance.isLeaveTeam && MyTeam(2).GetTeamByID(me).isLeaveTeam), "stepped away");
             mate.net.SendMsgToServer(new TeamCallBackReq { playerid = me });
             Answer(true);
-            Assert.True(Game.Until(() => !MyTeamInfo.Instance.isLeaveTeam && !MyTeam(2).GetTeamByID(me).isLeaveTeam), "back");
-            // Only one who stepped away is called back.
+            Assert.True(Until(() => !MyTeamInfo.Instance.isLeaveTeam && !MyTeam(2).GetTeamByID(me).isLeaveTeam), "back");
             mate.net.SendMsgToServer(new TeamCallBackReq { playerid = me });
-            Game.Frames(20);
-            Assert.Null(Game.Open<ComfirmWindow>());
+            Frames(20);
+            Assert.Null(Open<ComfirmWindow>());
 
             // The leader offers the lead back; declined it stays, accepted it returns.
             mate.net.SendMsgToServer(new TeamChargeLeadReq { id = me });
             Answer(false);
-            bool told = false;
-            System.Action<MultiTeamInfo> seen = t => told = true;
-            MultiTeamManager.Instance.actionMultiTeamInfoChange += seen;
-            MsgManager.Instance.SendTeamInfoReq();   // after the answer on the same line: the answer has been taken
-            Assert.True(Game.Until(() => told), "team told");
-            MultiTeamManager.Instance.actionMultiTeamInfoChange -= seen;
+            Handled();
             Assert.False(MyTeamInfo.Instance.isTeamHead);
             mate.net.SendMsgToServer(new TeamChargeLeadReq { id = me });
             Answer(true);
-            Assert.True(Game.Until(() => MyTeamInfo.Instance.isTeamHead && MyTeam(2).GetTeamByPos(1).id == me), "lead taken");
-
-            Assert.Equal("ok", Game.Do("click MultiTeamWindow.OnClickDisband"));
-            Assert.True(Game.Until(() => MyTeamInfo.Instance.teamid == 0), "disbanded");
-            Close<MultiTeamMakeWindow>();
-            Close<MultiTeamWindow>();
-            MultiTeamManager.Instance.SetMyMultiTeamList(0, null);   // no quick-team target left behind
+            Assert.True(Until(() => MyTeamInfo.Instance.isTeamHead && MyTeam(2).GetTeamByPos(1).id == me), "lead taken");
+            Soc.Close<MultiTeamWindow>();
+            Disband();
         }
     }
 
     [Fact]
-    public void ATeamLinkInChatShowsTheTeamAndItsLeaderLetsThePlayerIn()
+    public void AnInvitationIsAcceptedInItsNoticeAndTheLeaderDisbands()
     {
-        Game.ToTown();
+        ToTown();
+        using (OtherPlayer other = new OtherPlayer(3204, "Captain"))
+        {
+            other.net.SendMsgToServer(new TeamInviteReq { id = MyTeamInfo.Instance.id, tasktype = 2, levelstr = "1,20" });
+            Assert.True(Until(() => Open<ComfirmWindow>() != null), "invitation");
+            Assert.Contains("Captain invites you to a team. Join?", Do("show ComfirmWindow"));
+            Soc.Click("ComfirmWindow.OnClickOk");
+            long teamid = long.Parse(other.Expect("sTeamCreate")[1]);
+            MultiTeamInfo team = MyTeam(2);
+            Assert.Equal(teamid, MyTeamInfo.Instance.teamid);
+            Assert.Equal(other.id, team.GetTeamByPos(1).id);
+            Assert.Equal("1,20", team.LevelType);
+            other.net.SendMsgToServer(new TeamChargeLeadReq { id = 0 });
+            Assert.True(Until(() => MyTeamInfo.Instance.teamid == 0), "disbanded");
+        }
+    }
+
+    [Fact]
+    public void ThePlayerInvitesFromAMenuDeclinesThenTakesAJoinRequestTalksToTheTeamAndAMemberWhoLogsOffLeaves()
+    {
+        ToTown();
         long me = MyTeamInfo.Instance.id;
-        using (OtherPlayer lead = new OtherPlayer(3204, "Hunter"))
-        using (OtherPlayer mate = new OtherPlayer(3205, "Tracker"))
+        using (OtherPlayer mate = new OtherPlayer(3205, "Mate"))
+        using (OtherPlayer asker = new OtherPlayer(3206, "Asker"))
         {
-            lead.net.SendMsgToServer(new TeamMatchReq { tasktype = 9, match = 1, levelstr = "1,100" });
-            lead.Expect("sTeamMatch");   // the first who looks leads
-            mate.net.SendMsgToServer(new TeamMatchReq { tasktype = 9, match = 1, levelstr = "1,100" });
-            long teamid = long.Parse(lead.Expect("sTeamCreate")[1]);
+            Soc.PlayerMenu(mate);
+            Soc.Click("FriendsOperateWindow.OnClickTeam");
+            string[] invite = mate.Expect("sTeamInvite");
+            Assert.Equal(me.ToString(), invite[1]);
+            mate.net.SendMsgToServer(new TeamInviteJoinReq { playerid = me, tasktype = int.Parse(invite[3]), levelstr = invite[4], state = 1 });
+            MultiTeamInfo team = MyTeam(2);
+            Assert.Equal(me, team.GetTeamByPos(1).id);
 
-            NetworkManager.Instance.SendMsgToServer(new TeamTaskQueryReq { teamid = teamid, teamTarget = "boar hunt" });   // ChatItemUI.OnClickTeam
-            Assert.True(Game.Until(() => Game.Open<MultiTeamJionWindow>() != null), "team shown");
-            string shown = Game.Do("show MultiTeamJionWindow");
-            Assert.Contains("boar hunt", shown);
-            Assert.Contains("Hunter", shown);
-            Assert.Equal("ok", Game.Do("click MultiTeamJionWindow.OnClickJion"));
-            Assert.Equal(me.ToString(), lead.Expect("sTeamApply")[1]);
-            lead.net.SendMsgToServer(new TeamApplyJoinReq { playerid = me, state = 1 });
-            Assert.Equal(lead.id, MyTeam(3).GetTeamByPos(1).id);
-            Assert.Null(Game.Open<MultiTeamJionWindow>());
+            asker.net.SendMsgToServer(new TeamApplyReq { teamid = team.teamID });
+            Assert.True(Until(() => Open<ComfirmWindow>() != null), "join request");
+            Assert.Contains("Asker (level 1) asks to join your team. Accept?", Do("show ComfirmWindow"));
+            Answer(false);
+            Handled();   // the decline is on the server before the second request goes
+            asker.net.SendMsgToServer(new TeamApplyReq { teamid = team.teamID });
+            Answer(true);
+            Assert.Equal(team.teamID.ToString(), asker.Expect("sTeamJoin")[1]);
+            MyTeam(3);
 
-            lead.net.SendMsgToServer(new TeamChargeLeadReq { id = 0 });
-            Assert.True(Game.Until(() => MyTeamInfo.Instance.teamid == 0), "disbanded");
-        }
-    }
+            // The team tab writes to the members only.
+            Soc.Chat("team");
+            Frames(40);   // the chat cool-down
+            Soc.Type("ChatWindow.mInput", "stay close");
+            Soc.Click("ChatWindow.OnClickSend");
+            Assert.Contains("stay close", string.Join(" ", asker.Expect("sChat " + (int)ChatChannel.team)));
+            Assert.Contains("stay close", string.Join(" ", mate.Expect("sChat " + (int)ChatChannel.team)));
+            Soc.Close<ChatWindow>();
 
-    /// <summary>The translation stand-in on a free port, named by the translate_url setting as gameconfig names it.</summary>
-    static void TranslateHere()
-    {
-        if (translatePort == 0) translatePort = TranslateService.Start(0);
-        string config = System.IO.File.ReadAllText(UnityEngine.Application.streamingAssetsPath + "/gameconfig.property");
-        GameConfigManager.SetConfig(System.Text.RegularExpressions.Regex.Replace(config, "translate_url=.*", "translate_url=http://127.0.0.1:" + translatePort + "/translate3.php"));
-    }
-    static int translatePort;
-
-    static string MyLanTag()
-    {
-        return LoaderManager.Instance.GetConfigData<LanguageDefineData>((int)GameSetting.languagePackage).lanTag;
-    }
-
-    [Fact]
-    public void AChatLineIsTranslatedToThePlayersLanguageAndBack()
-    {
-        Game.ToTown();
-        TranslateHere();
-        using (OtherPlayer other = new OtherPlayer(3206, "Juan"))
-        {
-            Assert.Equal("ok", Game.Do("click ChatSmallWindow.OnClickChat"));
-            Assert.True(Game.Until(() => Game.Open<ChatWindow>() != null), "chat window");
-            Game.Frames(5);
-            Assert.Equal("ok", Game.Do("click ChatWindow.OnClickChangePage chatPanelTrans/btn/world"));
-            other.net.SendMsgToServer(new ChatReq { channel = (int)ChatChannel.world, language = 6, info = "hola amigos" });   // Spanish
-            ChatItemUI item = null;
-            Assert.True(Game.Until(() => (item = System.Array.Find(Game.Open<ChatWindow>().GetComponentsInChildren<ChatItemUI>(true),
-                i => i.Data is ChatInfo && ((ChatInfo)i.Data).playerId == other.id)) != null), "the line");
-            ChatInfo line = (ChatInfo)item.Data;
-            MethodInfo translate = typeof(ChatItemUI).GetMethod("translate", BindingFlags.Instance | BindingFlags.NonPublic);
-            translate.Invoke(item, null);   // the line's menu: "translate"
-            Assert.True(Game.Until(() => line.translate), "translated");
-            Assert.Equal("[" + MyLanTag() + "] hola amigos", line.translateChatInfo[0].Value);
-            Assert.Equal("es", line.originalLang);
-            translate.Invoke(item, null);   // "show the original"
-            Assert.False(line.translate);
-            Assert.Equal("ok", Game.Do("click ChatWindow.OnClickClose"));
-            Assert.True(Game.Until(() => Game.Open<ChatWindow>() == null), "chat window closes");
+            asker.Dispose();
+            MyTeam(2);
+            Disband();
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using DraviLix;
 using MoPhoGames.USpeak.Core;
@@ -59,8 +60,7 @@ public class Social4Tests
             Assert.True(item.voiceTrans.gameObject.activeSelf);
             Assert.Equal("3\"", item.voiceSceond.text);
 
-            // The bubble's play button (its clone's name is not unique in the list, so the Player can't name it).
-            item.OnClickPlayVoice();
+            Soc.Click("ChatWindow/" + Soc.PathIn(chat, item) + ".OnClickPlayVoice");   // the bubble's play button
             Assert.True(Game.Until(() => Speaker() != null && Speaker().isPlaying), "plays");
             AudioClip played = Speaker().clip;
             Assert.Equal(3f, played.length);
@@ -113,6 +113,154 @@ public class Social4Tests
             System.Console.SetOut(console);
             if (Game.Open<ChatWindow>() != null) Assert.Equal("ok", Game.Do("click ChatWindow.OnClickClose"));
             Assert.True(Game.Until(() => Game.Open<ChatWindow>() == null), "chat window closes");
+        }
+    }
+
+    [Fact]
+    public void TheRankButtonShowsTheLevelBoardTheGuildBoardsSubPagesAndTheLastSeasonWhoseRowsOpenAPlayersInformation()
+    {
+        Game.ToTown();
+        GuildInfo guild = Game.MyGuild();
+        using (OtherPlayer other = new OtherPlayer(3402, "Ranker"))
+        {
+            Soc.Menu("rank");
+            RankWindow wnd = Soc.Wait<RankWindow>();
+            Assert.True(Game.Until(() => Game.Row<RankItemUI>(wnd, d => ((RankInfo)d).id != MyTeamInfo.Instance.id) != null), "the level board");
+            RankInfo mine = RankManager.Instance.GetMyRankInfo();
+            Assert.Equal(MyTeamInfo.Instance.id, mine.id);
+
+            // The guild board (the second main button) opens on its first sub page: the guilds by level.
+            Soc.Click("RankWindow/mTrBtn/mainbtn(Clone)[1].OnClick");
+            Assert.True(Game.Until(() => RankManager.Instance.GetMyRankInfo() != null && RankManager.Instance.GetMyRankInfo().id == guild.id
+                && Game.Row<RankItemUI>(wnd, d => ((RankInfo)d).id == guild.id && ((RankInfo)d).type == 3 && ((RankInfo)d).subType == 1) != null), "guilds by level");
+            // The treasure board and its last season: nobody ranked in either here.
+            Soc.Click("RankWindow/mTrBtn/mainbtn(Clone)[2].OnClick");
+            Assert.True(Game.Until(() => Game.Row<RankItemUI>(wnd, d => true) == null && Game.Do("show RankWindow").Contains("Last season")), "this season");
+            Soc.Click("RankWindow.OnClickLastSeason");
+            Assert.True(Game.Until(() => Game.Do("show RankWindow").Contains("This season")), "last season");
+
+            // Back on the level board, another player's row opens their menu, whose view button their information.
+            Soc.Click("RankWindow/mTrBtn/mainbtn(Clone)[0].OnClick");
+            string row = null;
+            Assert.True(Game.Until(() => (row = Game.Row<RankItemUI>(wnd, d => ((RankInfo)d).id != MyTeamInfo.Instance.id && ((RankInfo)d).type == 1)) != null), "the level board again");
+            RankInfo theirs = (RankInfo)wnd.transform.Find(row).GetComponent<RankItemUI>().Data;
+            Soc.Click("RankWindow/" + row + ".OnClickRank");
+            Soc.Wait<FriendsOperateWindow>();
+            Soc.Click("FriendsOperateWindow.OnClickView");
+            Assert.True(Game.Until(() => RoalInfoManager.Instance.id == theirs.id && Game.Open<RoleInformationWindow>() != null), "their information");
+            RoleInformationWindow info = Game.Open<RoleInformationWindow>();
+            Assert.Contains("mLabPlayerid: " + theirs.id, Game.Do("show RoleInformationWindow"));
+            Assert.True(Game.Until(() => Game.Row<OtherPlayerPartnerHeadUI>(info, d => true) != null), "their partners");
+            Assert.Single(RoalInfoManager.Instance.GetPlayerPartnerInfo());
+            Soc.Close<RoleInformationWindow>();
+            Soc.Close<RankWindow>();
+        }
+    }
+
+    static void Rename(string _name)
+    {
+        Soc.Click("RoleInformationWindow.OnClickRename");
+        Soc.Wait<ChangeNameWindow>();
+        Soc.Type("ChangeNameWindow.mInput", _name);
+        Soc.Click("ChangeNameWindow.OnChangeName");
+    }
+
+    [Fact]
+    public void TheOwnProfileRenamesButNotToANameInUseChoosesACountryAndKeepsTheSoundSetting()
+    {
+        Game.ToTown();
+        using (OtherPlayer other = new OtherPlayer(3403, "Taken"))
+        {
+            Soc.Click("TownWindow.OnClickShe");
+            Soc.Wait<RoleInformationWindow>();
+            Game.Frames(2);   // its toggles start
+            bool mute = GameSetting.soundEffectMute;
+            Soc.Click("RoleInformationWindow/mSoundMute.OnClick");
+            Assert.Equal(!mute, GameSetting.soundEffectMute);
+            Soc.Click("RoleInformationWindow/mSoundMute.OnClick");
+            Assert.Equal(mute, GameSetting.soundEffectMute);
+
+            Soc.Click("RoleInformationWindow.OnClickChangePage mListCommonPageBtn");   // the information page
+            Rename("Taken");
+            Game.Handled();
+            Assert.Equal("Hero", MyTeamInfo.Instance.name);
+            Assert.NotNull(Game.Open<ChangeNameWindow>());   // it waits for the new name
+            Soc.Close<ChangeNameWindow>();
+            Rename("Heroine");
+            Assert.True(Game.Until(() => MyTeamInfo.Instance.name == "Heroine" && Game.Open<ChangeNameWindow>() == null), "renamed");
+            Assert.True(Game.Until(() => Game.Do("show RoleInformationWindow").Contains("mLabMyName: Heroine")), "the new name shown");
+            Rename("Hero");
+            Assert.True(Game.Until(() => MyTeamInfo.Instance.name == "Hero" && Game.Open<ChangeNameWindow>() == null), "renamed back");
+
+            Soc.Click("RoleInformationWindow.OnClickCountryWindow");
+            ChooseCountryWindow countries = Soc.Wait<ChooseCountryWindow>();
+            CountryUI country = null;
+            Assert.True(Game.Until(() => (country = countries.GetComponentsInChildren<CountryUI>().FirstOrDefault(c => c.nowCountryData.id != MyTeamInfo.Instance.countryId)) != null), "countries");
+            int chosen = country.nowCountryData.id;
+            Soc.Click("ChooseCountryWindow/" + Soc.PathIn(countries, country) + ".OnClickCountryIcon");
+            Assert.True(Game.Until(() => MyTeamInfo.Instance.countryId == chosen), "country");
+            Game.Leave<ChooseCountryWindow>();
+            Soc.Close<RoleInformationWindow>();
+        }
+    }
+
+    [Fact]
+    public void TheHeraldGivesATitle()
+    {
+        Game.ToTown();
+        Game.ChooseNpcFun(Game.Npc(2401), NpcFunType.title);   // NpcFunData 2401: TitleData 1
+        Assert.True(Game.Until(() => TitleManager.Instance.FindTitleInfo(1).hasGet), "title owned");
+        Assert.False(TitleManager.Instance.FindTitleInfo(2).hasGet);
+        Game.Leave<NpcFunWindow>();
+    }
+
+    [Fact]
+    public void TheFaceBookPagesOfAGuestShowNothingSignedInAndTheBoxOpensNothing()
+    {
+        Game.ToTown();
+        bool likes = false, invites = false;
+        System.Action onLikes = () => likes = true, onInvites = () => invites = true;
+        TreasureManager.Instance.actionLikeCount += onLikes;
+        TreasureManager.Instance.actionInviteGetGiftList += onInvites;
+        try
+        {
+            Soc.Click("TownWindow.OnClickFbTreasure");
+            Soc.Wait<TreasureWindow>();
+            Game.Handled();   // the box asked for: none without a sign-in
+            Assert.Equal(0, TreasureManager.Instance.GetCurrentTreasureBoxId());
+            Soc.Click("TreasureWindow.OnClickBox");
+            Game.Frames(70);   // the box opens, then it is claimed: refused, no box comes
+            Game.Handled();
+            Assert.Equal(0, TreasureManager.Instance.GetCurrentTreasureBoxId());
+
+            Soc.Click("TreasureWindow.OnClickPage mListCommonPageBtn2");   // like
+            Soc.Click("TreasureWindow.OnClickPage mListCommonPageBtn1");   // invitation
+            Assert.True(Game.Until(() => likes && invites), "like and invite answers");
+            Assert.Equal(0, TreasureManager.Instance.GetLikeCount());
+            Assert.Equal(0, TreasureManager.Instance.GetInviteCount());
+            Assert.False(TreasureManager.Instance.ISGetThisLikeGift(1));
+            Soc.Click("TreasureWindow.OnClickPage mListCommonPageBtn4");   // friends: none
+            Assert.True(Game.Until(() => Game.Open<TreasureWindow>().noneFriends.gameObject.activeSelf), "no friends");
+            Soc.Close<TreasureWindow>("OnCloseTreasureWindow");
+        }
+        finally
+        {
+            TreasureManager.Instance.actionLikeCount -= onLikes;
+            TreasureManager.Instance.actionInviteGetGiftList -= onInvites;
+        }
+    }
+
+    [Fact]
+    public void ANewGuildIsAnnouncedToEveryone()
+    {
+        Game.ToTown();
+        using (OtherPlayer other = new OtherPlayer(3404, "Owl"))
+        {
+            other.net.SendMsgToServer(new GuildCreateReq { guildname = "Night\u3000Owls", guildLanugage = (int)LanguageType.English });
+            Assert.Equal("Night\u3000Owls", other.Expect("sGuildJoin")[1]);
+            // An earlier guild's announcement may still be scrolling: this one follows it.
+            Assert.True(Game.Until(() => Game.Do("show AnnouncementWindow").Contains("Owl founded the guild Night Owls."), 20000), "announcement");
+            Assert.True(Game.Until(() => Game.Open<AnnouncementWindow>() == null), "the bar scrolls away");
         }
     }
 }

@@ -1,346 +1,421 @@
-using System.Collections.Generic;
-using System.Reflection;
+using System;
+using System.Linq;
 using DraviLix;
+using UnityEngine;
 using Xunit;
 using static Game;
 
+/// <summary>The Player lines of the social roads that several tests walk.</summary>
+internal static class Soc
+{
+    public static void Click(string target) { Assert.Equal("ok", Do("click " + target)); }
+
+    public static void Type(string target, string text) { Assert.Equal("ok", Do("type " + target + " " + text)); }
+
+    public static T Wait<T>() where T : MyWindow
+    {
+        Assert.True(Until(() => Open<T>() != null), typeof(T).Name);
+        return Open<T>();
+    }
+
+    /// <summary>A button of the town's main menu (team, social, guild, rank).</summary>
+    public static void Menu(string button) { Click("TownWindow/mTrRightDown/menu/MasterMenuUI(Clone)/" + button + ".OnClick"); }
+
+    /// <summary>Closes the window with its own button, and the currency bar and toasts with it.</summary>
+    public static void Close<T>(string button = "OnClickClose") where T : MyWindow
+    {
+        if (Open<T>() != null)
+        {
+            Click(typeof(T).Name + "." + button);
+            Assert.True(Until(() => Open<T>() == null), typeof(T).Name + " closes");
+        }
+        Leave<T>();
+    }
+
+    /// <summary>The path (from the window) of a child; a name shared by siblings gets its index, "name[n]".</summary>
+    public static string PathIn(MyWindow _wnd, Component _c)
+    {
+        string path = null;
+        for (Transform t = _c.transform; t != _wnd.transform; t = t.parent)
+        {
+            int n = 0, same = 0;
+            foreach (Transform s in t.parent)
+                if (s.name == t.name) { if (s == t) n = same; same++; }
+            string seg = same > 1 ? t.name + "[" + n + "]" : t.name;
+            path = path == null ? seg : seg + "/" + path;
+        }
+        return path;
+    }
+
+    /// <summary>The chat window on that tab (chatPanelTrans/btn/…).</summary>
+    public static ChatWindow Chat(string tab)
+    {
+        if (Open<ChatWindow>() == null) Click("ChatSmallWindow.OnClickChat");
+        Wait<ChatWindow>();
+        Frames(5);
+        Click("ChatWindow.OnClickChangePage chatPanelTrans/btn/" + tab);
+        return Open<ChatWindow>();
+    }
+
+    /// <summary>The path of the shown chat line of that window that fits.</summary>
+    public static string Line(MyWindow _wnd, Func<ChatInfo, bool> _fits)
+    {
+        ChatItemUI row = null;
+        Assert.True(Until(() => (row = _wnd.GetComponentsInChildren<ChatItemUI>().FirstOrDefault(i => i.Data is ChatInfo && _fits((ChatInfo)i.Data))) != null), "chat line");
+        return PathIn(_wnd, row);
+    }
+
+    /// <summary>The other player says something on the world channel; its head in the chat window opens their menu.</summary>
+    public static void PlayerMenu(OtherPlayer _other)
+    {
+        ChatWindow chat = Chat("world");
+        _other.net.SendMsgToServer(new ChatReq { channel = (int)ChatChannel.world, info = "it is " + _other.id });
+        Click("ChatWindow/" + Line(chat, c => c.playerId == _other.id) + ".OnClickHead");
+        Wait<FriendsOperateWindow>();
+    }
+
+    /// <summary>The translation stand-in on a free port, named by the translate_url setting as gameconfig names it.</summary>
+    public static void TranslateHere()
+    {
+        if (translatePort == 0) translatePort = TranslateService.Start(0);
+        string config = System.IO.File.ReadAllText(Application.streamingAssetsPath + "/gameconfig.property");
+        GameConfigManager.SetConfig(System.Text.RegularExpressions.Regex.Replace(config, "translate_url=.*", "translate_url=http://127.0.0.1:" + translatePort + "/translate3.php"));
+    }
+    static int translatePort;
+
+    /// <summary>The tag of the player's language, as the translation marks its answer.</summary>
+    public static string MyLanTag()
+    {
+        return LoaderManager.Instance.GetConfigData<LanguageDefineData>((int)GameSetting.languagePackage).lanTag;
+    }
+
+    /// <summary>Picks the only row of the select menu that a long press opened.</summary>
+    public static void Select()
+    {
+        SimpleSelectWindow menu = Wait<SimpleSelectWindow>();
+        string row = null;
+        Assert.True(Until(() => (row = Row<SimpleSelectItemUI>(menu, d => true)) != null), "menu row");
+        Click("SimpleSelectWindow/" + row + ".OnClickSelect");
+        Assert.True(Until(() => Open<SimpleSelectWindow>() == null), "menu closes");
+    }
+
+    /// <summary>The row of that player on the friend page of the social window: the group headers are pressed till only
+    /// that player's group is open (the page shows a few rows at a time).</summary>
+    public static string FriendRow(long _id, FriendListType _group = FriendListType.friend)
+    {
+        FriendsMailWindow wnd = Open<FriendsMailWindow>();
+        Frames(2);
+        foreach (FriendListType g in new[] { FriendListType.contact, FriendListType.friend, FriendListType.teammate, FriendListType.foe, FriendListType.black, _group })
+        {
+            // A header below a long open group is out of sight; the groups above are closed first.
+            FriendItemUI header = wnd.GetComponentsInChildren<FriendItemUI>().FirstOrDefault(i => i.Data != null
+                && ((FriendNodeInfo)i.Data).isListNode && ((FriendNodeInfo)i.Data).friendType == g);
+            if (header != null && ((FriendNodeInfo)header.Data).isOpen != (g == _group))
+                Click("FriendsMailWindow/" + PathIn(wnd, header) + ".OnClickFriendOp");
+        }
+        string row = null;
+        Assert.True(Until(() => (row = Row<FriendItemUI>(wnd, d => ((FriendNodeInfo)d).friendInfo != null
+            && ((FriendNodeInfo)d).friendInfo.id == _id)) != null), "friend row " + _id);
+        return row;
+    }
+
+    /// <summary>A long press (over a second) on that child of an open window.</summary>
+    public static void LongPress(string _target)
+    {
+        Click(_target + ".OnPress True");
+        Frames(40);
+        Click(_target + ".OnPress False");
+    }
+}
+
 public class SocialTests
 {
-    /// <summary>The currency bar (EasyBuyWindow) the mail and rank windows open beside them holds three cells in its
-    /// prefab; the engine stand-in's blank prefab holds one, so the test adds two (as EconomyTests does).</summary>
-    static void CurrencyBarCells()
+    static bool Said(ChatChannel _channel, long _playerId, string _text)
     {
-        EasyBuyWindow bar = UIManager.Instance.FindWindow<EasyBuyWindow>();
-        bool opened = bar == null;
-        if (opened)
-        {
-            UIManager.Instance.OpenWindowByParamList<EasyBuyWindow>(new List<object> { EasyBuyOpType.kind, false });
-            bar = UIManager.Instance.FindWindow<EasyBuyWindow>();
-        }
-        while (bar.mListValue.Count < 3)
-            bar.mListValue.Add(UnityEngine.Object.Instantiate(bar.mListValue[0], bar.mListValue[0].transform.parent));
-        FieldInfo routines = typeof(UnityEngine.MonoBehaviour).GetField("coroutines", BindingFlags.Instance | BindingFlags.NonPublic);
-        foreach (EasyBuySetValue cell in bar.GetComponentsInChildren<EasyBuySetValue>(true))
-            if (routines.GetValue(cell) == null) routines.SetValue(cell, System.Activator.CreateInstance(routines.FieldType));
-        if (opened)
-            UIManager.Instance.CloseWindow<EasyBuyWindow>();
-    }
-
-    static bool HasLine(ChatChannel channel, long playerId, string text)
-    {
-        return ChatManager.Instance.GetChatInfoList(channel).Exists(c => c.playerId == playerId && c.info.Contains(text));
+        return ChatManager.Instance.GetChatInfoList(_channel).Exists(c => c.playerId == _playerId && c.info.Contains(_text));
     }
 
     [Fact]
-    public void WorldChatReachesTheOthersAndTheirsReachesMe()
+    public void AWorldLineCarriesAFaceAndAnItemAndAPrivateLineGoesFromThePlayersMenu()
     {
-        Game.ToTown();
+        ToTown();
         using (OtherPlayer other = new OtherPlayer(3001, "Pal"))
         {
-            Assert.Equal("ok", Game.Do("click ChatSmallWindow.OnClickChat"));
-            Assert.True(Game.Until(() => Game.Open<ChatWindow>() != null), "chat window");
-            Game.Frames(5);
-            // The system tab only reads (no input); the world tab writes.
-            Assert.Equal("ok", Game.Do("click ChatWindow.OnClickChangePage chatPanelTrans/btn/system"));
+            Soc.Chat("world");
+            Frames(40);   // the chat cool-down (GameParamData.ChatCD) since any earlier line
+            Soc.Type("ChatWindow.mInput", "look");
+            Soc.Click("ChatWindow.OnOpenExpressionWindow");
+            Soc.Wait<ChatExpressionWindow>();
+            Frames(5);   // the face page fills itself two frames after it opens
+            Soc.Click("ChatExpressionWindow/pageTrans/face/faceScroll/grid/face_smile.OnClick");
+            Soc.Click("ChatExpressionWindow/btnTrans/item.OnClick");
+            string item = null;
+            Assert.True(Until(() => (item = Row<BagItemUI>(Open<ChatExpressionWindow>(), d => true)) != null), "the bag's items");
+            Soc.Click("ChatExpressionWindow/" + item + ".OnClickItem");
+            Soc.Close<ChatExpressionWindow>();
+            Soc.Click("ChatWindow.OnClickSend");
+            string line = string.Join(" ", other.Expect("sChat"));
+            Assert.StartsWith("sChat 2 " + MyTeamInfo.Instance.id + " ", line);
+            Assert.Contains("[{\"Text\":\"look\"},{\"Face\":\"face_smile\"},{\"Item\":\"1,", line);
+            Assert.True(Until(() => Said(ChatChannel.world, MyTeamInfo.Instance.id, "face_smile")), "my line comes back");
+            Assert.Equal("look", ChatManager.Instance.GetChatInfoList(ChatChannel.world).Last(c => c.playerId == MyTeamInfo.Instance.id).chatinfo[0].Value);
+
+            // Privately: the other's menu from their line, its chat button, the friend page's input.
+            Soc.PlayerMenu(other);
+            Soc.Click("FriendsOperateWindow.OnClickChat");
+            Soc.Wait<FriendsMailWindow>();
+            Soc.Type("FriendsMailWindow.input", "just you");
+            Soc.Click("FriendsMailWindow.OnClickSend");
+            Assert.Contains("just you", string.Join(" ", other.Expect("sChat 5")));
+            other.net.SendMsgToServer(new ChatReq { channel = (int)ChatChannel.personal, id = MyTeamInfo.Instance.id, info = "just me" });
+            Assert.True(Until(() => Open<FriendsMailWindow>().GetComponentsInChildren<ChatItemUI>().Any(i => i.name == "OtherFriendChatUI(Clone)"
+                && ((ChatInfo)i.Data).info == "just me")), "the friend's answer shows");
+            Soc.Close<FriendsMailWindow>("OnClickCloceWindow");
+            Soc.Close<ChatWindow>();
+        }
+    }
+
+    [Fact]
+    public void EachTabShowsItsChannelAndTheLanguageTabItsLanguagesChannel()
+    {
+        ToTown();
+        using (OtherPlayer other = new OtherPlayer(3002, "Lingo"))
+        {
+            ChatWindow chat = Soc.Chat("world");
+            other.net.SendMsgToServer(new ChatReq { channel = (int)ChatChannel.world, info = "for all" });
+            Soc.Line(chat, c => c.playerId == other.id && c.info == "for all");
+            Assert.Contains("Lingo: for all", Do("show ChatSmallWindow"));
+            // The system tab only reads.
+            Soc.Click("ChatWindow.OnClickChangePage chatPanelTrans/btn/system");
             Assert.Equal(ChatChannel.system, ChatManager.Instance.currentChatChannel);
-            Assert.False(Game.Open<ChatWindow>().chatInput.gameObject.activeSelf);
-            Assert.Equal("ok", Game.Do("click ChatWindow.OnClickChangePage chatPanelTrans/btn/world"));
-            Assert.True(Game.Open<ChatWindow>().chatInput.gameObject.activeSelf);
-            Assert.Equal(ChatChannel.world, ChatManager.Instance.currentChatChannel);
-            Game.Frames(40);   // the chat cool-down (GameParamData.ChatCD) since any earlier line
-            Assert.Equal("ok", Game.Do("type ChatWindow.mInput hello all"));
-            Assert.Equal("ok", Game.Do("click ChatWindow.OnClickSend"));
-
-            string[] line = other.Expect("sChat");
-            Assert.Equal("2", line[1]);
-            Assert.Equal(MyTeamInfo.Instance.id.ToString(), line[2]);
-            Assert.Contains("hello all", string.Join(" ", line));
-            Assert.True(Game.Until(() => HasLine(ChatChannel.world, MyTeamInfo.Instance.id, "hello all")), "my line comes back");
-
-            other.net.SendMsgToServer(new ChatReq { channel = (int)ChatChannel.world, info = "hi Hero" });
-            Assert.True(Game.Until(() => HasLine(ChatChannel.world, other.id, "hi Hero")), "the other's line");
-
-            Assert.Equal("ok", Game.Do("click ChatWindow.OnClickClose"));
-            Assert.True(Game.Until(() => Game.Open<ChatWindow>() == null), "chat window closes");
-            Assert.Contains("Pal: hi Hero", Game.Do("show ChatSmallWindow"));
+            Assert.False(chat.chatInput.gameObject.activeSelf);
+            // The language tab takes the channel of the chat's language; pressed again it picks another.
+            Soc.Click("ChatWindow.OnClickChangePage chatPanelTrans/btn/language");
+            Assert.True(ChatManager.Instance.currentChatChannel >= ChatChannel.language);
+            Soc.Click("ChatWindow.OnClickChangePage chatPanelTrans/btn/language");
+            Soc.Wait<ChangeLanguageWindow>();
+            Soc.Click("ChangeLanguageWindow/mGrid/Spain.OnClick");
+            Assert.True(Until(() => Open<ChangeLanguageWindow>() == null), "picked");
+            Frames(40);   // the chat cool-down
+            Soc.Type("ChatWindow.mInput", "hola");
+            Soc.Click("ChatWindow.OnClickSend");
+            Assert.Contains("hola", string.Join(" ", other.Expect("sChat " + (int)ChatManager.Instance.getChannelByLanguage(LanguageType.Spain))));
+            Soc.Line(chat, c => c.playerId == MyTeamInfo.Instance.id && c.info.Contains("hola"));
+            Soc.Click("ChatWindow.OnClickChangePage chatPanelTrans/btn/world");
+            Soc.Close<ChatWindow>();
         }
     }
 
-    /// <summary>The player menu the chat head opens (ChatItemUI.OnClickHead): the server's sPlayerQuery opens it.</summary>
-    static void OpenPlayerMenu(long id)
+    [Fact]
+    public void AChatLineIsSentOnlyAfterTheCoolDown()
     {
-        ChatManager.Instance.SendGetPlayerTeamInfoNotice(OperateFrom.chat, null, id);
-        Assert.True(Game.Until(() => Game.Open<FriendsOperateWindow>() != null), "player menu");
+        ToTown();
+        using (OtherPlayer other = new OtherPlayer(3003, "Ear"))
+        {
+            Soc.Chat("world");
+            Frames(40);
+            Soc.Type("ChatWindow.mInput", "one");
+            Soc.Click("ChatWindow.OnClickSend");
+            Assert.Contains("one", string.Join(" ", other.Expect("sChat")));
+            Soc.Type("ChatWindow.mInput", "two");
+            Soc.Click("ChatWindow.OnClickSend");   // within GameParamData.ChatCD: refused, kept in the input
+            Assert.Equal("two", Open<ChatWindow>().mInput.value);
+            Frames(40);
+            Soc.Click("ChatWindow.OnClickSend");
+            Assert.Contains("two", string.Join(" ", other.Expect("sChat")));
+            // Both are on the history page of the picker.
+            Soc.Click("ChatWindow.OnOpenExpressionWindow");
+            Soc.Wait<ChatExpressionWindow>();
+            Soc.Click("ChatExpressionWindow/btnTrans/history.OnClick");
+            string shown = Do("show ChatExpressionWindow");
+            Assert.Contains("one", shown);
+            Assert.Contains("two", shown);
+            Soc.Close<ChatExpressionWindow>();
+            Soc.Close<ChatWindow>();
+        }
     }
 
     [Fact]
-    public void AFriendRequestAcceptedMakesFriendsAndMailsTheApplicantWhoReadsAndDeletesIt()
+    public void AChatLineIsTranslatedFromItsLongPressMenuAndShownAgainAsWritten()
     {
-        Game.ToTown();
-        using (OtherPlayer other = new OtherPlayer(3002, "Buddy"))
+        ToTown();
+        Soc.TranslateHere();
+        using (OtherPlayer other = new OtherPlayer(3004, "Juan"))
         {
-            long me = MyTeamInfo.Instance.id;
-            OpenPlayerMenu(other.id);
-            Assert.Equal("ok", Game.Do("click FriendsOperateWindow.OnClickAddFriend"));
-            string[] apply = other.Expect("sFriendAdd");
-            Assert.Equal(((int)FriendListType.apply).ToString(), apply[1]);
-            Assert.StartsWith(me + ";", apply[2]);
+            ChatWindow chat = Soc.Chat("world");
+            other.net.SendMsgToServer(new ChatReq { channel = (int)ChatChannel.world, language = (int)LanguageType.Spain, info = "hola amigos" });
+            string row = Soc.Line(chat, c => c.playerId == other.id && c.info == "hola amigos");
+            ChatInfo line = ChatManager.Instance.GetChatInfoList(ChatChannel.world).Last(c => c.playerId == other.id);
+            Soc.LongPress("ChatWindow/" + row + "/mGroup/Label");
+            Assert.Contains("Translate", Do("show SimpleSelectWindow"));
+            Soc.Select();
+            Assert.True(Until(() => line.translate), "translated");
+            Assert.Equal("[" + Soc.MyLanTag() + "] hola amigos", line.translateChatInfo[0].Value);
+            Assert.Equal("es", line.originalLang);
+            Soc.LongPress("ChatWindow/" + Soc.Line(chat, c => c == line) + "/mGroup/Label");
+            Assert.Contains("Show the original", Do("show SimpleSelectWindow"));
+            Soc.Select();
+            Assert.False(line.translate);
+            Soc.Close<ChatWindow>();
+        }
+    }
 
+    [Fact]
+    public void AFriendFoundBySearchIsAskedAcceptedListedOnlineAndDeletedFromTheirMenu()
+    {
+        ToTown();
+        long me = MyTeamInfo.Instance.id;
+        using (OtherPlayer other = new OtherPlayer(3005, "Findable"))
+        {
+            Soc.Menu("social");
+            Soc.Wait<FriendsMailWindow>();
+            Soc.Click("FriendsMailWindow.OnClickAddFriend");
+            FriendsAddWindow add = Soc.Wait<FriendsAddWindow>();
+            Soc.Type("FriendsAddWindow.mInputSearch", "findab");
+            Soc.Click("FriendsAddWindow.OnClickSearch");
+            string row = null;
+            Assert.True(Until(() => (row = Row<FriendAddItemUI>(add, d => ((FriendInfo)d).id == other.id)) != null), "found");
+            Soc.Click("FriendsAddWindow/" + row + ".OnClickAdd");
+            Assert.StartsWith(me + ";", other.Expect("sFriendAdd " + (int)FriendListType.apply)[2]);
             other.net.SendMsgToServer(new FriendAddReq { id = me, type = 1 });
-            Assert.True(Game.Until(() => FriendsManager.Instance.FindFriend(FriendListType.friend, other.id) != null), "friends");
+            Assert.True(Until(() => FriendsManager.Instance.FindFriend(FriendListType.friend, other.id) != null), "friends");
+            Soc.Close<FriendsAddWindow>("OnClickCloceWindow");
+
+            // The friend page lists them, online; their menu from the row ends the friendship.
             Assert.True(FriendsManager.Instance.FindFriend(FriendListType.friend, other.id).isOnLine);
-            Assert.Equal(((int)FriendListType.friend).ToString(), other.Expect("sFriendAdd")[1]);
-
-            // The acceptance mail: unread until the mail page shows it, then deleted from there.
-            Assert.True(Game.Until(() => MailManager.Instance.GetNewMailNum(MailType.all) == 1), "mail");
-            MailInfo mail = MailManager.Instance.GetAllMailList()[0];
-            Assert.Equal("Buddy accepted your friend request.", mail.info);
-            Assert.True(mail.isShowNewFlag);
-            CurrencyBarCells();
-            UIManager.Instance.OpenWindowByParamList<FriendsMailWindow>(new List<object>() { FriendsMailWindow.WndPage.mail, FriendListType.friend, 0L });
-            Assert.True(Game.Until(() => Game.Open<FriendsMailWindow>() != null), "mail window");
-            Assert.Equal(MailStatus.READ, mail.mailState);
-            Assert.Equal("ok", Game.Do("click FriendsMailWindow.OnClickDelBtn"));
-            Assert.True(Game.Until(() => MailManager.Instance.GetAllMailList().Count == 0), "mail deleted");
-            Assert.Equal("ok", Game.Do("click FriendsMailWindow.OnClickCloceWindow"));
-            Assert.True(Game.Until(() => Game.Open<FriendsMailWindow>() == null), "mail window closes");
-
-            OpenPlayerMenu(other.id);
-            Assert.Equal("ok", Game.Do("click FriendsOperateWindow.OnClickDelFriend"));
-            Assert.True(Game.Until(() => FriendsManager.Instance.FindFriend(FriendListType.friend, other.id) == null), "no longer friends");
+            Soc.Click("FriendsMailWindow/" + Soc.FriendRow(other.id) + ".OnClickFriendInfo");
+            Soc.Wait<FriendsOperateWindow>();
+            Soc.Click("FriendsOperateWindow.OnClickDelFriend");
+            Assert.True(Until(() => FriendsManager.Instance.FindFriend(FriendListType.friend, other.id) == null), "no longer friends");
             Assert.Equal(me.ToString(), other.Expect("sFriendDel")[2]);
-            Assert.Null(Game.Open<FriendsOperateWindow>());
+            Soc.Close<FriendsMailWindow>("OnClickCloceWindow");
         }
     }
 
     [Fact]
-    public void ABlacklistedPlayerCanNotAskOrChatPrivately()
+    public void AFriendWhoLogsOffShowsOfflineOnTheFriendPage()
     {
-        Game.ToTown();
-        using (OtherPlayer other = new OtherPlayer(3003, "Pest"))
+        ToTown();
+        FriendInfo friend = null;
+        using (OtherPlayer other = new OtherPlayer(3006, "Sleeper"))
         {
-            long me = MyTeamInfo.Instance.id;
-            OpenPlayerMenu(other.id);
-            Assert.Equal("ok", Game.Do("click FriendsOperateWindow.OnClickBlack"));
-            Assert.True(Game.Until(() => FriendsManager.Instance.IsBlack(other.id)), "blacklisted");
+            other.net.SendMsgToServer(new FriendApplyReq { id = MyTeamInfo.Instance.id });
+            Soc.Menu("social");
+            Soc.Wait<FriendsMailWindow>();
+            Soc.Click("FriendsMailWindow.OnClickAddFriend");
+            FriendsAddWindow add = Soc.Wait<FriendsAddWindow>();   // it opens on the requests
+            string row = null;
+            Assert.True(Until(() => (row = Row<FriendAddItemUI>(add, d => ((FriendInfo)d).id == other.id)) != null), "request");
+            Soc.Click("FriendsAddWindow/" + row + ".OnClickOk");
+            Assert.True(Until(() => (friend = FriendsManager.Instance.FindFriend(FriendListType.friend, other.id)) != null), "friends");
+            Soc.Close<FriendsAddWindow>("OnClickCloceWindow");
+            Soc.FriendRow(other.id);
+            Assert.True(friend.isOnLine);
+        }
+        Assert.True(Until(() => !friend.isOnLine), "offline");
+        Soc.Close<FriendsMailWindow>("OnClickCloceWindow");
+    }
 
+    [Fact]
+    public void AllRequestsAreDeclinedOrAcceptedAtOnce()
+    {
+        ToTown();
+        long me = MyTeamInfo.Instance.id;
+        using (OtherPlayer a = new OtherPlayer(3007, "AskerA"))
+        using (OtherPlayer b = new OtherPlayer(3008, "AskerB"))
+        {
+            a.net.SendMsgToServer(new FriendApplyReq { id = me });
+            Assert.True(Until(() => FriendsManager.Instance.FindFriend(FriendListType.apply, a.id) != null), "asked");
+            Soc.Menu("social");
+            Soc.Wait<FriendsMailWindow>();
+            Soc.Click("FriendsMailWindow.OnClickAddFriend");
+            Soc.Wait<FriendsAddWindow>();
+            Soc.Click("FriendsAddWindow.OnClickCancelAll");
+            Assert.True(Until(() => FriendsManager.Instance.GetFriendList(FriendListType.apply).Count == 0), "declined");
+            Assert.Null(FriendsManager.Instance.FindFriend(FriendListType.friend, a.id));
+            a.net.SendMsgToServer(new FriendApplyReq { id = me });
+            b.net.SendMsgToServer(new FriendApplyReq { id = me });
+            Assert.True(Until(() => FriendsManager.Instance.GetFriendList(FriendListType.apply).Count == 2), "asked again");
+            Soc.Click("FriendsAddWindow.OnClickAgreeAll");
+            Assert.True(Until(() => FriendsManager.Instance.FindFriend(FriendListType.friend, a.id) != null
+                && FriendsManager.Instance.FindFriend(FriendListType.friend, b.id) != null), "both friends");
+            Soc.Close<FriendsAddWindow>("OnClickCloceWindow");
+            Soc.Close<FriendsMailWindow>("OnClickCloceWindow");
+        }
+    }
+
+    [Fact]
+    public void ABlacklistedPlayerCanNotAskChatOrBeAcceptedUntilTakenOffTheListFromTheirRow()
+    {
+        ToTown();
+        long me = MyTeamInfo.Instance.id;
+        using (OtherPlayer other = new OtherPlayer(3009, "Pest"))
+        {
+            // The player asked first; blacklisting the other before they answer ends that too.
+            Soc.PlayerMenu(other);
+            Soc.Click("FriendsOperateWindow.OnClickAddFriend");
+            other.Expect("sFriendAdd " + (int)FriendListType.apply);
+            Soc.PlayerMenu(other);
+            Soc.Click("FriendsOperateWindow.OnClickBlack");
+            Assert.True(Until(() => FriendsManager.Instance.IsBlack(other.id)), "blacklisted");
+            other.net.SendMsgToServer(new FriendAddReq { id = me, type = 1 });
             other.net.SendMsgToServer(new FriendApplyReq { id = me });
             other.net.SendMsgToServer(new ChatReq { channel = (int)ChatChannel.personal, id = me, info = "psst" });
             other.net.SendMsgToServer(new ChatReq { channel = (int)ChatChannel.world, info = "to all" });
             other.net.SendMsgToServer(new FriendRecommendReq());
             other.Expect("sFriendRecommend");   // the server has handled the lines above
-            Game.Frames(20);
-            Assert.Empty(FriendsManager.Instance.GetFriendList(FriendListType.apply));
-            Assert.False(HasLine(ChatChannel.personal, other.id, "psst"));
-            Assert.False(HasLine(ChatChannel.world, other.id, "to all"));
+            Frames(20);
+            Assert.Null(FriendsManager.Instance.FindFriend(FriendListType.friend, other.id));
+            Assert.Null(FriendsManager.Instance.FindFriend(FriendListType.apply, other.id));
+            Assert.False(Said(ChatChannel.personal, other.id, "psst"));
+            Assert.False(Said(ChatChannel.world, other.id, "to all"));
+            Soc.Close<ChatWindow>();
 
-            MsgManager.Instance.SendFriendBlackReq(other.id, false);   // FriendBlackItemUI.OnClickCancel
-            Assert.True(Game.Until(() => !FriendsManager.Instance.IsBlack(other.id)), "off the blacklist");
+            // The blacklist group's row opens their menu, whose blacklist button now takes them off.
+            Soc.Menu("social");
+            Soc.Wait<FriendsMailWindow>();
+            Soc.Click("FriendsMailWindow/" + Soc.FriendRow(other.id, FriendListType.black) + ".OnClickFriendOp");
+            Soc.Wait<FriendsOperateWindow>();
+            Soc.Click("FriendsOperateWindow.OnClickBlack");
+            Assert.True(Until(() => !FriendsManager.Instance.IsBlack(other.id)), "off the blacklist");
             other.net.SendMsgToServer(new ChatReq { channel = (int)ChatChannel.personal, id = me, info = "sorry" });
-            Assert.True(Game.Until(() => ChatManager.Instance.GetFriendChat(other.id).Exists(c => c.info.Contains("sorry"))), "private line");
+            Assert.True(Until(() => ChatManager.Instance.GetFriendChat(other.id).Exists(c => c.info.Contains("sorry"))), "private line");
+            Soc.Close<FriendsMailWindow>("OnClickCloceWindow");
         }
     }
 
     [Fact]
-    public void TheLevelBoardRanksThePlayersAndShowsMyRow()
+    public void TheMailOfAnAcceptedRequestIsReadTranslatedAndDeletedOnTheMailPage()
     {
-        Game.ToTown();
-        using (OtherPlayer other = new OtherPlayer(3004, "Ranker"))
+        ToTown();
+        Soc.TranslateHere();
+        using (OtherPlayer other = new OtherPlayer(3010, "Buddy"))
         {
-            List<RankInfo> board = null;
-            System.Action<int, int, int, List<RankInfo>> take = (type, sub, rank, list) => board = list;
-            RankManager.Instance.actionRankUpdate += take;
-            try
-            {
-                CurrencyBarCells();
-                UIManager.Instance.OpenWindowByParamList<RankWindow>(new List<object>() { (int)RankWindowType.local_partner });   // MasterMenuUI's rank button
-                Assert.True(Game.Until(() => board != null), "board");
-            }
-            finally
-            {
-                RankManager.Instance.actionRankUpdate -= take;
-            }
-            RankInfo mine = RankManager.Instance.GetMyRankInfo();
-            Assert.Equal(MyTeamInfo.Instance.id, mine.id);
-            Assert.Equal(MyTeamInfo.Instance.name, mine.dataList[0]);
-            Assert.Equal(mine.id, board[mine.rank - 1].id);
-            Assert.Contains(board, r => r.id == other.id);
-            Assert.Equal("ok", Game.Do("click RankWindow.OnClickClose"));
-            Assert.True(Game.Until(() => Game.Open<RankWindow>() == null), "rank window closes");
+            Soc.PlayerMenu(other);
+            Soc.Click("FriendsOperateWindow.OnClickAddFriend");
+            other.Expect("sFriendAdd " + (int)FriendListType.apply);
+            other.net.SendMsgToServer(new FriendAddReq { id = MyTeamInfo.Instance.id, type = 1 });
+            MailInfo mail = null;
+            Assert.True(Until(() => (mail = MailManager.Instance.GetAllMailList().Find(m => m.configID == 1 && m.info.StartsWith("Buddy "))) != null), "mail");
+            Assert.Equal(MailStatus.NOREAD, mail.mailState);
+            Soc.Close<ChatWindow>();
+
+            Soc.Menu("social");
+            Soc.Wait<FriendsMailWindow>();
+            Soc.Click("FriendsMailWindow.OnClickChangePage mListCommonPageBtn1");
+            string row = null;
+            Assert.True(Until(() => (row = Row<MailUI>(Open<FriendsMailWindow>(), d => d == mail)) != null), "listed");
+            Soc.Click("FriendsMailWindow/" + row + ".OnClickMail");
+            Assert.Contains("mLabMailContent: Buddy accepted your friend request.", Do("show FriendsMailWindow"));
+            Assert.True(Until(() => mail.mailState == MailStatus.READ), "read");
+            Soc.LongPress("FriendsMailWindow/mLabMailContent");
+            Soc.Select();
+            Assert.True(Until(() => mail.translate), "translated");
+            Assert.Equal("[" + Soc.MyLanTag() + "] Buddy accepted your friend request.", mail.translateInfo);
+            Assert.Equal(mail.translateInfo, Open<FriendsMailWindow>().mLabMailContent.text);
+            Soc.Click("FriendsMailWindow.OnClickDelBtn");
+            Assert.True(Until(() => MailManager.Instance.GetAllMailList().Find(m => m.id == mail.id) == null), "deleted");
+            Soc.Close<FriendsMailWindow>("OnClickCloceWindow");
         }
-    }
-
-    [Fact]
-    public void AnObtainedTitleIsPutOnAndTakenOffInTheTitleWindow()
-    {
-        Game.ToTown();
-        MsgManager.Instance.SendTitleGetReq(1);   // an NPC's title function (NpcFunWindow.OnFun)
-        Assert.True(Game.Until(() => TitleManager.Instance.FindTitleInfo(1).hasGet), "title owned");
-        Assert.False(TitleManager.Instance.FindTitleInfo(2).hasGet);
-
-        UIManager.Instance.OpenWindow<TitleWindow>();
-        Assert.True(Game.Until(() => Game.Open<TitleWindow>() != null), "title window");
-        Assert.Equal("ok", Game.Do("click TitleWindow.OnClickEquipTitle"));
-        Assert.True(Game.Until(() => MyTeamInfo.Instance.hasEquipTitle(1)), "title worn");
-        Assert.Equal("ok", Game.Do("click TitleWindow.OnClickEquipTitle"));
-        Assert.True(Game.Until(() => !MyTeamInfo.Instance.hasEquipTitle(1)), "title taken off");
-        Assert.Equal("ok", Game.Do("click TitleWindow.OnClickClose"));
-        Assert.True(Game.Until(() => Game.Open<TitleWindow>() == null), "title window closes");
-    }
-
-    [Fact]
-    public void AChallengeIsAskedAndDeclined()
-    {
-        Game.ToTown();
-        using (OtherPlayer other = new OtherPlayer(3005, "Duelist"))
-        {
-            other.net.SendMsgToServer(new ChallengeReq { id = MyTeamInfo.Instance.id });
-            Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "challenge asked");
-            Assert.Equal("Duelist", PKManager.Instance.pkMsg.name);
-            Assert.Equal(other.id, PKManager.Instance.pkMsg.id);
-            Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickCancel"));
-            Assert.True(Game.Until(() => PKManager.Instance.pkMsg == null && Game.Open<ComfirmWindow>() == null), "declined");
-        }
-    }
-
-    [Fact]
-    public void ViewingAnotherPlayerShowsTheirPartnersAndRank()
-    {
-        Game.ToTown();
-        using (OtherPlayer other = new OtherPlayer(3006, "Viewed"))
-        {
-            OpenPlayerMenu(other.id);
-            Assert.Equal("ok", Game.Do("click FriendsOperateWindow.OnClickView"));
-            Assert.True(Game.Until(() => Game.Open<RoleInformationWindow>() != null), "player information");
-            Assert.Equal(other.id, RoalInfoManager.Instance.id);
-            Assert.Single(RoalInfoManager.Instance.GetPlayerPartnerInfo());
-            Assert.InRange(RoalInfoManager.Instance.rank, 1, 100);
-            Assert.Equal("ok", Game.Do("click RoleInformationWindow.OnClickClose"));
-            Assert.True(Game.Until(() => Game.Open<RoleInformationWindow>() == null), "closes");
-        }
-    }
-
-    [Fact]
-    public void AGuildIsCreatedFromTheChatAndItsChannelCarriesTheLine()
-    {
-        Game.ToTown();
-        GuildInfo guild = MyGuild();
-        Assert.Equal("Iron Wolves", guild.name);
-        Assert.Equal(MyTeamInfo.Instance.id, guild.masterPlayerID);
-        Assert.Equal((int)GuildIdentity.head, MyTeamInfo.Instance.guildIdentity);
-
-        // The guild tab now writes; a line there comes back with the guild.
-        Assert.Equal("ok", Game.Do("click ChatSmallWindow.OnClickChat"));
-        Assert.True(Game.Until(() => Game.Open<ChatWindow>() != null), "chat window");
-        Game.Frames(5);
-        Assert.Equal("ok", Game.Do("click ChatWindow.OnClickChangePage chatPanelTrans/btn/guild"));
-        Assert.Equal(ChatChannel.guild, ChatManager.Instance.currentChatChannel);
-        Assert.True(Game.Open<ChatWindow>().chatInput.gameObject.activeSelf);
-        Game.Frames(40);   // the chat cool-down
-        Assert.Equal("ok", Game.Do("type ChatWindow.mInput wolves gather"));
-        Assert.Equal("ok", Game.Do("click ChatWindow.OnClickSend"));
-        Assert.True(Game.Until(() => ChatManager.Instance.GetChatInfoList(ChatChannel.guild).Exists(c => c.info.Contains("wolves gather") && c.guildId == guild.id)), "guild line");
-        Assert.Equal("ok", Game.Do("click ChatWindow.OnClickClose"));
-        Assert.True(Game.Until(() => Game.Open<ChatWindow>() == null), "chat window closes");
-    }
-
-    static void Rename(string name)
-    {
-        UIManager.Instance.OpenWindowByParam<ChangeNameWindow>(MyTeamInfo.Instance.masterPartner);   // RoleInformationWindow.OnClickRename
-        Assert.True(Game.Until(() => Game.Open<ChangeNameWindow>() != null), "rename window");
-        Assert.Equal("ok", Game.Do("type ChangeNameWindow.mInput " + name));
-        Assert.Equal("ok", Game.Do("click ChangeNameWindow.OnChangeName"));
-    }
-
-    [Fact]
-    public void TheMasterIsRenamedButNotToANameInUse()
-    {
-        Game.ToTown();
-        using (OtherPlayer other = new OtherPlayer(3007, "Taken"))
-        {
-            Rename("Taken");
-            Game.Frames(20);
-            Assert.Equal("Hero", MyTeamInfo.Instance.name);
-            Assert.NotNull(Game.Open<ChangeNameWindow>());   // it waits for the new name
-            Assert.Equal("ok", Game.Do("click ChangeNameWindow.OnClickClose"));
-
-            Rename("Heroine");
-            Assert.True(Game.Until(() => MyTeamInfo.Instance.name == "Heroine" && Game.Open<ChangeNameWindow>() == null), "renamed");
-            Rename("Hero");
-            Assert.True(Game.Until(() => MyTeamInfo.Instance.name == "Hero" && Game.Open<ChangeNameWindow>() == null), "renamed back");
-        }
-    }
-
-    [Fact]
-    public void AnApplicantAcceptedByTheHeadJoinsTheGuildTalksThereAndLeaves()
-    {
-        Game.ToTown();
-        GuildInfo guild = MyGuild();
-        using (OtherPlayer other = new OtherPlayer(3008, "Recruit"))
-        {
-            other.net.SendMsgToServer(new GuildJoinReq { guildid = guild.id, flag = (int)GuildJoinType.apply });
-            Assert.True(Game.Until(() => guild.appyNumberList.Exists(a => a.id == other.id)), "the head sees the applicant");
-
-            NetworkManager.Instance.SendMsgToServer(new GuildJoinListReq());   // GuildApplyWindow.OnOpenWindow
-            MsgManager.Instance.SedGuildConfirmJoinReq(other.id, true);         // GuildAppyNumberUI.OnClickOk
-            Assert.Equal("Iron\u3000Wolves", other.Expect("sGuildJoin")[1]);
-            Assert.True(Game.Until(() => guild.appyNumberList.Count == 0 && guild.generalNumberCount == 2), "joined");
-
-            other.net.SendMsgToServer(new ChatReq { channel = (int)ChatChannel.guild, info = "hello wolves" });
-            Assert.True(Game.Until(() => ChatManager.Instance.GetChatInfoList(ChatChannel.guild).Exists(c => c.playerId == other.id && c.info == "hello wolves")), "guild line");
-
-            other.net.SendMsgToServer(new GuildLeaveReq { id = other.id });
-            Assert.True(Game.Until(() => guild.generalNumberCount == 1), "left");
-        }
-    }
-
-    [Fact]
-    public void ANewGuildIsAnnouncedToEveryone()
-    {
-        Game.ToTown();
-        using (OtherPlayer other = new OtherPlayer(3009, "Owl"))
-        {
-            other.net.SendMsgToServer(new GuildCreateReq { guildname = "Night\u3000Owls", guildLanugage = (int)LanguageType.English });
-            Assert.Equal("Night\u3000Owls", other.Expect("sGuildJoin")[1]);
-            // An earlier guild's announcement may still be scrolling: this one follows it.
-            Assert.True(Game.Until(() => Game.Do("show AnnouncementWindow").Contains("Owl founded the guild Night Owls."), 20000), "announcement");
-            Assert.True(Game.Until(() => Game.Open<AnnouncementWindow>() == null), "the bar scrolls away");
-        }
-    }
-
-    [Fact]
-    public void TheHeadRewritesThePurposeAndPostsANotice()
-    {
-        Game.ToTown();
-        GuildInfo guild = MyGuild();
-        UIManager.Instance.OpenWindowByParam<InputWindow>(InputWindow.InputType.modifyPurpose);   // GuildWindow's purpose button
-        Assert.True(Game.Until(() => Game.Open<InputWindow>() != null), "input window");
-        Assert.Equal("ok", Game.Do("type InputWindow.mInput Hunt together"));
-        Assert.Equal("ok", Game.Do("click InputWindow.OnClickModity"));
-        Assert.True(Game.Until(() => guild.purpose == "Hunt\u3000together" && Game.Open<InputWindow>() == null), "purpose");
-
-        UIManager.Instance.OpenWindowByParam<InputWindow>(InputWindow.InputType.sendNotice);
-        Assert.True(Game.Until(() => Game.Open<InputWindow>() != null), "input window");
-        Assert.Equal("ok", Game.Do("type InputWindow.mInput Meet at dusk"));
-        Assert.Equal("ok", Game.Do("click InputWindow.OnClickSend"));
-        Assert.True(Game.Until(() => guild.notice == "Meet\u3000at\u3000dusk" && Game.Open<InputWindow>() == null), "notice");
-    }
-
-    [Fact]
-    public void AFriendWhoLogsOffShowsOffline()
-    {
-        Game.ToTown();
-        FriendInfo friend;
-        using (OtherPlayer other = new OtherPlayer(3010, "Sleeper"))
-        {
-            other.net.SendMsgToServer(new FriendApplyReq { id = MyTeamInfo.Instance.id });
-            Assert.True(Game.Until(() => FriendsManager.Instance.FindFriend(FriendListType.apply, other.id) != null), "request");
-            MsgManager.Instance.SendFriendAddReq(other.id, true);   // FriendAddItemUI.OnClickOk
-            Assert.True(Game.Until(() => FriendsManager.Instance.FindFriend(FriendListType.friend, other.id) != null), "friends");
-            friend = FriendsManager.Instance.FindFriend(FriendListType.friend, other.id);
-            Assert.True(friend.isOnLine);
-            Assert.Empty(FriendsManager.Instance.GetFriendList(FriendListType.apply));
-        }
-        Assert.True(Game.Until(() => !friend.isOnLine), "offline");
     }
 }
