@@ -76,12 +76,13 @@ public class Social4Tests
             SayByVoice(other, 2);
             Assert.True(Game.Until(() => Speaker().clip != played && Speaker().clip != null && Speaker().isPlaying), "plays by itself");
             Assert.Equal(2f, Speaker().clip.length);
+            Assert.Equal("ok", Game.Do("click ChatWindow/chatPanelTrans/autoVoice/world.OnClick"));   // off again
+            Assert.Equal("ok", Game.Do("click ChatWindow.ToggleChange chatPanelTrans/autoVoice/world"));
+            Assert.False(GameSetting.GetAutoVoiceOpen(ChatChannel.world));
         }
         finally
         {
-            GameSetting.SetAutoVoiceOpen(ChatChannel.world, false);
-            if (Game.Open<ChatWindow>() != null) Assert.Equal("ok", Game.Do("click ChatWindow.OnClickClose"));
-            Assert.True(Game.Until(() => Game.Open<ChatWindow>() == null), "chat window closes");
+            Soc.Close<ChatWindow>();
         }
     }
 
@@ -111,8 +112,7 @@ public class Social4Tests
         finally
         {
             System.Console.SetOut(console);
-            if (Game.Open<ChatWindow>() != null) Assert.Equal("ok", Game.Do("click ChatWindow.OnClickClose"));
-            Assert.True(Game.Until(() => Game.Open<ChatWindow>() == null), "chat window closes");
+            Soc.Close<ChatWindow>();
         }
     }
 
@@ -261,6 +261,21 @@ public class Social4Tests
             // An earlier guild's announcement may still be scrolling: this one follows it.
             Assert.True(Game.Until(() => Game.Do("show AnnouncementWindow").Contains("Owl founded the guild Night Owls."), 20000), "announcement");
             Assert.True(Game.Until(() => Game.Open<AnnouncementWindow>() == null), "the bar scrolls away");
+        }
+    }
+
+    [Fact]
+    public void AChallengeIsAskedAndDeclined()
+    {
+        Game.ToTown();
+        using (OtherPlayer other = new OtherPlayer(3405, "Duelist"))
+        {
+            other.net.SendMsgToServer(new ChallengeReq { id = MyTeamInfo.Instance.id });
+            Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "challenge asked");
+            Assert.Equal("Duelist", PKManager.Instance.pkMsg.name);
+            Assert.Equal(other.id, PKManager.Instance.pkMsg.id);
+            Soc.Click("ComfirmWindow.OnClickCancel");
+            Assert.True(Game.Until(() => PKManager.Instance.pkMsg == null && Game.Open<ComfirmWindow>() == null), "declined");
         }
     }
 }
