@@ -122,8 +122,9 @@ public class Social2Tests
         Guild();
         Soc.Click("GuildWindow/createbtn.OnClick");
         Soc.Wait<GuildCreateWindow>();
+        Soc.Type("GuildCreateWindow.mInputName", "");
         Soc.Click("GuildCreateWindow.OnClickCreate");
-        Frames(20);
+        Handled();
         Assert.Equal(0, MyTeamInfo.Instance.guildId);
         Soc.Type("GuildCreateWindow.mInputName", "Iron Wolves");
         Soc.Click("GuildCreateWindow.OnClickCreate");
@@ -280,6 +281,7 @@ public class Social2Tests
     {
         ToTown();
         GuildInfo guild = MyGuild();
+        Assert.True(Until(() => !guild.isInProtect), "past its protection (GameParamData.guildProtectDay)");
         Guild("information");
         Soc.Click("GuildWindow.OnClickCombin");
         Soc.Wait<InputWindow>();

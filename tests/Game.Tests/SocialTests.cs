@@ -57,11 +57,19 @@ internal static class Soc
         return Open<ChatWindow>();
     }
 
-    /// <summary>The path of the shown chat line of that window that fits.</summary>
+    /// <summary>The path of the shown chat line of that window that fits; the chat window's to-the-end button brings a line
+    /// that came while its view was held up.</summary>
     public static string Line(MyWindow _wnd, Func<ChatInfo, bool> _fits)
     {
         ChatItemUI row = null;
-        Assert.True(Until(() => (row = _wnd.GetComponentsInChildren<ChatItemUI>().FirstOrDefault(i => i.Data is ChatInfo && _fits((ChatInfo)i.Data))) != null), "chat line");
+        Func<bool> shown = () => (row = _wnd.GetComponentsInChildren<ChatItemUI>().FirstOrDefault(i => i.Data is ChatInfo && _fits((ChatInfo)i.Data))) != null;
+        for (int i = 0; i < 100 && !shown(); i++)
+        {
+            Frames(1);
+            System.Threading.Thread.Sleep(2);
+        }
+        if (row == null && _wnd is ChatWindow) Click("ChatWindow.OnChatToEnd");
+        Assert.True(Until(shown), "chat line");
         return PathIn(_wnd, row);
     }
 
