@@ -115,7 +115,6 @@ public class CrSeekWindow : MyWindow
 
 	protected override void OnUnRegister ()
 	{
-        OnClickCancelSeek();
 	}
 
 	protected override void OnUpdate ()

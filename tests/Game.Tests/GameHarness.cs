@@ -70,6 +70,10 @@ public static class Game
         Assert.Equal("ok", Do("type CreateRoleWindow.mInputUser Hero"));
         Assert.Equal("ok", Do("click CreateRoleWindow.OnClickCreateRole"));
         Assert.True(Until(() => MainGame.Instance.curstage is TownStage && Open<TownWindow>() != null), "town");
+        // A new role's daily sign-in opens by itself: closed for now (the gift menu opens it again).
+        Assert.True(Until(() => Open<SignWindow>() != null), "sign-in");
+        Assert.Equal("ok", Do("click SignWindow.OnClickClose"));
+        Assert.True(Until(() => Open<SignWindow>() == null && Open<EasyBuyWindow>() == null), "sign-in closed");
     }
 
     /// <summary>Waits for the answer to the next heartbeat: the server has then handled every request this client sent

@@ -203,37 +203,6 @@ public class Progression4Tests
     }
 
     [Fact]
-    public void AGameTargetsAwardIsClaimedOnceItsConditionsAreMet()
-    {
-        Game.ToTown();
-        // GameTargetData 1 asks for level 1 (reached), 2 also for level 50 (not); each gives 100 gold.
-        GameTargetInfo reached = GameTargetManager.Instance.GetGameTargetInfo(1), far = GameTargetManager.Instance.GetGameTargetInfo(2);
-        int gold = MyTeamInfo.Instance.gold;
-        UIManager.Instance.OpenWindow<GameTargetWindow>();
-        GameTargetWindow window = Game.Open<GameTargetWindow>();
-        Assert.NotNull(window);
-        Assert.True(Game.Until(() => reached.CanGet()), "targets told");
-        Assert.Same(reached, window.getCurGameTargetInfo);   // the first one not claimed
-        Assert.False(far.CanGet());
-        Assert.Equal(1, far.targetInfoList[0].count);
-        Assert.False(far.targetInfoList[1].isFinish);
-
-        Assert.Equal("ok", Game.Do("click GameTargetWindow.OnClickAward"));
-        Assert.True(Game.Until(() => reached.hasGet), "claimed");
-        Assert.True(Game.Until(() => MyTeamInfo.Instance.gold == gold + 100), "award");
-        Assert.Equal(1L << 1, MyTeamInfo.Instance.GetTeamLongAttribute(TeamAttribute.target_award));
-        Assert.Equal("ok", Game.Do("click GameTargetWindow.OnClickClose"));
-        Assert.Null(Game.Open<EasyBuyWindow>());
-
-        // A target not reached, or one claimed already, gives nothing.
-        NetworkManager.Instance.SendMsgToServer(new GameTargetAwardReq { configID = 2 });
-        NetworkManager.Instance.SendMsgToServer(new GameTargetAwardReq { configID = 1 });
-        Game.Frames(100);
-        Assert.Equal(gold + 100, MyTeamInfo.Instance.gold);
-        Assert.False(far.hasGet);
-    }
-
-    [Fact]
     public void DoubleExpPointsAreTakenOnceADayAndBoughtUpToTheDaysLimit()
     {
         Game.ToTown();

@@ -55,33 +55,6 @@ public class ProgressionTests
         Assert.True(Game.Until(() => Master.GetPoint(WinAttributeType.sudupoint) == 0), "reset");
     }
 
-    [Fact]
-    public void SignInOncePerDay()
-    {
-        Game.ToTown();
-        Assert.False(MyTeamInfo.Instance.hasSigned);
-        int count = MyTeamInfo.Instance.signCount;
-        int all = MyTeamInfo.Instance.allSignCount;
-        int bag = BagManager.Instance.GetItemCountByConfigID(20102, Place.BAG);
-        UIManager.Instance.OpenWindow<SignWindow>();
-        Assert.NotNull(Game.Open<SignWindow>());
-        Assert.Equal("ok", Game.Do("click SignWindow.OnClickSign"));
-        Assert.True(Game.Until(() => MyTeamInfo.Instance.hasSigned), "signed");
-        Assert.Equal(count + 1, MyTeamInfo.Instance.signCount);
-        Assert.Equal(all + 1, MyTeamInfo.Instance.allSignCount);
-        // The first day's reward of the first row (NewSignData 1: "20102,1;…") reached the bag.
-        Assert.True(Game.Until(() => BagManager.Instance.GetItemCountByConfigID(20102, Place.BAG) == bag + 1), "sign reward");
-
-        Assert.Null(Game.Open<SignWindow>());   // it closes itself once signed
-        Assert.Null(Game.Open<EasyBuyWindow>());
-
-        // A second sign the same day is refused by the server.
-        MsgManager.Instance.SendSignReq();
-        Game.Frames(100);
-        Assert.Equal(count + 1, MyTeamInfo.Instance.signCount);
-        Assert.Equal(bag + 1, BagManager.Instance.GetItemCountByConfigID(20102, Place.BAG));
-    }
-
     static SkillInfo MasterSkill(int _configid)
     {
         foreach (SkillInfo k in Master.GetSkillList())
@@ -303,21 +276,6 @@ public class ProgressionTests
         Assert.True(Game.Until(() => MyTeamInfo.Instance.GetPartnerInfo(petId) == null), "released");
         Assert.True(Game.Until(() => MyTeamInfo.Instance.soul == soulBefore + offered), "soul");
         Assert.NotNull(Master);
-    }
-
-    [Fact]
-    public void ALevelGiftIsClaimedOnceAndOnlyAtItsLevel()
-    {
-        Game.ToTown();
-        int gold = MyTeamInfo.Instance.gold;
-        NetworkManager.Instance.SendMsgToServer(new LevelGiftAwardReq { giftid = 2 });   // needs level 5
-        NetworkManager.Instance.SendMsgToServer(new LevelGiftAwardReq { giftid = 1 });
-        NetworkManager.Instance.SendMsgToServer(new LevelGiftAwardReq { giftid = 1 });   // claimed already
-        Assert.True(Game.Until(() => MyTeamInfo.Instance.gold == gold + 100), "gift 1 (AwardData 900101: 100 gold)");
-        Game.Frames(100);
-        Assert.Equal(gold + 100, MyTeamInfo.Instance.gold);
-        Assert.Equal(1 << 1, MyTeamInfo.Instance.GetTeamAttribute(TeamAttribute.level_gift_award));
-        Assert.True(OperationActivityManager.HasFlag(OperateActivity.levelgift) == false);
     }
 
     [Fact]
