@@ -195,8 +195,8 @@ namespace GameServerStandIn
         }
 
         /// <summary>cLevelChallengeStar type → sCombatStart: the role fights its next copy fight of that CopyType, the chapter
-        /// level of the fight's copy chapter (CopyChapterData chapterLevelId), as a chapter level challenge (its needLevel and
-        /// needVp). The copy's openLevel and its needStar of the type's stars must be reached.</summary>
+        /// level of its copy's hang-up chapter (the copy's CopyChapterData with a chapterLevelId), as a chapter level challenge
+        /// (its needLevel and needVp). The copy's openLevel and its needStar of the type's stars must be reached.</summary>
         private void LevelChallengeStar(Session _session, string[] _f)
         {
             Role role = NeedMap(_session);
@@ -209,8 +209,12 @@ namespace GameServerStandIn
             JsonElement copy = mWorld.config.Row("CopyTable", fight / 1000).Value;
             if (role.level < Config.Int(copy, "openLevel") || AllStars(role, type) < Config.Int(copy, "needStar"))
                 throw new RequestException("copy " + (fight / 1000) + " not open");
-            int copyChapter = Config.Int(mWorld.config.Row("CopyChapterFightTable", fight).Value, "copyChapterId");
-            int chapterid = Config.Int(mWorld.config.Row("CopyChapterTable", copyChapter).Value, "chapterLevelId");
+            int chapterid = 0;
+            foreach (JsonElement row in mWorld.config.Rows("CopyChapterTable"))
+            {
+                if (chapterid == 0 && Config.Int(row, "copyId") == fight / 1000)
+                    chapterid = Config.Int(row, "chapterLevelId");
+            }
             LevelChallenge(_session, new string[] { chapterid.ToString(), "0", "0" });
             CopyProgress p = Copies(role);
             p.battle = null;

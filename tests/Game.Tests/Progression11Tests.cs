@@ -4,9 +4,10 @@ using static Game;
 
 public class Progression11Tests
 {
-    // LevelData: the town, the village (through the town's ferryman). NpcData: the village's villager; its hero ghost
-    // (award, npcAwardID hero_ghost, model 34 with icon Wizard4). HeroghostData mob_ghost: every day from 0h, a ghost each 20 s.
-    const int Town = 1, Village = 11, Villager = 163, Ghost = 165;
+    // LevelData: the town, the village (through the town's ferryman, NpcData 161, and back through the village's, 164).
+    // NpcData 165: the village's hero ghost (award, npcAwardID hero_ghost, model 34 with icon Wizard4). HeroghostData
+    // mob_ghost: every day from 0h, a ghost each 20 s.
+    const int Town = 1, Village = 11, Ferryman = 161, BackFerryman = 164, Ghost = 165;
 
     static T Field<T>(object window, string name)
     {
@@ -19,7 +20,7 @@ public class Progression11Tests
         Game.ToTown();
         try
         {
-            Assert.NotNull(LevelManager.Instance.GoFinder(Villager));
+            WalkToNpc(Ferryman);
             Assert.True(Game.Until(() => OnMap(Village), 20000), "in the village");
             TriggerHeroghostWindow w = null;
             Assert.True(Game.Until(() => (w = Game.Open<TriggerHeroghostWindow>()) != null, 20000), "the summon bar");
@@ -39,13 +40,11 @@ public class Progression11Tests
         }
         finally
         {
-            if (!OnMap(Town))
-            {
-                MainGame.Instance.OnBackTown();
-                Game.Until(() => OnMap(Town), 20000);
-            }
             Game.Frames(10);
             if (Game.Open<TriggerHeroghostWindow>() != null) Game.Do("click TriggerHeroghostWindow.OnClickClose");
+            if (OnMap(Village))
+                WalkToNpc(BackFerryman);
+            Assert.True(Game.Until(() => OnMap(Town), 20000), "back in the town");
         }
     }
 }

@@ -92,4 +92,109 @@ public class Progression13Tests
         Assert.False(far.hasGet);
         Leave<GameTargetWindow>();
     }
+
+    static string ActivityRow(LivenessActivityType type)
+    {
+        Assert.Equal("ok", Do("click TownWindow/left/fun/MasterFunUI(Clone).OnClickActivity"));
+        Assert.True(Until(() => Open<ActivityWindow>() != null), "activity window");
+        string row = Row<ActivityUI>(Open<ActivityWindow>(), d => ((ActivityInfo)d).GetActivityType == type);
+        Assert.True(row != null, "activity row " + type);
+        return "click ActivityWindow/" + row + ".OnClickBtn";
+    }
+
+    [Fact]
+    public void SharingStaysBehindTheGameGateAndADailyActivityLeadsToItsNpc()
+    {
+        ToTown();
+        ActivityInfo share = ActivityManager.Instance.GetActivityInfo(LivenessActivityType.activity_Shares);
+        // The share row opens the card to share; its button takes the screenshot for the share SDK, which stays
+        // behind the game's sign-in gate: nothing is shared, no liveness counts.
+        Assert.Equal("ok", Do(ActivityRow(LivenessActivityType.activity_Shares)));
+        Assert.True(Until(() => Open<RoleInfoShareWindow>() != null), "share card");
+        Assert.Equal("ok", Do("click RoleInfoShareWindow.OnClickShare"));
+        Frames(5);
+        Handled();
+        Assert.Equal(0, share.passCount);
+        Assert.Equal("ok", Do("click RoleInfoShareWindow.OnClickClose"));
+        Leave<ActivityWindow>();
+
+        // A daily activity with an NPC (ActivityData 4: NPC 101) walks the master there and closes the window.
+        NpcInfo npc = Npc(101);
+        Assert.Equal("ok", Do(ActivityRow(LivenessActivityType.task_falancheng)));
+        Assert.Null(Open<ActivityWindow>());
+        Assert.True(Until(() => UnityEngine.Vector3.Distance(MyTeamInfo.Instance.position, npc.position) < 5f, 20000), "arrived");
+        Assert.True(Until(() => Open<NpcFunWindow>() != null), "the NPC's functions");
+        Leave<NpcFunWindow>();
+    }
+
+    /// <summary>The server stand-in's last-login day of the hero's role (its state, not the game's).</summary>
+    static void SetLastLogin(System.DateTime day)
+    {
+        const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+        object world = typeof(GameServer).GetField("mWorld", Any).GetValue(Server);
+        object role = world.GetType().GetMethod("FindRole").Invoke(world, new object[] { MyTeamInfo.Instance.id });
+        role.GetType().GetField("lastLogin").SetValue(role, day);
+    }
+
+    /// <summary>The settings' switch account, confirmed, and the guest login again into the town.</summary>
+    static void LogInAgain()
+    {
+        Assert.Equal("ok", Do("click TownWindow.OnClickShe"));
+        Assert.True(Until(() => Open<RoleInformationWindow>() != null), "settings");
+        Assert.Equal("ok", Do("click RoleInformationWindow.OnClickSwitchAccount"));
+        Confirm();
+        Assert.True(Until(() => Open<LoginWindow>() != null), "login window");
+        Assert.Equal("ok", Do("click LoginWindow.OnClickGuestLogin"));
+        Assert.True(Until(() => PlatformAPI.Instance.hasServerList()), "server list");
+        Assert.Equal("ok", Do("click LoginWindow.OnClickCurrentServer"));
+        Assert.Equal("ok", Do("click LoginWindow/mSVServer/itemPrefab0.OnClickSelect"));
+        PlatformAPI.Instance.currentServer.setSuggestIp("127.0.0.1", Port);
+        Assert.Equal("ok", Do("click LoginWindow.OnClickStartGame"));
+        Assert.True(Until(() => MainGame.Instance.curstage is TownStage && Open<TownWindow>() != null && NetworkManager.Instance.Connected), "town");
+        Leave<RoleInformationWindow>();
+    }
+
+    [Fact]
+    public void TheExpOfDaysMissedSinceTheLastLoginIsRecoveredForGoldButNotForDiamondsNotHeld()
+    {
+        // A role logging in on the day of its last login has missed nothing: the town's button says so.
+        ToTown();
+        Assert.Empty(ActivityManager.Instance.GetExpBackList());
+        Assert.Equal("ok", Do("click TownWindow/left/fun/MasterFunUI(Clone).OnClickExpBack"));
+        Assert.True(Until(() => Open<NoticeWindow>() != null && Do("show NoticeWindow").Contains("No exp to recover")), "nothing to recover");
+        Assert.Null(Open<ExpBackWindow>());
+        Leave<NoticeWindow>();
+
+        // Last seen three days ago: logged in again, the two days between are recoverable.
+        SetLastLogin(System.DateTime.Today.AddDays(-3));
+        LogInAgain();
+        Assert.True(Until(() => ActivityManager.Instance.GetExpBackList().Count == 2), "two days back");
+        int level = MyTeamInfo.Instance.level;
+        FindExpBackInfo day0 = ActivityManager.Instance.GetExpBackList()[0];
+        Assert.Equal(level * 40 * 2, (int)day0.taskFindeExp);
+        Assert.Equal(level * 50, (int)day0.taskFindHalfMoney);
+        Assert.Equal(level * 200, (int)day0.taskFindAllMoney);
+
+        // The window's first row: 70 % of the exp for the gold.
+        Assert.Equal("ok", Do("click TownWindow/left/fun/MasterFunUI(Clone).OnClickExpBack"));
+        Assert.True(Until(() => Open<ExpBackWindow>() != null), "exp back window");
+        long exp = MyTeamInfo.Instance.exp;
+        int gold = MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney;
+        Assert.Equal("ok", Do("click ExpBackWindow/canBackGrid/ExpBackUI0.OnClickBackHalf"));
+        Assert.True(Until(() => !ActivityManager.Instance.GetExpBackList().ContainsKey(0)), "day 0 recovered");
+        Assert.True(Until(() => MyTeamInfo.Instance.exp == exp + level * 80 * 70 / 100), "exp");
+        Assert.Equal(gold - level * 50, MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney);
+
+        // All of the second day wants more diamonds than the hero has: the row refuses (offering a recharge).
+        int money = MyTeamInfo.Instance.money;
+        Assert.True(money < level * 200);
+        Assert.Equal("ok", Do("click ExpBackWindow/canBackGrid/ExpBackUI1.OnClickBackAll"));
+        Assert.True(Until(() => Open<ComfirmWindow>() != null), "not enough diamonds");
+        Assert.Equal("ok", Do("click ComfirmWindow.OnClickCancel"));
+        Handled();
+        Assert.True(ActivityManager.Instance.GetExpBackList().ContainsKey(1));
+        Assert.Equal(exp + level * 80 * 70 / 100, MyTeamInfo.Instance.exp);
+        Assert.Equal(money, MyTeamInfo.Instance.money);
+        Leave<ExpBackWindow>();
+    }
 }

@@ -1,132 +1,181 @@
 using System.Collections.Generic;
 using DraviLix;
 using Xunit;
+using static Game;
 
+/// <summary>Copies (P30) and hang-up (P31): the town's hang-up button lists the hang-up modes; the automatic one leads
+/// to the copy chapters and, once the first copy is cleared, to hang-up on its hang-up chapter.</summary>
 public class Progression2Tests
 {
-    const int HangChapter = 10002;      // ChapterLevelData: needVp 40 hang points a round, showGold 12, showExp 8, mob 1001
+    // CopyData 1: fights 1011, 1012 (chapter 101), each won for 3 stars; its hang-up chapter 102 idles on ChapterLevelData
+    // 10003 (10 hang points a round, showGold 5, showExp 4, AwardData 900302: a Goblin Tooth). CopyData 2 follows.
+    const int GoblinTooth = 20202;
 
-    /// <summary>The hang-up NPC's window for the chapter level, as NpcFunWindow opens it.</summary>
-    static HangUpWindow OpenHangUp()
+    static void HangUpList()
     {
-        UIManager.Instance.OpenWindowByParamList<HangUpWindow>(new List<object>
-        {
-            ChapterLevelInfo.NewChapterLevelInfo(HangChapter), MobInfo.NewMobInfo(1001)
-        });
-        Assert.True(Game.Until(() => Game.Open<HangUpWindow>() != null), "hang-up window");
-        return Game.Open<HangUpWindow>();
+        Assert.Equal("ok", Do("click TownWindow/left/fun/MasterFunUI(Clone).OnClickHangUp"));
+        Assert.True(Until(() => Open<HangUpShowWindow>() != null), "hang-up list");
     }
 
-    static void CloseHangUp()
+    /// <summary>The automatic hang-up row's copies button: the chapters of the easy copies.</summary>
+    static HangUpChapterWindow Copies()
     {
-        UIManager.Instance.CloseWindow<HangUpWindow>();
-        Assert.True(Game.Until(() => Game.Open<HangUpWindow>() == null), "hang-up window closed");
+        HangUpList();
+        Assert.Equal("ok", Do("click HangUpShowWindow/mScroll/itemPrefab0.OnClickOpCopyWnd"));
+        Assert.True(Until(() => Open<HangUpChapterWindow>() != null), "copies");
+        return Open<HangUpChapterWindow>();
     }
 
-    [Fact]
-    public void HangUpFightsARoundPerBeatUntilStoppedOrOutOfPoints()
-    {
-        Game.ToTown();
-        MyTeamInfo team = MyTeamInfo.Instance;
-        Assert.True(team.hangPoint >= 80, "hang points for two rounds");
-        int points = team.hangPoint, gold = team.gold;
-        OpenHangUp();
-        try
-        {
-            // Start: a first round is fought at once (seek, combat, result), then stopped by hand.
-            Assert.Equal("ok", Game.Do("click HangUpWindow.OnClickStopHangUp"));
-            Assert.True(Game.Until(() => team.isHangUp && team.hangPoint == points - 40), "hanging, a round paid");
-            Assert.Equal(gold + 12, team.gold);
-            Assert.Contains(HangUpManager.Instance.hangUplist, i => i.state == HangState.RESULT);
-            Assert.Equal("ok", Game.Do("click HangUpWindow.OnClickStopHangUp"));
-            Assert.True(Game.Until(() => !team.isHangUp), "stopped");
-            Game.Frames(35 * 12);                       // two heartbeats: no round while stopped
-            Assert.Equal(points - 40, team.hangPoint);
-
-            // Started again, it fights a round per heartbeat until the points don't pay another, then stops itself.
-            int left = team.hangPoint;
-            Assert.Equal("ok", Game.Do("click HangUpWindow.OnClickStopHangUp"));
-            Assert.True(Game.Until(() => team.isHangUp), "hanging again");
-            Assert.True(Game.Until(() => !team.isHangUp, 20000), "out of points");
-            Assert.Equal(left % 40, team.hangPoint);
-            Assert.Equal(gold + 12 + left / 40 * 12, team.gold);
-
-            // Too few points for a round: refused by the window, nothing sent.
-            Assert.Equal("ok", Game.Do("click HangUpWindow.OnClickStopHangUp"));
-            Game.Frames(35 * 12);
-            Assert.False(team.isHangUp);
-        }
-        finally
-        {
-            CloseHangUp();
-        }
-    }
-
+    /// <summary>The copy's next fight, pressed in the copy window.</summary>
     static void FightCopy()
     {
-        // What HangUpChapterWindow's fight button sends for the easy copies.
-        LevelChallengeStarReq ask = new LevelChallengeStarReq();
-        ask.type = (int)CopyType.easy;
-        NetworkManager.Instance.SendMsgToServer(ask);
-        Assert.True(Game.Until(() => CombatStage.Instance != null && CombatStage.Instance.nowCommandCtrl != null, 20000), "copy battle");
+        string fight = Row<CopyFightUI>(Open<HangUpChapterWindow>(), d => !((CopyChapterInfo)d).isPass);
+        Assert.True(fight != null, "a fight to press");
+        Assert.Equal("ok", Do("click HangUpChapterWindow/" + fight + ".OnClickCopy"));
+        Assert.True(Until(() => CombatStage.Instance != null && CombatStage.Instance.nowCommandCtrl != null, 20000), "copy battle");
     }
 
     [Fact]
     public void AWonCopyFightMovesTheCopyOnAndCountsItsStars()
     {
-        Game.ToTown();
+        ToTown();
         HangUpManager copies = HangUpManager.Instance;
-        Assert.Equal(1011, copies.GetCopyFightId(CopyType.easy));      // copy 1, chapter 101: fights 1011 then 1012
+        Copies();
+        int fightId = copies.GetCopyFightId(CopyType.easy), stars = copies.GetAllStarCount(CopyType.easy);
         int gold = MyTeamInfo.Instance.gold;
 
         FightCopy();                                                    // lost on purpose: given up
-        Assert.Equal("ok", Game.Do("click CombatWindow.OnClickGiveUp"));
-        Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "asked to confirm");
-        Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
-        Assert.True(Game.Until(() => MainGame.Instance.curstage is TownStage && Game.Open<TownWindow>() != null, 40000), "back in town");
-        Assert.Equal(1011, copies.GetCopyFightId(CopyType.easy));
-        Assert.Equal(0, copies.GetAllStarCount(CopyType.easy));
+        Assert.Equal("ok", Do("click CombatWindow.OnClickGiveUp"));
+        Confirm();
+        BackInTown();
+        Assert.Equal(fightId, copies.GetCopyFightId(CopyType.easy));
+        Assert.Equal(stars, copies.GetAllStarCount(CopyType.easy));
 
-        FightCopy();                                                    // won: the chapter level's goblins, its award
-        Assert.Equal("ok", Game.Do("click CombatWindow.OnClickAoto"));
-        Assert.True(Game.Until(() => copies.GetCopyFightId(CopyType.easy) == 1012, 40000), "on to the next fight");
-        Assert.True(Game.Until(() => MainGame.Instance.curstage is TownStage && Game.Open<TownWindow>() != null, 40000), "back in town");
-        Assert.Equal(3, copies.GetAllStarCount(CopyType.easy));
-        Assert.Equal(3, copies.GetAllCopyInfo().Find(c => c.configId == 1).NowStarCount);
-        Assert.Equal(gold + 30, MyTeamInfo.Instance.gold);
+        if (Open<HangUpChapterWindow>() == null) Copies();
+        FightCopy();                                                    // won: the copy moves on, its stars count
+        Assert.Equal("ok", Do("click CombatWindow.OnClickAoto"));
+        Assert.True(Until(() => copies.GetAllStarCount(CopyType.easy) == stars + 3, 40000), "the fight's stars");
+        BackInTown();
+        Assert.Equal(gold + 5, MyTeamInfo.Instance.gold);
 
-        // The copy's star awards: the first (3 stars, AwardData 900101: 100 gold) is due, the second (6 stars) not yet.
-        CopyInfo copy = copies.GetAllCopyInfo().Find(c => c.configId == 1);
-        UIManager.Instance.OpenWindowByParamList<HangUpChapterAwardWindow>(new List<object> { copy });
-        Assert.True(Game.Until(() => Game.Open<HangUpChapterAwardWindow>() != null), "star award window");
-        try
+        // Copy 1, chosen in the chapter list, has its 3 stars: its first star award (3 stars, AwardData 900101: 100 gold)
+        // is taken from its box.
+        CopyInfo first = copies.GetCopyInfo(1);
+        if (Open<HangUpChapterWindow>() == null) Copies();
+        Assert.Equal("ok", Do("click HangUpChapterWindow/" + Row<ChapterUI>(Open<HangUpChapterWindow>(), d => d == first) + ".OnClickCopy"));
+        Assert.Equal("ok", Do("click HangUpChapterWindow/mGridAward/item0.OnClickBox"));
+        Assert.True(Until(() => Open<HangUpChapterAwardWindow>() != null), "star award window");
+        gold = MyTeamInfo.Instance.gold;
+        Assert.Equal("ok", Do("click HangUpChapterAwardWindow.OnClickGetAward"));
+        Assert.True(Until(() => first.HasGetAward(0) && MyTeamInfo.Instance.gold == gold + 100), "first star award taken");
+        Leave<HangUpChapterAwardWindow>();
+        Leave<HangUpChapterWindow>();
+        Leave<HangUpShowWindow>();
+    }
+
+    /// <summary>Copy 1 cleared (its fights won from the copy window), so that hang-up opens on its hang-up chapter.</summary>
+    static void ClearFirstCopy()
+    {
+        while (HangUpManager.Instance.GetCopyId(CopyType.easy) == 1)
         {
-            Assert.Equal("ok", Game.Do("click HangUpChapterAwardWindow.OnClickGetAward"));
-            Assert.True(Game.Until(() => copy.HasGetAward(0)), "first star award taken");
-            Assert.True(Game.Until(() => MyTeamInfo.Instance.gold == gold + 130), "its gold");
-            Assert.False(copy.HasGetAward(1));
+            int fight = HangUpManager.Instance.GetCopyFightId(CopyType.easy);
+            if (Open<HangUpChapterWindow>() == null) Copies();
+            FightCopy();
+            Assert.Equal("ok", Do("click CombatWindow.OnClickAoto"));
+            Assert.True(Until(() => HangUpManager.Instance.GetCopyFightId(CopyType.easy) != fight, 40000), "copy fight " + fight + " won");
+            BackInTown();
         }
-        finally
-        {
-            UIManager.Instance.CloseWindow<HangUpChapterAwardWindow>();
-        }
-        Assert.True(Game.Until(() => Game.Open<HangUpChapterAwardWindow>() == null), "closed");
+        Leave<HangUpChapterWindow>();
+        Leave<HangUpShowWindow>();
     }
 
     [Fact]
-    public void APartnerIdlesWithHangUpInAFreeSlotAndIsTakenBack()
+    public void HangUpFightsARoundPerBeatWhoseWinsWaitUntilCollectedTillThePointsRunOut()
     {
-        Game.ToTown();
+        ToTown();
         MyTeamInfo team = MyTeamInfo.Instance;
-        if (team.GetPartnerList(p => !p.isMasterPartner).Count == 0)
-            NetworkManager.Instance.SendMsgToServer(new PetExchangeReq { configid = 1001, count = 1 });
-        Assert.True(Game.Until(() => team.GetPartnerList(p => !p.isMasterPartner).Count > 0), "a partner");
-        PartnerInfo pet = team.GetPartnerList(p => !p.isMasterPartner)[0];
-        Assert.Equal(1, HangUpManager.Instance.levelOpenCount);        // HangUpLevelPetData: one slot from level 1, one from 30
+        ClearFirstCopy();
+        HangUpList();
+        Assert.Equal("ok", Do("click HangUpShowWindow/mScroll/itemPrefab0.OnClickBtn"));
+        Assert.True(Until(() => Open<HangUpWindow>() != null), "hang-up window");
+        Assert.True(team.hangPoint >= 20, "hang points for two rounds");
+        int points = team.hangPoint, gold = team.gold, won = Count(GoblinTooth), kept = BagManager.Instance.GetItemCountByConfigID(GoblinTooth, Place.GUAJI_BAG);
 
-        MsgManager.Instance.SendHangSetPetReq(pet.id, true);            // what the chosen partner's slot sends
-        Assert.True(Game.Until(() => team.GetHangPet != null && team.GetHangPet.id == pet.id), "idling");
-        MsgManager.Instance.SendHangSetPetReq(pet.id, false);           // a click on the idling partner
-        Assert.True(Game.Until(() => !team.haveHangPartner), "taken back");
+        // Start: a first round is fought at once (seek, combat, result); its tooth waits in the hang-up place. Stopped by hand.
+        Assert.Equal("ok", Do("click HangUpWindow.OnClickStopHangUp"));
+        Assert.True(Until(() => team.isHangUp && team.hangPoint == points - 10), "hanging, a round paid");
+        Assert.True(Until(() => BagManager.Instance.GetItemCountByConfigID(GoblinTooth, Place.GUAJI_BAG) > kept), "a tooth won");
+        Assert.Equal(gold + 5, team.gold);
+        Assert.Equal("ok", Do("click HangUpWindow.OnClickStopHangUp"));
+        Assert.True(Until(() => !team.isHangUp), "stopped");
+        Frames(35 * 12);                                                // two heartbeats: no round while stopped
+        Assert.Equal(points - 10, team.hangPoint);
+
+        // Collected, the teeth go to the bag; with nothing left, the button sends nothing.
+        kept = BagManager.Instance.GetItemCountByConfigID(GoblinTooth, Place.GUAJI_BAG);
+        Assert.Equal("ok", Do("click HangUpWindow.OnClickGetItem"));
+        Assert.True(Until(() => Count(GoblinTooth) == won + kept), "collected");
+        Assert.Empty(BagManager.Instance.GetItemListByItemType(ItemType.item, Place.GUAJI_BAG));
+        Assert.Equal("ok", Do("click HangUpWindow.OnClickGetItem"));
+        Handled();
+        Assert.Equal(won + kept, Count(GoblinTooth));
+
+        // Started again, it fights a round per heartbeat until the points don't pay another, then stops itself; with
+        // too few points for a round the window refuses to start.
+        int left = team.hangPoint;
+        gold = team.gold;
+        Assert.Equal("ok", Do("click HangUpWindow.OnClickStopHangUp"));
+        Assert.True(Until(() => team.isHangUp), "hanging again");
+        Assert.True(Until(() => !team.isHangUp, 40000), "out of points");
+        Assert.Equal(left % 10, team.hangPoint);
+        Assert.Equal(gold + left / 10 * 5, team.gold);
+        Assert.Equal("ok", Do("click HangUpWindow.OnClickStopHangUp"));
+        Frames(35 * 12);
+        Assert.False(team.isHangUp);
+        Leave<HangUpWindow>();
+    }
+
+    [Fact]
+    public void APartnerIdlesInAFreeSlotAndSlotsAreBoughtInTheirOrderWhileTheMoneyLasts()
+    {
+        ToTown();
+        MyTeamInfo team = MyTeamInfo.Instance;
+        ClearFirstCopy();
+        HangUpList();
+        Assert.Equal("ok", Do("click HangUpShowWindow/mScroll/itemPrefab0.OnClickBtn"));
+        Assert.True(Until(() => Open<HangUpWindow>() != null), "hang-up window");
+        // The slots: the master, one open from level 1, one from level 30 (HangUpLevelPetData), then the two to buy.
+        Assert.Equal(1, HangUpManager.Instance.levelOpenCount);
+        Assert.Equal("ok", Do("click HangUpWindow/mPetHangUpScroll/itemPrefab1.OnClickPartner"));
+        List<PartnerInfo> free = team.GetNotHangUpPartnerInfo(PartnerSortType.level);
+        if (free.Count == 0)
+            Assert.True(Until(() => Open<NoticeWindow>() != null), "no partner to choose");
+        else
+        {
+            PartnerInfo pet = free[0];
+            Assert.True(Until(() => Open<ChooseHangUpPartnerWindow>() != null), "partners to choose");
+            Assert.Equal("ok", Do("click ChooseHangUpPartnerWindow/" + Row<HangUpPartnerUI>(Open<ChooseHangUpPartnerWindow>(), d => d == pet) + ".OnClickPartner"));
+            Assert.True(Until(() => team.GetHangPet != null && team.GetHangPet.id == pet.id), "idling");
+            Assert.Equal("ok", Do("click HangUpWindow/mPetHangUpScroll/itemPrefab1.OnClickPartner"));   // pressed again: taken back
+            Assert.True(Until(() => !team.haveHangPartner), "taken back");
+        }
+        Leave<NoticeWindow>();
+
+        // HangUpBuyPetData 1: 20 gold; 2: 5000 mall money, more than the role has: refused.
+        Assert.Equal(0, team.hangPetBuyCount);
+        int gold = team.gold;
+        Assert.True(gold >= 20 && team.mallMoney < 5000, "gold for the first slot, too little mall money for the second");
+        Assert.Equal("ok", Do("click HangUpWindow/mPetHangUpScroll/itemPrefab3.OnClickPartner"));
+        Confirm();
+        Assert.True(Until(() => team.hangPetBuyCount == 1), "bought");
+        Assert.Equal(gold - 20, team.gold);
+        Assert.Equal(2, HangUpManager.Instance.sumOpenCount);
+        Assert.Equal("ok", Do("click HangUpWindow/mPetHangUpScroll/itemPrefab4.OnClickPartner"));
+        Confirm();
+        Assert.True(Until(() => Open<ComfirmWindow>() != null), "not enough mall money: buy some?");
+        Assert.Equal("ok", Do("click ComfirmWindow.OnClickCancel"));
+        Handled();
+        Assert.Equal(1, team.hangPetBuyCount);
+        Leave<HangUpWindow>();
     }
 }
