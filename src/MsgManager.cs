@@ -251,7 +251,7 @@ public class MsgManager
         Register<HangResultAck>(a => HangUpManager.Instance.OnHangResult(a));
 
         // 伙伴、技能
-        Register<PetAck>(a => MyTeamInfo.Instance.AddPartner(a.GetServerPet()));
+        Register<PetAck>(OnPetAck);
         Register<PetCatchAck>(a => TownNoticeManager.Instance.OnGrabPetResult(a.itemid, a.petid));
         Register<PetDisbandAck>(a => MyTeamInfo.Instance.RemovePartner(a.petid));
         Register<DisbandQueryAck>(a => MyTeamInfo.Instance.SetPetDisbandQuery(a));
@@ -679,6 +679,17 @@ public class MsgManager
     /// <summary>
     /// One attribute of a partner; each goes through its setter, so the windows hear of it.
     /// </summary>
+    /// <summary>A partner's snapshot; a change of its hang-up state is told to HangUpManager.</summary>
+    private void OnPetAck(PetAck _ack)
+    {
+        ServerPet pet = _ack.GetServerPet();
+        PartnerInfo old = MyTeamInfo.Instance.GetPartnerInfo(pet.id);
+        bool hang = old != null && old.inHangUp;
+        PartnerInfo partner = MyTeamInfo.Instance.AddPartner(pet);
+        if (old != null && hang != partner.inHangUp)
+            HangUpManager.Instance.OnUpdatePartnerHangUpState(partner, partner.inHangUp);
+    }
+
     private void OnPetAttrAck(PetAttrAck _ack)
     {
         PartnerInfo partner = FindMyPartner(_ack.id);

@@ -156,7 +156,7 @@ public class Progression2Tests
             Assert.True(Until(() => Open<ChooseHangUpPartnerWindow>() != null), "partners to choose");
             Assert.Equal("ok", Do("click ChooseHangUpPartnerWindow/" + Row<HangUpPartnerUI>(Open<ChooseHangUpPartnerWindow>(), d => d == pet) + ".OnClickPartner"));
             Assert.True(Until(() => team.GetHangPet != null && team.GetHangPet.id == pet.id), "idling");
-            Assert.Equal("ok", Do("click HangUpWindow/mPetHangUpScroll/itemPrefab1.OnClickPartner"));   // pressed again: taken back
+            Assert.Equal("ok", Do("click HangUpWindow/" + Row<PartnerHangUpUI>(Open<HangUpWindow>(), d => d == team.GetHangPet) + ".OnClickPartner"));   // pressed: taken back
             Assert.True(Until(() => !team.haveHangPartner), "taken back");
         }
         Leave<NoticeWindow>();
