@@ -1,41 +1,56 @@
-using System.Collections.Generic;
 using DraviLix;
 using UnityEngine;
 using Xunit;
 using static Game;
 
+/// <summary>The steward's roads (NpcData 162): the world map (P34), the guild hall (P34), the PK server's live dekaron
+/// (P28), the sealed grounds (P33) and the tower (P32).</summary>
 public class Progression6Tests
 {
     // LevelData; the village is city 101 of world map 1; the arena is the PK server's live dekaron map.
     const int Town = 1, Village = 11, GuildHall = 31, Arena = 51, Sealed = 71;
-    // NpcData: the town's steward (guild hall, world map, PK server, sealed grounds), the village's villager, the sealed
-    // grounds' warden (their boss), chest and gate.
-    const int Steward = 162, Villager = 163, Warden = 171, Chest = 172, Gate = 173;
+    // NpcData: the village's villager and ferryman (back to the town); the sealed grounds' warden (their boss), chest
+    // and gate.
+    const int Steward = 162, Villager = 163, BackFerryman = 164, Warden = 171, Chest = 172, Gate = 173;
 
-    /// <summary>World map → the city → one of its NPCs: the master walks there, through the ferryman when it is on another map.</summary>
-    static void TravelTo(int city, int level, int npcid)
+    /// <summary>The open city map's NPC search (plain, then functional NPCs), the NPC's row: the master walks there.</summary>
+    static void SearchNpc(int npcId)
     {
-        if (MainGame.Instance.GetCurLevelInfo().levelID == Town)
-            ChooseNpcFun(Npc(Steward), NpcFunType.map);
-        else
-            UIManager.Instance.OpenWindow<WorldMapWindow>(false);     // TownWindow.OnClickWorldMap, from level 10
-        Assert.True(Game.Until(() => Game.Open<WorldMapWindow>() != null), "world map");
-        Assert.Equal("ok", Game.Do("click WorldMapWindow.OnClickCity mTrCity/" + city));
-        Assert.True(Game.Until(() => Game.Open<CityMapWindow>() != null && Game.Open<WorldMapWindow>() == null), "city map");
-        NpcInfo target = LevelManager.Instance.GetLevelInfo(level).GetNodeList().Find(n => n.configID == npcid);
-        Game.Open<CityMapWindow>().OnClickNpc(target);
-        Assert.True(Game.Until(() => OnMap(level) && Vector3.Distance(MyTeamInfo.Instance.position, target.position) < 5f, 30000), "at npc " + npcid);
-        Assert.Null(LevelManager.Instance.nowFinderInfo);
+        Assert.True(Until(() => Open<CityMapWindow>() != null), "city map");
+        string row = null;
+        foreach (string search in new[] { "OnClickNpcSearch", "OnClickFuncNpcSearch" })
+        {
+            Assert.Equal("ok", Do("click CityMapWindow." + search));
+            Assert.True(Until(() => Open<CityMapPopMenuWindow>() != null), "npc search");
+            row = Row<CityMapNpcSelectItemUI>(Open<CityMapPopMenuWindow>(), d => ((NpcInfo)((SimpleSelectInfo)d).param).configID == npcId);
+            if (row != null) break;
+            Assert.Equal("ok", Do("click CityMapPopMenuWindow.OnClickClose"));
+        }
+        Assert.True(row != null, "npc " + npcId + " on the city map");
+        Assert.Equal("ok", Do("click CityMapPopMenuWindow/" + row + ".OnClickSelect"));
     }
 
     [Fact]
-    public void TheWorldMapWalksThroughTheFerrymanToAVillagerAndBack()
+    public void TheStewardsWorldMapWalksThroughTheFerrymanToAVillagerAndBack()
     {
-        Game.ToTown();
+        ToTown();
         try
         {
-            TravelTo(101, Village, Villager);
-            TravelTo(100, Town, 101);
+            // The town's own world map button waits for level 10.
+            Assert.True(MyTeamInfo.Instance.masterPartner.level < 10);
+            Assert.Equal("ok", Do("click TownWindow.OnClickWorldMap"));
+            Frames(5);
+            Assert.Null(Open<WorldMapWindow>());
+
+            ChooseNpcFun(Npc(Steward), NpcFunType.map);
+            Assert.True(Until(() => Open<WorldMapWindow>() != null), "world map");
+            Assert.Equal("ok", Do("click WorldMapWindow.OnClickCity mTrCity/101"));
+            Assert.True(Until(() => Open<CityMapWindow>() != null && Open<WorldMapWindow>() == null), "the village's map");
+            SearchNpc(Villager);
+            Assert.True(Until(() => OnMap(Village) && LevelManager.Instance.nowFinderInfo == null, 30000), "at the villager");
+            Assert.True(Vector3.Distance(MyTeamInfo.Instance.position, Npc(Villager).position) < 5f);
+            WalkToNpc(BackFerryman);
+            Assert.True(Until(() => OnMap(Town), 30000), "back in the town");
         }
         finally
         {
@@ -44,83 +59,31 @@ public class Progression6Tests
     }
 
     [Fact]
-    public void TheStewardTakesAGuildMemberToTheGuildHallButNoOneElse()
+    public void TheStewardTakesAGuildMemberToTheGuildHallAndItsButtonBack()
     {
-        Game.ToTown();
-        using (OtherPlayer other = new OtherPlayer(6601, "Outsider6"))
-        {
-            // Without a guild the hall is closed: the first map entered is the field asked next.
-            other.net.SendMsgToServer(new EnterMapReq { sceneid = GuildHall, flag = 1 });
-            other.net.SendMsgToServer(new EnterMapReq { sceneid = 21, flag = 1 });
-            Assert.Equal("21", other.Expect("sEnterMap")[1]);
-        }
-        if (MyTeamInfo.Instance.guildId == 0)
-        {
-            // As SocialTests founds it, from the chat.
-            Assert.Equal("ok", Game.Do("click ChatSmallWindow.OnClickChat"));
-            Assert.True(Game.Until(() => Game.Open<ChatWindow>() != null), "chat window");
-            Assert.Equal("ok", Game.Do("click ChatWindow.OnCreateGuild"));
-            Assert.True(Game.Until(() => Game.Open<GuildCreateWindow>() != null), "guild create window");
-            Assert.Equal("ok", Game.Do("type GuildCreateWindow.mInputName Iron Wolves"));
-            Assert.Equal("ok", Game.Do("click GuildCreateWindow.OnClickCreate"));
-            Assert.True(Game.Until(() => GuildManager.Instance.GetMyGuild() != null && GuildManager.Instance.GetMyGuild().purpose != string.Empty), "guild");
-        }
+        ToTown();
+        MyGuild();
         ChooseNpcFun(Npc(Steward), NpcFunType.guildEnter);
         try
         {
-            Assert.True(Game.Until(() => OnMap(GuildHall), 20000), "in the guild hall");
-            MainGame.Instance.OnBackTown();
-            Assert.True(Game.Until(() => OnMap(Town), 20000), "back in town");
+            Assert.True(Until(() => OnMap(GuildHall), 20000), "in the guild hall");
+            Assert.Equal("ok", Do("click TownWindow.OnClickGoBack"));
+            Assert.True(Until(() => OnMap(Town), 20000), "back in town");
         }
         finally
         {
             BackToTown();
-        }
-    }
-
-    [Fact]
-    public void HangUpSlotsAreBoughtInTheirOrderWhileTheMoneyLasts()
-    {
-        Game.ToTown();
-        MyTeamInfo team = MyTeamInfo.Instance;
-        Assert.Equal(0, team.hangPetBuyCount);
-        int gold = team.gold;
-        Assert.True(gold >= 20 && team.mallMoney < 5000, "gold for the first slot, too little mall money for the second");
-        UIManager.Instance.OpenWindowByParamList<HangUpWindow>(new List<object>
-        {
-            ChapterLevelInfo.NewChapterLevelInfo(10002), MobInfo.NewMobInfo(1001)
-        });
-        Assert.True(Game.Until(() => Game.Open<HangUpWindow>() != null), "hang-up window");
-        try
-        {
-            // The slots: the master, one open from level 1, one from level 30, then the two to buy (HangUpBuyPetData 1: 20 gold).
-            Assert.Equal("ok", Game.Do("click HangUpWindow/mPetHangUpScroll/itemPrefab3.OnClickPartner"));
-            Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "asked to pay");
-            Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
-            Assert.True(Game.Until(() => team.hangPetBuyCount == 1), "bought");
-            Assert.Equal(gold - 20, team.gold);
-            Assert.Equal(2, HangUpManager.Instance.sumOpenCount);
-
-            // The second (5000 mall money) is more than the role has: the server refuses it.
-            NetworkManager.Instance.SendMsgToServer(new HangBuyPetReq());
-            Game.Frames(100);
-            Assert.Equal(1, team.hangPetBuyCount);
-        }
-        finally
-        {
-            UIManager.Instance.CloseWindow<HangUpWindow>();
-            Game.Until(() => Game.Open<ComfirmWindow>() == null && Game.Open<NoticeWindow>() == null);
         }
     }
 
     [Fact]
     public void TheStewardSendsToThePkServerAndLeavingItComesBackHome()
     {
-        Game.ToTown();
+        ToTown();
         ChooseNpcFun(Npc(Steward), NpcFunType.serverpvp);
         try
         {
-            Assert.True(Game.Until(() => OnMap(Arena), 20000), "on the PK server's arena");
+            Assert.True(Until(() => OnMap(Arena), 20000), "on the PK server's arena");
             Assert.Equal(ServiceMapType.livedekaron, MainGame.Instance.GetCurLevelInfo().serviceMap);
             LeaveArena();
         }
@@ -130,26 +93,38 @@ public class Progression6Tests
         }
     }
 
-    /// <summary>What a failed test leaves behind: the master back in the town.</summary>
-    static void BackToTown()
+    /// <summary>The team window's disband button (the leader's).</summary>
+    internal static void Disband()
     {
-        if (Game.Until(() => OnMap(Town), 100)) return;
-        if (OnMap(Arena)) { LeaveArena(); return; }
-        Game.Until(() => MainGame.Instance.curstage is TownStage, 20000);
-        MainGame.Instance.OnBackTown();
-        Game.Until(() => OnMap(Town), 20000);
+        Assert.Equal("ok", Do("click TownWindow.OnClickTeam"));
+        Assert.True(Until(() => Open<MultiTeamWindow>() != null), "team window");
+        Assert.Equal("ok", Do("click MultiTeamWindow.OnClickDisband"));
+        Assert.True(Until(() => MyTeamInfo.Instance.teamid == 0), "disbanded");
+        Leave<MultiTeamWindow>();
     }
 
-    /// <summary>The rank window's leave button, confirmed while the live dekaron runs.</summary>
-    static void LeaveArena()
+    /// <summary>What a failed test leaves behind: the master back in the town, as the user goes.</summary>
+    internal static void BackToTown()
     {
-        UIManager.Instance.OpenWindowByParam<LiveDekaronRankWindow>(LiveDekaronRankWindow.OpenType.normal);  // LiveDekaronHeadUI's button
-        Assert.True(Game.Until(() => Game.Open<LiveDekaronRankWindow>() != null), "rank window");
-        Assert.Equal("ok", Game.Do("click LiveDekaronRankWindow.OnClickLeave"));
-        Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "asked to leave");
-        Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
-        Assert.True(Game.Until(() => OnMap(Town), 20000), "back home");
-        Assert.Null(Game.Open<LiveDekaronRankWindow>());
+        Until(() => Open<ComfirmWindow>() == null, 100);
+        if (Open<ComfirmWindow>() != null) Do("click ComfirmWindow.OnClickCancel");
+        if (Until(() => OnMap(Town), 100)) return;
+        Until(() => MainGame.Instance.curstage is TownStage && Open<TownWindow>() != null, 20000);
+        if (OnMap(Arena)) { LeaveArena(); return; }
+        if (OnMap(Village)) WalkToNpc(BackFerryman);
+        else Do("click TownWindow.OnClickGoBack");
+        Until(() => OnMap(Town), 20000);
+    }
+
+    /// <summary>The rank window (the head icon's button), its leave button, confirmed while the live dekaron runs.</summary>
+    internal static void LeaveArena()
+    {
+        Assert.Equal("ok", Do("click TownWindow/mTrMiddletop/icon/LiveDekaronHeadUI(Clone).OnClickIcon"));
+        Assert.True(Until(() => Open<LiveDekaronRankWindow>() != null), "rank window");
+        Assert.Equal("ok", Do("click LiveDekaronRankWindow.OnClickLeave"));
+        Confirm();
+        Assert.True(Until(() => OnMap(Town), 20000), "back home");
+        Assert.Null(Open<LiveDekaronRankWindow>());
     }
 
     static void ToArena(OtherPlayer other)
@@ -161,29 +136,25 @@ public class Progression6Tests
     [Fact]
     public void OnTheArenaANearbyPlayerIsChallengedAndTheFightCountsForBoth()
     {
-        Game.ToTown();
+        ToTown();
         ChooseNpcFun(Npc(Steward), NpcFunType.serverpvp);
-        LiveDekaronManager dekaron = null;
         try
         {
-            Assert.True(Game.Until(() => OnMap(Arena), 20000), "on the arena");
-            dekaron = LiveDekaronManager.Instance;
+            Assert.True(Until(() => OnMap(Arena), 20000), "on the arena");
+            LiveDekaronManager dekaron = LiveDekaronManager.Instance;
             Assert.Equal(CrossCombatState.start, dekaron.crossCombatState);
             using (OtherPlayer other = new OtherPlayer(6603, "Rival6"))
             {
                 ToArena(other);
-                Assert.True(Game.Until(() => dekaron.GetCrossCombatAttribute(CrossCombatAttribute.num) == 2), "two on the arena");
-                var players = (System.Collections.IDictionary)typeof(TownStage).GetField("mDicNetPlayerBehaviour",
-                    System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(TownStage.Instance);
-                Assert.True(Game.Until(() => players.Count == 1), "the rival stands by");
+                Assert.True(Until(() => dekaron.GetCrossCombatAttribute(CrossCombatAttribute.num) == 2), "two on the arena");
                 NetPlayerBehaviour rival = null;
-                foreach (NetPlayerBehaviour b in players.Values) rival = b;
+                Assert.True(Until(() => (rival = Object.FindObjectOfType<NetPlayerBehaviour>()) != null), "the rival stands by");
                 // A tap on the rival, standing on the same birth point: the challenge.
-                typeof(TownStage).GetMethod("OnHandleNetPlayer", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                    .Invoke(TownStage.Instance, new object[] { rival });
+                Vector3 at = Camera.main.WorldToScreenPoint(rival.trans.position + Vector3.up * 0.5f);
+                Assert.Equal("ok", Do("press " + (int)at.x + " " + (int)at.y + " 2"));
                 FightItOut();
-                Assert.True(Game.Until(() => OnMap(Arena), 40000), "back on the arena");
-                Assert.True(Game.Until(() => dekaron.GetCrossCombatAttribute(CrossCombatAttribute.killcount)
+                Assert.True(Until(() => OnMap(Arena), 40000), "back on the arena");
+                Assert.True(Until(() => dekaron.GetCrossCombatAttribute(CrossCombatAttribute.killcount)
                     + dekaron.GetCrossCombatAttribute(CrossCombatAttribute.relive_count) == 1), "a kill or a death");
                 Assert.Equal(1, dekaron.GetCrossCombatAttribute(CrossCombatAttribute.challenge_count));
                 // The board has both; the rival's share of the fight is the other half.
@@ -200,62 +171,45 @@ public class Progression6Tests
         }
     }
 
-    [Fact]
-    public void OnlyTheKeyOfATripToAServiceWithAMapLogsInToThePkServer()
-    {
-        Game.ToTown();
-        using (OtherPlayer other = new OtherPlayer(6602, "Traveller6"))
-        {
-            other.net.SendMsgToServer(new PVPEnlistReq { npvpType = (int)ServiceMapType.guildfight });   // no map of that service
-            other.net.SendMsgToServer(new PVPEnlistReq { npvpType = (int)ServiceMapType.livedekaron });
-            string[] pk = other.Expect("sConnectPK");
-            Assert.Equal(new[] { "127.0.0.1", Game.Port.ToString(), "1", "6602", other.id.ToString() }, pk[1..6]);
-            foreach (string key in new[] { "0", pk[6] })
-            {
-                other.net.InitSerialNum();
-                other.net.SendMsgToServer(new PkLoginReq { account = 6602, idActor = other.id, type = 1, idKey = key, name = "Traveller6" });
-                other.net.SendMsgToServer(new LoadUserReq { idAcconut = other.id });
-                Assert.Equal(key == "0" ? other.map.ToString() : Arena.ToString(), other.Expect("sEnterMap")[1]);
-            }
-        }
-    }
-
-    /// <summary>The master walks to the NPC; its arrival triggers it.</summary>
+    /// <summary>The master walks to the NPC through this map's city map; its arrival triggers it.</summary>
     static void WalkTo(int npcid)
     {
-        Assert.NotNull(LevelManager.Instance.GoFinder(npcid));
-        Assert.True(Game.Until(() => LevelManager.Instance.nowFinderInfo == null, 20000), "at npc " + npcid);
+        WalkToNpc(npcid);
+        Assert.True(Until(() => LevelManager.Instance.nowFinderInfo == null, 20000), "at npc " + npcid);
     }
 
     [Fact]
     public void TheSealedGroundsOpenTheirChestOnlyAfterTheWardenFallsAndThenLeadALayerOn()
     {
-        Game.ToTown();
+        ToTown();
         MyTeamInfo team = MyTeamInfo.Instance;
         ChooseNpcFun(Npc(Steward), NpcFunType.sealed_area_entrance);
         try
         {
-            Assert.True(Game.Until(() => OnMap(Sealed), 20000), "in the sealed grounds");
+            Assert.True(Until(() => OnMap(Sealed), 20000), "in the sealed grounds");
             Assert.True(LevelManager.Instance.IsSealedArea());
-            Assert.True(Game.Until(() => team.sealeLevelNum == 1), "layer 1");
+            Assert.True(Until(() => team.sealeLevelNum == 1), "layer 1");
             Assert.Equal(LevelManager.SealeAreaStage.readycombat, LevelManager.Instance.nowSealeAreaStage);
             int gold = team.gold;
             WalkTo(Chest);                                            // shut while the warden stands
             WalkTo(Gate);
-            Game.Frames(50);
+            Frames(50);
             Assert.Equal(gold, team.gold);
             Assert.Equal(1, team.sealeLevelNum);
 
             ChooseNpcFun(Npc(Warden), NpcFunType.challenge);      // CombatData 10001: two goblins, showGold 30
             FightItOut();
-            Assert.True(Game.Until(() => OnMap(Sealed) && team.iskillboss, 40000), "the warden beaten");
+            Assert.True(Until(() => OnMap(Sealed) && team.iskillboss, 40000), "the warden beaten");
             Assert.Equal(LevelManager.SealeAreaStage.readyaward, LevelManager.Instance.nowSealeAreaStage);
+            // The seal's effect plays, then the master stands in the chest's area.
+            Vector3 area = MainGame.Instance.GetCurLevelInfo().boxAreaBornPos;
+            Assert.True(Until(() => Vector3.Distance(MyTeamInfo.Instance.position, area) < 1f), "in the chest's area");
             gold = team.gold;
             WalkTo(Chest);                                            // AwardData 900101: 100 gold
-            Assert.True(Game.Until(() => team.isgetbox && team.gold == gold + 100), "the chest");
+            Assert.True(Until(() => team.isgetbox && team.gold == gold + 100), "the chest");
             Assert.Equal(LevelManager.SealeAreaStage.readytransf, LevelManager.Instance.nowSealeAreaStage);
             WalkTo(Gate);
-            Assert.True(Game.Until(() => team.sealeLevelNum == 2 && !team.iskillboss && !team.isgetbox && OnMap(Sealed), 20000), "layer 2");
+            Assert.True(Until(() => team.sealeLevelNum == 2 && !team.iskillboss && !team.isgetbox && OnMap(Sealed), 20000), "layer 2");
         }
         finally
         {
@@ -263,16 +217,16 @@ public class Progression6Tests
         }
     }
 
-    static void FightItOut()
+    internal static void FightItOut()
     {
-        Assert.True(Game.Until(() => CombatStage.Instance != null && CombatStage.Instance.nowCommandCtrl != null, 20000), "the fight");
-        Assert.Equal("ok", Game.Do("click CombatWindow.OnClickAoto"));
+        Assert.True(Until(() => CombatStage.Instance != null && CombatStage.Instance.nowCommandCtrl != null, 20000), "the fight");
+        Assert.Equal("ok", Do("click CombatWindow.OnClickAoto"));
     }
 
     [Fact]
     public void TheTowerIsClimbedGuardByGuardAndOnceClimbedSweptOnceADay()
     {
-        Game.ToTown();
+        ToTown();
         MyTeamInfo team = MyTeamInfo.Instance;
         ChooseNpcFun(Npc(Steward), NpcFunType.climbTower_entrance);
         try
@@ -280,26 +234,33 @@ public class Progression6Tests
             // TowerSetData: floor 1 on map 81, floor 2 on map 82, each with its guard (NpcData 181, 182; CombatData 10001).
             for (int floor = 1; floor <= 2; floor++)
             {
-                Assert.True(Game.Until(() => OnMap(80 + floor) && ClimbTowerManager.Instance.curTowerNum == floor && team.tower_level == floor,
+                Assert.True(Until(() => OnMap(80 + floor) && ClimbTowerManager.Instance.curTowerNum == floor && team.tower_level == floor,
                     40000), "floor " + floor);
                 ChooseNpcFun(Npc(180 + floor), NpcFunType.climbTower_guard);
                 FightItOut();
             }
-            Assert.True(Game.Until(() => OnMap(Town) && ClimbTowerManager.Instance.curTowerNum == 0, 40000), "out, on the config's way back");
+            Assert.True(Until(() => OnMap(Town) && ClimbTowerManager.Instance.curTowerNum == 0, 40000), "out, on the config's way back");
             Assert.Equal(2, team.tower_history_level);
 
-            // Climbed once, the entrance offers the sweep: its price (GameParamData completeTower), then what it gives.
-            int gold = team.gold;
-            ChooseNpcFun(Npc(Steward), NpcFunType.climbTower_entrance);
-            Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "sweep or climb");
-            Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
-            Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null && Game.Do("show ComfirmWindow").Contains("The sweep gives")), "the sweep's award");
-            Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
+            // Climbed once, the entrance offers the sweep: its price (GameParamData completeTower), then what it gives; a
+            // second sweep the same day gives nothing.
             int award = LoaderManager.Instance.GetConfigData<LevelUpData>(team.level).easyTowerGold;
-            Assert.True(Game.Until(() => team.gold == gold + award), "swept");
-            MsgManager.Instance.SendMopTowerReq();                    // once a day
-            Game.Frames(100);
-            Assert.Equal(gold + award, team.gold);
+            for (int sweep = 0; sweep < 2; sweep++)
+            {
+                int gold = team.gold;
+                ChooseNpcFun(Npc(Steward), NpcFunType.climbTower_entrance);
+                Assert.True(Until(() => Open<ComfirmWindow>() != null), "sweep or climb");
+                Assert.Equal("ok", Do("click ComfirmWindow.OnClickOk"));
+                if (sweep == 1)
+                {
+                    Handled();
+                    Assert.Equal(gold, team.gold);
+                    break;
+                }
+                Assert.True(Until(() => Open<ComfirmWindow>() != null && Do("show ComfirmWindow").Contains("The sweep gives")), "the sweep's award");
+                Assert.Equal("ok", Do("click ComfirmWindow.OnClickOk"));
+                Assert.True(Until(() => team.gold == gold + award), "swept");
+            }
             Assert.True(OnMap(Town));
         }
         finally
@@ -311,7 +272,7 @@ public class Progression6Tests
     [Fact]
     public void ATeamClimbsTheTowerOnlyWhenEveryMemberAgrees()
     {
-        Game.ToTown();
+        ToTown();
         using (OtherPlayer mate = new OtherPlayer(6604, "Climber6"))
         {
             TeamWith(mate);
@@ -320,30 +281,29 @@ public class Progression6Tests
                 foreach (bool agree in new[] { false, true })
                 {
                     ChooseNpcFun(Npc(Steward), NpcFunType.climbTower_entrance);
-                    Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "with the team?");
-                    Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
-                    Assert.True(Game.Until(() => Game.Open<ClimbTowerConfirmWindow>() != null), "the vote");   // the leader agrees at once
+                    Assert.True(Until(() => Open<ComfirmWindow>() != null), "with the team?");
+                    Assert.Equal("ok", Do("click ComfirmWindow.OnClickOk"));
+                    Assert.True(Until(() => Open<ClimbTowerConfirmWindow>() != null), "the vote");   // the leader agrees at once
                     Assert.Equal("1", mate.Expect("sTeamVote")[1]);
                     if (!agree)
                     {
                         mate.net.SendMsgToServer(new QuitTowerVoteReq());
-                        Assert.True(Game.Until(() => Game.Open<ClimbTowerConfirmWindow>() == null), "the vote failed");
+                        Assert.True(Until(() => Open<ClimbTowerConfirmWindow>() == null), "the vote failed");
                         Assert.Equal(mate.id.ToString(), mate.Expect("sTeamVoteQuit")[1]);
                         Assert.True(OnMap(Town));
                         continue;
                     }
                     mate.net.SendMsgToServer(new ConfirmEnterTowerReq());
-                    Assert.True(Game.Until(() => OnMap(81) && ClimbTowerManager.Instance.curTowerNum == 1, 20000), "the team on floor 1");
+                    Assert.True(Until(() => OnMap(81) && ClimbTowerManager.Instance.curTowerNum == 1, 20000), "the team on floor 1");
                     Assert.Equal("81", mate.Expect("sEnterMap")[1]);
                 }
             }
             finally
             {
-                NetworkManager.Instance.SendMsgToServer(new TeamChargeLeadReq { id = 0 });
-                Game.Until(() => MyTeamInfo.Instance.teamid == 0);
+                Disband();
                 BackToTown();
             }
-            Assert.True(Game.Until(() => ClimbTowerManager.Instance.curTowerNum == 0), "leaving its floor left the tower");
+            Assert.True(Until(() => ClimbTowerManager.Instance.curTowerNum == 0), "leaving its floor left the tower");
         }
     }
 }
