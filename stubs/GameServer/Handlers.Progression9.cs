@@ -19,8 +19,8 @@ namespace GameServerStandIn
             public DateTime day;
         }
 
-        /// <summary>A Cr match: the role that waited fights, the other's team is played by the server; who of the two
-        /// has loaded on the PK server.</summary>
+        /// <summary>A Cr match: the role that waited fights, the other's team is played by the server (he is shown the fight); who of
+        /// the two has loaded on the PK server.</summary>
         private class CrMatch
         {
             public Role role, foe;
@@ -115,7 +115,9 @@ namespace GameServerStandIn
 
         /// <summary>cLoadUser on the PK server after a Cr trip: the role's attributes, partners and sUser, but no map: the
         /// player stays where he was until the fight. Once both have loaded: sCrMatch(my:other) to each, and the fight
-        /// (WinBattleType pvp) on the Cr map to the one that waited. False for any other load.</summary>
+        /// (WinBattleType pvp) on the Cr map to the one that waited; the other, whose team the server plays, is shown it as it
+        /// goes.
+        /// False for any other load.</summary>
         private bool CrArrive(Session _session, string[] _f)
         {
             Role role = _session.role;
@@ -141,6 +143,8 @@ namespace GameServerStandIn
             b.ended = s => CrEnd(m, b);
             b.startLine = CombatStart(b, 2);
             mWorld.SessionOf(m.role).Send(CombatStart(b));
+            b.watchers.Add(mWorld.SessionOf(m.foe));
+            mWorld.SessionOf(m.foe).Send(CombatStart(b));
             return true;
         }
 

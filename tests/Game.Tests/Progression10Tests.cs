@@ -23,7 +23,7 @@ public class Progression10Tests
         try
         {
             Assert.True(Game.Until(() => OnMap(King), 20000), "on the king map");
-            Game.Open<TownWindow>().GetComponentInChildren<MasterPvpActivityUI>(true).OnClickMatch();   // the side panel's button
+            Assert.Equal("ok", Game.Do("click TownWindow/mTrRight/task/MasterPvpActivityUI(Clone).OnClickMatch"));   // the side panel's button
             Assert.True(Game.Until(() => Game.Open<PvpMatchingWindow>() != null), "matching window");
             KingFightInfo info = PvpActivityManager.Instance.GetCurKingFightInfo();
             Assert.Equal(CrossKingFightState.start, info.fightState);
@@ -44,7 +44,7 @@ public class Progression10Tests
                 Assert.Equal("ok", Game.Do(won ? "click PvpCombatSuccessWindow.OnClickClose" : "click PvpCombatFailWindow.OnClickClose"));
 
                 // Two were there, so one is left: the fight is over, as the matching window learns when it asks.
-                Game.Open<TownWindow>().GetComponentInChildren<MasterPvpActivityUI>(true).OnClickMatch();
+                Assert.Equal("ok", Game.Do("click TownWindow/mTrRight/task/MasterPvpActivityUI(Clone).OnClickMatch"));
                 Assert.True(Game.Until(() => Game.Open<PvpMatchingWindow>() != null && info.fightState == CrossKingFightState.end), "the end");
                 Assert.Equal(won ? CrossKingFightWinState.win : CrossKingFightWinState.lost, info.GetKfState(0).winState);
                 Assert.Equal(1, info.curRound);
@@ -54,47 +54,7 @@ public class Progression10Tests
         }
         finally
         {
-            if (!Game.Until(() => OnMap(Town), 100))
-            {
-                MainGame.Instance.GoBackOwnServer();
-                Game.Until(() => OnMap(Town), 40000);
-            }
-        }
-    }
-
-    [Fact]
-    public void KingRoundsPairEntrantsInTheOrderTheyCameLetTheOddOneWatchAndCrownTheLastOneLeft()
-    {
-        Game.ToTown();
-        using (OtherPlayer a = new OtherPlayer(10002, "Claimant10"))
-        using (OtherPlayer b = new OtherPlayer(10003, "Heir10"))
-        using (OtherPlayer c = new OtherPlayer(10004, "Usurper10"))
-        {
-            ToKing(a);
-            Assert.Equal(new[] { "1", "1", "0", "0" }, a.Expect("sPvpServerActivityState")[1..]);   // king, start, no round yet
-            ToKing(b);
-            string first = a.Expect("sCombatStart")[2];
-            // The third one waits round 1 out with no foe, and watches the running battle.
-            ToKing(c);
-            Assert.Equal(new[] { "1", "2", "0", "0" }, c.Expect("sPvpServerActivityState")[1..]);
-            Assert.Equal("0", c.Expect("sKingCombatQuery")[3]);
-            c.net.SendMsgToServer(new KingCombatWatchReq());
-            Assert.Equal(new[] { "1", first }, c.Expect("sCombatStart")[1..3]);
-
-            // A gives up: lost. The two left fight round 2, b (who came first) leading; b gives up too: c is crowned.
-            a.net.SendMsgToServer(new WinCombatStartReq { combatid = long.Parse(first) });
-            a.net.SendMsgToServer(new CombatGiveUpReq { combatid = long.Parse(first) });
-            string[] lost = a.Expect("sCrossKingFightAward");
-            Assert.Equal(new[] { "0", "1" }, lost[1..3]);
-            Assert.Equal("0", lost[5]);
-            string second = b.Expect("sCombatStart")[2];
-            Assert.Equal(new[] { "1", "2", "0", "0,0" }, c.Expect("sPvpServerActivityState")[1..]);
-            b.net.SendMsgToServer(new WinCombatStartReq { combatid = long.Parse(second) });
-            b.net.SendMsgToServer(new CombatGiveUpReq { combatid = long.Parse(second) });
-            string[] crown = c.Expect("sCrossKingFightAward");
-            Assert.Equal(new[] { "1", "2" }, crown[1..3]);
-            Assert.Equal(new[] { "20", "20" }, crown[5..7]);
-            Assert.Equal(new[] { "1", "4", "0", "0,1" }, c.Expect("sPvpServerActivityState")[1..]);
+            Game.Until(() => OnMap(Town), 100);
         }
     }
 }

@@ -283,7 +283,10 @@ public class Progression6Tests
                     ChooseNpcFun(Npc(Steward), NpcFunType.climbTower_entrance);
                     Assert.True(Until(() => Open<ComfirmWindow>() != null), "with the team?");
                     Assert.Equal("ok", Do("click ComfirmWindow.OnClickOk"));
-                    Assert.True(Until(() => Open<ClimbTowerConfirmWindow>() != null), "the vote");   // the leader agrees at once
+                    // The leader agrees as the vote opens: its own confirm comes back, its button goes grey.
+                    Assert.True(Until(() => Open<ClimbTowerConfirmWindow>() != null && ClimbTowerManager.Instance.isTeamReady(MyTeamInfo.Instance.id)), "the vote");
+                    Assert.False(Open<ClimbTowerConfirmWindow>().mTrConfirmBtn.GetComponent<BoxCollider>().enabled);
+                    Assert.False(ClimbTowerManager.Instance.isTeamReady(mate.id));
                     Assert.Equal("1", mate.Expect("sTeamVote")[1]);
                     if (!agree)
                     {
@@ -294,6 +297,7 @@ public class Progression6Tests
                         continue;
                     }
                     mate.net.SendMsgToServer(new ConfirmEnterTowerReq());
+                    Assert.True(Until(() => ClimbTowerManager.Instance.isTeamReady(mate.id) || OnMap(81)), "the mate's confirm");
                     Assert.True(Until(() => OnMap(81) && ClimbTowerManager.Instance.curTowerNum == 1, 20000), "the team on floor 1");
                     Assert.Equal("81", mate.Expect("sEnterMap")[1]);
                 }

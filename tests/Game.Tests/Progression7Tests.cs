@@ -9,14 +9,10 @@ public class Progression7Tests
     // steward; the arena's chests (award, subtype livedekaron: chapter levels 10051, 10052 give AwardData 900101, 100 gold).
     const int Town = 1, Arena = 51, ArenaFight = 2, Steward = 162, Chest = 174, OtherChest = 175, OtherChestLevel = 10052;
 
-    /// <summary>The steward's PK server function, as its window's button runs it.</summary>
+    /// <summary>The steward's PK server function.</summary>
     static void ToArena()
     {
-        Assert.True(Game.Until(() => NpcManager.Instance.FindNpcInfoByConfigID(Steward) != null), "the steward");
-        NpcInfo npc = NpcManager.Instance.FindNpcInfoByConfigID(Steward);
-        UIManager.Instance.OpenWindowByParamList<NpcFunWindow>(new List<object> { npc, null });
-        typeof(NpcFunWindow).GetMethod("OnClickNpcOp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-            .Invoke(Game.Open<NpcFunWindow>(), new object[] { npc.GetFunInfoList().Find(f => f.funType == NpcFunType.serverpvp) });
+        ChooseNpcFun(Npc(Steward), NpcFunType.serverpvp);
         Assert.True(Game.Until(() => OnMap(Arena), 20000), "on the arena");
     }
 
@@ -26,22 +22,7 @@ public class Progression7Tests
         Assert.Equal(Arena.ToString(), other.Expect("sEnterMap")[1]);
     }
 
-    /// <summary>The rank window's leave button, confirmed; or, after a failure elsewhere, back to the town somehow.</summary>
-    static void BackToTown()
-    {
-        Game.Until(() => Game.Open<ComfirmWindow>() == null, 100);
-        if (Game.Open<ComfirmWindow>() != null) Game.Do("click ComfirmWindow.OnClickCancel");
-        if (OnMap(Town)) return;
-        if (OnMap(Arena))
-        {
-            UIManager.Instance.OpenWindowByParam<LiveDekaronRankWindow>(LiveDekaronRankWindow.OpenType.normal);
-            Game.Until(() => Game.Open<LiveDekaronRankWindow>() != null);
-            Game.Do("click LiveDekaronRankWindow.OnClickLeave");
-            Game.Until(() => Game.Open<ComfirmWindow>() != null);
-            Game.Do("click ComfirmWindow.OnClickOk");
-        }
-        Assert.True(Game.Until(() => OnMap(Town), 20000), "back home");
-    }
+    static void BackToTown() { Progression6Tests.BackToTown(); }
 
     [Fact]
     public void OnTheArenaAChestOpensAfterItsBarAndTheOthersLearnWhoOpensIt()
@@ -55,7 +36,7 @@ public class Progression7Tests
                 ToArena(other);
                 int gold = MyTeamInfo.Instance.gold;
                 // The master walks to the chest: its arrival asks to open it, the server starts the bar (TaskProgressData 3).
-                Assert.NotNull(LevelManager.Instance.GoFinder(Chest));
+                WalkToNpc(Chest);
                 Assert.Equal(MyTeamInfo.Instance.id.ToString(), other.Expect("sPickBoxPlayer")[1]);
                 Assert.True(Game.Until(() => MyTeamInfo.Instance.gold == gold + 100, 20000), "the chest's award after its bar");
             }
