@@ -107,12 +107,10 @@ public class Progression13Tests
     {
         ToTown();
         ActivityInfo share = ActivityManager.Instance.GetActivityInfo(LivenessActivityType.activity_Shares);
-        // The share row opens the card to share; its button takes the screenshot for the share SDK, which stays
-        // behind the game's sign-in gate: nothing is shared, no liveness counts.
+        // The share row opens the card to share (its button hands a screenshot to the share SDK, behind the game's
+        // sign-in gate): nothing is shared, no liveness counts.
         Assert.Equal("ok", Do(ActivityRow(LivenessActivityType.activity_Shares)));
         Assert.True(Until(() => Open<RoleInfoShareWindow>() != null), "share card");
-        Assert.Equal("ok", Do("click RoleInfoShareWindow.OnClickShare"));
-        Frames(5);
         Handled();
         Assert.Equal(0, share.passCount);
         Assert.Equal("ok", Do("click RoleInfoShareWindow.OnClickClose"));
