@@ -93,6 +93,20 @@ public class Progression13Tests
         Leave<GameTargetWindow>();
     }
 
+    [Fact]
+    public void TheFestivalKeeperShowsTheNextHolidayGiftWhichWaitsForItsDay()
+    {
+        ToTown();
+        // NpcData 2301's holidayGiftOpen; HolidayGiftData 1: the Winter Festival on 2099-12-25 (AwardData 900101).
+        ChooseNpcFun(Npc(2301), NpcFunType.holidayGiftOpen);
+        Assert.True(Until(() => Open<HolidayGiftWindow>() != null), "holiday gift");
+        string shown = Do("show HolidayGiftWindow");
+        Assert.Contains("Winter Festival", shown);
+        Assert.Contains("Opens on 12/25", shown);
+        Assert.False(Open<HolidayGiftWindow>().mTrgetBtn.gameObject.activeSelf);   // nothing to claim before the day
+        Leave<HolidayGiftWindow>();
+    }
+
     static string ActivityRow(LivenessActivityType type)
     {
         Assert.Equal("ok", Do("click TownWindow/left/fun/MasterFunUI(Clone).OnClickActivity"));
