@@ -1,0 +1,212 @@
+using System.Collections.Generic;
+using DraviLix;
+using Xunit;
+using static Game;
+
+/// <summary>Progression jobs P18–P21: activities, sign-in and gifts, game targets, exp recovery.</summary>
+public class Progression13Tests
+{
+    /// <summary>The town's gift menu, then its row of that entry (the menu lists the open ones in OperateActivity order).</summary>
+    static void Gift(OperateActivity entry)
+    {
+        Assert.Equal("ok", Do("click TownWindow.OnClickGift"));
+        Assert.True(Until(() => Open<SimpleSelectWindow>() != null), "gift menu");
+        string row = Row<SimpleSelectItemUI>(Open<SimpleSelectWindow>(), d => (OperateActivity)(int)((SimpleSelectInfo)d).param == entry);
+        Assert.True(row != null, "gift menu offers " + entry);
+        Assert.Equal("ok", Do("click SimpleSelectWindow/" + row + ".OnClickSelect"));
+    }
+
+    [Fact]
+    public void SignInOncePerDay()
+    {
+        ToTown();
+        MyTeamInfo team = MyTeamInfo.Instance;
+        Assert.False(team.hasSigned);
+        int count = team.signCount, all = team.allSignCount, bag = Count(20102);
+        Gift(OperateActivity.sign);
+        Assert.True(Until(() => Open<SignWindow>() != null), "sign window");
+        Assert.Equal("ok", Do("click SignWindow.OnClickSign"));
+        Assert.True(Until(() => team.hasSigned), "signed");
+        Assert.Equal(count + 1, team.signCount);
+        Assert.Equal(all + 1, team.allSignCount);
+        // The first day's reward of the first row (NewSignData 1: "20102,1;…") reached the bag.
+        Assert.True(Until(() => Count(20102) == bag + 1), "sign reward");
+        Assert.True(Until(() => Open<SignWindow>() == null), "it closes itself once signed");
+
+        // Signed today: the window says so and sends nothing.
+        Gift(OperateActivity.sign);
+        Assert.True(Until(() => Open<SignWindow>() != null), "sign window again");
+        Assert.Equal("ok", Do("click SignWindow.OnClickSign"));
+        Assert.True(Until(() => Open<NoticeWindow>() != null), "signed already");
+        Handled();
+        Assert.Equal(count + 1, team.signCount);
+        Assert.Equal(bag + 1, Count(20102));
+        Leave<SignWindow>();
+    }
+
+    [Fact]
+    public void ALevelGiftIsClaimedOnceAndOnlyAtItsLevel()
+    {
+        ToTown();
+        MyTeamInfo team = MyTeamInfo.Instance;
+        int gold = team.gold;
+        // LevelGiftData 1 (level 1, AwardData 900101: 100 gold) and 2 (level 5, not reached: its button is grey).
+        Gift(OperateActivity.levelgift);
+        Assert.True(Until(() => Open<OperateActivityWindow>() != null), "level gifts");
+        string first = Row<LevelGiftItemUI>(Open<OperateActivityWindow>(), d => ((LevelGiftData)d).id == 1);
+        string second = Row<LevelGiftItemUI>(Open<OperateActivityWindow>(), d => ((LevelGiftData)d).id == 2);
+        Assert.Equal("ok", Do("click OperateActivityWindow/" + second + ".OnClickAward"));
+        Assert.Equal("ok", Do("click OperateActivityWindow/" + first + ".OnClickAward"));
+        Assert.True(Until(() => team.gold == gold + 100), "gift 1");
+        Handled();
+        Assert.Equal(gold + 100, team.gold);
+        Assert.Equal(1 << 1, team.GetTeamAttribute(TeamAttribute.level_gift_award));
+        // Nothing is left to claim at this level: the window closes itself.
+        Assert.False(OperationActivityManager.HasFlag(OperateActivity.levelgift));
+        Assert.True(Until(() => Open<OperateActivityWindow>() == null), "closed");
+        Leave<OperateActivityWindow>();
+    }
+
+    [Fact]
+    public void AGameTargetsAwardIsClaimedOnceItsConditionsAreMet()
+    {
+        ToTown();
+        // GameTargetData 1 asks for level 1 (reached), 2 also for level 50 (not); each gives 100 gold.
+        GameTargetInfo reached = GameTargetManager.Instance.GetGameTargetInfo(1), far = GameTargetManager.Instance.GetGameTargetInfo(2);
+        int gold = MyTeamInfo.Instance.gold;
+        Gift(OperateActivity.gametarget);
+        Assert.True(Until(() => Open<GameTargetWindow>() != null && reached.CanGet()), "targets told");
+        Assert.Same(reached, Open<GameTargetWindow>().getCurGameTargetInfo);   // the first one not claimed
+        Assert.False(far.CanGet());
+        Assert.False(far.targetInfoList[1].isFinish);
+        Assert.Equal("ok", Do("click GameTargetWindow.OnClickAward"));
+        Assert.True(Until(() => reached.hasGet && MyTeamInfo.Instance.gold == gold + 100), "claimed");
+        Assert.Equal(1L << 1, MyTeamInfo.Instance.GetTeamLongAttribute(TeamAttribute.target_award));
+
+        // The target not reached, chosen in the list: its award is not asked for.
+        Assert.Equal("ok", Do("click GameTargetWindow/" + Row<GameTargetItemUI>(Open<GameTargetWindow>(), d => d == far) + ".OnClickItem"));
+        Assert.Same(far, Open<GameTargetWindow>().getCurGameTargetInfo);
+        Assert.Equal("ok", Do("click GameTargetWindow.OnClickAward"));
+        Handled();
+        Assert.Equal(gold + 100, MyTeamInfo.Instance.gold);
+        Assert.False(far.hasGet);
+        Leave<GameTargetWindow>();
+    }
+
+    [Fact]
+    public void TheFestivalKeeperShowsTheNextHolidayGiftWhichWaitsForItsDay()
+    {
+        ToTown();
+        // NpcData 2301's holidayGiftOpen; HolidayGiftData 1: the Winter Festival on 2099-12-25 (AwardData 900101).
+        ChooseNpcFun(Npc(2301), NpcFunType.holidayGiftOpen);
+        Assert.True(Until(() => Open<HolidayGiftWindow>() != null), "holiday gift");
+        string shown = Do("show HolidayGiftWindow");
+        Assert.Contains("Winter Festival", shown);
+        Assert.Contains("Opens on 12/25", shown);
+        Assert.False(Open<HolidayGiftWindow>().mTrgetBtn.gameObject.activeSelf);   // nothing to claim before the day
+        Leave<HolidayGiftWindow>();
+    }
+
+    static string ActivityRow(LivenessActivityType type)
+    {
+        Assert.Equal("ok", Do("click TownWindow/left/fun/MasterFunUI(Clone).OnClickActivity"));
+        Assert.True(Until(() => Open<ActivityWindow>() != null), "activity window");
+        string row = Row<ActivityUI>(Open<ActivityWindow>(), d => ((ActivityInfo)d).GetActivityType == type);
+        Assert.True(row != null, "activity row " + type);
+        return "click ActivityWindow/" + row + ".OnClickBtn";
+    }
+
+    [Fact]
+    public void SharingStaysBehindTheGameGateAndADailyActivityLeadsToItsNpc()
+    {
+        ToTown();
+        ActivityInfo share = ActivityManager.Instance.GetActivityInfo(LivenessActivityType.activity_Shares);
+        // The share row opens the card to share (its button hands a screenshot to the share SDK, behind the game's
+        // sign-in gate): nothing is shared, no liveness counts.
+        Assert.Equal("ok", Do(ActivityRow(LivenessActivityType.activity_Shares)));
+        Assert.True(Until(() => Open<RoleInfoShareWindow>() != null), "share card");
+        Handled();
+        Assert.Equal(0, share.passCount);
+        Assert.Equal("ok", Do("click RoleInfoShareWindow.OnClickClose"));
+        Leave<ActivityWindow>();
+
+        // A daily activity with an NPC (ActivityData 4: NPC 101) walks the master there and closes the window.
+        NpcInfo npc = Npc(101);
+        Assert.Equal("ok", Do(ActivityRow(LivenessActivityType.task_falancheng)));
+        Assert.Null(Open<ActivityWindow>());
+        Assert.True(Until(() => UnityEngine.Vector3.Distance(MyTeamInfo.Instance.position, npc.position) < 5f, 20000), "arrived");
+        Assert.True(Until(() => Open<NpcFunWindow>() != null), "the NPC's functions");
+        Leave<NpcFunWindow>();
+    }
+
+    /// <summary>The server stand-in's last-login day of the hero's role (its state, not the game's).</summary>
+    static void SetLastLogin(System.DateTime day)
+    {
+        const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+        object world = typeof(GameServer).GetField("mWorld", Any).GetValue(Server);
+        object role = world.GetType().GetMethod("FindRole").Invoke(world, new object[] { MyTeamInfo.Instance.id });
+        role.GetType().GetField("lastLogin").SetValue(role, day);
+    }
+
+    /// <summary>The settings' switch account, confirmed, and the guest login again into the town.</summary>
+    static void LogInAgain()
+    {
+        Assert.Equal("ok", Do("click TownWindow.OnClickShe"));
+        Assert.True(Until(() => Open<RoleInformationWindow>() != null), "settings");
+        Assert.Equal("ok", Do("click RoleInformationWindow.OnClickSwitchAccount"));
+        Confirm();
+        Assert.True(Until(() => Open<LoginWindow>() != null), "login window");
+        Assert.Equal("ok", Do("click LoginWindow.OnClickGuestLogin"));
+        Assert.True(Until(() => PlatformAPI.Instance.hasServerList()), "server list");
+        Assert.Equal("ok", Do("click LoginWindow.OnClickCurrentServer"));
+        Assert.Equal("ok", Do("click LoginWindow/mSVServer/itemPrefab0.OnClickSelect"));
+        PlatformAPI.Instance.currentServer.setSuggestIp("127.0.0.1", Port);
+        Assert.Equal("ok", Do("click LoginWindow.OnClickStartGame"));
+        Assert.True(Until(() => MainGame.Instance.curstage is TownStage && Open<TownWindow>() != null && NetworkManager.Instance.Connected), "town");
+        Leave<RoleInformationWindow>();
+    }
+
+    [Fact]
+    public void TheExpOfDaysMissedSinceTheLastLoginIsRecoveredForGoldButNotForDiamondsNotHeld()
+    {
+        // A role logging in on the day of its last login has missed nothing: the town's button says so.
+        ToTown();
+        Assert.Empty(ActivityManager.Instance.GetExpBackList());
+        Assert.Equal("ok", Do("click TownWindow/left/fun/MasterFunUI(Clone).OnClickExpBack"));
+        Assert.True(Until(() => Open<NoticeWindow>() != null && Do("show NoticeWindow").Contains("No exp to recover")), "nothing to recover");
+        Assert.Null(Open<ExpBackWindow>());
+        Leave<NoticeWindow>();
+
+        // Last seen three days ago: logged in again, the two days between are recoverable.
+        SetLastLogin(System.DateTime.Today.AddDays(-3));
+        LogInAgain();
+        Assert.True(Until(() => ActivityManager.Instance.GetExpBackList().Count == 2), "two days back");
+        int level = MyTeamInfo.Instance.level;
+        FindExpBackInfo day0 = ActivityManager.Instance.GetExpBackList()[0];
+        Assert.Equal(level * 40 * 2, (int)day0.taskFindeExp);
+        Assert.Equal(level * 50, (int)day0.taskFindHalfMoney);
+        Assert.Equal(level * 200, (int)day0.taskFindAllMoney);
+
+        // The window's first row: 70 % of the exp for the gold.
+        Assert.Equal("ok", Do("click TownWindow/left/fun/MasterFunUI(Clone).OnClickExpBack"));
+        Assert.True(Until(() => Open<ExpBackWindow>() != null), "exp back window");
+        long exp = MyTeamInfo.Instance.exp;
+        int gold = MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney;
+        Assert.Equal("ok", Do("click ExpBackWindow/canBackGrid/ExpBackUI0.OnClickBackHalf"));
+        Assert.True(Until(() => !ActivityManager.Instance.GetExpBackList().ContainsKey(0)), "day 0 recovered");
+        Assert.True(Until(() => MyTeamInfo.Instance.exp == exp + level * 80 * 70 / 100), "exp");
+        Assert.Equal(gold - level * 50, MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney);
+
+        // All of the second day wants more diamonds than the hero has: the row refuses (offering a recharge).
+        int money = MyTeamInfo.Instance.money;
+        Assert.True(money < level * 200);
+        Assert.Equal("ok", Do("click ExpBackWindow/canBackGrid/ExpBackUI1.OnClickBackAll"));
+        Assert.True(Until(() => Open<ComfirmWindow>() != null), "not enough diamonds");
+        Assert.Equal("ok", Do("click ComfirmWindow.OnClickCancel"));
+        Handled();
+        Assert.True(ActivityManager.Instance.GetExpBackList().ContainsKey(1));
+        Assert.Equal(exp + level * 80 * 70 / 100, MyTeamInfo.Instance.exp);
+        Assert.Equal(money, MyTeamInfo.Instance.money);
+        Leave<ExpBackWindow>();
+    }
+}
