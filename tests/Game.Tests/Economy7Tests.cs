@@ -1,0 +1,176 @@
+using System.Collections.Generic;
+using System.Linq;
+using DraviLix;
+using UnityEngine;
+using Xunit;
+using static Game;
+
+/// <summary>Items and economy, the seventh part: the market (browsing, searching, bookmarks, selling, buying, the trade
+/// history, the details of what is offered), the shops, real money, the recharge gifts, VP, pets and treasure, each
+/// walked from the town. The market's Equipment page (MallMainPageData 1, MallPageData 100: All|Weapons|Helmets)
+/// trades the Leather Cap (EquipData 30002, sub type Helmets, initTradePrice 50, prices within 20 % in steps of 10 %);
+/// a start kit holds one cap and five Herbs that sell for 10 mall money each.</summary>
+public class Economy7Tests
+{
+    const int LeatherCap = 30002, Herb = 20002;
+    const string Mall = "AuctionHouseWindow/page/AuctionMallPage(Clone)";
+
+    static T Get<T>(object o, string field)
+    {
+        return (T)o.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(o);
+    }
+
+    /// <summary>The town's market button opens the auction house on its store tab; its first tab is the market.</summary>
+    static AuctionHouseWindow OpenMarket()
+    {
+        Assert.Equal("ok", Do("click TownWindow.OnClickMall"));
+        Assert.True(Until(() => Open<AuctionHouseWindow>() != null), "auction house");
+        Assert.Equal("ok", Do("click AuctionHouseWindow.OnClickChangePage mListCommonPageBtn"));
+        return Open<AuctionHouseWindow>();
+    }
+
+    /// <summary>Presses the shown row of type T whose data fits.</summary>
+    static void Press<T>(MyWindow window, System.Func<object, bool> fits, string method) where T : BetterScrollObject
+    {
+        string row = null;
+        Assert.True(Until(() => (row = Row<T>(window, fits)) != null), typeof(T).Name + " row");
+        Assert.Equal("ok", Do("click " + window.GetType().Name + "/" + row + "." + method));
+    }
+
+    /// <summary>The market's Equipment page, Armour, from its rows.</summary>
+    static void ToArmour(AuctionHouseWindow house)
+    {
+        Assert.Equal("ok", Do("click " + Mall + ".OnClickChangePage page/AuctionMallPage(Clone)/btn/buy"));
+        Press<MallMainPageUI>(house, d => ((MallMainPageInfo)d).mainPageID == 1, "OnClickMallMainPage");
+        Press<MallSubPageItemUI>(house, d => ((MallPageInfo)d).mallPageID == 100, "OnClickItem");
+    }
+
+    /// <summary>The path of the listing's row in the market list (from the window).</summary>
+    static string ListingRow(AuctionHouseWindow house, long mallid)
+    {
+        string row = null;
+        Assert.True(Until(() => (row = Row<MallItemUI>(house, d => ((MallItemInfo)d).mallid == mallid)) != null), "listing " + mallid);
+        return row;
+    }
+
+    /// <summary>A second player whose start-kit cap is listed at that price; returns the listing's id.</summary>
+    static long ListCap(OtherPlayer other, int price)
+    {
+        string[] cap = other.Expect("sEquip");
+        while (cap[2] != LeatherCap.ToString()) cap = other.Expect("sEquip");
+        other.net.SendMsgToServer(new MallSaleReq { id = long.Parse(cap[1]), type = 1, price = price, num = 1 });
+        return long.Parse(other.Expect("sMallSale")[1]);
+    }
+
+    /// <summary>The market's sell tab: an empty slot opens the sell window on the equipment; steps down from the cap's
+    /// initTradePrice stop 20 % under it, at 40; confirmed, the cap is listed. Returns its slot.</summary>
+    static MallSellInfo SellCap(AuctionHouseWindow house)
+    {
+        long capId = BagManager.Instance.GetAllEquip().First(e => e.configID == LeatherCap && e.owner == null).id;
+        Assert.Equal("ok", Do("click " + Mall + ".OnClickChangePage page/AuctionMallPage(Clone)/btn/sell"));
+        Press<MallSellPlaceItemUI>(house, d => ((MallSellInfo)d).isEmpty, "OnClickSellMallItem");
+        Assert.True(Until(() => Open<MallSellWindow>() != null), "sell window");
+        Assert.Equal("ok", Do("click MallSellWindow.OnClickChangePage mListCommonPageBtn1"));
+        for (int i = 0; i < 3; i++) Assert.Equal("ok", Do("click MallSellWindow.OnClickSubRate"));
+        Assert.Equal("40", Open<MallSellWindow>().mInputItemPrice.value);
+        Assert.Equal("ok", Do("click MallSellWindow.OnClickSell"));
+        Confirm();
+        Assert.True(Until(() => Open<MallSellWindow>() == null && MallManager.Instance.FindMallSellInfoByID(ItemType.equip, capId) != null), "listed");
+        Assert.DoesNotContain(BagManager.Instance.GetAllEquip(), e => e.id == capId);
+        return MallManager.Instance.FindMallSellInfoByID(ItemType.equip, capId);
+    }
+
+    [Fact]
+    public void TheMarketIsBrowsedAndSearchedAndAListingBookmarked()
+    {
+        ToTown();
+        using (OtherPlayer trader = new OtherPlayer(7901, "Trader7"))
+        {
+            long mallid = ListCap(trader, 120);
+            AuctionHouseWindow house = OpenMarket();
+            ToArmour(house);
+            Assert.Equal("120", house.transform.Find(ListingRow(house, mallid)).GetComponent<MallItemUI>().mLabPrice.text);
+            Assert.Contains("Leather Cap", Do("show AuctionHouseWindow"));
+
+            // The search box finds the cap's page and sub page (Helmets) by name.
+            Assert.Equal("ok", Do("click " + Mall + ".OnClickChangePage page/AuctionMallPage(Clone)/btn/sell"));
+            Assert.Equal("ok", Do("click " + Mall + ".OnClickChangePage page/AuctionMallPage(Clone)/btn/buy"));
+            Assert.Equal("ok", Do("type " + Mall + ".mInputSearch Leather"));
+            Assert.Equal("ok", Do("click " + Mall + ".OnClickSearch"));
+            Assert.True(Until(() => Open<MallSearchResultWindow>() != null), "search results");
+            Press<MallSearchResultItemUI>(Open<MallSearchResultWindow>(), d => ((MallSearchInfo)d).subName.Contains("Leather Cap"), "OnClickSelect");
+            Assert.True(Until(() => Open<MallSearchResultWindow>() == null && MallManager.Instance.mallPageSubType == 2), "searched");
+            string row = ListingRow(house, mallid);
+            Assert.NotNull(row);
+
+            // Its star bookmarks it (TeamAttribute mall_forever); pressed again, the mark goes.
+            Assert.Equal("ok", Do("click AuctionHouseWindow/" + row + ".OnClickView"));
+            Assert.True(Until(() => MyTeamInfo.Instance.IsViewMallItem(mallid)), "bookmarked");
+            Assert.Equal("ok", Do("click AuctionHouseWindow/" + row + ".OnClickView"));
+            Assert.True(Until(() => !MyTeamInfo.Instance.IsViewMallItem(mallid)), "unmarked");
+            Leave<AuctionHouseWindow>();
+            trader.net.SendMsgToServer(new MallGetReq { mallid = mallid });
+            trader.Expect("sMallGet");
+        }
+    }
+
+    [Fact]
+    public void ALeatherCapIsListedOnTheMarketAndTakenBack()
+    {
+        ToTown();
+        AuctionHouseWindow house = OpenMarket();
+        MallSellInfo slot = SellCap(house);
+        long capId = slot.sellItemInfo.id;
+        Assert.Equal(40, slot.price);
+        Assert.Contains("Leather Cap", Do("show AuctionHouseWindow"));
+
+        // The listed slot takes it back once confirmed.
+        Press<MallSellPlaceItemUI>(house, d => d == slot, "OnClickSellMallItem");
+        Confirm();
+        Assert.True(Until(() => slot.isEmpty && BagManager.Instance.GetAllEquip().Any(e => e.id == capId)), "taken back");
+        Leave<AuctionHouseWindow>();
+    }
+
+    [Fact]
+    public void AnotherPlayerBuysMyListingITakeTheMoneyAndBuyTheirs()
+    {
+        ToTown();
+        AuctionHouseWindow house = OpenMarket();
+        MallSellInfo slot = SellCap(house);
+        long mallid = slot.mallid;
+        int mall = MyTeamInfo.Instance.mallMoney;
+        using (OtherPlayer trader = new OtherPlayer(7902, "Trader8"))
+        {
+            // The trader sells its herbs to the system for 50 mall money and buys my cap at its price.
+            string[] herbs = trader.Expect("sItem");
+            while (herbs[2] != Herb.ToString()) herbs = trader.Expect("sItem");
+            trader.net.SendMsgToServer(new ItemSaleReq { info = "1," + herbs[1] + "," + herbs[3] });
+            trader.net.SendMsgToServer(new MallBuyReq { mallid = mallid, count = 1, price = 40 });
+            Assert.Equal(((int)MallBuyType.suc).ToString(), trader.Expect("sMallBuy")[1]);
+
+            // My slot turns to "collect"; pressed, it pays the 40 out and empties.
+            Assert.True(Until(() => slot.isGet), "sold");
+            Press<MallSellPlaceItemUI>(house, d => d == slot, "OnClickSellMallItem");
+            Assert.True(Until(() => slot.isEmpty && MyTeamInfo.Instance.mallMoney == mall + 40), "paid out");
+
+            // The trade history lists the sale.
+            Assert.Equal("ok", Do("click " + Mall + ".OnClickHistory"));
+            Assert.True(Until(() => Open<MallHistoryWindow>() != null && Row<MallHistoryItemUI>(Open<MallHistoryWindow>(), d => ((MallItemInfo)d).mallid == mallid) != null), "history");
+            Assert.Contains("Leather Cap", Do("show MallHistoryWindow"));
+            Assert.Equal("ok", Do("click MallHistoryWindow.OnClickClose"));
+
+            // The trader lists its own cap at 35; bought from its row, it comes into my bag.
+            long theirs = ListCap(trader, 35);
+            List<long> caps = BagManager.Instance.GetAllEquip().Where(e => e.configID == LeatherCap).Select(e => e.id).ToList();
+            ToArmour(house);
+            Assert.Equal("ok", Do("click AuctionHouseWindow/" + ListingRow(house, theirs) + ".OnClickItem"));
+            Assert.True(Until(() => Open<MallBuyWindow>() != null), "buy window");
+            Assert.Equal("ok", Do("click MallBuyWindow.OnClickBuy"));
+            Assert.True(Until(() => Open<MallBuyWindow>() == null && BagManager.Instance.GetAllEquip().Any(e => e.configID == LeatherCap && !caps.Contains(e.id))), "bought");
+            Assert.Equal(mall + 5, MyTeamInfo.Instance.mallMoney);
+            trader.net.SendMsgToServer(new MallGetReq { mallid = theirs });
+            trader.Expect("sMallGet");
+        }
+        Leave<AuctionHouseWindow>();
+    }
+}
