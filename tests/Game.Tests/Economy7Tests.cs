@@ -173,4 +173,50 @@ public class Economy7Tests
         }
         Leave<AuctionHouseWindow>();
     }
+
+    [Fact]
+    public void TheDetailsOfAListingAndOfAnotherPlayersLinkedPieceAndPartnerAreShown()
+    {
+        ToTown();
+        using (OtherPlayer seller = new OtherPlayer(7903, "Seller7"))
+        {
+            long mallid = ListCap(seller, 120);
+            string[] plate = seller.Expect("sEquip");
+            while (plate[2] != "30003") plate = seller.Expect("sEquip");
+
+            // The listing's icon asks for the details of the piece (cTipsQuery), shown without buttons.
+            AuctionHouseWindow house = OpenMarket();
+            ToArmour(house);
+            Assert.Equal("ok", Do("click AuctionHouseWindow/" + ListingRow(house, mallid) + ".OnClickIcon"));
+            Assert.True(Until(() => Open<EquipTipsWindow>() != null), "listing details");
+            Assert.Equal(LeatherCap, Get<EquipInfo>(Open<EquipTipsWindow>(), "mEquipInfo").configID);
+            Leave<EquipTipsWindow>();
+            Leave<AuctionHouseWindow>();
+
+            // A line of the seller's in the world chat links its Knight Plate and its hero; the links show their details.
+            Assert.Equal("ok", Do("click ChatSmallWindow.OnClickChat"));
+            Assert.True(Until(() => Open<ChatWindow>() != null), "chat window");
+            Assert.Equal("ok", Do("click ChatWindow.OnClickChangePage chatPanelTrans/btn/world"));
+            string link = "0,30003," + plate[1] + ",0";
+            seller.net.SendMsgToServer(new ChatReq { channel = (int)ChatChannel.world, info = "[{\"Text\":\"see \"},{\"Item\":\"" + link + "\"},{\"Pet\":\"5," + seller.id * 1000 + ",0\"}]" });
+            ChatItemUI line = null;
+            Assert.True(Until(() => (line = Open<ChatWindow>().GetComponentsInChildren<ChatItemUI>().FirstOrDefault(c => c.Data != null && ((ChatInfo)c.Data).chatinfo.Any(p => p.Value == link))) != null), "linked line");
+            int nth = 0;
+            foreach (Transform sibling in line.transform.parent) { if (sibling == line.transform) break; if (sibling.name == line.name) nth++; }
+            string row = "ChatWindow/chatScrollView/" + line.name + "[" + nth + "]";
+            Assert.Equal("ok", Do("click " + row + ".OnUIGroupEvent Item " + link));
+            Assert.True(Until(() => Open<EquipTipsWindow>() != null), "linked details");
+            Assert.Equal(long.Parse(plate[1]), Get<EquipInfo>(Open<EquipTipsWindow>(), "mEquipInfo").id);
+            Leave<EquipTipsWindow>();
+
+            // Its partner link asks for the details of that partner of the seller's.
+            Assert.Equal("ok", Do("click " + row + ".OnUIGroupEvent Pet 5," + seller.id * 1000 + ",0"));
+            Assert.True(Until(() => Open<PartnerTipsWindow>() != null), "partner details");
+            Assert.Equal(seller.id * 1000, Get<PartnerInfo>(Open<PartnerTipsWindow>(), "mPartnerInfo").id);
+            Leave<PartnerTipsWindow>();
+            Leave<ChatWindow>();
+            seller.net.SendMsgToServer(new MallGetReq { mallid = mallid });
+            seller.Expect("sMallGet");
+        }
+    }
 }

@@ -342,20 +342,4 @@ public class EconomyTests
         Assert.Equal(charms + 1, Count(20004));
         Assert.Equal(purse - 10, MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney);
     }
-
-    [Fact]
-    public void AChatLinkedPieceOfEquipmentShowsItsDetails()
-    {
-        // ChatItemUI.OnClickItem on a linked piece of equipment: GameUtils.OnQueryTips asks the server, whose answer
-        // opens the equipment tips without buttons.
-        Game.ToTown();
-        EquipInfo plate = BagManager.Instance.GetAllEquip().First(e => e.configID == KnightPlate);
-        GameUtils.OnQueryTips(ItemType.equip, KnightPlate, plate.id, TipsQueryType.chat);
-        Assert.True(Game.Until(() => Game.Open<EquipTipsWindow>() != null), "equipment tips");
-        EquipInfo shown = Get<EquipInfo>(Game.Open<EquipTipsWindow>(), "mEquipInfo");
-        Assert.Equal(plate.id, shown.id);
-        Assert.Equal(KnightPlate, shown.configID);
-        Assert.NotSame(plate, shown);
-        Leave<EquipTipsWindow>();
-    }
 }
