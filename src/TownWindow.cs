@@ -868,6 +868,7 @@ public class TownWindow : MyWindow
 
     public void OnClickBuyVp()
     {
+        UIManager.Instance.OpenWindow<ExchangeVpWindow>();
     }
 
     public void OnClickMall()

@@ -219,4 +219,32 @@ public class Economy7Tests
             seller.Expect("sMallGet");
         }
     }
+
+    [Fact]
+    public void VpIsBoughtWithDiamondsFromTheTownUpToTheVipLimit()
+    {
+        // VipData 100 (VIP 0): two VP buys a day, ExchangeVPData 1 and 2 in diamonds.
+        ToTown();
+        Assert.Equal(0, MyTeamInfo.Instance.vip);
+        while (MyTeamInfo.Instance.todayBuyVpCount < VIPManager.Instance.dayExchangeVpCount)
+        {
+            int count = MyTeamInfo.Instance.todayBuyVpCount, vp = MyTeamInfo.Instance.vp, money = MyTeamInfo.Instance.money;
+            ExchangeVPData price = LoaderManager.Instance.GetConfigData<ExchangeVPData>(count + 1);
+            Assert.Equal("ok", Do("click TownWindow.OnClickBuyVp"));
+            Assert.True(Until(() => Open<ExchangeVpWindow>() != null), "vp window");
+            Assert.Contains("Bought today: " + count + "/2", Do("show ExchangeVpWindow"));
+            Assert.Equal("ok", Do("click ExchangeVpWindow.OnClickBuyVp"));
+            Assert.True(Until(() => MyTeamInfo.Instance.todayBuyVpCount == count + 1 && Open<ExchangeVpWindow>() == null), "vp bought");
+            Assert.Equal(vp + price.vp, MyTeamInfo.Instance.vp);
+            Assert.Equal(money - price.cost, MyTeamInfo.Instance.money);
+        }
+        // The day's buys are used up: the window says so and buying sends nothing.
+        Assert.Equal("ok", Do("click TownWindow.OnClickBuyVp"));
+        Assert.True(Until(() => Open<ExchangeVpWindow>() != null), "vp window");
+        Assert.Contains("Bought today: 2/2", Do("show ExchangeVpWindow"));
+        int left = MyTeamInfo.Instance.money;
+        Assert.Equal("ok", Do("click ExchangeVpWindow.OnClickBuyVp"));
+        Handled();
+        Assert.Equal(left, MyTeamInfo.Instance.money);
+    }
 }

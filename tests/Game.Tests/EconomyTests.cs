@@ -179,35 +179,6 @@ public class EconomyTests
     }
 
     [Fact]
-    public void VpIsBoughtWithDiamondsUpToTheVipLimit()
-    {
-        Game.ToTown();
-        Assert.Equal(0, MyTeamInfo.Instance.vip);
-        Assert.Equal(2, VIPManager.Instance.dayExchangeVpCount);
-        while (MyTeamInfo.Instance.todayBuyVpCount < VIPManager.Instance.dayExchangeVpCount)
-        {
-            int count = MyTeamInfo.Instance.todayBuyVpCount;
-            int vp = MyTeamInfo.Instance.vp;
-            int money = MyTeamInfo.Instance.money;
-            ExchangeVPData price = LoaderManager.Instance.GetConfigData<ExchangeVPData>(count + 1);
-            UIManager.Instance.OpenWindow<ExchangeVpWindow>();
-            Assert.Contains("Bought today: " + count + "/2", Game.Do("show ExchangeVpWindow"));
-            Assert.Equal("ok", Game.Do("click ExchangeVpWindow.OnClickBuyVp"));
-            Assert.True(Game.Until(() => MyTeamInfo.Instance.todayBuyVpCount == count + 1), "vp bought");
-            Assert.Equal(vp + price.vp, MyTeamInfo.Instance.vp);
-            Assert.Equal(money - price.cost, MyTeamInfo.Instance.money);
-        }
-        // The day's buys are used up: the window says so and no request changes anything.
-        UIManager.Instance.OpenWindow<ExchangeVpWindow>();
-        Assert.Contains("Bought today: 2/2", Game.Do("show ExchangeVpWindow"));
-        int left = MyTeamInfo.Instance.money;
-        Assert.Equal("ok", Game.Do("click ExchangeVpWindow.OnClickBuyVp"));
-        Game.Frames(30);
-        Assert.Equal(left, MyTeamInfo.Instance.money);
-        Leave<ExchangeVpWindow>();
-    }
-
-    [Fact]
     public void RealMoneyBuysWaitForTheSdkAndAreNeverPaidHere()
     {
         Game.ToTown();
