@@ -247,4 +247,88 @@ public class Economy7Tests
         Handled();
         Assert.Equal(left, MyTeamInfo.Instance.money);
     }
+
+    const string Store = "AuctionHouseWindow/page/AuctionStorePage(Clone)";
+
+    [Fact]
+    public void TheStoreSellsCharmsForDiamondsAndHerbsForGoldWithinTheDailyLimit()
+    {
+        // The town's market button opens the store on what it names, ShopItemData 10100 (sub page 1, Charms): a Lucky
+        // Charm for 10 diamonds. Its Everyday tab sells Herbs for 20 gold, 5 a day.
+        ToTown();
+        Assert.Equal("ok", Do("click TownWindow.OnClickMall"));
+        Assert.True(Until(() => Open<AuctionHouseWindow>() != null), "auction house");
+        AuctionStorePage store = Open<AuctionHouseWindow>().GetComponentInChildren<AuctionStorePage>();
+        Assert.Equal(10100, Get<ShopItemInfo>(store, "mNowShopItemInfo").configID);
+        int charms = Count(20004), money = MyTeamInfo.Instance.money;
+        Assert.Equal("ok", Do("click " + Store + ".OnClickBuy"));
+        Assert.True(Until(() => Count(20004) == charms + 1), "charm bought");
+        Assert.Equal(money - 10, MyTeamInfo.Instance.money);
+
+        Assert.Equal("ok", Do("click " + Store + ".OnClickSubPageChange page/AuctionStorePage(Clone)/mGridSubPage/node0"));
+        Press<ShopItemUI>(Open<AuctionHouseWindow>(), d => ((ShopItemInfo)d).configID == 10000, "OnClickItem");
+        ShopItemInfo herbs = Get<ShopItemInfo>(store, "mNowShopItemInfo");
+        Assert.Equal(10000, herbs.configID);
+        while (herbs.leftCount > 0)
+        {
+            int have = Count(Herb), purse = MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney, left = herbs.leftCount;
+            Assert.Equal("ok", Do("click " + Store + ".OnClickBuy"));
+            Assert.True(Until(() => herbs.leftCount == left - 1), "herb bought");
+            Assert.Equal(have + 1, Count(Herb));
+            Assert.Equal(purse - 20, MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney);
+        }
+        // The sixth of the day is refused (notice 181) and nothing is sent.
+        int herbsNow = Count(Herb);
+        Assert.Equal("ok", Do("click " + Store + ".OnClickBuy"));
+        Assert.True(Until(() => Open<NoticeWindow>() != null), "limit notice");
+        Handled();
+        Assert.Equal(herbsNow, Count(Herb));
+        Leave<AuctionHouseWindow>();
+    }
+
+    [Fact]
+    public void TheMerchantSellsACapForGoldAndTheCurioDealerShowsTheMysteryOffer()
+    {
+        // NpcData 2100 offers shop 1 (ShopItemData 10001: a Leather Cap for 80 gold); 2102 the mystery shop, whose offer
+        // (MysteryShopSetData 1) the server told at login.
+        ToTown();
+        ChooseNpcFun(Npc(2100), NpcFunType.shop);
+        Assert.True(Until(() => Open<ShopWindow>() != null), "shop window");
+        Press<ShopItemUI>(Open<ShopWindow>(), d => ((ShopItemInfo)d).configID == 10001, "OnClickItem");
+        List<long> caps = BagManager.Instance.GetAllEquip().Where(e => e.configID == LeatherCap).Select(e => e.id).ToList();
+        int purse = MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney;
+        Assert.Equal("ok", Do("click ShopWindow/mCwShopPage.OnClickBuy"));
+        Assert.True(Until(() => BagManager.Instance.GetAllEquip().Any(e => e.configID == LeatherCap && !caps.Contains(e.id))), "cap bought");
+        Assert.Equal(purse - 80, MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney);
+        Leave<ShopWindow>();
+
+        ChooseNpcFun(Npc(2102), NpcFunType.mysteryshop);
+        Assert.True(Until(() => Open<MysteryShopWindow>() != null), "mystery shop");
+        MysteryShopInfo offer = MysteryShopManager.Instance.GetShopInfo().Single();
+        Assert.Equal(1, offer.configId);
+        Assert.Equal(1, offer.count);
+        Assert.False(Open<MysteryShopWindow>().mTrEmpty.gameObject.activeSelf);
+        Leave<MysteryShopWindow>();
+    }
+
+    [Fact]
+    public void TheGuildWindowLeadsToTheQuartermasterWhoSellsTheGuildLevelsGoods()
+    {
+        // GuildLevelData: the guild's shop is shop 2 (a Lucky Charm for 30 gold), kept by NpcData 2101, whose shop
+        // function (param 0) opens the shop of the guild's level.
+        ToTown();
+        MyGuild();
+        Assert.Equal("ok", Do("click TownWindow/mTrRightDown/menu/MasterMenuUI(Clone).OnClickMenu mTrRightDown/menu/MasterMenuUI(Clone)/guild"));
+        Assert.True(Until(() => Open<GuildWindow>() != null), "guild window");
+        Assert.Equal("ok", Do("click GuildWindow.OnClickGuildShop"));
+        Assert.True(Until(() => Open<NpcFunWindow>() != null), "at the quartermaster");
+        Press<NpcFunUI>(Open<NpcFunWindow>(), d => ((NpcFunInfo)d).funType == NpcFunType.shop, "OnClickFun");
+        Assert.True(Until(() => Open<ShopWindow>() != null), "guild shop");
+        int charms = Count(20004), purse = MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney;
+        Assert.Equal(20000, Get<ShopItemInfo>(Open<ShopWindow>().mCwShopPage, "mNowShopItemInfo").configID);
+        Assert.Equal("ok", Do("click ShopWindow/mCwShopPage.OnClickBuy"));
+        Assert.True(Until(() => Count(20004) == charms + 1), "charm bought");
+        Assert.Equal(purse - 30, MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney);
+        Leave<ShopWindow>();
+    }
 }

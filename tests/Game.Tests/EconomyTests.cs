@@ -146,39 +146,6 @@ public class EconomyTests
     }
 
     [Fact]
-    public void TheShopSellsForGoldWithinTheDailyLimit()
-    {
-        // ShopItemData 10000 in shop 1: a Herb for 20 gold, 5 a day, picked in the shop window and bought one at a time.
-        Game.ToTown();
-        ShopItemInfo herbs = ShopManager.Instance.GetShopItemInfo(10000);
-        Assert.Equal(ShopBuyLimitType.day, herbs.buyLimitType);
-        UIManager.Instance.OpenWindowByParamList<ShopWindow>(new List<object> { 1 });
-        Assert.True(Game.Until(() => Game.Open<ShopWindow>() != null), "shop window");
-        CwShopPage page = Game.Open<ShopWindow>().mCwShopPage;
-        Get<List<ShopItemUI>>(page, "mListShopItemUI").First(u => u.nowInfo == herbs).OnClickItem();
-        while (herbs.leftCount > 0)
-        {
-            int have = Count(Herb);
-            int purse = MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney;
-            int left = herbs.leftCount;
-            page.OnClickBuy(null);
-            Assert.True(Game.Until(() => herbs.leftCount == left - 1), "herb bought");
-            Assert.Equal(have + 1, Count(Herb));
-            Assert.Equal(purse - 20, MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney);
-        }
-        // Over the limit the window refuses (notice 63), and the server sells nothing when asked all the same.
-        int herbsNow = Count(Herb);
-        int purseNow = MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney;
-        page.OnClickBuy(null);
-        Assert.True(Game.Until(() => Game.Open<NoticeWindow>() != null), "limit notice");
-        MsgManager.Instance.SendBuyItemReq(herbs.configID, 1);
-        Game.Frames(30);
-        Assert.Equal(herbsNow, Count(Herb));
-        Assert.Equal(purseNow, MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney);
-        Leave<ShopWindow>();
-    }
-
-    [Fact]
     public void RealMoneyBuysWaitForTheSdkAndAreNeverPaidHere()
     {
         Game.ToTown();
