@@ -542,15 +542,17 @@ namespace GameServerStandIn
         }
 
         /// <summary>cMonthBuyGoldInfo → sMonthBuyGoldInfo month ids: the month cards on sale (MonthBuyGoldData ids) in
-        /// this calendar month; month 0 and "0" when the table offers none.</summary>
+        /// this calendar month; month 0 and "0" when the table offers none; then the sale's switch, sMonthBuySwitch month
+        /// (open while a month is given).</summary>
         private void MonthBuyGoldInfo(Session _session, string[] _f)
         {
             NeedRole(_session);
             List<string> ids = new List<string>();
             foreach (JsonElement row in mWorld.config.Rows("MonthBuyGoldTable"))
                 ids.Add(Config.Int(row, "id").ToString());
-            _session.Send("sMonthBuyGoldInfo " + (ids.Count > 0 ? DateTime.Now.Month : 0) + " "
-                + (ids.Count > 0 ? string.Join(",", ids) : "0"));
+            int month = ids.Count > 0 ? DateTime.Now.Month : 0;
+            _session.Send("sMonthBuyGoldInfo " + month + " " + (ids.Count > 0 ? string.Join(",", ids) : "0"));
+            _session.Send("sMonthBuySwitch " + month);
         }
 
         /// <summary>cBuySalesGiftInfo → the sales-gift switch (sBuySalesGiftSwitch startId openType), then the running

@@ -18,6 +18,10 @@ namespace GameServerStandIn
         {
             mTable["cMallForever"] = MallForever;
             mTable["cStoreQuery"] = StoreQuery;
+            mTable["cTakeRechargeAward"] = TakeRechargeAward;
+            mTable["cFirstReChanrgeTask"] = FirstRechargeTask;
+            mTable["cMonthGiftAward"] = MonthGiftAward;
+            mTable["cUseMonthCard"] = UseMonthCard;
             // On login the mystery shop's offer is told (MysteryShopSetData rows, one of each left, none bought).
             Action<Session, string[]> loadUser = mTable["cLoadUser"];
             mTable["cLoadUser"] = (s, f) =>
@@ -63,6 +67,56 @@ namespace GameServerStandIn
                 marked.Add(mallid);
             }
             Attr(_session, "mall_forever", marked.Count > 0 ? string.Join(",", marked) : "0");
+        }
+
+        // ---------------- recharge gifts (nothing is ever paid here: the billing stand-in answers unpaid) ----------------
+
+        /// <summary>cTakeRechargeAward id → RechargeData id, once (bit id of recharge_award_bit): type 1 when the whole
+        /// recharge_history reaches its costMoney, else when the diamonds recharged (recharge_buy_gold) do; its award is
+        /// given and the bit set.</summary>
+        private void TakeRechargeAward(Session _session, string[] _f)
+        {
+            Role role = NeedRole(_session);
+            int id = int.Parse(_f[0]);
+            JsonElement row = NeedRow("RechargeTable", id);
+            long bits = AttrOf(role, "recharge_award_bit");
+            if ((bits & (1L << id)) != 0)
+                throw new RequestException("recharge gift " + id + " already taken");
+            long reached = AttrOf(role, Config.Int(row, "type") == 1 ? "recharge_history" : "recharge_buy_gold");
+            if (reached < Config.Int(row, "costMoney"))
+                throw new RequestException("recharge gift " + id + " needs " + Config.Int(row, "costMoney") + " recharged, not " + reached);
+            GiveAward(_session, role, Config.Int(row, "award"), 1);
+            SetAttr(_session, role, "recharge_award_bit", bits | (1L << id));
+        }
+
+        /// <summary>cFirstReChanrgeTask → the first-recharge task (TaskData 9136) the role holds is finished once the role
+        /// has recharged.</summary>
+        private void FirstRechargeTask(Session _session, string[] _f)
+        {
+            Role role = NeedRole(_session);
+            RoleTask task = role.tasks.Find(t => t.configid == 9136);
+            if (task == null || AttrOf(role, "recharge_history") <= 0)
+                throw new RequestException("no first-recharge task to finish");
+            FinishTask(_session, role, task, NeedRow("TaskTable", task.configid));
+        }
+
+        /// <summary>cMonthGiftAward → while a month card's gift waits (draw_month_times), GameParamData.monthBuyGift is
+        /// given and none waits.</summary>
+        private void MonthGiftAward(Session _session, string[] _f)
+        {
+            Role role = NeedRole(_session);
+            if (AttrOf(role, "draw_month_times") <= 0)
+                throw new RequestException("no month card gift waits");
+            GiveAward(_session, role, Config.Int(NeedRow("GameParamTable", 1), "monthBuyGift"), 1);
+            SetAttr(_session, role, "draw_month_times", 0);
+        }
+
+        /// <summary>cUseMonthCard id → the day's use of a month card bought among the deposit packages; the role has
+        /// bought none (cQueryDepositPackage: nothing bought), so it is refused.</summary>
+        private void UseMonthCard(Session _session, string[] _f)
+        {
+            NeedRole(_session);
+            throw new RequestException("no month card " + int.Parse(_f[0]) + " bought");
         }
     }
 }

@@ -115,7 +115,7 @@ namespace UnityEngine
                     {
                         int n = Count(c, f.Name);
                         Array a = Array.CreateInstance(ft.GetElementType(), n);
-                        for (int i = 0; i < n; i++) a.SetValue(Blank(c, ElementName(f.Name, i), ft.GetElementType(), depth), i);
+                        for (int i = 0; i < n; i++) a.SetValue(Blank(c, ElementName(c, f.Name, i), ft.GetElementType(), depth), i);
                         f.SetValue(c, a);
                     }
                 }
@@ -124,28 +124,35 @@ namespace UnityEngine
                     var list = cur as IList;
                     if (list == null) { list = (IList)Activator.CreateInstance(ft); f.SetValue(c, list); }
                     if (list.Count == 0)
-                        for (int i = 0, n = Count(c, f.Name); i < n; i++) list.Add(Blank(c, ElementName(f.Name, i), ft.GetGenericArguments()[0], depth));
+                        for (int i = 0, n = Count(c, f.Name); i < n; i++) list.Add(Blank(c, ElementName(c, f.Name, i), ft.GetGenericArguments()[0], depth));
                 }
             }
         }
 
         /// <summary>How many elements a list or array field of a placeholder holds: one, or the number
-        /// Assets/PrefabWiring.json gives for "Prefab/child/field".</summary>
+        /// Assets/PrefabWiring.json gives for "Prefab/child/field" (a number, or the elements' names "a|b|c").</summary>
         static int Count(Component owner, string fieldName)
         {
             string v;
             int n;
-            return Wiring().TryGetValue(PathOf(owner.transform) + "/" + fieldName, out v) && int.TryParse(v, out n) && n > 0 ? n : 1;
+            if (!Wiring().TryGetValue(PathOf(owner.transform) + "/" + fieldName, out v)) return 1;
+            return int.TryParse(v, out n) && n > 0 ? n : v.Split('|').Length;
         }
 
-        static string ElementName(string fieldName, int i) { return i == 0 ? fieldName : fieldName + i; }
+        /// <summary>The i-th element's child: named in the wiring ("a|b|c"), else the field's name and its index.</summary>
+        static string ElementName(Component owner, string fieldName, int i)
+        {
+            string v;
+            if (Wiring().TryGetValue(PathOf(owner.transform) + "/" + fieldName, out v) && v.Contains("|")) return v.Split('|')[i];
+            return i == 0 ? fieldName : fieldName + i;
+        }
 
         static Dictionary<string, string> wiring;
 
         /// <summary>Assets/PrefabWiring.json: "Prefab/child/field" -> the game component that blank child carries
         /// (what a real prefab would hold there, e.g. the item class of a scroll view's item prefab), or "=otherField" when
-        /// the field holds the same object as another field; a bare "Prefab" key names the component of a prefab that is
-        /// not named after its script.</summary>
+        /// the field holds the same object as another field, or for a list field its size or its elements' names
+        /// ("a|b|c"); a bare "Prefab" key names the component of a prefab that is not named after its script.</summary>
         static Dictionary<string, string> Wiring()
         {
             if (wiring != null) return wiring;

@@ -331,4 +331,112 @@ public class Economy7Tests
         Assert.Equal(purse - 30, MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney);
         Leave<ShopWindow>();
     }
+
+    const string Recharge = "AuctionHouseWindow/page/AuctionRechargePage(Clone)";
+
+    static bool Paying() { return Get<bool>(PlatformAPI.Instance, "paying"); }
+
+    /// <summary>The payment SDK's answer "nothing bought" (PlatformAPI.OnGetPayJson with nothing): no SDK is here to
+    /// give it, so the test gives it in the SDK's place.</summary>
+    static void SdkAnswersNothingBought()
+    {
+        PlatformAPI.Instance.OnGetPayJson("");
+        Assert.False(Paying());
+    }
+
+    [Fact]
+    public void RealMoneyBuysEndAtThePaymentSdkAndNothingIsPaid()
+    {
+        // Diamonds (BuyGoldData 1), the month card (MonthBuyGoldData 1, on sale this month: sMonthBuySwitch) and the
+        // deposit package (SingleRechargeEventData 1) each go to the payment SDK (PlatformAPI.doSdkPay), which is not here.
+        ToTown();
+        int money = MyTeamInfo.Instance.money;
+        Assert.False(Paying());
+        Assert.Equal("ok", Do("click TownWindow.OnClickMall"));
+        Assert.True(Until(() => Open<AuctionHouseWindow>() != null), "auction house");
+        AuctionHouseWindow house = Open<AuctionHouseWindow>();
+        Assert.Equal("ok", Do("click AuctionHouseWindow.OnClickChangePage mListCommonPageBtn2"));
+        Press<BuyGoldItemUI>(house, d => ((BuyGoldInfo)d).AndroidProductID == "diamonds_60", "OnItemClick");
+        Assert.True(Paying());
+        SdkAnswersNothingBought();
+
+        Assert.Equal("ok", Do("click " + Recharge + ".OnChangeViewNodeToggle page/AuctionRechargePage(Clone)/monthBuy"));
+        Press<MonthBuyItemUI>(house, d => ((MonthBuyInfo)d).AndroidProductID == "month_card", "OnClickBuy");
+        Assert.True(Paying());
+        SdkAnswersNothingBought();
+        Leave<AuctionHouseWindow>();
+
+        Assert.Equal("ok", Do("click TownWindow.OnClickSingleRechargeBuy"));
+        Assert.True(Until(() => Open<SingleRechargeWindow>() != null), "deposit packages");
+        Press<SingleRechargeItemUI>(Open<SingleRechargeWindow>(), d => ((SingleRechargeEventInfo)d).Id == 1, "OnClickBuyGift");
+        Assert.True(Paying());
+        SdkAnswersNothingBought();
+        Leave<SingleRechargeWindow>();
+        Handled();
+        Assert.Equal(money, MyTeamInfo.Instance.money);
+    }
+
+    [Fact]
+    public void TheRechargeTabShowsWhatARechargeWouldBringAndTheTownTheOffersOnSale()
+    {
+        // RechargeData 1, the first-recharge gift (a Knight Plate once anything is recharged), and 2 (two Lucky Charms
+        // for 60 diamonds recharged); nothing is ever recharged here.
+        ToTown();
+        // The town asks for the month cards on sale (this month's) on opening, and for the sales gift from its button.
+        Assert.True(Until(() => BuyGoldManager.Instance.GetMonthBuyInfo() != null), "month cards");
+        Assert.Equal(System.DateTime.Now.Month, BuyGoldManager.Instance.IsCloseMonthBuy());
+        Assert.Equal("ok", Do("click TownWindow.OnClickOpenHolidayBuyGift"));
+        Assert.True(Until(() => Get<BuySalesGiftSwitchAck>(BuySalesGiftManager.Instance, "buySalesGiftSwitch") != null), "gift switch");
+        Assert.False(BuySalesGiftManager.Instance.BuySalesGiftHasOpen());
+
+        Assert.Equal("ok", Do("click TownWindow.OnClickMall"));
+        Assert.True(Until(() => Open<AuctionHouseWindow>() != null), "auction house");
+        AuctionHouseWindow house = Open<AuctionHouseWindow>();
+        Assert.Equal("ok", Do("click AuctionHouseWindow.OnClickChangePage mListCommonPageBtn2"));
+        Assert.Equal("ok", Do("click " + Recharge + ".OnChangeViewNodeToggle page/AuctionRechargePage(Clone)/addBuy"));
+        AddBuyItemUI tier = null;
+        Assert.True(Until(() => (tier = house.GetComponentsInChildren<AddBuyItemUI>().FirstOrDefault(u => u.nowAddBuyItem != null && u.nowAddBuyItem.Id == 2)) != null), "bonus gift");
+        Assert.Equal("0/60", tier.tip.text);
+        Assert.False(tier.getBtn.gameObject.activeSelf);
+
+        // The first-recharge gift's button leads to the diamonds.
+        AuctionRechargePage page = house.GetComponentInChildren<AuctionRechargePage>();
+        Assert.Equal("ok", Do("click " + Recharge + ".OnChangeViewNodeToggle page/AuctionRechargePage(Clone)/oneBuy"));
+        Assert.Equal(BuyPage.oneBuy, page.currentPage);
+        Assert.Contains("Knight Plate", page.nameLabelList[0].text);
+        Assert.Equal("ok", Do("click " + Recharge + "/getOnceBtn.OnClick"));
+        Assert.Equal(BuyPage.buy, page.currentPage);
+        Leave<AuctionHouseWindow>();
+    }
+
+    static int Seconds(string hms)
+    {
+        int[] p = hms.Substring(hms.IndexOf('d') + 1).Split(':').Select(x => int.Parse(x.Trim())).ToArray();
+        return p[0] * 3600 + p[1] * 60 + p[2];
+    }
+
+    [Fact]
+    public void TheDepositPackagesCountDownToTheEndOfTheDayAndMonthWithNothingBought()
+    {
+        // The town's deposit-package button opens SingleRechargeWindow, which asks on opening; the daily deals end at the
+        // next midnight, the monthly ones with the month.
+        ToTown();
+        Assert.Equal("ok", Do("click TownWindow.OnClickSingleRechargeBuy"));
+        Assert.True(Until(() => Open<SingleRechargeWindow>() != null
+            && BuyGoldManager.Instance.HasOpenDayBuy() && BuyGoldManager.Instance.HasOpenMonthBuy()), "packages");
+        System.DateTime now = System.DateTime.Now;
+        int toMidnight = (int)(now.Date.AddDays(1) - now).TotalSeconds;
+        Assert.InRange(Seconds(BuyGoldManager.Instance.DayBuyTimes()), toMidnight - 5, toMidnight + 1);
+        string month = BuyGoldManager.Instance.MonthBuyTimes();
+        int toMonthEnd = (int)(new System.DateTime(now.Year, now.Month, 1).AddMonths(1) - now).TotalSeconds;
+        Assert.InRange(int.Parse(month.Substring(0, month.IndexOf('d'))) * 86400 + Seconds(month), toMonthEnd - 5, toMonthEnd + 1);
+        Assert.Equal(0, BuyGoldManager.Instance.GetBuySingleItemCount(1));
+
+        // The daily deals tab opens now and shows the countdown.
+        Assert.Equal("ok", Do("click SingleRechargeWindow.OnClickPage pageBtnGrid/dailydeal"));
+        SingleRechargeWindow window = Open<SingleRechargeWindow>();
+        Assert.True(Until(() => !string.IsNullOrEmpty(window.countdownLabDay.text)), "countdown");
+        Assert.InRange(Seconds(window.countdownLabDay.text), toMidnight - 10, toMidnight + 1);
+        Leave<SingleRechargeWindow>();
+    }
 }

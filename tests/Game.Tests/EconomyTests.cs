@@ -146,56 +146,6 @@ public class EconomyTests
     }
 
     [Fact]
-    public void RealMoneyBuysWaitForTheSdkAndAreNeverPaidHere()
-    {
-        Game.ToTown();
-        int money = MyTeamInfo.Instance.money;
-        FieldInfo paying = typeof(PlatformAPI).GetField("paying", BindingFlags.Instance | BindingFlags.NonPublic);
-        BuyGoldManager.Instance.SalesGiftBuy("diamonds_60");
-        Assert.True((bool)paying.GetValue(PlatformAPI.Instance));   // waiting for the payment SDK, which is not here
-        PlatformAPI.Instance.OnGetPayJson("");                       // the SDK's "nothing bought"
-        Assert.False((bool)paying.GetValue(PlatformAPI.Instance));
-
-        // The order check the SDK's success would send: the billing stand-in answers unpaid (sRecharge 0).
-        object result = null;
-        System.Action<BuyGoldManager.BackPage, object> seen = (page, r) => result = r;
-        BuyGoldManager.Instance.RechargeNotify += seen;
-        try
-        {
-            BuyGoldManager.Instance.SendAward("diamonds_60", "1");
-            Assert.True(Game.Until(() => result != null), "order checked");
-        }
-        finally
-        {
-            BuyGoldManager.Instance.RechargeNotify -= seen;
-        }
-        Assert.Equal(0, (int)result);
-        Game.Frames(10);
-        Assert.Equal(money, MyTeamInfo.Instance.money);
-    }
-
-    [Fact]
-    public void TheTownLearnsTheMonthCardsOnSaleAndThatNoSaleGiftRuns()
-    {
-        // TownWindow asks for the month cards on opening, and for the sales gift on a click of its gift button.
-        Game.ToTown();
-        Assert.True(Game.Until(() => BuyGoldManager.Instance.GetMonthBuyInfo() != null), "month cards");
-        Assert.Equal(System.DateTime.Now.Month, BuyGoldManager.Instance.IsCloseMonthBuy());
-        MonthBuyInfo card = BuyGoldManager.Instance.GetMonthBuyInfo().Single();
-        Assert.Equal("month_card", card.AndroidProductID);
-        Assert.Equal("ok", Game.Do("click TownWindow.OnClickOpenHolidayBuyGift"));
-        Assert.True(Game.Until(() => Get<BuySalesGiftSwitchAck>(BuySalesGiftManager.Instance, "buySalesGiftSwitch") != null), "gift switch");
-        Assert.False(BuySalesGiftManager.Instance.BuySalesGiftHasOpen());
-
-        // Buying the card goes to the payment SDK, which is not here: nothing happens until its answer.
-        FieldInfo paying = typeof(PlatformAPI).GetField("paying", BindingFlags.Instance | BindingFlags.NonPublic);
-        BuyGoldManager.Instance.MonthBuy(card);
-        Assert.True((bool)paying.GetValue(PlatformAPI.Instance));
-        PlatformAPI.Instance.OnGetPayJson("");
-        Assert.False((bool)paying.GetValue(PlatformAPI.Instance));
-    }
-
-    [Fact]
     public void StrengtheningAndQualityFollowTheirTables()
     {
         // EquipStrengthenData 1: 50 gold and an Iron Ore, always succeeds; 2: 80 gold and an ore, never succeeds and
