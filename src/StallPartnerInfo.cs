@@ -81,6 +81,7 @@ public class StallPartnerInfo : PartnerInfo
         position = _msg.pos;
         stallPartnerID = _msg.partnerid;
         stallPartnerConfigID = _msg.partnerconfigid;
+        ResetPartnerData(stallPartnerConfigID);
         stallID = _msg.stalltype;
         title = _msg.title;
         contentStr = _msg.content;

@@ -439,4 +439,180 @@ public class Economy7Tests
         Assert.InRange(Seconds(window.countdownLabDay.text), toMidnight - 10, toMidnight + 1);
         Leave<SingleRechargeWindow>();
     }
+
+    const int Fox = 1003;
+
+    /// <summary>A second player whose start-kit herbs are sold (50 mall money) and who takes a fox; returns its id.</summary>
+    static long Breeder(OtherPlayer other)
+    {
+        string[] herbs = other.Expect("sItem");
+        while (herbs[2] != Herb.ToString()) herbs = other.Expect("sItem");
+        other.net.SendMsgToServer(new ItemSaleReq { info = "1," + herbs[1] + "," + herbs[3] });
+        other.net.SendMsgToServer(new PetExchangeReq { configid = Fox, count = 1 });
+        string[] pet = other.Expect("sPet")[1].Split(',');
+        while (pet[1] != Fox.ToString()) pet = other.Expect("sPet")[1].Split(',');
+        return long.Parse(pet[0]);
+    }
+
+    [Fact]
+    public void APetBoughtInThePetShopKeepsAStallAndIsSoldThereAgain()
+    {
+        // PartnerData 1003, a Glimmer Fox (taskPrice 40, prices within 20 % in steps of 10 %, no fee); PetStallData 1: a
+        // small stall, 50 gold for 120 minutes, for a player with something on the market.
+        ToTown();
+        using (OtherPlayer breeder = new OtherPlayer(7904, "Breeder7"))
+        {
+            long fox = Breeder(breeder);
+            breeder.net.SendMsgToServer(new PetShopSaleReq { petid = fox, price = 32 });
+            long offer = long.Parse(breeder.Expect("sPetShopSale")[1].Split(',')[0]);
+
+            // The Merchant's cap and my own: one sold to the breeder for 40 mall money, one kept on the market.
+            ChooseNpcFun(Npc(2100), NpcFunType.shop);
+            Assert.True(Until(() => Open<ShopWindow>() != null), "shop window");
+            Press<ShopItemUI>(Open<ShopWindow>(), d => ((ShopItemInfo)d).configID == 10001, "OnClickItem");
+            int caps = BagManager.Instance.GetAllEquip().Count(e => e.configID == LeatherCap);
+            Assert.Equal("ok", Do("click ShopWindow/mCwShopPage.OnClickBuy"));
+            Assert.True(Until(() => BagManager.Instance.GetAllEquip().Count(e => e.configID == LeatherCap) == caps + 1), "cap bought");
+            Leave<ShopWindow>();
+            AuctionHouseWindow house = OpenMarket();
+            MallSellInfo sold = SellCap(house);
+            breeder.net.SendMsgToServer(new MallBuyReq { mallid = sold.mallid, count = 1, price = 40 });
+            Assert.True(Until(() => sold.isGet), "cap sold");
+            Press<MallSellPlaceItemUI>(house, d => d == sold, "OnClickSellMallItem");
+            Assert.True(Until(() => sold.isEmpty), "paid out");
+            MallSellInfo kept = SellCap(house);
+            Leave<AuctionHouseWindow>();
+
+            // The Pet Dealer's shop: the breeder's fox, bought.
+            int mall = MyTeamInfo.Instance.mallMoney;
+            ChooseNpcFun(Npc(2103), NpcFunType.petshop);
+            Assert.True(Until(() => Open<PetShopWindow>() != null), "pet shop");
+            Press<PetShopBuyUI>(Open<PetShopWindow>(), d => ((PetShopInfo)d).petshopid == offer, "OnClickBuy");
+            Assert.True(Until(() => Open<PetShopBuyWindow>() != null), "buy window");
+            Assert.Equal("ok", Do("click PetShopBuyWindow.OnClickBuy"));
+            Assert.True(Until(() => MyTeamInfo.Instance.GetPartnerInfo(fox) != null && Open<PetShopBuyWindow>() == null), "fox bought");
+            Assert.Equal(mall - 32, MyTeamInfo.Instance.mallMoney);
+            Leave<PetShopWindow>();
+            breeder.net.SendMsgToServer(new PetShopGetReq { petShopID = offer });
+            breeder.Expect("sPetShopGet");
+
+            // The partner window's stall button: the fox keeps a stall in the town, with a notice, until closed.
+            StallPartnerInfo stall = MallManager.Instance.myStallPartnerInfo;
+            Assert.Equal("ok", Do("click TownWindow.OnClickPartnerIcon"));
+            Assert.True(Until(() => Open<PartnerWindow>() != null), "partner window");
+            Press<PartnerHeadUI>(Open<PartnerWindow>(), d => ((PartnerInfo)d).id == fox, "OnClickPartner");
+            Assert.Equal("ok", Do("click PartnerWindow/mTrData/PwDataPage(Clone).OnClickBaitan"));
+            Assert.True(Until(() => Open<PetStallWindow>() != null && stall.stallID == 1), "stall window");
+            Assert.True(Until(() => Row<MallSellPlaceItemUI>(Open<PetStallWindow>(), d => d == kept) != null), "its goods: the cap on the market");
+            int gold = MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney;
+            Assert.Equal("ok", Do("click PetStallWindow.OnClickStall"));
+            Assert.True(Until(() => stall.petStallState == PetStallState.stall && stall.stallPartnerID == fox), "stall open");
+            Assert.Equal(gold - 50, MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney);
+            Assert.Equal("ok", Do("type PetStallWindow.mInputNotice Fine caps"));
+            Assert.Equal("ok", Do("click PetStallWindow.OnNoticeInputSubmit"));
+            Assert.True(Until(() => stall.contentStr == "Fine\u3000caps"), "notice");
+            Assert.Equal("ok", Do("click PetStallWindow.OnClickStall"));
+            Confirm();
+            Assert.True(Until(() => stall.petStallState == PetStallState.none), "stall closed");
+            Leave<PetStallWindow>();
+            Leave<PartnerWindow>();
+
+            // Put back in the pet shop at its taskPrice, the fox is bought by the breeder, and its slot pays out.
+            mall = MyTeamInfo.Instance.mallMoney;
+            ChooseNpcFun(Npc(2103), NpcFunType.petshop);
+            Assert.True(Until(() => Open<PetShopWindow>() != null), "pet shop");
+            Assert.Equal("ok", Do("click PetShopWindow.OnClickChangePage mListCommonPageBtn1"));
+            Press<PetShopSellUI>(Open<PetShopWindow>(), d => d is PetShopSellInfo && ((PetShopSellInfo)d).isEmpty, "OnClickSellMallItem");
+            Assert.True(Until(() => Open<PetShopSellWindow>() != null), "sell window");
+            Assert.Equal("40", Open<PetShopSellWindow>().mLabPrice.text);
+            Assert.Equal("ok", Do("click PetShopSellWindow.OnClickSell"));
+            Confirm();
+            Assert.True(Until(() => PetShopManager.Instance.mySellCount == 1 && MyTeamInfo.Instance.GetPartnerInfo(fox) == null), "fox listed");
+            breeder.net.SendMsgToServer(new PetShopBuyReq { petShopID = PetShopManager.Instance.GetMyPetShopInfo()[0].petshopid });
+            Assert.True(Until(() => PetShopManager.Instance.GetMyPetShopInfo()[0].isGet), "fox sold");
+            Press<PetShopSellUI>(Open<PetShopWindow>(), d => ((PetShopSellInfo)d).isGet, "OnClickSellMallItem");
+            Assert.True(Until(() => PetShopManager.Instance.mySellCount == 0 && MyTeamInfo.Instance.mallMoney == mall + 40), "paid out");
+            Leave<PetShopWindow>();
+
+            // The cap kept on the market comes back.
+            house = OpenMarket();
+            Assert.Equal("ok", Do("click " + Mall + ".OnClickChangePage page/AuctionMallPage(Clone)/btn/sell"));
+            Press<MallSellPlaceItemUI>(house, d => d == kept, "OnClickSellMallItem");
+            Confirm();
+            Assert.True(Until(() => kept.isEmpty), "cap back");
+            Leave<AuctionHouseWindow>();
+        }
+    }
+
+    [Fact]
+    public void TheGoodsOfAnotherPlayersPetStallAreViewedByTappingIt()
+    {
+        // The keeper lists its start-kit Leather Cap at 120, takes a fox and opens a small stall beside me.
+        ToTown();
+        using (OtherPlayer keeper = new OtherPlayer(7905, "StallKeeper7"))
+        {
+            long mallid = ListCap(keeper, 120);
+            long fox = Breeder(keeper);
+            Vector3 me = MasterBehaviour.Instance.position;
+            keeper.net.SendMsgToServer(new PetStallSetReq { type = (int)PetStallAttribute.stalltype, value = "1" });
+            keeper.net.SendMsgToServer(new PetStallReq { partnerid = fox, x = (int)(me.x * 10) + 20, y = 0, z = (int)(me.z * 10), name = "Caps" });
+            PetStallBehaviour stall = null;
+            Assert.True(Until(() => (stall = Object.FindObjectsOfType<PetStallBehaviour>().FirstOrDefault(b => b.stallPartnerInfo.id == keeper.id)) != null), "stall seen");
+
+            // Tapped, its stall window opens; viewing lists the cap.
+            Vector3 at = Camera.main.WorldToScreenPoint(stall.trans.position + Vector3.up * 0.5f);
+            Assert.Equal("ok", Do("press " + (int)at.x + " " + (int)at.y + " 2"));
+            Assert.True(Until(() => Open<PetMallWindow>() != null), "stall window");
+            Assert.Equal("ok", Do("click PetMallWindow.OnClickView"));
+            PetMallWindow window = Open<PetMallWindow>();
+            Assert.True(Until(() => window.goodsList.Count == 1), "goods");
+            Assert.Equal(mallid, window.goodsList[0].mallid);
+            Assert.Equal(LeatherCap, window.goodsList[0].sellItemInfo.configID);
+            Assert.EndsWith(" 120", window.mLabGoods.text);
+            Leave<PetMallWindow>();
+
+            keeper.net.SendMsgToServer(new PetStallFinishReq());
+            keeper.net.SendMsgToServer(new MallGetReq { mallid = mallid });
+            keeper.Expect("sMallGet");
+        }
+    }
+
+    const int OldMap = 20501, LuckyCharm = 20004;
+
+    static int DrawnId(MyWindow window) { return Get<int>(window, "id"); }
+
+    [Fact]
+    public void TheRingMastersTaskSpinsTheWheelAndAMapWonThereDigsUpItsTreasure()
+    {
+        // NpcData 2104 gives the ring task (TaskData 9001), the Elder (101) takes it in; a finished ring task spins the
+        // treasure wheel (TreasureKingData 1 and 1000: an Old Treasure Map, 2000: a Lucky Charm), which turns until it
+        // stops on the drawn row and claims its item.
+        ToTown();
+        for (int i = 0; i < 10 && Count(OldMap) == 0; i++)
+        {
+            ChooseNpcFun(Npc(2104), NpcFunType.taskType);
+            Assert.True(Until(() => TaskOfType((int)TaskType.single_circle) != null), "ring task");
+            WalkToNpc(101);
+            Assert.True(Until(() => Open<TreasureKingWindow>() != null), "wheel");
+            int item = LoaderManager.Instance.GetConfigData<TreasureKingData>(DrawnId(Open<TreasureKingWindow>())).itemId;
+            int had = Count(item);
+            Assert.Contains(item, new[] { OldMap, LuckyCharm });
+            Assert.True(Until(() => Open<TreasureKingWindow>() == null && Count(item) == had + 1, 6000), "spun and claimed");
+        }
+        Assert.True(Count(OldMap) > 0, "a map");
+
+        // Used from the bag, the map is spent and the treasure window turns to the drawn TreasureMapData; its award
+        // (1: two Herbs, 2: 100 gold, 1000 and 2000: a Lucky Charm) is claimed when it stops.
+        int maps = Count(OldMap), herbs = Count(Herb), charms = Count(LuckyCharm), gold = MyTeamInfo.Instance.gold;
+        Assert.Equal("ok", Do("click TownWindow/mTrRightDown/menu/MasterMenuUI(Clone).OnClickMenu mTrRightDown/menu/MasterMenuUI(Clone)/bag"));
+        Assert.True(Until(() => Open<BagWindow>() != null), "bag");
+        Press<BagUI>(Open<BagWindow>(), d => ((BagObjectInfo)d).configID == OldMap, "OnClickItem");
+        Assert.Equal("ok", Do("click BagWindow.OnClickItemUse"));
+        Assert.True(Until(() => Open<TreasureMapWindow>() != null), "treasure window");
+        Assert.Equal(maps - 1, Count(OldMap));
+        int id = DrawnId(Open<TreasureMapWindow>());
+        Assert.True(Until(() => Open<TreasureMapWindow>() == null, 6000), "dug up");
+        Assert.True(Until(() => id == 1 ? Count(Herb) == herbs + 2 : id == 2 ? MyTeamInfo.Instance.gold == gold + 100
+            : Count(LuckyCharm) == charms + 1), "treasure " + id);
+    }
 }
