@@ -62,6 +62,14 @@ public class Economy7Tests
         return long.Parse(other.Expect("sMallSale")[1]);
     }
 
+    /// <summary>A second player sells its start kit's five herbs to the system: 50 mall money.</summary>
+    static void SellsItsHerbs(OtherPlayer other)
+    {
+        string[] herbs = other.Expect("sItem");
+        while (herbs[2] != Herb.ToString()) herbs = other.Expect("sItem");
+        other.net.SendMsgToServer(new ItemSaleReq { info = "1," + herbs[1] + "," + herbs[3] });
+    }
+
     /// <summary>The market's sell tab: an empty slot opens the sell window on the equipment; steps down from the cap's
     /// initTradePrice stop 20 % under it, at 40; confirmed, the cap is listed. Returns its slot.</summary>
     static MallSellInfo SellCap(AuctionHouseWindow house)
@@ -93,15 +101,12 @@ public class Economy7Tests
             Assert.Contains("Leather Cap", Do("show AuctionHouseWindow"));
 
             // The search box finds the cap's page and sub page (Helmets) by name.
-            Assert.Equal("ok", Do("click " + Mall + ".OnClickChangePage page/AuctionMallPage(Clone)/btn/sell"));
-            Assert.Equal("ok", Do("click " + Mall + ".OnClickChangePage page/AuctionMallPage(Clone)/btn/buy"));
             Assert.Equal("ok", Do("type " + Mall + ".mInputSearch Leather"));
             Assert.Equal("ok", Do("click " + Mall + ".OnClickSearch"));
             Assert.True(Until(() => Open<MallSearchResultWindow>() != null), "search results");
             Press<MallSearchResultItemUI>(Open<MallSearchResultWindow>(), d => ((MallSearchInfo)d).subName.Contains("Leather Cap"), "OnClickSelect");
             Assert.True(Until(() => Open<MallSearchResultWindow>() == null && MallManager.Instance.mallPageSubType == 2), "searched");
             string row = ListingRow(house, mallid);
-            Assert.NotNull(row);
 
             // Its star bookmarks it (TeamAttribute mall_forever); pressed again, the mark goes.
             Assert.Equal("ok", Do("click AuctionHouseWindow/" + row + ".OnClickView"));
@@ -142,9 +147,7 @@ public class Economy7Tests
         using (OtherPlayer trader = new OtherPlayer(7902, "Trader8"))
         {
             // The trader sells its herbs to the system for 50 mall money and buys my cap at its price.
-            string[] herbs = trader.Expect("sItem");
-            while (herbs[2] != Herb.ToString()) herbs = trader.Expect("sItem");
-            trader.net.SendMsgToServer(new ItemSaleReq { info = "1," + herbs[1] + "," + herbs[3] });
+            SellsItsHerbs(trader);
             trader.net.SendMsgToServer(new MallBuyReq { mallid = mallid, count = 1, price = 40 });
             Assert.Equal(((int)MallBuyType.suc).ToString(), trader.Expect("sMallBuy")[1]);
 
@@ -246,6 +249,7 @@ public class Economy7Tests
         Assert.Equal("ok", Do("click ExchangeVpWindow.OnClickBuyVp"));
         Handled();
         Assert.Equal(left, MyTeamInfo.Instance.money);
+        Leave<ExchangeVpWindow>();
     }
 
     const string Store = "AuctionHouseWindow/page/AuctionStorePage(Clone)";
@@ -445,9 +449,7 @@ public class Economy7Tests
     /// <summary>A second player whose start-kit herbs are sold (50 mall money) and who takes a fox; returns its id.</summary>
     static long Breeder(OtherPlayer other)
     {
-        string[] herbs = other.Expect("sItem");
-        while (herbs[2] != Herb.ToString()) herbs = other.Expect("sItem");
-        other.net.SendMsgToServer(new ItemSaleReq { info = "1," + herbs[1] + "," + herbs[3] });
+        SellsItsHerbs(other);
         other.net.SendMsgToServer(new PetExchangeReq { configid = Fox, count = 1 });
         string[] pet = other.Expect("sPet")[1].Split(',');
         while (pet[1] != Fox.ToString()) pet = other.Expect("sPet")[1].Split(',');
@@ -509,6 +511,8 @@ public class Economy7Tests
             Assert.True(Until(() => stall.petStallState == PetStallState.stall && stall.stallPartnerID == fox), "stall open");
             Assert.Equal(gold - 50, MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney);
             Assert.Equal("ok", Do("type PetStallWindow.mInputNotice Fine caps"));
+            Assert.Equal("ok", Do("click PetStallWindow.OnNoticeInputChange"));   // what the input calls as it changes
+            Assert.Equal("9/20", Open<PetStallWindow>().mLabNoticeInfo.text);
             Assert.Equal("ok", Do("click PetStallWindow.OnNoticeInputSubmit"));
             Assert.True(Until(() => stall.contentStr == "Fine\u3000caps"), "notice");
             Assert.Equal("ok", Do("click PetStallWindow.OnClickStall"));
