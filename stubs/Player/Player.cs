@@ -93,7 +93,7 @@ public static class Commands
             EngineLoop.ApplicationPause(parts[0] == "pause");
             return "ok";
         }
-        if (parts.Length < 2) return "usage: click W[/child/path].Method [args] | type W[/child/path].field text | show W | press x y frames | pause | resume | quit";
+        if (parts.Length < 2) return "usage: click W[/child/path].Method [args] | type W[/child/path].field text | scroll W/list steps | show W | press x y frames | pause | resume | quit";
         if (parts[0] == "press") return Press(line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
         string verb = parts[0], target = parts[1], rest = parts.Length > 2 ? parts[2] : "";
         string wndName = target.Split('.')[0].Split('/')[0];
@@ -103,6 +103,14 @@ public static class Commands
         switch (verb)
         {
             case "click": return Click(wnd, target.Substring(wndName.Length + 1), rest);
+            case "scroll":
+                // the mouse wheel over a list: its scroll view moves by that many wheel steps (negative: further down)
+                Transform list = Child(wnd.transform, target.Substring(wndName.Length + 1));
+                if (list == null) return "no " + target.Substring(wndName.Length + 1) + " in " + wnd.name;
+                Component view = list.GetComponents<MonoBehaviour>().FirstOrDefault(c => Methods(c, "Scroll").Any());
+                if (view == null) return "no scroll view on " + list.name;
+                Methods(view, "Scroll").First().Invoke(view, new object[] { float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture) });
+                return "ok";
             case "type":
                 // "field" is the window's; "child/path.field" is an input of a component inside it (a page's, say)
                 string member = target.Substring(wndName.Length + 1);

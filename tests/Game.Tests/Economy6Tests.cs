@@ -113,7 +113,7 @@ public class Economy6Tests
 
         // The cell after the owned slots is locked: scrolled down to it (the wheel over the list), it offers BagData(step)'s
         // 5 slots for 100 gold a step.
-        Assert.Equal("ok", Do("click BagWindow/mScorllBag.Scroll -30"));
+        Assert.Equal("ok", Do("scroll BagWindow/mScorllBag -30"));
         Frames(2);
         int step = BagManager.Instance.GetNowBagState() + 1;
         Assert.Equal("ok", Do("click BagWindow/" + CellAt<BagUI>(bag, slots) + ".OnClickLock"));
@@ -132,7 +132,7 @@ public class Economy6Tests
         Assert.True(Until(() => Open<MasterWindow>() != null), "hero window");
         Assert.Equal("ok", Do("click MasterWindow.OnClickChangePage mListCommonPageBtn1"));
         MasterWindow hero = Open<MasterWindow>();
-        Assert.Equal("ok", Do("click MasterWindow/page/MwEquipPage(Clone)/mBagScroll.Scroll -30"));
+        Assert.Equal("ok", Do("scroll MasterWindow/page/MwEquipPage(Clone)/mBagScroll -30"));
         Frames(2);
         gold = team.gold;
         step = BagManager.Instance.GetNowEquipBagState() + 1;

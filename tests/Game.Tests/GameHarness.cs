@@ -140,13 +140,25 @@ public static class Game
         Assert.Equal("ok", Do("click NpcFunWindow/" + row + ".OnClickFun"));
     }
 
-    /// <summary>The path (from the window) of the shown list row of type T whose data fits, or null.</summary>
+    /// <summary>The path (from the window) of the list row of type T whose data fits, or null; a row further down the
+    /// list is brought into view with the mouse wheel, as the user scrolls to it.</summary>
     public static string Row<T>(MyWindow wnd, Func<object, bool> fits) where T : BetterScrollObject
     {
-        T cell = wnd.GetComponentsInChildren<T>().FirstOrDefault(c => c.Data != null && fits(c.Data));
-        if (cell == null) return null;
-        string path = cell.name;
-        for (Transform t = cell.transform.parent; t != wnd.transform; t = t.parent) path = t.name + "/" + path;
+        for (int step = 0; ; step++)
+        {
+            T cell = wnd.GetComponentsInChildren<T>().FirstOrDefault(c => c.Data != null && fits(c.Data));
+            if (cell != null) return PathIn(wnd, cell.transform);
+            BetterScrollView list = wnd.GetComponentsInChildren<BetterScrollView>().FirstOrDefault(v => v.GetComponentsInChildren<T>().Length > 0);
+            if (list == null || step == 20) return null;
+            Assert.Equal("ok", Do("scroll " + wnd.GetType().Name + "/" + PathIn(wnd, list.transform) + " -1"));
+            Frames(2);
+        }
+    }
+
+    static string PathIn(MyWindow wnd, Transform t)
+    {
+        string path = t.name;
+        for (t = t.parent; t != wnd.transform; t = t.parent) path = t.name + "/" + path;
         return path;
     }
 

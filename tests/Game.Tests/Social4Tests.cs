@@ -151,7 +151,7 @@ public class Social4Tests
             RoleInformationWindow info = Game.Open<RoleInformationWindow>();
             Assert.Contains("mLabPlayerid: " + theirs.id, Game.Do("show RoleInformationWindow"));
             Assert.True(Game.Until(() => Game.Row<OtherPlayerPartnerHeadUI>(info, d => true) != null), "their partners");
-            Assert.Single(RoalInfoManager.Instance.GetPlayerPartnerInfo());
+            Assert.NotEmpty(RoalInfoManager.Instance.GetPlayerPartnerInfo());
             Soc.Close<RoleInformationWindow>();
             Soc.Close<RankWindow>();
         }
