@@ -1520,14 +1520,14 @@ public class WinCtrl : WinBehaviour, IUITarget
     {
         if (_attacker == null || _defencer == null)
         {
-            // 100 means no element modifier. It is returned when data is missing or the target's
-            // element id falls outside the list.
-            return 100;
+            // No element modifier (100 in product mode, 1000 in average mode) when data is missing
+            // or the target's element id falls outside the list.
+            return _isvalue ? 100 : 1000;
         }
         List<int> attackerParams = Utils.GetIntListByComma(_attacker.param);
         if (_defencer.id < 1 || _defencer.id > attackerParams.Count)
         {
-            return 100;
+            return _isvalue ? 100 : 1000;
         }
 
         // Element ids start at 1, so the param list is indexed by id - 1.

@@ -97,6 +97,8 @@ namespace GameServerStandIn
         /// chapter level's result (Handlers.Progression5.cs).</summary>
         public Role foe;
         public Action<Session> ended;
+        /// <summary>Raised once the battle is over or stopped (Handlers.Combat5.cs).</summary>
+        public Action stopped;
 
         public Fighter Find(long _id)
         {
@@ -120,6 +122,8 @@ namespace GameServerStandIn
         private const int AttributeRate = 1000;
 
         private readonly Dictionary<long, Battle> mBattles = new Dictionary<long, Battle>();
+        /// <summary>The last battle each role saw to its result.</summary>
+        private readonly Dictionary<Role, long> mEnded = new Dictionary<Role, long>();
         /// <summary>The last won battle of each chapter level, for replays (cCombatRecord).</summary>
         private readonly Dictionary<int, Battle> mRecords = new Dictionary<int, Battle>();
         private long mNextBattleId = 1;
@@ -393,9 +397,13 @@ namespace GameServerStandIn
 
         /// <summary>cCombatOverTurn combatid turnCount: the client is ready for what comes next. After the start or a played
         /// turn: the next turn's command phase (sWinWait(combatid:turn:curTime:nowTime)), or once decided the result
-        /// (sCombatResult, then sLevelResult). After the command phase: the turn is played (sBattleTurnResult).</summary>
+        /// (sCombatResult, then sLevelResult). After the command phase: the turn is played (sBattleTurnResult). After the
+        /// result, the client's last one (it has shown the result) gets nothing.</summary>
         private void CombatOverTurn(Session _session, string[] _f)
         {
+            long ended;
+            if (mEnded.TryGetValue(NeedRole(_session), out ended) && ended == long.Parse(_f[0]))
+                return;
             Battle b = NeedBattle(_session, _f[0]);
             switch (b.state)
             {
@@ -736,6 +744,8 @@ namespace GameServerStandIn
             foreach (Session w in _b.watchers)
                 w.Send("sCombatResult " + _b.battleType + " 0 0 0");
             _b.watchers.Clear();
+            if (_b.stopped != null)
+                _b.stopped();
         }
 
         // ---------------- watch, replay ----------------
@@ -784,10 +794,13 @@ namespace GameServerStandIn
         {
             _b.state = Battle.State.over;
             mBattles.Remove(_b.id);
+            mEnded[_b.role] = _b.id;
             WearDown(_b);
             Play(_session, _b, "sCombatResult " + _b.battleType + " " + _b.resultType + " " + _b.extraCode + " "
                 + (_b.winners.Count == 0 ? "0" : string.Join(",", _b.winners)));
             _b.watchers.Clear();
+            if (_b.stopped != null)
+                _b.stopped();
             if (_b.ended != null)
             {
                 _b.ended(_session);

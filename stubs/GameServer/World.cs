@@ -344,7 +344,12 @@ namespace GameServerStandIn
                 _session.Send(PlayerEnter(other.role));
                 other.Send(PlayerEnter(role));
             }
+            if (entered != null)
+                entered(_session);
         }
+
+        /// <summary>Raised (under the world's lock) when a role has entered a map.</summary>
+        public Action<Session> entered;
 
         /// <summary>sPlayerEnter(id:level:career:partnerid:petid:name:guildId:guildname:guildidentity:teamid:teampos:
         /// teamstate:usetitle:x:y:z:weaponid:clothesid:headwearid:shieldid:mountid:combatid:countryid:petName:

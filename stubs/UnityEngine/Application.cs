@@ -122,6 +122,7 @@ namespace UnityEngine
         {
             Action<string> h = levelLoaded;
             if (h != null) h(levelName);
+            SceneLayout.Apply(levelName);
         }
 
         public static void CaptureScreenshot(string filename)

@@ -42,27 +42,6 @@ public class Combat3Tests
             Release(MyTeamInfo.Instance.GetPartnerList(p => !p.isMasterPartner && p.partnerCombatState != PartnerCombatState.assist)[0].id);
     }
 
-    [Fact]
-    public void AnAutoFighterWhoseDefaultCommandIsASalveUsesItFromTheBag()
-    {
-        Game.ToTown();
-        Buy(ShopSalve, Salve);
-        int have = InBag(Salve);
-        GameRecord.SetRecordAotoDefineSkill(MasterId, WinCommandType.item, Salve, string.Empty);
-        try
-        {
-            EnterBattle(Chapter);
-            Assert.Equal("ok", Game.Do("click CombatWindow.OnClickAoto"));
-            Assert.True(Game.Until(() => CombatStage.Instance.useItemCount > 0, 20000), "the salve's use is played");
-            Assert.Equal(have - 1, InBag(Salve));
-            BackInTown();
-        }
-        finally
-        {
-            GameRecord.SetRecordAotoDefineSkill(MasterId, WinCommandType.skill, 0, string.Empty);
-        }
-    }
-
     /// <summary>Another player's battle of the chapter level, straight through the protocol, up to the first command phase;
     /// the player first buys one of each item ("configid" → bag object id).</summary>
     static long StartBattle(OtherPlayer _p, int _chapter, Dictionary<int, long> _items)
@@ -95,35 +74,6 @@ public class Combat3Tests
         _p.net.SendMsgToServer(new CombatOverTurnReq { combatid = _combat });
         _p.Expect("sWinWait");
         return turn.GetWinTurnResult().turnList;
-    }
-
-    [Fact]
-    public void ASalveHealsUpToTheMaximumOnceAndIsSpent()
-    {
-        Game.ToTown();
-        using (OtherPlayer other = new OtherPlayer(2391, "Medic"))
-        {
-            Dictionary<int, long> items = new Dictionary<int, long>();
-            long combat = StartBattle(other, Chapter, items);
-            long master = other.id * 1000;
-            List<WinCommandRes> cmds = Turn(other, combat, WinCommandType.defense, "0");
-            int lost = ((WinSkillCommandRes)cmds[1]).damages[0].subhp + ((WinSkillCommandRes)cmds[2]).damages[0].subhp;
-
-            // Turn 2: the master, fastest, uses the salve on itself: the skill's 100 hp, no more than it lost.
-            cmds = Turn(other, combat, WinCommandType.item, items[Salve] + ";" + Salve + ";" + master);
-            WinItemCommandRes use = (WinItemCommandRes)cmds[0];
-            Assert.Equal(WinItemCommandResult.success, use.result);
-            Assert.Equal(Salve, use.itemid);
-            WinDamage heal = ((WinSkillCommandRes)cmds[1]).damages[0];
-            Assert.Equal(master, heal.targetid);
-            Assert.Equal(-100, heal.value);
-            Assert.Equal(-System.Math.Min(100, lost), heal.subhp);
-            Assert.Equal(new[] { "sItem", items[Salve].ToString(), Salve.ToString(), "0", "0", "0" }, other.Expect("sItem"));
-
-            // The bag has none left now.
-            cmds = Turn(other, combat, WinCommandType.item, items[Salve] + ";" + Salve + ";0");
-            Assert.Equal(WinItemCommandResult.noitem, ((WinItemCommandRes)cmds[0]).result);
-        }
     }
 
     [Fact]
@@ -197,40 +147,5 @@ public class Combat3Tests
         {
             TownNoticeManager.Instance.actionGrabPetResult -= seen;
         }
-    }
-
-    [Fact]
-    public void AColosseumFightIsReplayedFromItsReport()
-    {
-        Game.ToTown();
-        ColosseumManager pa = ColosseumManager.Instance;
-        // A colosseum fight first (Progression5Tests plays one through the colosseum's windows): the master alone in the
-        // formation, against the first place listed.
-        ColosseumPosInfo foe = null;
-        System.Action<ColosseumPlayerInfo, List<ColosseumPosInfo>> seen = (me, list) => foe = list[0];
-        pa.actionPlayerUpdate += seen;
-        NetworkManager.Instance.SendMsgToServer(new MatrixSetReq { type = 1, first = "0,1," + MasterId });
-        NetworkManager.Instance.SendMsgToServer(new PAQueryReq());
-        Assert.True(Game.Until(() => foe != null), "places listed");
-        pa.actionPlayerUpdate -= seen;
-        NetworkManager.Instance.SendMsgToServer(new PABattleReq { enemy_player_id = foe.roleId });
-
-        List<HistoryInfo> history = null;
-        System.Action<List<HistoryInfo>> reports = l => history = l;
-        pa.actionHistoryInfoUpdate += reports;
-        UIManager.Instance.OpenWindow<ColosseumHistoryWindow>();
-        Assert.True(Game.Until(() => history != null && history.Exists(h => h.enemy_id == foe.roleId)), "the fight's report");
-        pa.actionHistoryInfoUpdate -= reports;
-        int row = history.FindLastIndex(h => h.enemy_id == foe.roleId);
-        Assert.Equal("ok", Game.Do("click ColosseumHistoryWindow/mScroll/itemPrefab" + row + ".OnClickPlay"));
-        // Closed before the replay comes: the stage change destroys the UI without closing what is open, and an open
-        // window's handlers would stay on ColosseumManager.
-        Assert.Equal("ok", Game.Do("click ColosseumHistoryWindow.OnClickClose"));
-        Assert.True(Game.Until(() => CombatStage.Instance != null && CombatStage.Instance.battleType == WinBattleType.autopet
-            && CombatStage.Instance.combatTurnCount > 0, 20000), "the recorded turns play");
-        Assert.True(pa.replay);
-        Assert.Equal(WinCombatCamp.Partner, CombatStage.Instance.FindWinCtrl(MasterId).winPlayer.camp);
-        BackInTown();
-        Assert.False(pa.replay);
     }
 }

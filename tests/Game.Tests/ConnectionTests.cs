@@ -28,17 +28,27 @@ public class ConnectionTests
 
     static void CloseSettings()
     {
-        Game.Until(() => Game.Open<ChangeLanguageWindow>() != null, 10);
+        Game.Frames(10);
         if (Game.Open<ChangeLanguageWindow>() != null) Assert.Equal("ok", Game.Do("click ChangeLanguageWindow.OnClickClose"));
         if (Game.Open<RoleInformationWindow>() != null) Assert.Equal("ok", Game.Do("click RoleInformationWindow.OnClickClose"));
         Assert.True(Game.Until(() => Game.Open<ChangeLanguageWindow>() == null && Game.Open<RoleInformationWindow>() == null),
             "settings closed");
     }
 
+    static bool TownReady()
+    {
+        return MainGame.Instance.curstage is TownStage && Game.Open<TownWindow>() != null && Game.Open<WaitForLoadingWindow>() == null
+            && Game.Open<ComfirmWindow>() == null && Game.Open<NpcTalkWindow>() == null && NetworkManager.Instance.Connected;
+    }
+
+    /// <summary>Back in the town. A role loaded afresh sees the first-game story again a frame after the town starts (its
+    /// flag lives on the client only): it is clicked away.</summary>
     static void InTown()
     {
-        Assert.True(Game.Until(() => MainGame.Instance.curstage is TownStage && Game.Open<TownWindow>() != null
-            && Game.Open<WaitForLoadingWindow>() == null && Game.Open<ComfirmWindow>() == null && NetworkManager.Instance.Connected), "town");
+        Assert.True(Game.Until(() => TownReady() || Game.Open<NpcTalkWindow>() != null), "town");
+        Game.Frames(5);
+        if (Game.Open<NpcTalkWindow>() != null) Assert.Equal("ok", Game.Do("click NpcTalkWindow.OnClickClose"));
+        Assert.True(Game.Until(TownReady), "town");
     }
 
     /// <summary>RoleInformationWindow settings → ChangeLanguageWindow → the notice → LaunchStage again.</summary>
@@ -114,6 +124,13 @@ public class ConnectionTests
         Assert.True(Game.Open<BindAccountWindow>().mLabGameCenter_Bind.gameObject.activeSelf);
         Assert.True(MainGame.Instance.curstage is TownStage && NetworkManager.Instance.Connected);
         Assert.Equal("ok", Game.Do("click BindAccountWindow.OnClickClose"));
+        // the Google games menu: its sign-in row reaches no SDK either
+        Assert.Equal("ok", Game.Do("click RoleInformationWindow.OnClickGoogleGame"));
+        Assert.True(Game.Until(() => Game.Open<SimpleSelectWindow>() != null), "the Google games menu");
+        Assert.Equal("ok", Game.Do("click SimpleSelectWindow/node/offset/scroll/scroll/itemPrefab0.OnClickSelect"));
+        Assert.True(Game.Until(() => Game.Open<SimpleSelectWindow>() == null), "the menu closes");
+        Assert.False(PlatformAPI.Instance.isGoogleGameLogin());
+        Assert.True(MainGame.Instance.curstage is TownStage && NetworkManager.Instance.Connected);
 
         // signing in with it from the login window: the notice, the sign-in panel stays, the guest way still works
         Assert.Equal("ok", Game.Do("click RoleInformationWindow.OnClickSwitchAccount"));
@@ -160,11 +177,18 @@ public class ConnectionTests
         Assert.Equal("Hero", MyTeamInfo.Instance.name);
     }
 
+    /// <summary>The server goes down and comes back on its port: every connection to it is lost.</summary>
+    static void ServerRestarts()
+    {
+        Game.Server.Stop();
+        Game.Server.Start(Game.Port);
+    }
+
     [Fact]
     public void ALostConnectionIsOfferedAgainAndRestored()
     {
         Game.ToTown();
-        NetworkManager.Instance.DisconnectToServer();
+        ServerRestarts();
         Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "the lost connection notice");
         Assert.Contains("lost", Game.Do("show ComfirmWindow"));
         Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
@@ -179,9 +203,9 @@ public class ConnectionTests
     public void AConnectionLostInBattleIsRestoredOnTheMap()
     {
         Game.ToTown();
-        GameUtils.OnChallengeChapterLevel(10001, 0, (int)NpcFunType.challenge);   // CombatTests' chapter NPC challenge
+        Game.ChooseNpcFun(Game.Npc(2500), NpcFunType.challenge);   // the Drillmaster's challenge
         Assert.True(Game.Until(() => CombatStage.Instance != null && CombatStage.Instance.nowCommandCtrl != null, 20000), "combat");
-        NetworkManager.Instance.DisconnectToServer();
+        ServerRestarts();
         Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "the lost connection notice");
         Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
         InTown();

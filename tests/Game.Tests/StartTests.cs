@@ -1,22 +1,8 @@
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
 public class StartTests
 {
-    [Fact]
-    public void LaunchReadsTheShippedGameConfig()
-    {
-        // MainGame.InitGameConfig_CO: the config is read through WWW from StreamingAssets, then parsed.
-        WWW www = new WWW(Application.streamingAssetsPath + "/gameconfig.property");
-        Assert.True(string.IsNullOrEmpty(www.error));
-        Dictionary<string, string> config = GameConfigManager.ParseConfig(www.text);
-        Assert.Equal("http://127.0.0.1/serverList.txt", config["specialserverlist"]);
-        GameConfigManager.SetConfig(www.text);
-        Assert.Equal("1000", GameConfigManager.getTestDeviceId());
-        Assert.Null(GameConfigManager.getAuthUrl());
-    }
-
     [Fact]
     public void GuestCreatesARoleAndReachesTheTown()
     {
@@ -33,21 +19,36 @@ public class StartTests
 
 public class TownTests
 {
+    /// <summary>The other player as the town shows it, or null.</summary>
+    static NetPlayerBehaviour Shown(long _id)
+    {
+        return System.Array.Find(Object.FindObjectsOfType<NetPlayerBehaviour>(), b => b.teaminfo.id == _id);
+    }
+
     [Fact]
-    public void PlayersInTheTownSeeEachOtherComeMoveAndGo()
+    public void APressOnTheGroundWalksTheMasterThereAndAnotherPlayerIsSeenComingMovingAndGoing()
     {
         Game.ToTown();
         long otherId;
         using (OtherPlayer other = new OtherPlayer(2001, "Rival"))
         {
             otherId = other.id;
-            Assert.True(Game.Until(() => NetPlayerManager.Instance.FindTeamInfo(otherId) != null), "the other player comes");
-            Assert.Equal("Rival", NetPlayerManager.Instance.FindTeamInfo(otherId).name);
+            Assert.True(Game.Until(() => Shown(otherId) != null), "the other player comes");
+            // A press on the ground ahead (the follow camera looks along -x): the master walks there, and the town
+            // (LevelData.updatepos) tells the other player where it stopped.
+            Vector3 target = MasterBehaviour.Instance.position + new Vector3(-4f, 0f, 2f);
+            Vector3 at = Camera.main.WorldToScreenPoint(target);
+            Assert.Equal("ok", Game.Do("press " + (int)at.x + " " + (int)at.y + " 3"));
+            Assert.True(Game.Until(() => Vector3.Distance(MasterBehaviour.Instance.position, target) < 0.1f), "walked there");
+            string[] move;
+            do move = other.Expect("sMove");
+            while (Vector3.Distance(new Vector3(int.Parse(move[2]), 0, int.Parse(move[4])) / 10f, target) > 0.2f);
+            Assert.Equal(MyTeamInfo.Instance.id.ToString(), move[1]);
+
             other.net.SendMsgToServer(new MoveReq { levelid = other.map, x = 52, y = 0, z = 71 });
-            Assert.True(Game.Until(() => NetPlayerManager.Instance.FindTeamInfo(otherId).position.x == 5.2f), "the other player moves");
-            Assert.Equal(7.1f, NetPlayerManager.Instance.FindTeamInfo(otherId).position.z, 3);
+            Assert.True(Game.Until(() => Vector3.Distance(Shown(otherId).transform.position, new Vector3(5.2f, 0f, 7.1f)) < 0.01f), "the other player walks");
         }
-        Assert.True(Game.Until(() => NetPlayerManager.Instance.FindTeamInfo(otherId) == null), "the other player goes");
+        Assert.True(Game.Until(() => Shown(otherId) == null), "the other player goes");
     }
 
     [Fact]

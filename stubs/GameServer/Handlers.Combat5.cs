@@ -1,0 +1,85 @@
+// The game-server stand-in: the server's own NPCs (a normal NPC of a map that the level's npclist leaves out), whose
+// battles the others on the map may watch (formats: src/MessageFight.cs).
+using System;
+using System.Collections.Generic;
+using System.Text.Json;
+
+namespace GameServerStandIn
+{
+    internal partial class Handlers
+    {
+        /// <summary>The running battle against each server NPC (its NpcData id, also its id on the map).</summary>
+        private readonly Dictionary<int, long> mNpcBattles = new Dictionary<int, long>();
+
+        partial void RegisterCombat5()
+        {
+            mWorld.entered += ServerNpcsAppear;
+            Action<Session, string[]> challenge = mTable["cLevelChallenge"];
+            mTable["cLevelChallenge"] = (s, f) => { challenge(s, f); NpcBattleStart(s, long.Parse(f[1])); };
+        }
+
+        /// <summary>The server's NPCs of a map: NpcData rows of type normal (0) on it that its LevelData npclist (the NPCs
+        /// the client places itself) leaves out.</summary>
+        private List<JsonElement> ServerNpcs(int _map)
+        {
+            List<JsonElement> npcs = new List<JsonElement>();
+            JsonElement? level = mWorld.config.Row("LevelTable", _map);
+            List<string> listed = new List<string>(level.HasValue ? Config.Str(level.Value, "npclist").Split(',') : new string[0]);
+            foreach (JsonElement npc in mWorld.config.Rows("NpcTable"))
+            {
+                if (Config.Int(npc, "levelID") == _map && Config.Int(npc, "type") == 0 && !listed.Contains(Config.Int(npc, "id").ToString()))
+                    npcs.Add(npc);
+            }
+            return npcs;
+        }
+
+        /// <summary>On entering a map: sNpcAppear of each of its server NPCs (its NpcData id as its id), with the battle
+        /// fought against it now (idBattle), or 0.</summary>
+        private void ServerNpcsAppear(Session _session)
+        {
+            foreach (JsonElement npc in ServerNpcs(_session.role.map))
+            {
+                int id = Config.Int(npc, "id");
+                long battle;
+                mNpcBattles.TryGetValue(id, out battle);
+                int[] pos = Config.Pos10(npc, "position");
+                _session.Send("sNpcAppear " + id + " " + id + " " + _session.role.map + " 0 0 " + pos[0] + " " + pos[1] + " " + pos[2]
+                    + " " + Now() + " " + battle + " 0 0");
+            }
+        }
+
+        /// <summary>A chapter level challenged at a server NPC of the role's map (cLevelChallenge levelid npcid type): while the
+        /// battle runs, everyone on the map learns it as the NPC's battle_id (sNpcAttr id battle_id combatid), 0 once it
+        /// is over.</summary>
+        private void NpcBattleStart(Session _session, long _npcid)
+        {
+            Role role = _session.role;
+            if (!ServerNpcs(role.map).Exists(n => Config.Int(n, "id") == _npcid))
+                return;
+            foreach (Battle b in mBattles.Values)
+            {
+                if (b.role != role)
+                    continue;
+                int npc = (int)_npcid, map = role.map;
+                mNpcBattles[npc] = b.id;
+                NpcBattleId(map, npc, b.id);
+                b.stopped += () =>
+                {
+                    mNpcBattles.Remove(npc);
+                    NpcBattleId(map, npc, 0);
+                };
+                return;
+            }
+        }
+
+        private void NpcBattleId(int _map, int _npc, long _battle)
+        {
+            foreach (Role r in mWorld.Roles())
+            {
+                Session s = mWorld.SessionOf(r);
+                if (s != null && s.inMap && r.map == _map)
+                    s.Send("sNpcAttr " + _npc + " battle_id " + _battle);
+            }
+        }
+    }
+}
