@@ -1,5 +1,5 @@
-// The game-server stand-in: the server's own NPCs (a normal NPC of a map that the level's npclist leaves out), whose
-// battles the others on the map may watch (formats: src/MessageFight.cs).
+// The game-server stand-in: the NPCs it makes appear (NpcData type normal), whose battles the others on the map may
+// watch (formats: src/MessageFight.cs).
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
@@ -18,19 +18,10 @@ namespace GameServerStandIn
             mTable["cLevelChallenge"] = (s, f) => { challenge(s, f); NpcBattleStart(s, long.Parse(f[1])); };
         }
 
-        /// <summary>The server's NPCs of a map: NpcData rows of type normal (0) on it that its LevelData npclist (the NPCs
-        /// the client places itself) leaves out.</summary>
+        /// <summary>The server's NPCs of a map: its NpcData rows of type normal (1, NpcType: an NPC the server makes appear).</summary>
         private List<JsonElement> ServerNpcs(int _map)
         {
-            List<JsonElement> npcs = new List<JsonElement>();
-            JsonElement? level = mWorld.config.Row("LevelTable", _map);
-            List<string> listed = new List<string>(level.HasValue ? Config.Str(level.Value, "npclist").Split(',') : new string[0]);
-            foreach (JsonElement npc in mWorld.config.Rows("NpcTable"))
-            {
-                if (Config.Int(npc, "levelID") == _map && Config.Int(npc, "type") == 0 && !listed.Contains(Config.Int(npc, "id").ToString()))
-                    npcs.Add(npc);
-            }
-            return npcs;
+            return mWorld.config.Rows("NpcTable").FindAll(n => Config.Int(n, "levelID") == _map && Config.Int(n, "type") == 1);
         }
 
         /// <summary>On entering a map: sNpcAppear of each of its server NPCs (its NpcData id as its id), with the battle
