@@ -1,5 +1,5 @@
 // The game-server stand-in: the NPCs it makes appear (NpcData type normal), whose battles the others on the map may
-// watch (formats: src/MessageFight.cs).
+// watch; the encounters of tasks (formats: src/MessageFight.cs, src/MessageTask.cs).
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
@@ -15,7 +15,12 @@ namespace GameServerStandIn
         {
             mWorld.entered += ServerNpcsAppear;
             Action<Session, string[]> challenge = mTable["cLevelChallenge"];
-            mTable["cLevelChallenge"] = (s, f) => { challenge(s, f); NpcBattleStart(s, long.Parse(f[1])); };
+            mTable["cLevelChallenge"] = (s, f) =>
+            {
+                challenge(s, f);
+                NpcBattleStart(s, long.Parse(f[1]));
+                TaskEncounter(s, long.Parse(f[1]));
+            };
         }
 
         /// <summary>The server's NPCs of a map: its NpcData rows of type normal (1, NpcType: an NPC the server makes appear).</summary>
@@ -45,19 +50,45 @@ namespace GameServerStandIn
         private void NpcBattleStart(Session _session, long _npcid)
         {
             Role role = _session.role;
-            if (!ServerNpcs(role.map).Exists(n => Config.Int(n, "id") == _npcid))
+            Battle b = BattleOf(role);
+            if (b == null || !ServerNpcs(role.map).Exists(n => Config.Int(n, "id") == _npcid))
                 return;
+            int npc = (int)_npcid, map = role.map;
+            mNpcBattles[npc] = b.id;
+            NpcBattleId(map, npc, b.id);
+            b.stopped += () =>
+            {
+                mNpcBattles.Remove(npc);
+                NpcBattleId(map, npc, 0);
+            };
+        }
+
+        /// <summary>The role's battle now, or null.</summary>
+        private Battle BattleOf(Role _role)
+        {
             foreach (Battle b in mBattles.Values)
             {
-                if (b.role != role)
+                if (b.role == _role)
+                    return b;
+            }
+            return null;
+        }
+
+        /// <summary>An encounter task (TaskData combatState anLei 3) meets its NPC's chapter level while the role walks the
+        /// NPC's map (cLevelChallenge levelid npcid 8, the NPC's config id): won, the task is done (sTaskFinish, its award).</summary>
+        private void TaskEncounter(Session _session, long _npcid)
+        {
+            Role role = _session.role;
+            Battle b = BattleOf(role);
+            foreach (RoleTask t in role.tasks)
+            {
+                JsonElement row = NeedRow("TaskTable", t.configid);
+                if (b == null || Config.Int(row, "combatState") != 3 || !IsTaskNpc(row, _npcid))
                     continue;
-                int npc = (int)_npcid, map = role.map;
-                mNpcBattles[npc] = b.id;
-                NpcBattleId(map, npc, b.id);
                 b.stopped += () =>
                 {
-                    mNpcBattles.Remove(npc);
-                    NpcBattleId(map, npc, 0);
+                    if (b.winners != null && b.winners.Contains(role.id) && role.tasks.Contains(t))
+                        FinishTask(_session, role, t, row);
                 };
                 return;
             }

@@ -7,7 +7,8 @@ using Xunit;
 /// Chronicler's replays.</summary>
 public class CombatTests
 {
-    const int Drillmaster = 2500, Chronicler = 2501, Champion = 2502, FieldGuide = 2503, Field = 21, Town = 1;
+    const int Drillmaster = 2500, Chronicler = 2501, Champion = 2502, FieldGuide = 2503, Steward = 162, Field = 21, Town = 1;
+    const int MonsterTask = 26;   // TaskType.monster_task: TaskData 2500, an encounter with the Bandit (NpcData 2505) in the town
     const long Goblin0 = -100100, Goblin1 = -100101;   // mob 1001 at slots 0 and 1
 
     static long MasterId { get { return MyTeamInfo.Instance.id * 1000; } }
@@ -128,6 +129,26 @@ public class CombatTests
         Assert.True(Game.Until(() => Game.OnMap(Field), 40000), "back on the field");
         Assert.Equal("ok", Game.Do("click TownWindow.OnClickGoBack"));
         Assert.True(Game.Until(() => Game.OnMap(Town), 20000), "back in town");
+    }
+
+    [Fact]
+    public void TheDrillmastersBanditHuntMeetsItsBanditOnAWalkThroughTheTownAndIsDoneOnTheWin()
+    {
+        Game.ToTown();
+        int gold = MyTeamInfo.Instance.gold;
+        Game.ChooseNpcFun(Game.Npc(Drillmaster), NpcFunType.taskType);
+        Assert.True(Game.Until(() => Game.TaskOfType(MonsterTask) != null), "the hunt taken");
+        // The bandit comes after 30 to 60 s on the move (GameParamData min/maxAnLeiTime): to the Steward and back.
+        for (int i = 0; i < 8 && !AskedForCommand(); i++)
+        {
+            Game.WalkToNpc(i % 2 == 0 ? Steward : Drillmaster);
+            Game.Until(() => AskedForCommand() || Game.Open<NpcFunWindow>() != null, 20000);
+            if (Game.Open<NpcFunWindow>() != null) Assert.Equal("ok", Game.Do("click NpcFunWindow.OnClickClose"));
+        }
+        Assert.True(AskedForCommand(), "the bandit");
+        AutoToTown();
+        Assert.True(Game.Until(() => Game.TaskOfType(MonsterTask) == null), "the hunt done");
+        Assert.Equal(gold + 30 + 100, MyTeamInfo.Instance.gold);   // the level's showGold, the task's award
     }
 
     [Fact]
