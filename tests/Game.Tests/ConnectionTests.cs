@@ -35,20 +35,10 @@ public class ConnectionTests
             "settings closed");
     }
 
-    static bool TownReady()
-    {
-        return MainGame.Instance.curstage is TownStage && Game.Open<TownWindow>() != null && Game.Open<WaitForLoadingWindow>() == null
-            && Game.Open<ComfirmWindow>() == null && Game.Open<NpcTalkWindow>() == null && NetworkManager.Instance.Connected;
-    }
-
-    /// <summary>Back in the town. A role loaded afresh sees the first-game story again a frame after the town starts (its
-    /// flag lives on the client only): it is clicked away.</summary>
     static void InTown()
     {
-        Assert.True(Game.Until(() => TownReady() || Game.Open<NpcTalkWindow>() != null), "town");
-        Game.Frames(5);
-        if (Game.Open<NpcTalkWindow>() != null) Assert.Equal("ok", Game.Do("click NpcTalkWindow.OnClickClose"));
-        Assert.True(Game.Until(TownReady), "town");
+        Assert.True(Game.Until(() => MainGame.Instance.curstage is TownStage && Game.Open<TownWindow>() != null
+            && Game.Open<WaitForLoadingWindow>() == null && Game.Open<ComfirmWindow>() == null && NetworkManager.Instance.Connected), "town");
     }
 
     /// <summary>RoleInformationWindow settings → ChangeLanguageWindow → the notice → LaunchStage again.</summary>
@@ -209,5 +199,7 @@ public class ConnectionTests
         Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "the lost connection notice");
         Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
         InTown();
+        Game.Frames(5);
+        Assert.Null(Game.Open<NpcTalkWindow>());   // the first-game story came with the role's first game only
     }
 }
