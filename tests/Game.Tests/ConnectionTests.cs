@@ -28,7 +28,7 @@ public class ConnectionTests
 
     static void CloseSettings()
     {
-        Game.Until(() => Game.Open<ChangeLanguageWindow>() != null, 10);
+        Game.Frames(10);
         if (Game.Open<ChangeLanguageWindow>() != null) Assert.Equal("ok", Game.Do("click ChangeLanguageWindow.OnClickClose"));
         if (Game.Open<RoleInformationWindow>() != null) Assert.Equal("ok", Game.Do("click RoleInformationWindow.OnClickClose"));
         Assert.True(Game.Until(() => Game.Open<ChangeLanguageWindow>() == null && Game.Open<RoleInformationWindow>() == null),
@@ -114,6 +114,13 @@ public class ConnectionTests
         Assert.True(Game.Open<BindAccountWindow>().mLabGameCenter_Bind.gameObject.activeSelf);
         Assert.True(MainGame.Instance.curstage is TownStage && NetworkManager.Instance.Connected);
         Assert.Equal("ok", Game.Do("click BindAccountWindow.OnClickClose"));
+        // the Google games menu: its sign-in row reaches no SDK either
+        Assert.Equal("ok", Game.Do("click RoleInformationWindow.OnClickGoogleGame"));
+        Assert.True(Game.Until(() => Game.Open<SimpleSelectWindow>() != null), "the Google games menu");
+        Assert.Equal("ok", Game.Do("click SimpleSelectWindow/node/offset/scroll/scroll/itemPrefab0.OnClickSelect"));
+        Assert.True(Game.Until(() => Game.Open<SimpleSelectWindow>() == null), "the menu closes");
+        Assert.False(PlatformAPI.Instance.isGoogleGameLogin());
+        Assert.True(MainGame.Instance.curstage is TownStage && NetworkManager.Instance.Connected);
 
         // signing in with it from the login window: the notice, the sign-in panel stays, the guest way still works
         Assert.Equal("ok", Game.Do("click RoleInformationWindow.OnClickSwitchAccount"));
@@ -160,11 +167,18 @@ public class ConnectionTests
         Assert.Equal("Hero", MyTeamInfo.Instance.name);
     }
 
+    /// <summary>The server goes down and comes back on its port: every connection to it is lost.</summary>
+    static void ServerRestarts()
+    {
+        Game.Server.Stop();
+        Game.Server.Start(Game.Port);
+    }
+
     [Fact]
     public void ALostConnectionIsOfferedAgainAndRestored()
     {
         Game.ToTown();
-        NetworkManager.Instance.DisconnectToServer();
+        ServerRestarts();
         Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "the lost connection notice");
         Assert.Contains("lost", Game.Do("show ComfirmWindow"));
         Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
@@ -179,11 +193,13 @@ public class ConnectionTests
     public void AConnectionLostInBattleIsRestoredOnTheMap()
     {
         Game.ToTown();
-        GameUtils.OnChallengeChapterLevel(10001, 0, (int)NpcFunType.challenge);   // CombatTests' chapter NPC challenge
+        Game.ChooseNpcFun(Game.Npc(2500), NpcFunType.challenge);   // the Drillmaster's challenge
         Assert.True(Game.Until(() => CombatStage.Instance != null && CombatStage.Instance.nowCommandCtrl != null, 20000), "combat");
-        NetworkManager.Instance.DisconnectToServer();
+        ServerRestarts();
         Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "the lost connection notice");
         Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
         InTown();
+        Game.Frames(5);
+        Assert.Null(Game.Open<NpcTalkWindow>());   // the first-game story came with the role's first game only
     }
 }
