@@ -340,12 +340,15 @@ public class Economy7Tests
 
     static bool Paying() { return Get<bool>(PlatformAPI.Instance, "paying"); }
 
-    /// <summary>The payment SDK's answer "nothing bought" (PlatformAPI.OnGetPayJson with nothing): no SDK is here to
-    /// give it, so the test gives it in the SDK's place.</summary>
-    static void SdkAnswersNothingBought()
+    /// <summary>What the game logs while a press is handled.</summary>
+    static string Logged(System.Action press)
     {
-        PlatformAPI.Instance.OnGetPayJson("");
-        Assert.False(Paying());
+        System.IO.TextWriter output = System.Console.Out;
+        System.IO.StringWriter log = new System.IO.StringWriter();
+        System.Console.SetOut(log);
+        try { press(); }
+        finally { System.Console.SetOut(output); }
+        return log.ToString();
     }
 
     [Fact]
@@ -362,19 +365,16 @@ public class Economy7Tests
         Assert.Equal("ok", Do("click AuctionHouseWindow.OnClickChangePage mListCommonPageBtn2"));
         Press<BuyGoldItemUI>(house, d => ((BuyGoldInfo)d).AndroidProductID == "diamonds_60", "OnItemClick");
         Assert.True(Paying());
-        SdkAnswersNothingBought();
-
+        Assert.Equal(MyTeamInfo.Instance.id.ToString(), PlayerPrefs.GetString("inapp_buyrole"));
+        // No SDK answers here (the game's own gate keeps it off), so the first payment stays open: each later buy reaches
+        // doSdkPay too, which holds it back while one is paying.
         Assert.Equal("ok", Do("click " + Recharge + ".OnChangeViewNodeToggle page/AuctionRechargePage(Clone)/monthBuy"));
-        Press<MonthBuyItemUI>(house, d => ((MonthBuyInfo)d).AndroidProductID == "month_card", "OnClickBuy");
-        Assert.True(Paying());
-        SdkAnswersNothingBought();
+        Assert.Contains("paying ,hold on", Logged(() => Press<MonthBuyItemUI>(house, d => ((MonthBuyInfo)d).AndroidProductID == "month_card", "OnClickBuy")));
         Leave<AuctionHouseWindow>();
 
         Assert.Equal("ok", Do("click TownWindow.OnClickSingleRechargeBuy"));
         Assert.True(Until(() => Open<SingleRechargeWindow>() != null), "deposit packages");
-        Press<SingleRechargeItemUI>(Open<SingleRechargeWindow>(), d => ((SingleRechargeEventInfo)d).Id == 1, "OnClickBuyGift");
-        Assert.True(Paying());
-        SdkAnswersNothingBought();
+        Assert.Contains("paying ,hold on", Logged(() => Press<SingleRechargeItemUI>(Open<SingleRechargeWindow>(), d => ((SingleRechargeEventInfo)d).Id == 1, "OnClickBuyGift")));
         Leave<SingleRechargeWindow>();
         Handled();
         Assert.Equal(money, MyTeamInfo.Instance.money);

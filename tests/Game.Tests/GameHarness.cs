@@ -186,10 +186,13 @@ public static class Game
             "still open: " + string.Join(",", new MyWindow[] { Open<T>(), Open<ComfirmWindow>(), Open<NoticeWindow>() }.Where(w => w != null).Select(w => w.GetType().Name)));
     }
 
-    /// <summary>A team of two: the player invites the mate, who joins.</summary>
+    /// <summary>A team of two: the player invites the mate from the mate's player menu (a chat line's head), and the
+    /// mate joins.</summary>
     internal static MultiTeamInfo TeamWith(OtherPlayer mate)
     {
-        MsgManager.Instance.SendTeamInviteReq(mate.id);
+        Soc.PlayerMenu(mate);
+        Assert.Equal("ok", Do("click FriendsOperateWindow.OnClickTeam"));
+        Soc.Close<ChatWindow>();
         string[] invite = mate.Expect("sTeamInvite");
         mate.net.SendMsgToServer(new TeamInviteJoinReq { playerid = MyTeamInfo.Instance.id, tasktype = int.Parse(invite[3]), levelstr = invite[4], state = 1 });
         return MyTeam(2);

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -34,9 +35,12 @@ public class TownTests
         {
             otherId = other.id;
             Assert.True(Game.Until(() => Shown(otherId) != null), "the other player comes");
-            // A press on the ground ahead (the follow camera looks along -x): the master walks there, and the town
-            // (LevelData.updatepos) tells the other player where it stopped.
-            Vector3 target = MasterBehaviour.Instance.position + new Vector3(-4f, 0f, 2f);
+            // A press on the ground ahead (the follow camera looks along -x), clear of the NPCs (a press on one walks to
+            // it): the master walks there, and the town (LevelData.updatepos) tells the other player where it stopped.
+            Vector3 target = new[] { new Vector3(-4f, 0f, 3f), new Vector3(-4f, 0f, -3f), new Vector3(-6f, 0f, 0f) }
+                .Select(o => MasterBehaviour.Instance.position + o)
+                .OrderByDescending(t => Object.FindObjectsOfType<NpcBehaviour>().Select(n => Vector3.Distance(n.position, t)).DefaultIfEmpty(99f).Min())
+                .First();
             Vector3 at = Camera.main.WorldToScreenPoint(target);
             Assert.Equal("ok", Game.Do("press " + (int)at.x + " " + (int)at.y + " 3"));
             Assert.True(Game.Until(() => Vector3.Distance(MasterBehaviour.Instance.position, target) < 0.1f), "walked there");
