@@ -105,11 +105,18 @@ public static class Game
         return NpcManager.Instance.FindNpcInfoByConfigID(id);
     }
 
-    /// <summary>The user's road to an NPC of this city: the town's map button, the city map's NPC search (the plain NPCs,
-    /// then the functional ones), the NPC's row; the master walks there, and what the NPC does on arrival follows.</summary>
+    /// <summary>The user's road to an NPC of this city: the town's map button, then the city map's NPC search; the master
+    /// walks there, and what the NPC does on arrival follows.</summary>
     public static void WalkToNpc(int npcId)
     {
         Assert.Equal("ok", Do("click TownWindow.OnClickBigMap"));
+        SearchNpc(npcId);
+    }
+
+    /// <summary>The open city map's NPC search (the plain NPCs, then the functional ones), the NPC's row: the master walks
+    /// there.</summary>
+    public static void SearchNpc(int npcId)
+    {
         Assert.True(Until(() => Open<CityMapWindow>() != null), "city map");
         string row = null;
         foreach (string search in new[] { "OnClickNpcSearch", "OnClickFuncNpcSearch" })

@@ -13,23 +13,6 @@ public class Progression6Tests
     // and gate.
     const int Steward = 162, Villager = 163, BackFerryman = 164, Warden = 171, Chest = 172, Gate = 173;
 
-    /// <summary>The open city map's NPC search (plain, then functional NPCs), the NPC's row: the master walks there.</summary>
-    static void SearchNpc(int npcId)
-    {
-        Assert.True(Until(() => Open<CityMapWindow>() != null), "city map");
-        string row = null;
-        foreach (string search in new[] { "OnClickNpcSearch", "OnClickFuncNpcSearch" })
-        {
-            Assert.Equal("ok", Do("click CityMapWindow." + search));
-            Assert.True(Until(() => Open<CityMapPopMenuWindow>() != null), "npc search");
-            row = Row<CityMapNpcSelectItemUI>(Open<CityMapPopMenuWindow>(), d => ((NpcInfo)((SimpleSelectInfo)d).param).configID == npcId);
-            if (row != null) break;
-            Assert.Equal("ok", Do("click CityMapPopMenuWindow.OnClickClose"));
-        }
-        Assert.True(row != null, "npc " + npcId + " on the city map");
-        Assert.Equal("ok", Do("click CityMapPopMenuWindow/" + row + ".OnClickSelect"));
-    }
-
     [Fact]
     public void TheStewardsWorldMapWalksThroughTheFerrymanToAVillagerAndBack()
     {
