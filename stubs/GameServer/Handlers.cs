@@ -57,6 +57,9 @@ namespace GameServerStandIn
             RegisterProgression13();
             RegisterSocial5();
             RegisterCombat5();
+            RegisterProgression14();
+            RegisterCombat6();
+            RegisterSocial6();
         }
 
         /// <summary>Each area's handlers, added to the table (Handlers.Combat.cs, Handlers.Economy.cs, …).</summary>
@@ -89,6 +92,9 @@ namespace GameServerStandIn
         partial void RegisterProgression13();
         partial void RegisterSocial5();
         partial void RegisterCombat5();
+        partial void RegisterProgression14();
+        partial void RegisterCombat6();
+        partial void RegisterSocial6();
 
         /// <summary>Handles one checked request line "cTag f1 f2 …" under the world's lock. A request without a handler,
         /// with bad fields, or that needs a login or a role the connection lacks is logged and dropped.</summary>
