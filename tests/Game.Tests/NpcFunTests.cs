@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using DraviLix;
 using Xunit;
 using static Game;
