@@ -584,7 +584,7 @@ public class MsgManager
     /// <summary>
     /// Stores the value as the attribute's registered type (GameUtils.GetTeamAttributeType);
     /// attributes that TeamInfo keeps in their own fields go through their properties, and the
-    /// liveness lists go to ActivityManager.
+    /// liveness lists go to ActivityManager; the detector's end also goes to HandBookManager.
     /// </summary>
     private void OnUserAttrAck(UserAttrAck _ack)
     {
@@ -630,6 +630,9 @@ public class MsgManager
             case TeamAttribute.holiday_gift_time:
                 info.holiday_gift_time = long.Parse(value);
                 return;
+            case TeamAttribute.detector_item_time:
+                HandBookManager.Instance.detectorItemTime = long.Parse(value);
+                break;
             case TeamAttribute.guild_join:
                 info.guildJionList = ParseLongList(value);
                 return;

@@ -80,6 +80,7 @@ public class RecoveryUIWindow : MyWindow
         // Cleared on every open so the recovery panel is not requested again while it is already
         // showing.
         FuncManager.Instance.TaskRecoveyOpenUI = false;
+        RefreshBidiTime();
         foreach (var item in mListIMasterUI)
         {
             item.OnOpen();
@@ -99,6 +100,8 @@ public class RecoveryUIWindow : MyWindow
     protected override void OnRegisterEvent()
     {
         TaskManager.Instance.actionCauseTaskUpdate += OnCauseTaskUpdate;
+        MyTeamInfo.Instance.actionTeamAttributeChange += OnTeamAttributeChange;
+        MyTeamInfo.Instance.actionTeamLongAttributeChange += OnTeamLongAttributeChange;
 
         foreach (var item in mListIMasterUI)
         {
@@ -114,6 +117,8 @@ public class RecoveryUIWindow : MyWindow
         // Unsubscribes the same handlers added in OnRegisterEvent; the two methods must stay
         // symmetric.
         TaskManager.Instance.actionCauseTaskUpdate -= OnCauseTaskUpdate;
+        MyTeamInfo.Instance.actionTeamAttributeChange -= OnTeamAttributeChange;
+        MyTeamInfo.Instance.actionTeamLongAttributeChange -= OnTeamLongAttributeChange;
 
         foreach (var item in mListIMasterUI)
         {
@@ -124,6 +129,7 @@ public class RecoveryUIWindow : MyWindow
 
     protected override void OnUpdate()
     {
+        updateBidiTime();
     }
 
     private void OnRefreshUI()

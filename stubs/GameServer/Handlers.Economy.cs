@@ -425,7 +425,7 @@ namespace GameServerStandIn
         /// <summary>cItemCombin skilllv configid bindtype info → CombinItemData configid, from level lvlimit: the
         /// materials (needMaterial "id,n;…") leave the bag, needGold gold (made up with mall money) and needSp sp are
         /// paid, and the target (targetType ItemType, targetItem) goes to the bag; sItemCombin configid. The life skill
-        /// (skilllv), the bind choice and the chosen jewels are not checked: the stand-in keeps no life skills or binding.</summary>
+        /// (skilllv) is Handlers.Economy6's; the bind choice and the chosen jewels are not checked: the stand-in keeps no binding.</summary>
         private void ItemCombin(Session _session, string[] _f)
         {
             Role role = NeedMap(_session);
@@ -957,7 +957,7 @@ namespace GameServerStandIn
         }
 
         /// <summary>Gives AwardData _award _times over: exp, gold, money, items ("id*count"), equipment
-        /// ("id*quality"). With a session the items and equipment arrive first, then sItemLottery lists the whole
+        /// ("id*quality"); a currency item (CurrencyItems) adds to its attribute. With a session the items and equipment arrive first, then sItemLottery lists the whole
         /// award, then the attributes.</summary>
         private void GiveAward(Session _session, Role _role, int _award, int _times)
         {
@@ -975,7 +975,11 @@ namespace GameServerStandIn
                 if (id == 0)
                     continue;
                 int count = (pair.Length > 1 ? int.Parse(pair[1]) : 1) * _times;
-                GiveItem(_session, _role, id, count);
+                string currency;
+                if (CurrencyItems.TryGetValue(id, out currency))
+                    SetAttr(_session, _role, currency, AttrOf(_role, currency) + count);
+                else
+                    GiveItem(_session, _role, id, count);
                 items.Append(items.Length > 0 ? ";" : "").Append(id).Append(',').Append(count);
             }
             foreach (string each in Config.Str(row, "equip").Split(split, StringSplitOptions.RemoveEmptyEntries))

@@ -129,8 +129,8 @@ namespace GameServerStandIn
         }
 
         /// <summary>One idle battle of a hanging role: it seeks (sHangState SEEK), fights the chapter level's mob (COMBAT),
-        /// pays the level's needVp in hang points and wins its showGold and showExp (RESULT "gold,exp,0"). Without the points
-        /// for one more round, hang-up stops.</summary>
+        /// pays the level's needVp in hang points and wins its showGold and showExp, HangExpBoost times while hangexptime runs
+        /// (RESULT "gold,exp,0"). Without the points for one more round, hang-up stops.</summary>
         private void HangRound(Session _session)
         {
             Role role = _session.role;
@@ -150,7 +150,7 @@ namespace GameServerStandIn
             _session.Send("sHangState " + HangSeek + " " + chapterid + " 0");
             _session.Send("sHangState " + HangCombat + " " + chapterid + " 0");
             int gold = Config.Int(chapter, "showGold");
-            int exp = Config.Int(chapter, "showExp");
+            int exp = Config.Int(chapter, "showExp") * (AttrOf(role, "hangexptime") > Now() ? HangExpBoost : 1);
             role.attrs["hangpoint"] = points - needVp;
             role.attrs["gold"] += gold;
             role.exp += exp;

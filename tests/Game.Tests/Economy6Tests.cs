@@ -8,7 +8,7 @@ using static Game;
 /// <summary>Items and economy from the town by the Player's lines: the bag and the equipment bag, using and selling
 /// things, wearing, strengthening, raising, washing and repairing equipment, combining, gathering with a live skill. A
 /// new role starts with the stand-in's start kit (AwardData 900001: 1000 gold, 100 diamonds, 3 Gold Pouches, 2 Lucky Boxes,
-/// 2 Four-leaf Clovers, a Faded Treasure Map, 5 Herbs, 2 Iron Ore, an Iron Sword, a Leather Cap, a Knight Plate and a
+/// 2 Four-leaf Clovers, a Faded Treasure Map, 5 Herbs, 3 Iron Ore, an Iron Sword, a Leather Cap, a Knight Plate and a
 /// Tarnished Ring).</summary>
 public class Economy6Tests
 {

@@ -120,15 +120,30 @@ public class Progression2Tests
         Handled();
         Assert.Equal(won + kept, Count(GoblinTooth));
 
+        // The five-exp button spends a Hang-up Exp Card (ItemData 113, 600 s): the rounds then give 5 x showExp; with no
+        // card left it only says so (notice 799).
+        int cards = Count(113);
+        Assert.Equal("ok", Do("click HangUpWindow.OnClickFiveExpBtn"));
+        Assert.True(Until(() => team.hangDoubleExpLeftTime > 0 && Count(113) == cards - 1), "exp card used");
+        Assert.Equal("Exp a round: 4 x 5", Open<HangUpWindow>().mLabExp.text);
+        if (Count(113) == 0)
+        {
+            Assert.Equal("ok", Do("click HangUpWindow.OnClickFiveExpBtn"));
+            Assert.True(Until(() => Open<NoticeWindow>() != null), "no card left");
+            Leave<NoticeWindow>();
+        }
+
         // Started again, it fights a round per heartbeat until the points don't pay another, then stops itself; with
         // too few points for a round the window refuses to start.
         int left = team.hangPoint;
+        long exp = team.exp;
         gold = team.gold;
         Assert.Equal("ok", Do("click HangUpWindow.OnClickStopHangUp"));
         Assert.True(Until(() => team.isHangUp), "hanging again");
         Assert.True(Until(() => !team.isHangUp, 40000), "out of points");
         Assert.Equal(left % 10, team.hangPoint);
         Assert.Equal(gold + left / 10 * 5, team.gold);
+        Assert.Equal(exp + left / 10 * 4 * 5, team.exp);
         Assert.Equal("ok", Do("click HangUpWindow.OnClickStopHangUp"));
         Frames(35 * 12);
         Assert.False(team.isHangUp);
