@@ -120,18 +120,15 @@ public class Progression2Tests
         Handled();
         Assert.Equal(won + kept, Count(GoblinTooth));
 
-        // The five-exp button spends a Hang-up Exp Card (ItemData 113, 600 s): the rounds then give 5 x showExp; with no
-        // card left it only says so (notice 799).
-        int cards = Count(113);
+        // The five-exp button spends the start kit's Hang-up Exp Card (ItemData 113, 600 s): the rounds then give 5 x
+        // showExp; with no card left it only says so (notice 799).
+        Assert.Equal(1, Count(113));
         Assert.Equal("ok", Do("click HangUpWindow.OnClickFiveExpBtn"));
-        Assert.True(Until(() => team.hangDoubleExpLeftTime > 0 && Count(113) == cards - 1), "exp card used");
+        Assert.True(Until(() => team.hangDoubleExpLeftTime > 0 && Count(113) == 0), "exp card used");
         Assert.Equal("Exp a round: 4 x 5", Open<HangUpWindow>().mLabExp.text);
-        if (Count(113) == 0)
-        {
-            Assert.Equal("ok", Do("click HangUpWindow.OnClickFiveExpBtn"));
-            Assert.True(Until(() => Open<NoticeWindow>() != null), "no card left");
-            Leave<NoticeWindow>();
-        }
+        Assert.Equal("ok", Do("click HangUpWindow.OnClickFiveExpBtn"));
+        Assert.True(Until(() => Open<NoticeWindow>() != null), "no card left");
+        Leave<NoticeWindow>();
 
         // Started again, it fights a round per heartbeat until the points don't pay another, then stops itself; with
         // too few points for a round the window refuses to start.
