@@ -425,7 +425,8 @@ namespace GameServerStandIn
         /// <summary>cItemCombin skilllv configid bindtype info → CombinItemData configid, from level lvlimit: the
         /// materials (needMaterial "id,n;…") leave the bag, needGold gold (made up with mall money) and needSp sp are
         /// paid, and the target (targetType ItemType, targetItem) goes to the bag; sItemCombin configid. The life skill
-        /// (skilllv) is Handlers.Economy6's; the bind choice and the chosen jewels are not checked: the stand-in keeps no binding.</summary>
+        /// (skilllv) is trained in Handlers.Economy6.cs; the bind choice and the chosen jewels are not checked: the
+        /// stand-in keeps no binding.</summary>
         private void ItemCombin(Session _session, string[] _f)
         {
             Role role = NeedMap(_session);
@@ -956,9 +957,9 @@ namespace GameServerStandIn
             }
         }
 
-        /// <summary>Gives AwardData _award _times over: exp, gold, money, items ("id*count"), equipment
-        /// ("id*quality"); a currency item (CurrencyItems) adds to its attribute. With a session the items and equipment arrive first, then sItemLottery lists the whole
-        /// award, then the attributes.</summary>
+        /// <summary>Gives AwardData _award _times over: exp, gold, money, items ("id*count"; a currency item, CurrencyItems,
+        /// adds to its attribute), equipment ("id*quality"). With a session the items and equipment arrive first, then
+        /// sItemLottery lists the whole award, then the attributes.</summary>
         private void GiveAward(Session _session, Role _role, int _award, int _times)
         {
             JsonElement? found = mWorld.config.Row("AwardTable", _award);

@@ -44,7 +44,8 @@ namespace GameServerStandIn
             mTable["cBroadcast"] = (s, f) =>
             {
                 Role role = NeedMap(s);
-                BagItem horn = role.items.Find(i => i.place == PlaceBag && Config.Str(NeedRow("ItemTable", i.configid), "useBtn").Split(',')[0] == UseLaba);
+                BagItem horn = role.items.Find(i => i.place == PlaceBag
+                    && Config.Str(NeedRow("ItemTable", i.configid), "useBtn").Split(',')[0] == UseLaba);
                 if (horn == null)
                     throw new RequestException("no item to broadcast with");
                 broadcast(s, f);

@@ -205,7 +205,7 @@ public class Economy8Tests
     }
 
     /// <summary>The Herald's Horn (use type 17) opens the broadcast window; its line (GameNotice 16005's channel, the world)
-    /// goes to every player online, and the horn is used up.</summary>
+    /// goes to every player online, the sender too, and the horn is used up.</summary>
     [Fact]
     public void AHornsBroadcastReachesAnotherPlayer()
     {
@@ -222,6 +222,8 @@ public class Economy8Tests
             Assert.Equal(MyTeamInfo.Instance.id.ToString(), line[2]);
             Assert.EndsWith(" Fine\u3000caps\u3000at\u3000the\u3000market", string.Join(" ", line));
             Assert.True(Until(() => Count(Horn) == horns - 1), "horn used up");
+            Assert.True(Until(() => ChatManager.Instance.GetChatInfoList(ChatChannel.world)
+                .Exists(c => c.playerId == MyTeamInfo.Instance.id && c.info.EndsWith("the\u3000market"))), "in my world chat too");
             Assert.Null(Open<PlayerRideoWindow>());
             Leave<BagWindow>();
         }
