@@ -86,6 +86,8 @@ public class Economy8Tests
         UseFromBag(Manual);
         Assert.True(Until(() => Open<MakeLiveWindow>() != null), "forge");
         MakeLiveWindow forge = Open<MakeLiveWindow>();
+        Assert.Equal("Weaponsmithing", forge.mLabTarName.text);
+        Assert.Equal("Lv.1/2", forge.mLabLiveSkillLv.text);
 
         // Too early to advance: asked, then refused (notice 542), nothing sent.
         Assert.Equal("ok", Do("click MakeLiveWindow.OnClickJinji"));
