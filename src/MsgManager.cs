@@ -486,6 +486,7 @@ public class MsgManager
         {
             Debug.LogError("MsgManager liveness info = " + _ack.livenessinfo + " " + _ack.livenessweekinfo + "\n" + e);
         }
+        GuideManager.Instance.InitStartGuild();
         if (enterGameSuccess != null)
         {
             enterGameSuccess();

@@ -69,14 +69,14 @@ namespace GameServerStandIn
             mTable["cTaskComplete"] = TaskComplete;
             mTable["cTaskProgress"] = TaskProgress;
 
-            // The open functions and the partner slots go out with the role's other attributes; the accepted tasks
-            // come first, as the initial load (before sUser).
+            // The open functions (by level, and those tasks opened) and the partner slots go out with the role's other
+            // attributes; the accepted tasks come first, as the initial load (before sUser).
             Action<Session, string[]> loadUser = mTable["cLoadUser"];
             mTable["cLoadUser"] = (s, f) =>
             {
                 if (s.role != null)
                 {
-                    s.role.attrs["guide_fun"] = GuideFun(s.role);
+                    s.role.attrs["guide_fun"] = GuideFun(s.role) | AttrOf(s.role, "guide_fun");
                     if (!s.role.attrs.ContainsKey("partner_count"))
                         s.role.attrs["partner_count"] = FreePartnerSlots();
                     foreach (RoleTask t in s.role.tasks)
@@ -520,13 +520,15 @@ namespace GameServerStandIn
         }
 
         /// <summary>sTaskFinish, then the task's award (AwardData of TaskData.awardID). A career task (type 1) done lets the
-        /// master advance its career: career_up_task 1.</summary>
+        /// master advance its career: career_up_task 1. A task with TaskData.openGuideFunID opens that function: guide_fun.</summary>
         private void FinishTask(Session _session, Role _role, RoleTask _task, JsonElement _data)
         {
             _role.tasks.Remove(_task);
             _session.Send("sTaskFinish " + _task.id);
             if (_task.type == 1)
                 SetAttr(_session, _role, "career_up_task", 1);
+            if (Config.Int(_data, "openGuideFunID") > 0)
+                SetAttr(_session, _role, "guide_fun", AttrOf(_role, "guide_fun") | 1L << Config.Int(_data, "openGuideFunID"));
             GiveAward(_session, _role, Config.Int(_data, "awardID"), 1);
         }
 

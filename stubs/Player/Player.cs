@@ -177,18 +177,23 @@ public static class Commands
     }
 
     /// <summary>"Method" is the window's; "child/path.Method" is a button's inside it (an item of a list, say), found on
-    /// whichever of that child's components has the method.</summary>
+    /// whichever of that child's components has the method, else on the nearest parent's that has it (the handler the
+    /// button is wired to). As NGUI's UICamera does, the pressed object (that child, else a child named in the
+    /// arguments, else the window) is first told to UICamera.onClick, then the method runs.</summary>
     static string Click(MyWindow wnd, string method, string rest)
     {
         Component target = wnd;
+        GameObject pressed = wnd.gameObject;
         int dot = method.LastIndexOf('.');
         if (dot >= 0)
         {
             Transform child = Child(wnd.transform, method.Substring(0, dot));
             if (child == null) return "no " + method.Substring(0, dot) + " in " + wnd.name;
             method = method.Substring(dot + 1);
-            target = child.GetComponents<MonoBehaviour>().FirstOrDefault(c => Methods(c, method).Any());
-            if (target == null) return "no " + method + " on " + child.name;
+            pressed = child.gameObject;
+            for (target = null; child != null && target == null; child = child.parent)
+                target = child.GetComponents<MonoBehaviour>().FirstOrDefault(c => Methods(c, method).Any());
+            if (target == null) return "no " + method + " on " + pressed.name;
         }
         string[] args = rest.Length == 0 ? new string[0] : rest.Split(' ');
         MethodInfo m = Methods(target, method).FirstOrDefault(x => x.GetParameters().Length == args.Length)
@@ -197,6 +202,10 @@ public static class Commands
         object[] values = new object[ps.Length];
         for (int i = 0; i < ps.Length; i++)
             values[i] = i < args.Length ? Arg(wnd, ps[i].ParameterType, args[i]) : null;
+        if (dot < 0)
+            pressed = values.Select(v => v is GameObject ? (GameObject)v : v is Component ? ((Component)v).gameObject : null)
+                .FirstOrDefault(g => g != null) ?? pressed;
+        if (UICamera.onClick != null) UICamera.onClick(pressed);
         m.Invoke(target, values);
         return "ok";
     }

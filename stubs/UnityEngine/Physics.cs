@@ -56,7 +56,7 @@ namespace UnityEngine
                 {
                     var box = c as BoxCollider;
                     float t; Vector3 normal;
-                    if (box != null && box.enabled && HitBox(ray, go.transform.position + box.center, box.size * 0.5f, out t, out normal) && t <= distance)
+                    if (box != null && box.enabled && HitBox(ray, go.transform.position + Vector3.Scale(box.center, go.transform.lossyScale), Vector3.Scale(box.size, go.transform.lossyScale) * 0.5f, out t, out normal) && t <= distance)
                         hits.Add(new RaycastHit { point = ray.GetPoint(t), normal = normal, collider = box, distance = t });
                 }
             }

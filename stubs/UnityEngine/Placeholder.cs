@@ -49,7 +49,7 @@ namespace UnityEngine
         }
 
         /// <summary>The child at path under parent, making blank placeholder children for the segments that don't exist.</summary>
-        internal static Transform Child(Transform parent, string path)
+        internal static Transform Child(Transform parent, string path, bool wired = true)
         {
             Transform t = parent;
             foreach (string seg in (path ?? "").Split('/'))
@@ -67,6 +67,9 @@ namespace UnityEngine
                     go.transform.AttachTo(t);
                     go.RefreshLive();
                     next = go.transform;
+                    string carried;   // the component a real prefab's child holds there (Assets/PrefabWiring.json)
+                    if (wired && Wiring().TryGetValue(PathOf(next), out carried) && !carried.StartsWith("="))
+                        AddBlank(go, Serialized.FindType(carried, typeof(MonoBehaviour)), 0);
                 }
                 t = next;
             }
@@ -194,7 +197,7 @@ namespace UnityEngine
             // "=otherField": the field holds the object of that other field (e.g. a label's own transform)
             if (Wiring().TryGetValue(PathOf(owner.transform) + "/" + fieldName, out carried) && carried.StartsWith("="))
                 fieldName = carried.Substring(1);
-            Transform child = Child(owner.transform, fieldName);
+            Transform child = Child(owner.transform, fieldName, false);
             if (Wiring().TryGetValue(PathOf(child), out carried))
                 AddBlank(child.gameObject, Serialized.FindType(carried, typeof(MonoBehaviour)), depth + 1);
             if (t == typeof(GameObject)) return child.gameObject;

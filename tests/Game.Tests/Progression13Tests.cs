@@ -125,6 +125,9 @@ public class Progression13Tests
         // sign-in gate): nothing is shared, no liveness counts.
         Assert.Equal("ok", Do(ActivityRow(LivenessActivityType.activity_Shares)));
         Assert.True(Until(() => Open<RoleInfoShareWindow>() != null), "share card");
+        Assert.Equal("ok", Do("click RoleInfoShareWindow.OnClickShare"));
+        Frames(5);
+        Assert.True(System.IO.File.Exists(UnityEngine.Application.persistentDataPath + "/screen.png"));   // the shot handed to the gate
         Handled();
         Assert.Equal(0, share.passCount);
         Assert.Equal("ok", Do("click RoleInfoShareWindow.OnClickClose"));

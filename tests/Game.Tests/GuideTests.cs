@@ -1,0 +1,72 @@
+using DraviLix;
+using Xunit;
+using static Game;
+
+/// <summary>P22, the guides: the Mentor (NpcData 2700) gives the new-player task (TaskData 2700, type 19); holding it
+/// starts the new-player guide (GuideData 101: a notice, 102: the activity button). Turning it in opens the handbook
+/// (its openGuideFunID 25), and the handbook's guide (201), waiting since the login, then points at its new button.</summary>
+public class GuideTests
+{
+    const int Mentor = 2700, NewPlayerTask = 19;
+
+    /// <summary>The guide step on screen, or 0.</summary>
+    static int Shown()
+    {
+        return Open<GuideWindow>() != null && GuideManager.Instance.nowGuide != null ? GuideManager.Instance.nowGuide.condigID : 0;
+    }
+
+    static bool Says(string text) { return Do("show GuideWindow").Contains(text); }
+
+    /// <summary>Back at the Mentor the task is turned in; its story (StoryData 2700) is closed once the handbook is open.</summary>
+    static void TurnIn()
+    {
+        WalkToNpc(Mentor);
+        Assert.True(Until(() => Open<NpcTalkWindow>() != null && TaskOfType(NewPlayerTask) == null
+            && FuncManager.Instance.HasOpen(GuideFunType.handbook)), "turned in");
+        Assert.Equal(0, Shown());
+        Assert.Equal("ok", Do("click NpcTalkWindow.OnClickClose"));
+    }
+
+    [Fact]
+    public void TheNewPlayersTaskStartsItsGuideAndTheFunctionItOpensIsPointedAt()
+    {
+        ToTown();
+        ChooseNpcFun(Npc(Mentor), NpcFunType.taskType);
+        Assert.True(Until(() => Shown() == 101 && Says("Your first task is in your list.")), "the first step");
+        Assert.Equal("ok", Do("click GuideWindow.OnClickClose"));   // a notice ends with a tap anywhere
+        Assert.True(Until(() => Shown() == 102 && Says("The day's activities are listed here.")), "the second step");
+        Assert.Equal("ok", Do("click TownWindow/left/fun/MasterFunUI(Clone).OnClickActivity"));
+        // The handbook's step, ready too, waits: its button is not shown.
+        Assert.True(Until(() => MyTeamInfo.Instance.guide == "102" && Open<ActivityWindow>() != null), "done, and kept by the server");
+        Assert.Equal(0, Shown());
+        Leave<ActivityWindow>();
+
+        TurnIn();
+        Assert.True(Until(() => Shown() == 201 && Says("The handbook keeps every partner you meet.")), "the handbook's step");
+        Assert.Equal("ok", Do("click TownWindow/left/fun/MasterFunUI(Clone)/mTrFun/tujian.OnClickHandBook"));
+        Assert.True(Until(() => MyTeamInfo.Instance.guide == "102,201" && Shown() == 0 && Open<HandBookWindow>() != null), "done");
+        Leave<HandBookWindow>();
+
+        // After a new login the finished guides stay finished: the task taken again brings no step.
+        Assert.Equal("ok", Do("click TownWindow.OnClickShe"));
+        Assert.True(Until(() => Open<RoleInformationWindow>() != null), "settings");
+        Assert.Equal("ok", Do("click RoleInformationWindow.OnClickSwitchAccount"));
+        Assert.Equal("ok", Do("click ComfirmWindow.OnClickOk"));
+        Assert.True(Until(() => Open<LoginWindow>() != null), "login window");
+        Assert.Equal("ok", Do("click LoginWindow.OnClickGuestLogin"));
+        Assert.True(Until(() => PlatformAPI.Instance.hasServerList()), "server list");
+        Assert.Equal("ok", Do("click LoginWindow.OnClickCurrentServer"));
+        Assert.Equal("ok", Do("click LoginWindow/mSVServer/itemPrefab0.OnClickSelect"));
+        PlatformAPI.Instance.currentServer.setSuggestIp("127.0.0.1", Port);
+        Assert.Equal("ok", Do("click LoginWindow.OnClickStartGame"));
+        Assert.True(Until(() => MainGame.Instance.curstage is TownStage && Open<TownWindow>() != null), "town");
+        Assert.Equal("102,201", MyTeamInfo.Instance.guide);
+        ChooseNpcFun(Npc(Mentor), NpcFunType.taskType);
+        Assert.True(Until(() => TaskOfType(NewPlayerTask) != null), "taken again");
+        Frames(10);
+        Assert.Equal(0, Shown());
+        TurnIn();
+        Frames(10);
+        Assert.Equal(0, Shown());
+    }
+}
