@@ -45,7 +45,7 @@ namespace UnityEngine
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layerMask) { return RaycastAll(new Ray(origin, direction), distance, layerMask); }
 
         /// <summary>Every enabled BoxCollider of an active object in the mask's layers that the ray meets within the distance
-        /// (a ray starting inside a box meets it at its origin).</summary>
+        /// (the box scaled with its object, as Unity does; a ray starting inside a box meets it at its origin).</summary>
         public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask)
         {
             var hits = new System.Collections.Generic.List<RaycastHit>();

@@ -7,7 +7,7 @@ using static Game;
 /// (its openGuideFunID 25), and the handbook's guide (201), waiting since the login, then points at its new button.</summary>
 public class GuideTests
 {
-    const int Mentor = 2700, NewPlayerTask = 19;
+    const int Mentor = 2700, NewPlayerTask = (int)TaskType.guide;
 
     /// <summary>The guide step on screen, or 0.</summary>
     static int Shown()
@@ -60,6 +60,8 @@ public class GuideTests
         PlatformAPI.Instance.currentServer.setSuggestIp("127.0.0.1", Port);
         Assert.Equal("ok", Do("click LoginWindow.OnClickStartGame"));
         Assert.True(Until(() => MainGame.Instance.curstage is TownStage && Open<TownWindow>() != null), "town");
+        Assert.True(Until(() => Open<SignWindow>() != null || MyTeamInfo.Instance.hasSigned), "the day's sign-in");
+        if (Open<SignWindow>() != null) Assert.Equal("ok", Do("click SignWindow.OnClickClose"));
         Assert.Equal("102,201", MyTeamInfo.Instance.guide);
         ChooseNpcFun(Npc(Mentor), NpcFunType.taskType);
         Assert.True(Until(() => TaskOfType(NewPlayerTask) != null), "taken again");

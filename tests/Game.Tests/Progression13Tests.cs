@@ -121,13 +121,12 @@ public class Progression13Tests
     {
         ToTown();
         ActivityInfo share = ActivityManager.Instance.GetActivityInfo(LivenessActivityType.activity_Shares);
-        // The share row opens the card to share (its button hands a screenshot to the share SDK, behind the game's
-        // sign-in gate): nothing is shared, no liveness counts.
+        // The share row opens the card to share; its button takes the card's shot (through the UI camera) and hands it
+        // to the share SDK, behind the game's sign-in gate: nothing is shared, no liveness counts.
         Assert.Equal("ok", Do(ActivityRow(LivenessActivityType.activity_Shares)));
         Assert.True(Until(() => Open<RoleInfoShareWindow>() != null), "share card");
         Assert.Equal("ok", Do("click RoleInfoShareWindow.OnClickShare"));
-        Frames(5);
-        Assert.True(System.IO.File.Exists(UnityEngine.Application.persistentDataPath + "/screen.png"));   // the shot handed to the gate
+        Assert.True(Until(() => System.IO.File.Exists(UnityEngine.Application.persistentDataPath + "/screen.png")), "the shot");
         Handled();
         Assert.Equal(0, share.passCount);
         Assert.Equal("ok", Do("click RoleInfoShareWindow.OnClickClose"));
