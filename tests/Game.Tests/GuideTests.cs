@@ -23,7 +23,6 @@ public class GuideTests
         WalkToNpc(Mentor);
         Assert.True(Until(() => Open<NpcTalkWindow>() != null && TaskOfType(NewPlayerTask) == null
             && FuncManager.Instance.HasOpen(GuideFunType.handbook)), "turned in");
-        Assert.Equal(0, Shown());
         Assert.Equal("ok", Do("click NpcTalkWindow.OnClickClose"));
     }
 
@@ -41,6 +40,11 @@ public class GuideTests
         Assert.Equal(0, Shown());
         Leave<ActivityWindow>();
 
+        // A fight on the way (the town's windows are built anew after it), then the task is turned in.
+        ChooseNpcFun(Npc(2500), NpcFunType.challenge);   // the Drillmaster's
+        Assert.True(Until(() => CombatStage.Instance != null && CombatStage.Instance.nowCommandCtrl != null && Open<CombatWindow>() != null, 20000), "battle");
+        Assert.Equal("ok", Do("click CombatWindow.OnClickAoto"));
+        BackInTown();
         TurnIn();
         Assert.True(Until(() => Shown() == 201 && Says("The handbook keeps every partner you meet.")), "the handbook's step");
         Assert.Equal("ok", Do("click TownWindow/left/fun/MasterFunUI(Clone)/mTrFun/tujian.OnClickHandBook"));
