@@ -45,7 +45,7 @@ namespace UnityEngine
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layerMask) { return RaycastAll(new Ray(origin, direction), distance, layerMask); }
 
         /// <summary>Every enabled BoxCollider of an active object in the mask's layers that the ray meets within the distance
-        /// (a ray starting inside a box meets it at its origin).</summary>
+        /// (the box scaled with its object, as Unity does; a ray starting inside a box meets it at its origin).</summary>
         public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask)
         {
             var hits = new System.Collections.Generic.List<RaycastHit>();
@@ -56,7 +56,7 @@ namespace UnityEngine
                 {
                     var box = c as BoxCollider;
                     float t; Vector3 normal;
-                    if (box != null && box.enabled && HitBox(ray, go.transform.position + box.center, box.size * 0.5f, out t, out normal) && t <= distance)
+                    if (box != null && box.enabled && HitBox(ray, go.transform.position + Vector3.Scale(box.center, go.transform.lossyScale), Vector3.Scale(box.size, go.transform.lossyScale) * 0.5f, out t, out normal) && t <= distance)
                         hits.Add(new RaycastHit { point = ray.GetPoint(t), normal = normal, collider = box, distance = t });
                 }
             }
