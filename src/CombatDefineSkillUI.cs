@@ -137,9 +137,9 @@ public class CombatDefineSkillUI : MonoBehaviour
                 }
                 OnRefreshUI();
             };
-            // The trailing false is passed as the third window parameter, which the skill window
-            // reads as auto state; opening it is left to CombatOperaWindow.
-            UIManager.Instance.OpenWindowByParamList<CombatOperaWindow>(new List<object>() { mWinCtrl, func, false }, false);
+            // The third window parameter is the auto state: the skill window then also lists
+            // defend and the bomb items.
+            UIManager.Instance.OpenWindowByParamList<CombatChooseSkillWindow>(new List<object>() { mWinCtrl, func, true }, false);
         }
         else
         {

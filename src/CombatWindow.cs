@@ -973,6 +973,21 @@ public class CombatWindow : MyWindow
     {
         // The starting width of the background is recorded once when the window initialises.
         initDownBkwidth = mSprDownBk.width;
+
+        // One command button per WinCommandType under the op buttons, named after the type; its
+        // listener carries the type for OnClickCommand.
+        foreach (WinCommandType type in Enum.GetValues(typeof(WinCommandType)))
+        {
+            Transform tr = mTrOpBtn.Find(type.ToString());
+            if (tr == null)
+            {
+                continue;
+            }
+            mDicTrCommand.Add(type, tr);
+            UIEventListener listener = UIEventListener.Get(tr.gameObject);
+            listener.parameter = (int)type;
+            listener.onClick = OnClickCommand;
+        }
     }
 
     void OnRefreshOp()

@@ -40,9 +40,10 @@ namespace GameServerStandIn
 
         /// <summary>WinItemCommand "itemid;configid;targets": a combat item of the bag (ItemData.skillID above 0) is spent, and its
         /// skill (at ItemData.skillLevel) works on the first standing fighter of the user's side among the targets, else on the
-        /// user: it gives back the skill's gudingshanghai hp and exgudingshanghai mp, up to the maximum. WinItemCommandRes
-        /// (with the item's config id) comes first, then the skill's WinSkillCommandRes (a negative damage, shown at once). An
-        /// item the bag lacks, or one without a skill: noitem.</summary>
+        /// user: it gives back the skill's gudingshanghai hp and exgudingshanghai mp, up to the maximum. A bomb's skill (BoomSkill)
+        /// works on the first standing foe among the targets, else on a random one: its gudingshanghai (at least 1) as damage.
+        /// WinItemCommandRes (with the item's config id) comes first, then the skill's WinSkillCommandRes (a heal is a negative
+        /// damage, shown at once). An item the bag lacks, one without a skill, or a bomb with no foe standing: noitem.</summary>
         private List<string> UseItem(Session _session, Battle _b, Fighter _f, string _info)
         {
             string[] p = _info.Split(';');
@@ -53,8 +54,11 @@ namespace GameServerStandIn
             BagItem item = _b.role.items.Find(i => i.id == itemid && i.place == PlaceBag && i.configid == configid && i.count > 0);
             JsonElement? data = mWorld.config.Row("ItemTable", configid);
             int skillid = data.HasValue ? Config.Int(data.Value, "skillID") : 0;
+            JsonElement? skill = mWorld.config.Row("SkillTable", skillid);
+            bool boom = skill.HasValue && Config.Str(skill.Value, "scriptType") == "BoomSkill";
+            List<Fighter> side = _b.Live(boom ? 1 - _f.camp : _f.camp);
             List<string> res = new List<string>();
-            if (item == null || skillid <= 0)
+            if (item == null || skillid <= 0 || side.Count == 0)
             {
                 res.Add(CmdItem + "&" + _f.id + "," + configid + "," + ItemNoItem);
                 return res;
@@ -65,17 +69,25 @@ namespace GameServerStandIn
             {
                 long tid;
                 if (target == null && long.TryParse(t, out tid))
-                    target = _b.Live(_f.camp).Find(x => x.id == tid);
+                    target = side.Find(x => x.id == tid);
             }
             if (target == null)
-                target = _f;
+                target = boom ? side[_b.random.Next(side.Count)] : _f;
             int level = Math.Max(1, Config.Int(data.Value, "skillLevel"));
+            res.Add(CmdItem + "&" + _f.id + "," + configid + "," + ItemSuccess);
+            if (boom)
+            {
+                int value = Math.Max(1, SkillAttribute(skillid, level, "gudingshanghai"));
+                int sub = Math.Min(value, target.hp);
+                target.hp -= sub;
+                res.Add(CmdSkill + "&" + _f.id + "*" + skillid + "*0*" + Damage(target.id, value, DamageGongji, skillid, sub, 0, target));
+                return res;
+            }
             int heal = SkillAttribute(skillid, level, "gudingshanghai");
             int hp = Math.Max(0, Math.Min(heal, target.maxhp - target.hp));
             int mp = Math.Max(0, Math.Min(SkillAttribute(skillid, level, "exgudingshanghai"), target.maxmp - target.mp));
             target.hp += hp;
             target.mp += mp;
-            res.Add(CmdItem + "&" + _f.id + "," + configid + "," + ItemSuccess);
             res.Add(CmdSkill + "&" + _f.id + "*" + skillid + "*0*" + Damage(target.id, -heal, DamageOnly, skillid, -hp, -mp, target));
             return res;
         }

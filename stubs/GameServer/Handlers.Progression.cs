@@ -248,7 +248,7 @@ namespace GameServerStandIn
                 _session.Send("sPet " + NewPet(role, configid).ToServerPet());
         }
 
-        /// <summary>A new partner of PartnerData configid for the role.</summary>
+        /// <summary>A new partner of PartnerData configid for the role, its hp full (its AttributeData maxhp).</summary>
         private Partner NewPet(Role _role, int _configid)
         {
             JsonElement data = NeedRow("PartnerTable", _configid);
@@ -256,6 +256,8 @@ namespace GameServerStandIn
             p.id = NextObjectId(_role);
             p.configid = _configid;
             p.career = Config.Int(data, "career");
+            JsonElement? attr = mWorld.config.Row("AttributeTable", Config.Int(data, "attributeID"));
+            p.hp = attr.HasValue ? Config.Int(attr.Value, "maxhp") : 0;
             p.skillPos = Config.Int(data, "initSkillCount");
             p.baseGrowth = BaseGrowth(Config.Int(data, "baseGrowthPool"));
             // Its assist skill: the first of PartnerData.assistantSkillPool ("skillid,weight;…"), at level 1.

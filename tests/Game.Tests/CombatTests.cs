@@ -86,19 +86,28 @@ public class CombatTests
         AutoToTown();
     }
 
+    /// <summary>The auto panel's default-command slot of the master, then the entry of its picker that fits.</summary>
+    internal static void PickDefault(System.Func<ItemSkillOpData, bool> _fits)
+    {
+        Assert.Equal("ok", Game.Do("click CombatWindow/mMastrtAotoSkillUI.OnClickSkill"));
+        Assert.True(Game.Until(() => Game.Open<CombatChooseSkillWindow>() != null), "the commands to pick from");
+        string row = Game.Row<CombatSkillUI>(Game.Open<CombatChooseSkillWindow>(), d => _fits((ItemSkillOpData)d));
+        Assert.Equal("ok", Game.Do("click CombatChooseSkillWindow/" + row + ".OnClickUseSkill"));
+    }
+
     [Fact]
-    public void TheMastersDefaultCommandForTheAutoFightIsPickedFromItsSkills()
+    public void TheMasterDefendsInTheAutoFightWhilePickedAsItsDefaultCommandThenStrikes()
     {
         Game.ToTown();
         EnterBattle();
         Assert.Equal("ok", Game.Do("click CombatWindow.OnClickAoto"));
-        Assert.Equal("ok", Game.Do("click CombatWindow/mMastrtAotoSkillUI.OnClickSkill"));
-        Assert.True(Game.Until(() => Game.Open<CombatOperaWindow>() != null), "the skills to pick from");
-        Assert.Equal("ok", Game.Do("click CombatOperaWindow/mSkillBetterScrollView/itemPrefab0.OnClickUseSkill"));
+        PickDefault(d => d.skillinfo == null && d.iteminfo == null);   // defend: the entry of neither skill nor item
+        Assert.True(Game.Until(() => CombatStage.Instance.FindWinCtrl(MasterId).winPlayer.isDefense, 20000), "the master defends");
+        PickDefault(d => d.skillinfo != null && d.skillinfo.configID == 1);   // Strike
+        Game.BackInTown();   // the auto fight wins
         WinAotoCommandRecord record = GameRecord.GetRecordAotoDefineSkill(MasterId);
         Assert.Equal(WinCommandType.skill, record.cmdType);
-        Assert.Equal(1, record.configID);   // Strike
-        Game.BackInTown();   // the auto fight wins
+        Assert.Equal(1, record.configID);
     }
 
     [Fact]

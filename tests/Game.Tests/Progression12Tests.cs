@@ -211,7 +211,7 @@ public class Progression12Tests
         Leave<PartnerWindow>();
     }
 
-    const int Card = 29302, WornCard = 29303, Rabbit = 1093, Catcher = 193;
+    internal const int Card = 29302, WornCard = 29303, Rabbit = 1093, Catcher = 193;
 
     /// <summary>Lets a partner go through the data page's release button.</summary>
     static void Release(PartnerInfo pet)
@@ -224,7 +224,7 @@ public class Progression12Tests
 
     /// <summary>Free partner slots, as a player makes room: of the partners the window lists (the first of each slot),
     /// the newest that neither fights nor assists goes; the role's first partner stays.</summary>
-    static void Room(int free = 1)
+    internal static void Room(int free = 1)
     {
         while (MyTeamInfo.Instance.partnerCount + free > MyTeamInfo.Instance.maxPartnerCount)
         {
@@ -237,7 +237,7 @@ public class Progression12Tests
     }
 
     /// <summary>The catcher's grab function and a card thrown from its list; the new pet, or 0 when it got away.</summary>
-    static long Throw(int card, int npc = Catcher)
+    internal static long Throw(int card, int npc = Catcher)
     {
         Room();
         ChooseNpcFun(Npc(npc), NpcFunType.grabpet);

@@ -1,0 +1,167 @@
+using System.Collections.Generic;
+using DraviLix;
+using UnityEngine;
+using Xunit;
+using static Game;
+
+/// <summary>The combat commands beyond a plain attack (C4, C5), catching up after a pause (C3) and the catch in battle (P8),
+/// each from the town: the Drillmaster's challenge (two goblins), the Warden's (a goblin with a wild Rabbit behind it), a
+/// duel. The command buttons are CombatWindow's mTrOpBtn children named after WinCommandType.</summary>
+public class Combat2Tests
+{
+    const int Drillmaster = 2500, Warden = 2205, Bomb = 29304;
+    const long Goblin0 = -100100, Rabbit = -109305;   // the Warden's wild Rabbit (PartnerData 1093) behind the goblin of slot 0
+
+    static long MasterId { get { return MyTeamInfo.Instance.id * 1000; } }
+
+    static WinCtrl Ctrl(long _id) { return CombatStage.Instance.FindWinCtrl(_id); }
+
+    static bool AskedForCommand() { return CombatStage.Instance != null && CombatStage.Instance.nowCommandCtrl != null; }
+
+    /// <summary>In the town, past the welcome story a new role is told first.</summary>
+    static void Town()
+    {
+        ToTown();
+        while (Open<NpcTalkWindow>() != null) Assert.Equal("ok", Do("click NpcTalkWindow.OnClickClose"));
+    }
+
+    /// <summary>The NPC's challenge; returns once the master's first command is asked for.</summary>
+    static void Fight(int _npc)
+    {
+        ChooseNpcFun(Npc(_npc), NpcFunType.challenge);
+        Assert.True(Until(() => AskedForCommand() && Open<CombatWindow>() != null, 20000), "first command asked for");
+    }
+
+    /// <summary>A short press on the fighter, that high above its feet (as the combat camera shows it).</summary>
+    static void Press(long _fighter, float _height = 0.5f)
+    {
+        Vector3 at = Camera.main.WorldToScreenPoint(Ctrl(_fighter).trans.position + Vector3.up * _height);
+        Assert.Equal("ok", Do("press " + (int)at.x + " " + (int)at.y + " 3"));
+    }
+
+    static void AutoToTown()
+    {
+        Assert.Equal("ok", Do("click CombatWindow.OnClickAoto"));
+        BackInTown();
+    }
+
+    [Fact]
+    public void TheWardensWildRabbitIsCaughtWithACardFromTheGrabCommand()
+    {
+        Town();
+        Progression12Tests.Room();
+        int cards = Count(Progression12Tests.Card);
+        List<long> before = MyTeamInfo.Instance.GetPartnerList(p => true).ConvertAll(p => p.id);
+        Fight(Warden);
+        Assert.True(Ctrl(Rabbit).winPlayer.canGrab);
+        Assert.Equal("ok", Do("click CombatWindow.OnClickCommand mTrOpBtn/grabpet"));
+        Assert.True(Until(() => Open<CombatChooseItemWindow>() != null), "the catch items");
+        string row = Row<CombatItemUI>(Open<CombatChooseItemWindow>(), d => ((ItemInfo)d).configID == Progression12Tests.Card);
+        Assert.Equal("ok", Do("click CombatChooseItemWindow/" + row + ".OnClickUseItem"));
+        Press(Rabbit, 1.5f);   // its head, over the goblin in front of it
+        Assert.True(Until(() => MyTeamInfo.Instance.GetPartnerList(p => !before.Contains(p.id)).Count == 1, 20000), "caught");
+        Assert.Equal(Progression12Tests.Rabbit, MyTeamInfo.Instance.GetPartnerList(p => !before.Contains(p.id))[0].configID);
+        Assert.Equal(cards - 1, Count(Progression12Tests.Card));
+        AutoToTown();
+    }
+
+    [Fact]
+    public void APetCaughtAtTheCatcherIsSummonedFromTheCommandListsPartnerPage()
+    {
+        Town();
+        long pet = Progression12Tests.Throw(Progression12Tests.Card);
+        Fight(Drillmaster);
+        Assert.True(Until(() => Open<CombatOperaWindow>() != null), "the command list");
+        Assert.Equal("ok", Do("click CombatOperaWindow.OnClickChangePage mListCommonPageBtn1"));
+        string row = Row<CombatPartnerUI>(Open<CombatOperaWindow>(), d => ((CombatPartnerInfo)d).partner.id == pet);
+        Assert.Equal("ok", Do("click CombatOperaWindow/" + row + ".OnClickSummon"));
+        Assert.True(Until(() => Ctrl(MasterId).nowCombatCtrl != null && Ctrl(MasterId).nowCombatCtrl.winPlayer.id == pet, 20000), "summoned");
+        Assert.DoesNotContain(CombatStage.Instance.GetCombatPartnerInfoList(), c => c.partner.id == pet);
+        AutoToTown();
+    }
+
+    [Fact]
+    public void ABombPickedAsTheMastersDefaultIsThrownFromTheBagThenTheAttackTakesOver()
+    {
+        Town();
+        Assert.Equal(1, Count(Bomb));   // the start kit's
+        Fight(Drillmaster);
+        Assert.Equal("ok", Do("click CombatWindow.OnClickAoto"));
+        CombatTests.PickDefault(d => d.iteminfo != null && d.iteminfo.configID == Bomb);
+        Assert.True(Until(() => Count(Bomb) == 0, 20000), "thrown");
+        BackInTown();
+        // With no bomb left the default went back to the plain attack (Strike, skill 1) and the goblins fell.
+        WinAotoCommandRecord record = GameRecord.GetRecordAotoDefineSkill(MasterId);
+        Assert.Equal(WinCommandType.skill, record.cmdType);
+        Assert.Equal(1, record.configID);
+    }
+
+    const int Slash = 101;   // SkillData 101: 8 mp
+
+    static SkillInfo MasterSkill(int _configid) { return MyTeamInfo.Instance.masterPartner.GetSkillList().Find(k => k.configID == _configid); }
+
+    [Fact]
+    public void TheLastSkillUsedIsRepeatedInTheNextFightFromTheRepeatButton()
+    {
+        Town();
+        if (MasterSkill(Slash) == null)
+        {
+            // Learned on the master window's skill page.
+            Assert.Equal("ok", Do("click TownWindow.OnClickIcon"));
+            Assert.True(Until(() => Open<MasterWindow>() != null), "master window");
+            Assert.Equal("ok", Do("click MasterWindow.OnClickChangePage mListCommonPageBtn2"));
+            Assert.Equal("ok", Do("click MasterWindow/page/MwSkillPage(Clone).OnClickLearnSkill"));
+            Assert.True(Until(() => Open<SkillWindow>() != null), "learn window");
+            Assert.Equal("ok", Do("click SkillWindow.OnClickLearn"));
+            Assert.True(Until(() => MasterSkill(Slash) != null), "learned");
+            Leave<MasterWindow>();
+        }
+        Fight(Drillmaster);
+        Assert.True(Until(() => Open<CombatOperaWindow>() != null), "the command list");
+        string row = Row<CombatSkillUI>(Open<CombatOperaWindow>(), d => ((ItemSkillOpData)d).skillinfo.configID == Slash);
+        Assert.Equal("ok", Do("click CombatOperaWindow/" + row + ".OnClickUseSkill"));
+        Press(Goblin0);
+        Assert.True(Until(() => Ctrl(MasterId).mp == Ctrl(MasterId).maxMp - 8, 20000), "its mp spent");
+        AutoToTown();
+
+        // The next fight: the repeat button aims that skill at once.
+        Fight(Drillmaster);
+        Assert.Equal("ok", Do("click CombatWindow.OnClickCommand mTrOpBtn/noteskill"));
+        Assert.Equal(CombatOpType.choosetarget, CombatStage.Instance.combatOpType);
+        Assert.Equal(Slash, CombatStage.Instance.nowSkillInfo.configID);
+        Press(Goblin0);
+        Assert.True(Until(() => Ctrl(MasterId).mp == Ctrl(MasterId).maxMp - 8, 20000), "its mp spent again");
+        AutoToTown();
+    }
+
+    /// <summary>The lines the game has received and not read yet.</summary>
+    static int Unread()
+    {
+        object queue = typeof(TcpPipe).GetField("mRecvQueue", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            .GetValue(NetworkManager.Instance.pipe);
+        lock (typeof(TcpPipe).GetField("mRecvLock", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(NetworkManager.Instance.pipe))
+            return ((System.Collections.ICollection)queue).Count;
+    }
+
+    [Fact]
+    public void TurnsPlayedWhileTheGameIsInTheBackgroundAreCaughtUpOnItsReturn()
+    {
+        Town();
+        using (OtherPlayer other = new OtherPlayer(7951, "Dozer"))
+        {
+            other.net.SendMsgToServer(new ChallengeReq { id = MyTeamInfo.Instance.id });
+            Confirm();
+            Assert.True(Until(() => AskedForCommand() && Open<CombatWindow>() != null, 20000), "the duel");
+            List<int> played = new List<int>();
+            CombatStage.Instance.actionCombatStateChange += s => { if (s == CombatState.combat) played.Add(CombatStage.Instance.combatTurnCount); };
+
+            // In the background the game runs no frames; the server plays turn 1 without it and opens turn 2.
+            Assert.Equal("ok", Do("pause"));
+            System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+            while (Unread() < 3 && clock.ElapsedMilliseconds < 15000) System.Threading.Thread.Sleep(10);
+            Assert.Equal("ok", Do("resume"));
+            AutoToTown();
+            Assert.Equal(2, played[0]);   // turn 1 was not played through: the sync caught the fight up to turn 2
+        }
+    }
+}
