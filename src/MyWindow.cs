@@ -287,6 +287,19 @@ public class MyWindow : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// A window destroyed while open (the town stage destroys its UI root on leaving) lets go of its
+    /// events, so the managers no longer call back into it.
+    /// </summary>
+    void OnDestroy()
+    {
+        if (mHasOpen)
+        {
+            mHasOpen = false;
+            OnUnRegister();
+        }
+    }
+
     public void CloseWindow()
     {
         if (!mHasOpen)

@@ -397,8 +397,7 @@ namespace GameServerStandIn
 
         /// <summary>cCombatOverTurn combatid turnCount: the client is ready for what comes next. After the start or a played
         /// turn: the next turn's command phase (sWinWait(combatid:turn:curTime:nowTime)), or once decided the result
-        /// (sCombatResult, then sLevelResult). After the command phase: the turn is played (sBattleTurnResult); a client
-        /// still at an earlier turn (the battle went on while it was away, Handlers.Combat6.cs) gets nothing. After the
+        /// (sCombatResult, then sLevelResult). After the command phase: the turn is played (sBattleTurnResult). After the
         /// result, the client's last one (it has shown the result) gets nothing.</summary>
         private void CombatOverTurn(Session _session, string[] _f)
         {
@@ -421,8 +420,7 @@ namespace GameServerStandIn
                     Play(_session, b, "sWinWait " + b.id + " " + b.turn + " 0 " + DateTime.Now.Ticks);
                     break;
                 case Battle.State.wait:
-                    if (_f.Length < 2 || int.Parse(_f[1]) >= b.turn)
-                        PlayTurn(_session, b);
+                    PlayTurn(_session, b);
                     break;
                 default:
                     throw new RequestException("battle " + b.id + " is " + b.state);

@@ -1,10 +1,14 @@
 // The game-server stand-in: a battle goes on while its client is in the background.
 using System;
+using System.Collections.Generic;
 
 namespace GameServerStandIn
 {
     internal partial class Handlers
     {
+        /// <summary>The battles played on while their client was away, until it asks for what comes after the turn they reached.</summary>
+        private readonly HashSet<long> mPlayedOn = new HashSet<long>();
+
         partial void RegisterCombat6()
         {
             Action<Session, string[]> pause = mTable["cClientPause"];
@@ -12,6 +16,17 @@ namespace GameServerStandIn
             {
                 pause(s, f);
                 PlayOn(s);
+            };
+            Action<Session, string[]> overTurn = mTable["cCombatOverTurn"];
+            mTable["cCombatOverTurn"] = (s, f) =>
+            {
+                long id = long.Parse(f[0]);
+                Battle b;
+                // The end of the command phase of a turn the server played without the client: nothing.
+                if (mPlayedOn.Contains(id) && mBattles.TryGetValue(id, out b) && b.state == Battle.State.wait && int.Parse(f[1]) < b.turn)
+                    return;
+                mPlayedOn.Remove(id);
+                overTurn(s, f);
             };
         }
 
@@ -31,6 +46,7 @@ namespace GameServerStandIn
                 PlayTurn(_session, b);
             if (b.state == Battle.State.played)
                 CombatOverTurn(_session, id);
+            mPlayedOn.Add(b.id);
         }
     }
 }

@@ -34,6 +34,7 @@ public class Progression5Tests
         int gold = MyTeamInfo.Instance.gold;
         List<TeamInfo> group = ArenaManager.Instance.GetBattleTeamList(2);     // the copper box's five
         Assert.False(ArenaManager.Instance.CanGetBox(2));
+        List<bool> shown = new List<bool>();   // each fight's end as the battle showed it, the last first (as the reports)
         for (int i = 0; i < 5; i++)
         {
             // The group's first item is its first challenger not fought yet.
@@ -43,8 +44,15 @@ public class Progression5Tests
             Assert.True(Game.Until(() => CombatStage.Instance != null && CombatStage.Instance.nowCommandCtrl != null, 20000), "arena battle");
             Assert.Equal(WinBattleType.arena, CombatStage.Instance.battleType);
             Assert.Equal(WinCombatCamp.Enemy, CombatStage.Instance.FindWinCtrl(foe.id * 1000).winPlayer.camp);
+            bool? won = null;
+            CombatStage.Instance.actionCombatStateChange += s =>
+            {
+                if (s == CombatState.over) won = CombatStage.Instance.FindWinCtrlList(c => c.winPlayer.camp == WinCombatCamp.Enemy && !c.isDie).Count == 0;
+            };
             Assert.Equal("ok", Game.Do("click CombatWindow.OnClickAoto"));
-            BackInTown();
+            Assert.True(Game.Until(() => won != null, 40000), "the fight's end");
+            shown.Insert(0, won.Value);
+            BackInTown();   // the arena's result (sArenaResult) leaves the battle
             OpenArena();
             Assert.True(Game.Until(() => ArenaManager.Instance.HasFight(foe.id)), "fought");
         }
@@ -59,6 +67,7 @@ public class Progression5Tests
         Assert.True(history.Count >= 5);
         Assert.True(group.TrueForAll(t => ArenaManager.Instance.HasFight(t.id)));
         int wins = history.GetRange(0, 5).FindAll(h => h.isWin).Count;
+        Assert.Equal(shown, history.GetRange(0, 5).ConvertAll(h => h.isWin));
         Assert.False(Game.Open<ArenaHistoryWindow>().mTrEmpty.gameObject.activeSelf);
         Assert.Equal("ok", Game.Do("click ArenaHistoryWindow.OnClickClose"));
         Assert.Equal(gold + 50 * wins, MyTeamInfo.Instance.gold);
@@ -196,7 +205,18 @@ public class Progression5Tests
         HistoryInfo last = history[history.Count - 1];
         Assert.Equal(foe.roleId, last.enemy_id);
         Assert.True(last.battle_record_id > 0);
-        Assert.Equal("ok", Game.Do("click ColosseumHistoryWindow.OnClickClose"));
-        Assert.Equal("ok", Game.Do("click ColosseumWindow.OnClickClose"));
+
+        // Its replay: the recorded fight plays by itself, then the town again.
+        string row = Row<HistoryInfoUI>(Game.Open<ColosseumHistoryWindow>(), d => ((HistoryInfo)d).battle_record_id == last.battle_record_id);
+        Assert.Equal("ok", Game.Do("click ColosseumHistoryWindow/" + row + ".OnClickPlay"));
+        Assert.True(Game.Until(() => CombatStage.Instance != null && CombatStage.Instance.battleType == WinBattleType.autopet
+            && CombatStage.Instance.combatTurnCount > 0, 20000), "the replay plays");
+        BackInTown();
+        Assert.False(pa.replay);
+        // The colosseum shows again, its places listed anew.
+        Assert.True(Game.Until(() => Game.Open<ColosseumWindow>() != null
+            && System.Array.Exists(Game.Open<ColosseumWindow>().GetComponentsInChildren<ColosseumFightUI>(), c => c.Data != null)), "the colosseum again");
+        Leave<ColosseumHistoryWindow>();
+        Leave<ColosseumWindow>();
     }
 }
