@@ -7,8 +7,8 @@ using static Game;
 /// <summary>Progression roads P1–P17, each walked from the town with the Player's lines. The start kit (AwardData
 /// 900001) brings: 20301 exp pills (itemValue 150) x12, 20302 holy stones x3, 20303 intimacy fruit (itemValue 60) x6,
 /// 20304 tame charms x5, 20305 pet cards x2, 20306 soul book (skill 501) x1, 20307 soul-place keys x3, 20308 partner
-/// shards x2, 20309 mount tokens x2, 20310 career seals x2, 29302 catch cards x5, 29303 a worn catch card; the role's
-/// first partner is a Wolf (PartnerData 1001, career 101).</summary>
+/// shards x2, 20309 mount tokens x2, 20310 career seals x2, 29302 catch cards x7, 29303 a worn catch card, 29304 a fire
+/// bomb; the role's first partner is a Wolf (PartnerData 1001, career 101).</summary>
 public class Progression12Tests
 {
     static PartnerInfo Master { get { return MyTeamInfo.Instance.masterPartner; } }
@@ -563,11 +563,15 @@ public class Progression12Tests
         Town();
         string page = Page("MwSkillPage");
         MasterPage<MwSkillPage>(2);
-        // The learn list offers what the career may learn at this level first: 101 (102 needs level 3).
-        Assert.Equal("ok", Do("click " + page + ".OnClickLearnSkill"));
-        Assert.True(Until(() => Open<SkillWindow>() != null), "learn window");
-        Assert.Equal("ok", Do("click SkillWindow.OnClickLearn"));
-        Assert.True(Until(() => MasterSkill(101) != null && Open<SkillWindow>() == null), "learned");
+        // The learn list offers what the career may learn at this level first: 101 (102 needs level 3); unless the
+        // repeat button's road learned it already (Combat2Tests).
+        if (MasterSkill(101) == null)
+        {
+            Assert.Equal("ok", Do("click " + page + ".OnClickLearnSkill"));
+            Assert.True(Until(() => Open<SkillWindow>() != null), "learn window");
+            Assert.Equal("ok", Do("click SkillWindow.OnClickLearn"));
+            Assert.True(Until(() => MasterSkill(101) != null && Open<SkillWindow>() == null), "learned");
+        }
         Assert.Equal(1, MasterSkill(101).level);
         MasterPage<AttributeAddPointUI>(0);   // the page shows the new skill once shown again
         MasterPage<MwSkillPage>(2);
