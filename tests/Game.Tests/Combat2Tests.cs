@@ -147,11 +147,20 @@ public class Combat2Tests
     public void TurnsPlayedWhileTheGameIsInTheBackgroundAreCaughtUpOnItsReturn()
     {
         Town();
+        // A partner fights beside each master: no turn decides the duel (a hit takes at most 222 of 320 hp).
+        if (MyTeamInfo.Instance.GetFirstCombatPartner() == null)
+            Progression12Tests.ToFight(MyTeamInfo.Instance.GetPartnerList(p => !p.isMasterPartner && p.partnerCombatState == PartnerCombatState.free)[0]);
         using (OtherPlayer other = new OtherPlayer(7951, "Dozer"))
         {
+            string[] pet = other.Expect("sPet")[1].Split(',');
+            while (long.Parse(pet[0]) == other.id * 1000) pet = other.Expect("sPet")[1].Split(',');
+            other.net.SendMsgToServer(new PetSetStateReq { petid = long.Parse(pet[0]), state = 2 });
+            other.Expect("sPet");
             other.net.SendMsgToServer(new ChallengeReq { id = MyTeamInfo.Instance.id });
             Confirm();
             Assert.True(Until(() => AskedForCommand() && Open<CombatWindow>() != null, 20000), "the duel");
+            Assert.NotNull(Ctrl(long.Parse(pet[0])));
+            Assert.NotNull(Ctrl(MasterId).nowCombatCtrl);
             List<int> played = new List<int>();
             CombatStage.Instance.actionCombatStateChange += s => { if (s == CombatState.combat) played.Add(CombatStage.Instance.combatTurnCount); };
 

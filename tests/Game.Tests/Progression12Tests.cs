@@ -457,7 +457,7 @@ public class Progression12Tests
     const int Tamer = 2202, Charm = 20304;
 
     /// <summary>The partner goes into the fight from its data page (in place of the one fighting, once confirmed).</summary>
-    static void ToFight(PartnerInfo pet)
+    internal static void ToFight(PartnerInfo pet)
     {
         Partners(pet);
         if (pet.partnerCombatState != PartnerCombatState.combat)
