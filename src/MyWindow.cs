@@ -323,19 +323,6 @@ public class MyWindow : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// A window destroyed while open (a stage destroys the whole UI root when it ends) lets go of
-    /// the events it registered, as a closed one does.
-    /// </summary>
-    void OnDestroy()
-    {
-        if (mHasOpen)
-        {
-            mHasOpen = false;
-            OnUnRegister();
-        }
-    }
-
     protected virtual void OnInitWindow()
     {
     }
