@@ -7,15 +7,9 @@ using Xunit;
 public class ConnectionTests
 {
     /// <summary>From the login window back to the town with the guest account, whose role already exists.</summary>
-    static void LogInAgain()
+    static void LogInFromTheLoginWindow()
     {
-        Assert.True(Game.Until(() => Game.Open<LoginWindow>() != null), "login window");
-        Assert.Equal("ok", Game.Do("click LoginWindow.OnClickGuestLogin"));
-        Assert.True(Game.Until(() => PlatformAPI.Instance.hasServerList()), "server list");
-        Assert.Equal("ok", Game.Do("click LoginWindow.OnClickCurrentServer"));
-        Assert.Equal("ok", Game.Do("click LoginWindow/mSVServer/itemPrefab0.OnClickSelect"));
-        PlatformAPI.Instance.currentServer.setSuggestIp("127.0.0.1", Game.Port);
-        Assert.Equal("ok", Game.Do("click LoginWindow.OnClickStartGame"));
+        Game.LogIn();
         InTown();
     }
 
@@ -61,7 +55,7 @@ public class ConnectionTests
         {
             ChangeLanguage(LanguageType.French);
             Assert.Equal(LanguageType.French, GameSetting.languagePackage);
-            LogInAgain();
+            LogInFromTheLoginWindow();
             Assert.Equal("Bienvenue", LanguageManager.Instance.GetLanguage(1000006));
             Assert.Contains("mLabMapName: Ville", Game.Do("show TownWindow"));
             Assert.Equal((int)LanguageType.French, MyTeamInfo.Instance.language);   // sent again with the role
@@ -72,7 +66,7 @@ public class ConnectionTests
             if (GameSetting.languagePackage != LanguageType.English)
             {
                 ChangeLanguage(LanguageType.English);
-                LogInAgain();
+                LogInFromTheLoginWindow();
             }
         }
         Assert.Contains("mLabMapName: Town", Game.Do("show TownWindow"));
@@ -132,7 +126,7 @@ public class ConnectionTests
         Assert.Null(Game.Open<WaitForLoadingWindow>());
         Assert.True(Game.Open<LoginWindow>().mTrLoginContainer.gameObject.activeSelf);
         Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickOk"));
-        LogInAgain();
+        LogInFromTheLoginWindow();
         Assert.Equal(id, MyTeamInfo.Instance.id);
         CloseSettings();
         Assert.Null(Game.Open<BindAccountWindow>());

@@ -119,16 +119,6 @@ public class Economy8Tests
         Leave<MakeLiveWindow>();
     }
 
-    /// <summary>The activity list's row of that activity, pressed.</summary>
-    static void Activity(LivenessActivityType type)
-    {
-        Assert.Equal("ok", Do("click TownWindow/left/fun/MasterFunUI(Clone).OnClickActivity"));
-        Assert.True(Until(() => Open<ActivityWindow>() != null), "activity window");
-        string row = Row<ActivityUI>(Open<ActivityWindow>(), d => ((ActivityInfo)d).GetActivityType == type);
-        Assert.True(row != null, "activity row " + type);
-        Assert.Equal("ok", Do("click ActivityWindow/" + row + ".OnClickBtn"));
-    }
-
     /// <summary>Mining (LiveSkillData 1) gathers Copper Ore at the Miner (CollectionNPCData 20201: NPC 102).</summary>
     [Fact]
     public void TheGatheringRowOpensTheCollectWindowWhoseAdvanceAsksFirstAndWhoseOreLeadsToTheMiner()

@@ -59,13 +59,7 @@ public static class Game
     {
         Start();
         if (MainGame.Instance.curstage is TownStage && Open<TownWindow>() != null) return;
-        Assert.True(Until(() => Open<LoginWindow>() != null), "login window");
-        Assert.Equal("ok", Do("click LoginWindow.OnClickGuestLogin"));
-        Assert.True(Until(() => PlatformAPI.Instance.hasServerList()), "server list");
-        Assert.Equal("ok", Do("click LoginWindow.OnClickCurrentServer"));
-        Assert.Equal("ok", Do("click LoginWindow/mSVServer/itemPrefab0.OnClickSelect"));
-        PlatformAPI.Instance.currentServer.setSuggestIp("127.0.0.1", Port);   // the stand-in listens on a free port
-        Assert.Equal("ok", Do("click LoginWindow.OnClickStartGame"));
+        LogIn();
         Assert.True(Until(() => Open<CreateRoleWindow>() != null), "create role window");
         Assert.Equal("ok", Do("type CreateRoleWindow.mInputUser Hero"));
         Assert.Equal("ok", Do("click CreateRoleWindow.OnClickCreateRole"));
@@ -74,6 +68,40 @@ public static class Game
         Assert.True(Until(() => Open<SignWindow>() != null), "sign-in");
         Assert.Equal("ok", Do("click SignWindow.OnClickClose"));
         Assert.True(Until(() => Open<SignWindow>() == null && Open<EasyBuyWindow>() == null), "sign-in closed");
+    }
+
+    /// <summary>From the login window: the guest login and the local server picked from the list.</summary>
+    public static void LogIn()
+    {
+        Assert.True(Until(() => Open<LoginWindow>() != null), "login window");
+        Assert.Equal("ok", Do("click LoginWindow.OnClickGuestLogin"));
+        Assert.True(Until(() => PlatformAPI.Instance.hasServerList()), "server list");
+        Assert.Equal("ok", Do("click LoginWindow.OnClickCurrentServer"));
+        Assert.Equal("ok", Do("click LoginWindow/mSVServer/itemPrefab0.OnClickSelect"));
+        PlatformAPI.Instance.currentServer.setSuggestIp("127.0.0.1", Port);   // the stand-in listens on a free port
+        Assert.Equal("ok", Do("click LoginWindow.OnClickStartGame"));
+    }
+
+    /// <summary>The settings' switch account, confirmed, and the guest login again into the town (the role exists).</summary>
+    public static void LogInAgain()
+    {
+        Assert.Equal("ok", Do("click TownWindow.OnClickShe"));
+        Assert.True(Until(() => Open<RoleInformationWindow>() != null), "settings");
+        Assert.Equal("ok", Do("click RoleInformationWindow.OnClickSwitchAccount"));
+        Confirm();
+        LogIn();
+        Assert.True(Until(() => MainGame.Instance.curstage is TownStage && Open<TownWindow>() != null && NetworkManager.Instance.Connected), "town");
+        Leave<RoleInformationWindow>();
+    }
+
+    /// <summary>The activity list's row of that activity (the town's activity button), pressed.</summary>
+    public static void Activity(LivenessActivityType type)
+    {
+        Assert.Equal("ok", Do("click TownWindow/left/fun/MasterFunUI(Clone).OnClickActivity"));
+        Assert.True(Until(() => Open<ActivityWindow>() != null), "activity window");
+        string row = Row<ActivityUI>(Open<ActivityWindow>(), d => ((ActivityInfo)d).GetActivityType == type);
+        Assert.True(row != null, "activity row " + type);
+        Assert.Equal("ok", Do("click ActivityWindow/" + row + ".OnClickBtn"));
     }
 
     /// <summary>Waits for the answer to the next heartbeat: the server has then handled every request this client sent

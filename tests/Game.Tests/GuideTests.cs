@@ -52,18 +52,7 @@ public class GuideTests
         Leave<HandBookWindow>();
 
         // After a new login the finished guides stay finished: the task taken again brings no step.
-        Assert.Equal("ok", Do("click TownWindow.OnClickShe"));
-        Assert.True(Until(() => Open<RoleInformationWindow>() != null), "settings");
-        Assert.Equal("ok", Do("click RoleInformationWindow.OnClickSwitchAccount"));
-        Assert.Equal("ok", Do("click ComfirmWindow.OnClickOk"));
-        Assert.True(Until(() => Open<LoginWindow>() != null), "login window");
-        Assert.Equal("ok", Do("click LoginWindow.OnClickGuestLogin"));
-        Assert.True(Until(() => PlatformAPI.Instance.hasServerList()), "server list");
-        Assert.Equal("ok", Do("click LoginWindow.OnClickCurrentServer"));
-        Assert.Equal("ok", Do("click LoginWindow/mSVServer/itemPrefab0.OnClickSelect"));
-        PlatformAPI.Instance.currentServer.setSuggestIp("127.0.0.1", Port);
-        Assert.Equal("ok", Do("click LoginWindow.OnClickStartGame"));
-        Assert.True(Until(() => MainGame.Instance.curstage is TownStage && Open<TownWindow>() != null), "town");
+        LogInAgain();
         Assert.True(Until(() => Open<SignWindow>() != null || MyTeamInfo.Instance.hasSigned), "the day's sign-in");
         if (Open<SignWindow>() != null) Assert.Equal("ok", Do("click SignWindow.OnClickClose"));
         Assert.Equal("102,201", MyTeamInfo.Instance.guide);

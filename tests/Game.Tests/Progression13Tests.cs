@@ -150,24 +150,6 @@ public class Progression13Tests
         role.GetType().GetField("lastLogin").SetValue(role, day);
     }
 
-    /// <summary>The settings' switch account, confirmed, and the guest login again into the town.</summary>
-    static void LogInAgain()
-    {
-        Assert.Equal("ok", Do("click TownWindow.OnClickShe"));
-        Assert.True(Until(() => Open<RoleInformationWindow>() != null), "settings");
-        Assert.Equal("ok", Do("click RoleInformationWindow.OnClickSwitchAccount"));
-        Confirm();
-        Assert.True(Until(() => Open<LoginWindow>() != null), "login window");
-        Assert.Equal("ok", Do("click LoginWindow.OnClickGuestLogin"));
-        Assert.True(Until(() => PlatformAPI.Instance.hasServerList()), "server list");
-        Assert.Equal("ok", Do("click LoginWindow.OnClickCurrentServer"));
-        Assert.Equal("ok", Do("click LoginWindow/mSVServer/itemPrefab0.OnClickSelect"));
-        PlatformAPI.Instance.currentServer.setSuggestIp("127.0.0.1", Port);
-        Assert.Equal("ok", Do("click LoginWindow.OnClickStartGame"));
-        Assert.True(Until(() => MainGame.Instance.curstage is TownStage && Open<TownWindow>() != null && NetworkManager.Instance.Connected), "town");
-        Leave<RoleInformationWindow>();
-    }
-
     [Fact]
     public void TheExpOfDaysMissedSinceTheLastLoginIsRecoveredForGoldButNotForDiamondsNotHeld()
     {

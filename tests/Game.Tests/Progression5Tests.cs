@@ -7,16 +7,6 @@ using static Game;
 
 public class Progression5Tests
 {
-    /// <summary>The activity window's row of that activity, pressed: the window it opens.</summary>
-    static void Activity(LivenessActivityType type)
-    {
-        Assert.Equal("ok", Do("click TownWindow/left/fun/MasterFunUI(Clone).OnClickActivity"));
-        Assert.True(Until(() => Open<ActivityWindow>() != null), "activity window");
-        string row = Row<ActivityUI>(Open<ActivityWindow>(), d => ((ActivityInfo)d).GetActivityType == type);
-        Assert.True(row != null, "activity row " + type);
-        Assert.Equal("ok", Do("click ActivityWindow/" + row + ".OnClickBtn"));
-    }
-
     /// <summary>The arena window from the activity list, open with its 15 challengers listed.</summary>
     static void OpenArena()
     {
