@@ -179,7 +179,11 @@ public class Economy6Tests
         Assert.Equal("ok", Do("click BagWindow.OnClickItemUse"));
         Assert.True(Until(() => Open<BagWindow>() == null && Open<TreasureMapWindow>() != null, 20000), "the treasure window");
         Assert.Equal(maps - 1, Count(FadedMap));
+        int herbs = Count(Herb), charms = Count(LuckyCharm);
+        gold = team.gold;
         Assert.True(Until(() => Open<TreasureMapWindow>() == null, 6000), "dug up");
+        // The treasure drawn (TreasureMapTable): 2 herbs, 100 gold or a lucky charm.
+        Assert.True(Until(() => Count(Herb) == herbs + 2 || team.gold == gold + 100 || Count(LuckyCharm) == charms + 1), "the treasure");
         Leave<BagWindow>();
     }
 
