@@ -683,9 +683,6 @@ public class MsgManager
         return partner;
     }
 
-    /// <summary>
-    /// One attribute of a partner; each goes through its setter, so the windows hear of it.
-    /// </summary>
     /// <summary>A partner's snapshot; a change of its hang-up state is told to HangUpManager.</summary>
     private void OnPetAck(PetAck _ack)
     {
@@ -697,6 +694,9 @@ public class MsgManager
             HangUpManager.Instance.OnUpdatePartnerHangUpState(partner, partner.inHangUp);
     }
 
+    /// <summary>
+    /// One attribute of a partner; each goes through its setter, so the windows hear of it.
+    /// </summary>
     private void OnPetAttrAck(PetAttrAck _ack)
     {
         PartnerInfo partner = FindMyPartner(_ack.id);

@@ -845,12 +845,7 @@ namespace GameServerStandIn
         private void CombatSync(Session _session, string[] _f)
         {
             Role role = NeedRole(_session);
-            Battle b = null;
-            foreach (Battle x in mBattles.Values)
-            {
-                if (x.role == role)
-                    b = x;
-            }
+            Battle b = BattleOf(role);
             if (b == null)
             {
                 _session.Send("sCombatSyncFail");

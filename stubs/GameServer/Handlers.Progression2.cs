@@ -217,12 +217,7 @@ namespace GameServerStandIn
             }
             LevelChallenge(_session, new string[] { chapterid.ToString(), "0", "0" });
             CopyProgress p = Copies(role);
-            p.battle = null;
-            foreach (Battle b in mBattles.Values)
-            {
-                if (b.role == role)
-                    p.battle = b;
-            }
+            p.battle = BattleOf(role);
             p.fight = fight;
             p.type = type;
         }

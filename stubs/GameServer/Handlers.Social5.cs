@@ -116,18 +116,10 @@ namespace GameServerStandIn
                 return;
             }
             Role applicant = mWorld.FindRole(_id);
-            _g.applicants.Remove(_id);
-            ToOfficers(_g, "sGuildConfirmJoin " + _g.id + " " + _id);
-            if (applicant == null || GuildOf(applicant) != null)
+            bool joins = applicant != null && GuildOf(applicant) == null;
+            AnswerApplicant(_g, _id, true);
+            if (!joins)
                 return;
-            foreach (Guild other in mGuilds.Values)
-                other.applicants.Remove(_id);
-            _g.members[_id] = IdentityCommon;
-            Session s = mWorld.SessionOf(applicant);
-            if (s != null)
-                SendGuildJoined(s, _g, IdentityCommon);
-            ToMembers(_g, GuildLine(_g));
-            SendGuildApplies(applicant);
             AddHistory(_g, EvJoined, applicant.name);
             SendMembers(_g, null);
         }
@@ -274,12 +266,7 @@ namespace GameServerStandIn
             Role me = NeedRole(_session);
             Guild guild = NeedHead(me);
             string name = string.Join(" ", _f);
-            int length = 0;
-            foreach (char c in name)
-                length += c > 12287 && c != '\u3000' ? 2 : 1;
-            if (length == 0 || length > 12 || name == "0" || name.IndexOfAny(new char[] { ' ', ',', ';', '|' }) >= 0
-                || mGuilds.Values.Any(g => g.name == name))
-                throw new RequestException("guild name " + name + " refused");
+            CheckGuildName(name);
             JsonElement? row = mWorld.config.Row("GuildCreateTable", 1);
             if (!Pay(_session, me, CostMoney, row.HasValue ? Config.Int(row.Value, "changeMoney") : 0))
                 throw new RequestException("can not pay the guild's new name");

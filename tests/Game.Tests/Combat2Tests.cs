@@ -12,18 +12,7 @@ public class Combat2Tests
     const int Drillmaster = 2500, Warden = 2205, Bomb = 29304;
     const long Goblin0 = -100100, Rabbit = -109305;   // the Warden's wild Rabbit (PartnerData 1093) behind the goblin of slot 0
 
-    static long MasterId { get { return MyTeamInfo.Instance.id * 1000; } }
-
     static WinCtrl Ctrl(long _id) { return CombatStage.Instance.FindWinCtrl(_id); }
-
-    static bool AskedForCommand() { return CombatStage.Instance != null && CombatStage.Instance.nowCommandCtrl != null; }
-
-    /// <summary>In the town, past the welcome story a new role is told first.</summary>
-    static void Town()
-    {
-        ToTown();
-        while (Open<NpcTalkWindow>() != null) Assert.Equal("ok", Do("click NpcTalkWindow.OnClickClose"));
-    }
 
     /// <summary>The NPC's challenge; returns once the master's first command is asked for.</summary>
     static void Fight(int _npc)
@@ -39,16 +28,10 @@ public class Combat2Tests
         Assert.Equal("ok", Do("press " + (int)at.x + " " + (int)at.y + " 3"));
     }
 
-    static void AutoToTown()
-    {
-        Assert.Equal("ok", Do("click CombatWindow.OnClickAoto"));
-        BackInTown();
-    }
-
     [Fact]
     public void TheWardensWildRabbitIsCaughtWithACardFromTheGrabCommand()
     {
-        Town();
+        Progression12Tests.Town();
         Progression12Tests.Room();
         int cards = Count(Progression12Tests.Card);
         List<long> before = MyTeamInfo.Instance.GetPartnerList(p => true).ConvertAll(p => p.id);
@@ -68,7 +51,7 @@ public class Combat2Tests
     [Fact]
     public void APetCaughtAtTheCatcherIsSummonedFromTheCommandListsPartnerPage()
     {
-        Town();
+        Progression12Tests.Town();
         long pet = Progression12Tests.Throw(Progression12Tests.Card);
         Fight(Drillmaster);
         Assert.True(Until(() => Open<CombatOperaWindow>() != null), "the command list");
@@ -83,7 +66,7 @@ public class Combat2Tests
     [Fact]
     public void ABombPickedAsTheMastersDefaultIsThrownFromTheBagThenTheAttackTakesOver()
     {
-        Town();
+        Progression12Tests.Town();
         Assert.Equal(1, Count(Bomb));   // the start kit's
         Fight(Drillmaster);
         Assert.Equal("ok", Do("click CombatWindow.OnClickAoto"));
@@ -98,13 +81,11 @@ public class Combat2Tests
 
     const int Slash = 101;   // SkillData 101: 8 mp
 
-    static SkillInfo MasterSkill(int _configid) { return MyTeamInfo.Instance.masterPartner.GetSkillList().Find(k => k.configID == _configid); }
-
     [Fact]
     public void TheLastSkillUsedIsRepeatedInTheNextFightFromTheRepeatButton()
     {
-        Town();
-        if (MasterSkill(Slash) == null)
+        Progression12Tests.Town();
+        if (Progression12Tests.MasterSkill(Slash) == null)
         {
             // Learned on the master window's skill page.
             Assert.Equal("ok", Do("click TownWindow.OnClickIcon"));
@@ -113,7 +94,7 @@ public class Combat2Tests
             Assert.Equal("ok", Do("click MasterWindow/page/MwSkillPage(Clone).OnClickLearnSkill"));
             Assert.True(Until(() => Open<SkillWindow>() != null), "learn window");
             Assert.Equal("ok", Do("click SkillWindow.OnClickLearn"));
-            Assert.True(Until(() => MasterSkill(Slash) != null), "learned");
+            Assert.True(Until(() => Progression12Tests.MasterSkill(Slash) != null), "learned");
             Leave<MasterWindow>();
         }
         Fight(Drillmaster);
@@ -146,7 +127,7 @@ public class Combat2Tests
     [Fact]
     public void TurnsPlayedWhileTheGameIsInTheBackgroundAreCaughtUpOnItsReturn()
     {
-        Town();
+        Progression12Tests.Town();
         // A partner fights beside each master: no turn decides the duel (a hit takes at most 222 of 320 hp).
         if (MyTeamInfo.Instance.GetFirstCombatPartner() == null)
             Progression12Tests.ToFight(MyTeamInfo.Instance.GetPartnerList(p => !p.isMasterPartner && p.partnerCombatState == PartnerCombatState.free)[0]);

@@ -11,15 +11,11 @@ public class CombatTests
     const int MonsterTask = 26;   // TaskType.monster_task: TaskData 2500, an encounter with the Bandit (NpcData 2505) in the town
     const long Goblin0 = -100100, Goblin1 = -100101;   // mob 1001 at slots 0 and 1
 
-    static long MasterId { get { return MyTeamInfo.Instance.id * 1000; } }
-
-    static bool AskedForCommand() { return CombatStage.Instance != null && CombatStage.Instance.nowCommandCtrl != null; }
-
     /// <summary>The Drillmaster's challenge; returns once the first command is asked for.</summary>
     static void EnterBattle()
     {
         Game.ChooseNpcFun(Game.Npc(Drillmaster), NpcFunType.challenge);
-        Assert.True(Game.Until(() => AskedForCommand() && Game.Open<CombatWindow>() != null, 20000), "first command asked for");
+        Assert.True(Game.Until(() => Game.AskedForCommand() && Game.Open<CombatWindow>() != null, 20000), "first command asked for");
     }
 
     /// <summary>A finger on the fighter (its screen point, as the combat camera shows it) for that many frames.</summary>
@@ -29,12 +25,6 @@ public class CombatTests
         Assert.Equal("ok", Game.Do("press " + (int)at.x + " " + (int)at.y + " " + _frames));
     }
 
-    static void AutoToTown()
-    {
-        Assert.Equal("ok", Game.Do("click CombatWindow.OnClickAoto"));
-        Game.BackInTown();
-    }
-
     [Fact]
     public void TheDrillmastersChallengeIsFoughtAndWonAndItsAwardComesBackInTown()
     {
@@ -42,10 +32,10 @@ public class CombatTests
         int gold = MyTeamInfo.Instance.gold;
         long exp = MyTeamInfo.Instance.exp;
         EnterBattle();
-        Assert.Equal(WinCombatCamp.Partner, CombatStage.Instance.FindWinCtrl(MasterId).winPlayer.camp);
+        Assert.Equal(WinCombatCamp.Partner, CombatStage.Instance.FindWinCtrl(Game.MasterId).winPlayer.camp);
         Assert.Equal(WinCombatCamp.Enemy, CombatStage.Instance.FindWinCtrl(Goblin0).winPlayer.camp);
         Assert.Equal(WinCombatCamp.Enemy, CombatStage.Instance.FindWinCtrl(Goblin1).winPlayer.camp);
-        AutoToTown();
+        Game.AutoToTown();
         Assert.Equal(gold + 30, MyTeamInfo.Instance.gold);
         Assert.Equal(exp + 20, MyTeamInfo.Instance.exp);
     }
@@ -60,14 +50,14 @@ public class CombatTests
         WinCtrl goblin0 = CombatStage.Instance.FindWinCtrl(Goblin0);
         Assert.True(CombatStage.Instance.FindWinCtrl(Goblin1).showSlectFlag);
         // The own master is no foe to pick: nothing goes out, the choice goes on.
-        Press(MasterId, 3);
+        Press(Game.MasterId, 3);
         Game.Frames(10);
         Assert.Equal(CombatOpType.choosetarget, CombatStage.Instance.combatOpType);
         Press(Goblin1, 3);
         Assert.True(Game.Until(() => CombatStage.Instance.FindWinCtrl(Goblin1) == null || CombatStage.Instance.FindWinCtrl(Goblin1).isDie, 20000), "the chosen goblin falls");
         Assert.Equal(1, CombatStage.Instance.combatTurnCount);
         Assert.Equal(goblin0.winPlayer.maxHp, goblin0.winPlayer.hp);
-        AutoToTown();
+        Game.AutoToTown();
     }
 
     [Fact]
@@ -83,7 +73,7 @@ public class CombatTests
         Assert.Empty(CombatStage.Instance.FindWinCtrl(Goblin0).GetCurBuffList());   // the stand-in's battles give no buffs
         Assert.Equal("name: Goblin\ninfo: No buffs", Game.Do("show DetailBuffWindow"));
         Assert.Equal("ok", Game.Do("click DetailBuffWindow.OnClickClose"));
-        AutoToTown();
+        Game.AutoToTown();
     }
 
     /// <summary>The auto panel's default-command slot of the master, then the entry of its picker that fits.</summary>
@@ -102,10 +92,10 @@ public class CombatTests
         EnterBattle();
         Assert.Equal("ok", Game.Do("click CombatWindow.OnClickAoto"));
         PickDefault(d => d.skillinfo == null && d.iteminfo == null);   // defend: the entry of neither skill nor item
-        Assert.True(Game.Until(() => CombatStage.Instance.FindWinCtrl(MasterId).winPlayer.isDefense, 20000), "the master defends");
+        Assert.True(Game.Until(() => CombatStage.Instance.FindWinCtrl(Game.MasterId).winPlayer.isDefense, 20000), "the master defends");
         PickDefault(d => d.skillinfo != null && d.skillinfo.configID == 1);   // Strike
         Game.BackInTown();   // the auto fight wins
-        WinAotoCommandRecord record = GameRecord.GetRecordAotoDefineSkill(MasterId);
+        WinAotoCommandRecord record = GameRecord.GetRecordAotoDefineSkill(Game.MasterId);
         Assert.Equal(WinCommandType.skill, record.cmdType);
         Assert.Equal(1, record.configID);
     }
@@ -131,7 +121,7 @@ public class CombatTests
         // A press on the ground far ahead: the master walks, and a goblin comes (CombatData 21: slot 1).
         Vector3 ahead = Camera.main.WorldToScreenPoint(MasterBehaviour.Instance.position + new Vector3(-6, 0, 0));
         Assert.Equal("ok", Game.Do("press " + (int)ahead.x + " " + (int)ahead.y + " 3"));
-        Assert.True(Game.Until(AskedForCommand, 20000), "an encounter");
+        Assert.True(Game.Until(Game.AskedForCommand, 20000), "an encounter");
         Assert.Equal(WinCombatCamp.Enemy, CombatStage.Instance.FindWinCtrl(Goblin1).winPlayer.camp);
         Assert.Null(CombatStage.Instance.FindWinCtrl(Goblin0));
         Assert.Equal("ok", Game.Do("click CombatWindow.OnClickAoto"));
@@ -148,14 +138,14 @@ public class CombatTests
         Game.ChooseNpcFun(Game.Npc(Drillmaster), NpcFunType.taskType);
         Assert.True(Game.Until(() => Game.TaskOfType(MonsterTask) != null), "the hunt taken");
         // The bandit comes after 30 to 60 s on the move (GameParamData min/maxAnLeiTime): to the Steward and back.
-        for (int i = 0; i < 8 && !AskedForCommand(); i++)
+        for (int i = 0; i < 8 && !Game.AskedForCommand(); i++)
         {
             Game.WalkToNpc(i % 2 == 0 ? Steward : Drillmaster);
-            Game.Until(() => AskedForCommand() || Game.Open<NpcFunWindow>() != null, 20000);
+            Game.Until(() => Game.AskedForCommand() || Game.Open<NpcFunWindow>() != null, 20000);
             if (Game.Open<NpcFunWindow>() != null) Assert.Equal("ok", Game.Do("click NpcFunWindow.OnClickClose"));
         }
-        Assert.True(AskedForCommand(), "the bandit");
-        AutoToTown();
+        Assert.True(Game.AskedForCommand(), "the bandit");
+        Game.AutoToTown();
         Assert.True(Game.Until(() => Game.TaskOfType(MonsterTask) == null), "the hunt done");
         Assert.Equal(gold + 30 + 100, MyTeamInfo.Instance.gold);   // the level's showGold, the task's award
     }
@@ -165,13 +155,13 @@ public class CombatTests
     {
         Game.ToTown();
         EnterBattle();
-        AutoToTown();
+        Game.AutoToTown();
         int gold = MyTeamInfo.Instance.gold;
         Game.ChooseNpcFun(Game.Npc(Chronicler), NpcFunType.combat_record);
         Game.Confirm();
         Assert.True(Game.Until(() => CombatStage.Instance != null && CombatStage.Instance.combatType == CombatType.replay
             && CombatStage.Instance.combatTurnCount > 0, 20000), "the recorded turns play");
-        Assert.NotNull(CombatStage.Instance.FindWinCtrl(MasterId));
+        Assert.NotNull(CombatStage.Instance.FindWinCtrl(Game.MasterId));
         Game.BackInTown();
         Assert.Equal(gold, MyTeamInfo.Instance.gold);
     }

@@ -79,9 +79,7 @@ public class Economy6Tests
     {
         T cell = wnd.GetComponentsInChildren<T>().FirstOrDefault(c => c.CurIndex == index);
         Assert.True(cell != null, "cell " + index + " shown");
-        string path = cell.name;
-        for (Transform t = cell.transform.parent; t != wnd.transform; t = t.parent) path = t.name + "/" + path;
-        return path;
+        return PathIn(wnd, cell);
     }
 
     [Fact]
@@ -363,8 +361,7 @@ public class Economy6Tests
         int had = In(CopperOre, Place.CAIJI_BAG);
         Assert.Equal("ok", Do("click LiveSkillWindow.OnClickStart"));
         Assert.True(Until(() => team.isCaiJi), "gathering");
-        System.Reflection.FieldInfo bar = typeof(LiveSkillWindow).GetField("mbCaiji", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-        Assert.True(Until(() => In(CopperOre, Place.CAIJI_BAG) >= had + n && (bool)bar.GetValue(Open<LiveSkillWindow>())), n + " gathered");
+        Assert.True(Until(() => In(CopperOre, Place.CAIJI_BAG) >= had + n && Get<bool>(Open<LiveSkillWindow>(), "mbCaiji")), n + " gathered");
         Assert.Equal("ok", Do("click LiveSkillWindow.OnClickStart"));
         Assert.True(Until(() => !team.isCaiJi), "stopped");
         return In(CopperOre, Place.CAIJI_BAG) - had;
@@ -420,13 +417,6 @@ public class Economy6Tests
         Assert.Equal("ok", Do("click LiveSkillWindow.OnClickToBag"));
         Assert.True(Until(() => In(CopperOre, Place.CAIJI_BAG) == 0 && In(CopperOre, Place.BAG) == ore + got - 1 + more), "stacked in the bag");
         Leave<LiveSkillWindow>();
-    }
-
-    static string PathIn(MyWindow wnd, Component c)
-    {
-        string path = c.name;
-        for (Transform t = c.transform.parent; t != wnd.transform; t = t.parent) path = t.name + "/" + path;
-        return path;
     }
 
     [Fact]

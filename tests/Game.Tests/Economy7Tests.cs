@@ -15,11 +15,6 @@ public class Economy7Tests
     const int LeatherCap = 30002, Herb = 20002;
     const string Mall = "AuctionHouseWindow/page/AuctionMallPage(Clone)";
 
-    static T Get<T>(object o, string field)
-    {
-        return (T)o.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(o);
-    }
-
     /// <summary>The town's market button opens the auction house on its store tab; its first tab is the market.</summary>
     static AuctionHouseWindow OpenMarket()
     {
@@ -204,9 +199,7 @@ public class Economy7Tests
             seller.net.SendMsgToServer(new ChatReq { channel = (int)ChatChannel.world, info = "[{\"Text\":\"see \"},{\"Item\":\"" + link + "\"},{\"Pet\":\"5," + seller.id * 1000 + ",0\"}]" });
             ChatItemUI line = null;
             Assert.True(Until(() => (line = Open<ChatWindow>().GetComponentsInChildren<ChatItemUI>().FirstOrDefault(c => c.Data != null && ((ChatInfo)c.Data).chatinfo.Any(p => p.Value == link))) != null), "linked line");
-            int nth = 0;
-            foreach (Transform sibling in line.transform.parent) { if (sibling == line.transform) break; if (sibling.name == line.name) nth++; }
-            string row = "ChatWindow/chatScrollView/" + line.name + "[" + nth + "]";
+            string row = "ChatWindow/" + PathIn(Open<ChatWindow>(), line);
             Assert.Equal("ok", Do("click " + row + ".OnUIGroupEvent Item " + link));
             Assert.True(Until(() => Open<EquipTipsWindow>() != null), "linked details");
             Assert.Equal(long.Parse(plate[1]), Get<EquipInfo>(Open<EquipTipsWindow>(), "mEquipInfo").id);

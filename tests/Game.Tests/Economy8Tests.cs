@@ -13,11 +13,6 @@ public class Economy8Tests
 {
     const int Detector = 20701, Incense = 20702, Horn = 20703, LuckyCharm = 20004;
 
-    static T Get<T>(object o, string field)
-    {
-        return (T)o.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(o);
-    }
-
     /// <summary>The bag's use button on that item (the bag from the town's master menu, the item's cell).</summary>
     static void UseFromBag(int configId)
     {

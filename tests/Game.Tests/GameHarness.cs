@@ -115,6 +115,19 @@ public static class Game
     /// <summary>The count of that item in the bag.</summary>
     public static int Count(int configId) { return BagManager.Instance.GetItemCountByConfigID(configId, Place.BAG); }
 
+    /// <summary>The master's fighter id in a battle.</summary>
+    public static long MasterId { get { return MyTeamInfo.Instance.id * 1000; } }
+
+    /// <summary>A battle waits for a command of the user's.</summary>
+    public static bool AskedForCommand() { return CombatStage.Instance != null && CombatStage.Instance.nowCommandCtrl != null; }
+
+    /// <summary>The battle's auto fight, then back in the town once it is over.</summary>
+    public static void AutoToTown()
+    {
+        Assert.Equal("ok", Do("click CombatWindow.OnClickAoto"));
+        BackInTown();
+    }
+
     public static void BackInTown()
     {
         Assert.True(Until(() => MainGame.Instance.curstage is TownStage && Open<TownWindow>() != null, 40000), "back in town");
@@ -159,11 +172,17 @@ public static class Game
         Assert.Equal("ok", Do("click CityMapPopMenuWindow/" + row + ".OnClickSelect"));
     }
 
+    /// <summary>A field of the object, public or not (what the window shows but keeps to itself).</summary>
+    public static T Get<T>(object o, string field)
+    {
+        return (T)o.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(o);
+    }
+
     /// <summary>Walks to the NPC, whose function window opens on arrival.</summary>
     public static NpcFunWindow ToNpc(int npcId)
     {
         WalkToNpc(npcId);
-        Assert.True(Until(() => Open<NpcFunWindow>() != null && ((NpcInfo)typeof(NpcFunWindow).GetField("mNpcInfo", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Open<NpcFunWindow>())).configID == npcId), "at npc " + npcId);
+        Assert.True(Until(() => Open<NpcFunWindow>() != null && Get<NpcInfo>(Open<NpcFunWindow>(), "mNpcInfo").configID == npcId), "at npc " + npcId);
         return Open<NpcFunWindow>();
     }
 
@@ -190,10 +209,18 @@ public static class Game
         }
     }
 
-    static string PathIn(MyWindow wnd, Transform t)
+    /// <summary>The path (from the window) of a child; a name shared by siblings gets its index, "name[n]".</summary>
+    public static string PathIn(MyWindow _wnd, Component _c)
     {
-        string path = t.name;
-        for (t = t.parent; t != wnd.transform; t = t.parent) path = t.name + "/" + path;
+        string path = null;
+        for (Transform t = _c.transform; t != _wnd.transform; t = t.parent)
+        {
+            int n = 0, same = 0;
+            foreach (Transform s in t.parent)
+                if (s.name == t.name) { if (s == t) n = same; same++; }
+            string seg = same > 1 ? t.name + "[" + n + "]" : t.name;
+            path = path == null ? seg : seg + "/" + path;
+        }
         return path;
     }
 

@@ -1,4 +1,3 @@
-using System.Reflection;
 using Xunit;
 using static Game;
 
@@ -8,11 +7,6 @@ public class Progression11Tests
     // NpcData 165: the village's hero ghost (award, npcAwardID hero_ghost, model 34 with icon Wizard4). HeroghostData
     // mob_ghost: every day from 0h, a ghost each 20 s.
     const int Town = 1, Village = 11, Ferryman = 161, BackFerryman = 164, Ghost = 165;
-
-    static T Field<T>(object window, string name)
-    {
-        return (T)window.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window);
-    }
 
     [Fact]
     public void InTheVillageTheHeroGhostIsBornWithItsSummonBarWhichClosesItselfWhenFull()
@@ -25,8 +19,8 @@ public class Progression11Tests
             TriggerHeroghostWindow w = null;
             Assert.True(Game.Until(() => (w = Game.Open<TriggerHeroghostWindow>()) != null, 20000), "the summon bar");
             Assert.NotNull(NpcManager.Instance.FindNpcInfo(Ghost));
-            Assert.Equal("Wizard4", Field<UISprite>(w, "mSprIcon").spriteName);
-            UISlider bar = Field<UISlider>(w, "mSlider");
+            Assert.Equal("Wizard4", Get<UISprite>(w, "mSprIcon").spriteName);
+            UISlider bar = Get<UISlider>(w, "mSlider");
             Game.Frames(1);
             float first = bar.value, last = first;
             // The bar runs to the slot's end (at most 20 s) and the window then closes itself.

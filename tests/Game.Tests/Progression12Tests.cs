@@ -14,7 +14,7 @@ public class Progression12Tests
     static PartnerInfo Master { get { return MyTeamInfo.Instance.masterPartner; } }
 
     /// <summary>In the town, past the welcome story a new role is told first.</summary>
-    static void Town()
+    internal static void Town()
     {
         ToTown();
         while (Open<NpcTalkWindow>() != null) Assert.Equal("ok", Do("click NpcTalkWindow.OnClickClose"));
@@ -552,7 +552,7 @@ public class Progression12Tests
         Leave<MasterWindow>();
     }
 
-    static SkillInfo MasterSkill(int configid)
+    internal static SkillInfo MasterSkill(int configid)
     {
         return Master.GetSkillList().Find(k => k.configID == configid);
     }
@@ -708,8 +708,7 @@ public class Progression12Tests
 
     static KindWindow.KindMatchType KindPage()
     {
-        return (KindWindow.KindMatchType)typeof(KindWindow).GetField("mKindMatchType", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-            .GetValue(Open<KindWindow>());
+        return Get<KindWindow.KindMatchType>(Open<KindWindow>(), "mKindMatchType");
     }
 
     [Fact]

@@ -17,6 +17,15 @@ public class Progression2Tests
         Assert.True(Until(() => Open<HangUpShowWindow>() != null), "hang-up list");
     }
 
+    /// <summary>Copy 1 cleared, the hang-up list's first row pressed: the hang-up window.</summary>
+    static void ToHangUp()
+    {
+        ClearFirstCopy();
+        HangUpList();
+        Assert.Equal("ok", Do("click HangUpShowWindow/mScroll/itemPrefab0.OnClickBtn"));
+        Assert.True(Until(() => Open<HangUpWindow>() != null), "hang-up window");
+    }
+
     /// <summary>The automatic hang-up row's copies button: the chapters of the easy copies.</summary>
     static HangUpChapterWindow Copies()
     {
@@ -94,10 +103,7 @@ public class Progression2Tests
     {
         ToTown();
         MyTeamInfo team = MyTeamInfo.Instance;
-        ClearFirstCopy();
-        HangUpList();
-        Assert.Equal("ok", Do("click HangUpShowWindow/mScroll/itemPrefab0.OnClickBtn"));
-        Assert.True(Until(() => Open<HangUpWindow>() != null), "hang-up window");
+        ToHangUp();
         Assert.True(team.hangPoint >= 20, "hang points for two rounds");
         int points = team.hangPoint, gold = team.gold, won = Count(GoblinTooth), kept = BagManager.Instance.GetItemCountByConfigID(GoblinTooth, Place.GUAJI_BAG);
 
@@ -152,10 +158,7 @@ public class Progression2Tests
     {
         ToTown();
         MyTeamInfo team = MyTeamInfo.Instance;
-        ClearFirstCopy();
-        HangUpList();
-        Assert.Equal("ok", Do("click HangUpShowWindow/mScroll/itemPrefab0.OnClickBtn"));
-        Assert.True(Until(() => Open<HangUpWindow>() != null), "hang-up window");
+        ToHangUp();
         // The slots: the master, one open from level 1, one from level 30 (HangUpLevelPetData), then the two to buy.
         Assert.Equal(1, HangUpManager.Instance.levelOpenCount);
         Assert.Equal("ok", Do("click HangUpWindow/mPetHangUpScroll/itemPrefab1.OnClickPartner"));

@@ -110,7 +110,7 @@ public class Progression6Tests
         Assert.Null(Open<LiveDekaronRankWindow>());
     }
 
-    static void ToArena(OtherPlayer other)
+    internal static void ToArena(OtherPlayer other)
     {
         other.ToPkServer(ServiceMapType.livedekaron);
         Assert.Equal(Arena.ToString(), other.Expect("sEnterMap")[1]);

@@ -16,11 +16,7 @@ public class Progression7Tests
         Assert.True(Game.Until(() => OnMap(Arena), 20000), "on the arena");
     }
 
-    static void ToArena(OtherPlayer other)
-    {
-        other.ToPkServer(ServiceMapType.livedekaron);
-        Assert.Equal(Arena.ToString(), other.Expect("sEnterMap")[1]);
-    }
+    static void ToArena(OtherPlayer other) { Progression6Tests.ToArena(other); }
 
     static void BackToTown() { Progression6Tests.BackToTown(); }
 

@@ -257,7 +257,7 @@ public class Social2Tests
         Soc.Wait<ChooseCountryWindow>();
         CountryUI country = null;
         Assert.True(Until(() => (country = Open<ChooseCountryWindow>().GetComponentsInChildren<CountryUI>().FirstOrDefault()) != null), "countries");
-        Soc.Click("ChooseCountryWindow/" + Soc.PathIn(Open<ChooseCountryWindow>(), country) + ".OnClickCountryIcon");
+        Soc.Click("ChooseCountryWindow/" + PathIn(Open<ChooseCountryWindow>(), country) + ".OnClickCountryIcon");
         Assert.True(Until(() => guild.countryId != 0), "country");
         Soc.Close<ChooseCountryWindow>("OnClickCloseWindow");
 

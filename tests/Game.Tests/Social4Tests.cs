@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using DraviLix;
 using MoPhoGames.USpeak.Core;
 using UnityEngine;
@@ -10,7 +9,7 @@ public class Social4Tests
     /// <summary>The voice stand-in on a free port, handed to the loader as MainGame hands on gameconfig voice_ip.</summary>
     static void VoiceHere()
     {
-        Assert.Equal(GameConfigManager.getVoiceIP(), typeof(AssetLoader).GetField("voiceIP", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(AssetLoader.Instance));
+        Assert.Equal(GameConfigManager.getVoiceIP(), Game.Get<string>(AssetLoader.Instance, "voiceIP"));
         if (voicePort == 0) voicePort = VoiceService.Start(0);
         AssetLoader.Instance.SetVoiceIP("127.0.0.1:" + voicePort);
     }
@@ -60,7 +59,7 @@ public class Social4Tests
             Assert.True(item.voiceTrans.gameObject.activeSelf);
             Assert.Equal("3\"", item.voiceSceond.text);
 
-            Soc.Click("ChatWindow/" + Soc.PathIn(chat, item) + ".OnClickPlayVoice");   // the bubble's play button
+            Soc.Click("ChatWindow/" + Game.PathIn(chat, item) + ".OnClickPlayVoice");   // the bubble's play button
             Assert.True(Game.Until(() => Speaker() != null && Speaker().isPlaying), "plays");
             AudioClip played = Speaker().clip;
             Assert.Equal(3f, played.length);
@@ -197,7 +196,7 @@ public class Social4Tests
             CountryUI country = null;
             Assert.True(Game.Until(() => (country = countries.GetComponentsInChildren<CountryUI>().FirstOrDefault(c => c.nowCountryData.id != MyTeamInfo.Instance.countryId)) != null), "countries");
             int chosen = country.nowCountryData.id;
-            Soc.Click("ChooseCountryWindow/" + Soc.PathIn(countries, country) + ".OnClickCountryIcon");
+            Soc.Click("ChooseCountryWindow/" + Game.PathIn(countries, country) + ".OnClickCountryIcon");
             Assert.True(Game.Until(() => MyTeamInfo.Instance.countryId == chosen), "country");
             Game.Leave<ChooseCountryWindow>();
             Soc.Close<RoleInformationWindow>();

@@ -32,21 +32,6 @@ internal static class Soc
         Leave<T>();
     }
 
-    /// <summary>The path (from the window) of a child; a name shared by siblings gets its index, "name[n]".</summary>
-    public static string PathIn(MyWindow _wnd, Component _c)
-    {
-        string path = null;
-        for (Transform t = _c.transform; t != _wnd.transform; t = t.parent)
-        {
-            int n = 0, same = 0;
-            foreach (Transform s in t.parent)
-                if (s.name == t.name) { if (s == t) n = same; same++; }
-            string seg = same > 1 ? t.name + "[" + n + "]" : t.name;
-            path = path == null ? seg : seg + "/" + path;
-        }
-        return path;
-    }
-
     /// <summary>The chat window on that tab (chatPanelTrans/btn/…).</summary>
     public static ChatWindow Chat(string tab)
     {
