@@ -116,8 +116,7 @@ namespace GameServerStandIn
         /// <summary>cLoadUser on the PK server after a Cr trip: the role's attributes, partners and sUser, but no map: the
         /// player stays where he was until the fight. Once both have loaded: sCrMatch(my:other) to each, and the fight
         /// (WinBattleType pvp) on the Cr map to the one that waited; the other, whose team the server plays, is shown it as it
-        /// goes.
-        /// False for any other load.</summary>
+        /// goes. False for any other load.</summary>
         private bool CrArrive(Session _session, string[] _f)
         {
             Role role = _session.role;
