@@ -21,6 +21,7 @@ public static class Game
         if (Server != null) return;
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Application.persistentDataPath);
+        PlayerPrefs.SetInt("GameProclamationFristOpen", 1);   // a device the game started on before: the day's board opens
         Server = new GameServer(Application.dataPath);
         Port = Server.Start(0);
         Player.Boot();
@@ -64,10 +65,12 @@ public static class Game
         Assert.Equal("ok", Do("type CreateRoleWindow.mInputUser Hero"));
         Assert.Equal("ok", Do("click CreateRoleWindow.OnClickCreateRole"));
         Assert.True(Until(() => MainGame.Instance.curstage is TownStage && Open<TownWindow>() != null), "town");
-        // A new role's daily sign-in opens by itself: closed for now (the gift menu opens it again).
-        Assert.True(Until(() => Open<SignWindow>() != null), "sign-in");
+        // A new role's daily sign-in and the day's proclamation board open by themselves: closed for now (the gift menu
+        // and the role window open them again).
+        Assert.True(Until(() => Open<SignWindow>() != null && Open<GameProclamationWindow>() != null), "sign-in and board");
+        Assert.Equal("ok", Do("click GameProclamationWindow.OnClickClose"));
         Assert.Equal("ok", Do("click SignWindow.OnClickClose"));
-        Assert.True(Until(() => Open<SignWindow>() == null && Open<EasyBuyWindow>() == null), "sign-in closed");
+        Assert.True(Until(() => Open<SignWindow>() == null && Open<EasyBuyWindow>() == null && Open<GameProclamationWindow>() == null), "closed");
     }
 
     /// <summary>From the login window: the guest login and the local server picked from the list.</summary>

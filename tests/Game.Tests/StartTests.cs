@@ -16,6 +16,28 @@ public class StartTests
         Assert.Contains("mLabMapName: Town", labels);
         Assert.Contains("mLabLevel: " + MyTeamInfo.Instance.level, labels);
     }
+
+    /// <summary>The notice server's board opened by itself on the day's first town entry (Game.ToTown closed it); the
+    /// role window's button opens it again, a tab per proclamation, and a new login the same day opens it no more.</summary>
+    [Fact]
+    public void TheProclamationBoardOpensOnTheDaysFirstEntryAndFromTheRoleWindow()
+    {
+        Game.ToTown();
+        Assert.Equal(GameUtils.GetCurTimeYMDInt() + "_" + MyTeamInfo.Instance.id, GameSetting.GameProclamationIsOpen);
+        Assert.Equal("ok", Game.Do("click TownWindow.OnClickShe"));
+        Assert.True(Game.Until(() => Game.Open<RoleInformationWindow>() != null), "role window");
+        Assert.Equal("ok", Game.Do("click RoleInformationWindow.OnClickProclamation"));
+        Assert.True(Game.Until(() => Game.Open<GameProclamationWindow>() != null), "board");
+        string labels = Game.Do("show GameProclamationWindow");
+        Assert.Contains("name: Welcome to the server", labels);
+        Assert.Contains("mLabTitle: Welcome to the server", labels);
+        Assert.Equal("ok", Game.Do("click GameProclamationWindow/mGridTab/mGoTab(Clone)[1].OnClick"));
+        Assert.Contains("mLabTitle: Daily sign-in", Game.Do("show GameProclamationWindow"));
+        Assert.Equal("ok", Game.Do("click GameProclamationWindow.OnClickClose"));
+        Game.LogInAgain();
+        Game.Frames(10);
+        Assert.Null(Game.Open<GameProclamationWindow>());
+    }
 }
 
 public class TownTests
