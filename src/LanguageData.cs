@@ -11,6 +11,10 @@ public class LanguageData
 	/// </summary>
 	public int id;
 	/// <summary>
+	/// A text looked up by name (GetLanguage(string), e.g. "Friend09") has this key in place of an id.
+	/// </summary>
+	public string key;
+	/// <summary>
 	/// 描述
 	/// </summary>
 	[TranslateField]

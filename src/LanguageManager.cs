@@ -152,12 +152,17 @@ public class LanguageManager
     }
 
     /// <summary>
-    /// Text ids are ints (LanguageData.id); a key that is not a number finds no entry.
+    /// A number is taken as the text id; any other key finds the row of that key (LanguageData.key).
     /// </summary>
     public string GetLanguage(string _key, params object[] _object)
     {
         int id;
-        return int.TryParse(_key, out id) ? GetLanguage(id, _object) : "can not find the language id = " + _key;
+        if (int.TryParse(_key, out id))
+            return GetLanguage(id, _object);
+        LanguageData languageData = LoaderManager.Instance.GetStringConfigData<LanguageData>(_key);
+        if (languageData == null)
+            return "can not find the language id = " + _key;
+        return _object == null || _object.Length == 0 ? languageData.data : string.Format(languageData.data, _object);
     }
 
     public string[] GetLanguageBuf(int _id)

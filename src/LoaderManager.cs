@@ -861,7 +861,7 @@ public class LoaderManager : MonoBehaviour
                     switch (tempresult[i].name)
                     {
                         case "LanguageTable":
-                            LoadLanguage<LanguageTable, LanguageData>(tempresult[i], v => v.id);
+                            LoadLanguage<LanguageTable, LanguageData>(tempresult[i], v => v.id, v => v.key);
                             break;
                         case "LoadingTipsTable":
                             LoadLanguage<LoadingTipsTable, LoadingTipsData>(tempresult[i], v => v.id);
@@ -884,7 +884,7 @@ public class LoaderManager : MonoBehaviour
         return true;
     }
 
-    private bool LoadLanguage<Table, Value>(Object _obj, Func<Value, int> _getKeyFunc)
+    private bool LoadLanguage<Table, Value>(Object _obj, Func<Value, int> _getKeyFunc, Func<Value, string> _getNameFunc = null)
         where Table : ScriptableObject, IDataList
         where Value : class
     {
@@ -895,6 +895,8 @@ public class LoaderManager : MonoBehaviour
         // and again.
         if (!mDicTableData.ContainsKey(tempvalue))
             mDicTableData[tempvalue] = new Dictionary<int, object>();
+        if (!mDicStringTableData.ContainsKey(tempvalue))
+            mDicStringTableData[tempvalue] = new Dictionary<string, object>();
 
         Table _tab = _obj as Table;
         foreach (var data in _tab.GetEnumerator())
@@ -902,7 +904,15 @@ public class LoaderManager : MonoBehaviour
             if (data != null && data is Value)
             {
                 Value v = data as Value;
-                if (_getKeyFunc != null)
+                // A row with a text key is found by that key (GetStringConfigData), not by its id;
+                // the first row of a key stays, as for ids.
+                string name = _getNameFunc != null ? _getNameFunc(v) : null;
+                if (!string.IsNullOrEmpty(name))
+                {
+                    if (!mDicStringTableData[tempvalue].ContainsKey(name))
+                        mDicStringTableData[tempvalue].Add(name, v);
+                }
+                else if (_getKeyFunc != null)
                 {
                     int key = _getKeyFunc(v);
 
@@ -1562,7 +1572,7 @@ public class LoaderManager : MonoBehaviour
 
         resource = Resources.Load("LocalLanguage/" + GameSetting.languagePackage.ToString());
 
-        LoadLanguage<LanguageTable, LanguageData>(resource, v => v.id);
+        LoadLanguage<LanguageTable, LanguageData>(resource, v => v.id, v => v.key);
     }
     public void ClearTable()
     {
@@ -1580,6 +1590,11 @@ public class LoaderManager : MonoBehaviour
         if (mDicTableData.TryGetValue(_type, out list))
         {
             list.Clear();
+        }
+        Dictionary<string, object> names = null;
+        if (mDicStringTableData.TryGetValue(_type, out names))
+        {
+            names.Clear();
         }
     }
 
