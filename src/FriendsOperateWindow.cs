@@ -4,7 +4,8 @@ using DraviLix;
 
 /// <summary>
 /// The menu of actions on another player: view their information, chat, add as friend, team up,
-/// blacklist (or take off the blacklist). Parameters: { TeamInfo player, OperateFrom from }.
+/// blacklist (or take off the blacklist), and for a player met in the town, challenge to a duel.
+/// Parameters: { TeamInfo player, OperateFrom from }.
 /// </summary>
 public class FriendsOperateWindow : MyWindow
 {
@@ -26,6 +27,10 @@ public class FriendsOperateWindow : MyWindow
     /// "Invite to team" button, shown otherwise.
     /// </summary>
     public Transform mTrInviteTeam;
+    /// <summary>
+    /// "Challenge" button, shown for a player met in the town.
+    /// </summary>
+    public Transform mTrChallenge;
 
     private TeamInfo mTeamInfo;
     private OperateFrom mOperateFrom = OperateFrom.townPlayer;
@@ -88,6 +93,7 @@ public class FriendsOperateWindow : MyWindow
         Utils.SetActive(mTrAddFriend, FriendsManager.Instance.FindFriend(FriendListType.friend, mTeamInfo.id) == null);
         Utils.SetActive(mTrApplyTeam, CanApplyTeam());
         Utils.SetActive(mTrInviteTeam, !CanApplyTeam());
+        Utils.SetActive(mTrChallenge, mOperateFrom == OperateFrom.townPlayer);
     }
 
     private bool CanApplyTeam()
@@ -162,6 +168,21 @@ public class FriendsOperateWindow : MyWindow
             return;
         }
         FriendDelReq req = new FriendDelReq();
+        req.id = mTeamInfo.id;
+        NetworkManager.Instance.SendMsgToServer(req);
+        OnClickClose();
+    }
+
+    /// <summary>
+    /// Challenges a player met in the town to a duel: the server hands them the challenge (sChallenge).
+    /// </summary>
+    public void OnClickChallenge()
+    {
+        if (IsMyself() || mOperateFrom != OperateFrom.townPlayer)
+        {
+            return;
+        }
+        ChallengeReq req = new ChallengeReq();
         req.id = mTeamInfo.id;
         NetworkManager.Instance.SendMsgToServer(req);
         OnClickClose();

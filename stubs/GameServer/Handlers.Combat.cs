@@ -96,6 +96,10 @@ namespace GameServerStandIn
         /// <summary>The role fought instead of mobs (a duel, an arena opponent), and what ends the battle in place of the
         /// chapter level's result (Handlers.Progression5.cs).</summary>
         public Role foe;
+        /// <summary>The foe fights from its own client too (a duel, Handlers.Progression5.cs): it is shown the battle as it
+        /// goes, its fighters take its commands, and each step waits for the ask of every side whose client set it up.</summary>
+        public bool foeFights;
+        public HashSet<Role> joined = new HashSet<Role>(), asked = new HashSet<Role>();
         public Action<Session> ended;
         /// <summary>Raised once the battle is over or stopped (Handlers.Combat5.cs).</summary>
         public Action stopped;
@@ -341,11 +345,11 @@ namespace GameServerStandIn
 
         /// <summary>sCombatStart(combatType:combatid:combatturn:battleType:levelid:param:jumpAni:buffs:simpleplayer:n:owner1..n):
         /// the battle as it stands, to fight (CombatType 0), watch (1, joined running: jumpAni 1) or replay (2); the role's team (WinPbOwner, camp 0) against one team per mob (camp 1); param is the
-        /// chapter level id; simpleplayer (WinPbSimplePlayer) lists the role's other partners, "id,summoned,hp" (a partner
+        /// chapter level id; simpleplayer (WinPbSimplePlayer) lists the other partners of the role (or of the side it goes to), "id,summoned,hp" (a partner
         /// in the battle counts as summoned: it cannot be called in).</summary>
-        private string CombatStart(Battle _b, int _combatType = 0, bool _jumpAni = false)
+        private string CombatStart(Battle _b, int _combatType = 0, bool _jumpAni = false, Role _side = null)
         {
-            Role role = _b.role;
+            Role role = _b.role, side = _side ?? role;
             List<string> owners = new List<string>();
             foreach (Role r in new Role[] { role, _b.foe })
             {
@@ -361,13 +365,13 @@ namespace GameServerStandIn
                     owners.Add(mob.id + "#1#0#0#0#0#0#0#0#" + mob.ToWinPbPlayer(mWorld.config) + "#" + WildPetOf(_b, mob) + "#0");
             }
             StringBuilder partners = new StringBuilder();
-            foreach (Partner p in role.partners)
+            foreach (Partner p in side.partners)
             {
-                if (p.id == role.masterPartnerId)
+                if (p.id == side.masterPartnerId)
                     continue;
                 Fighter f = _b.Find(p.id);
                 partners.Append(partners.Length > 0 ? ";" : "").Append(p.id).Append(',').Append(f != null ? 1 : 0)
-                    .Append(',').Append(f != null ? f.hp : NewPartner(role, p).hp);
+                    .Append(',').Append(f != null ? f.hp : NewPartner(side, p).hp);
             }
             return "sCombatStart " + _combatType + " " + _b.id + " " + _b.turn + " " + _b.battleType + " " + _b.levelid + " " + _b.chapterid
                 + (_jumpAni ? " 1" : " 0") + " 0 0|0|"
@@ -378,7 +382,7 @@ namespace GameServerStandIn
         {
             Role role = NeedRole(_session);
             Battle b;
-            if (!mBattles.TryGetValue(long.Parse(_combatid), out b) || b.role != role)
+            if (!mBattles.TryGetValue(long.Parse(_combatid), out b) || (b.role != role && !(b.foeFights && b.foe == role)))
                 throw new RequestException("no battle " + _combatid);
             return b;
         }
@@ -387,9 +391,10 @@ namespace GameServerStandIn
         private void WinCombatStart(Session _session, string[] _f)
         {
             Battle b = NeedBattle(_session, _f[0]);
-            if (b.state != Battle.State.created)
+            if (!b.joined.Add(_session.role))
                 throw new RequestException("battle " + b.id + " already started");
-            b.state = Battle.State.started;
+            if (b.state == Battle.State.created)
+                b.state = Battle.State.started;
             _session.Send("sWinCombatStart " + b.id);
         }
 
@@ -405,6 +410,14 @@ namespace GameServerStandIn
             if (mEnded.TryGetValue(NeedRole(_session), out ended) && ended == long.Parse(_f[0]))
                 return;
             Battle b = NeedBattle(_session, _f[0]);
+            if (b.foeFights)
+            {
+                // Each side asks once per step (a late ask for a step gone by is dropped); the step is the role's.
+                if ((_f.Length > 1 && int.Parse(_f[1]) < b.turn) || !b.asked.Add(_session.role) || !b.asked.IsSupersetOf(b.joined))
+                    return;
+                b.asked.Clear();
+                _session = mWorld.SessionOf(b.role);
+            }
             switch (b.state)
             {
                 case Battle.State.started:
@@ -427,8 +440,8 @@ namespace GameServerStandIn
             }
         }
 
-        /// <summary>cWinCombatCommand combatid partnerid commandtype info: the command of one of the role's fighters for this
-        /// turn; once each of them has one, the team is ready (sWinReady(combatid:turn:ownerid)).</summary>
+        /// <summary>cWinCombatCommand combatid partnerid commandtype info: the command of one of the sender's fighters (the role's,
+        /// or a fighting foe's) for this turn; once each of them has one, the team is ready (sWinReady(combatid:turn:ownerid)).</summary>
         private void WinCombatCommand(Session _session, string[] _f)
         {
             Battle b = NeedBattle(_session, _f[0]);
@@ -438,17 +451,17 @@ namespace GameServerStandIn
             Fighter f = b.Find(pid);
             if (b.state != Battle.State.wait)
                 throw new RequestException("battle " + b.id + " is not waiting for commands");
-            if (f == null || f.ownerId != b.role.id || !f.onField || f.isDie)
+            if (f == null || f.ownerId != _session.role.id || !f.onField || f.isDie)
                 throw new RequestException("fighter " + pid + " is not the role's, on the field and standing");
             if (type < CmdDefense || type > CmdGrabPet)
                 throw new RequestException("command type " + type);
             b.commands[pid] = new KeyValuePair<int, string>(type, info);
-            if (b.fighters.TrueForAll(x => x.ownerId != b.role.id || !x.onField || x.isDie || b.commands.ContainsKey(x.id)))
-                _session.Send("sWinReady " + b.id + " " + b.turn + " " + b.role.id);
+            if (b.fighters.TrueForAll(x => x.ownerId != _session.role.id || !x.onField || x.isDie || b.commands.ContainsKey(x.id)))
+                _session.Send("sWinReady " + b.id + " " + b.turn + " " + _session.role.id);
         }
 
         /// <summary>Plays the turn: every live fighter on the field acts once, the fastest first (ties: the role's side,
-        /// then by id). The role's fighters do what they were told (an attack when told nothing); mobs attack a random
+        /// then by id). The role's fighters (and those of a foe that fights) do what they were told (an attack when told nothing); the others attack a random
         /// fighter of the role's side. Then the result is decided: one side stands alone, or after the last turn the side
         /// with more fighters standing wins, then the one with the higher share of its hp left.</summary>
         private void PlayTurn(Session _session, Battle _b)
@@ -461,19 +474,16 @@ namespace GameServerStandIn
             bool escaped = false;
             foreach (Fighter f in order)
             {
-                if (f.camp == Fighter.CampPartner)
-                {
-                    KeyValuePair<int, string> cmd;
-                    if (_b.commands.TryGetValue(f.id, out cmd) && cmd.Key == CmdDefense)
-                        f.defense = true;
-                }
+                KeyValuePair<int, string> cmd;
+                if (_b.commands.TryGetValue(f.id, out cmd) && cmd.Key == CmdDefense)
+                    f.defense = true;
             }
             foreach (Fighter f in order)
             {
                 if (f.isDie || !f.onField || escaped)
                     continue;
                 KeyValuePair<int, string> cmd;
-                if (f.camp == Fighter.CampEnemy || !_b.commands.TryGetValue(f.id, out cmd))
+                if (!_b.commands.TryGetValue(f.id, out cmd))
                     cmd = new KeyValuePair<int, string>(CmdAttack, f.normalSkill + ";0");
                 switch (cmd.Key)
                 {
@@ -795,6 +805,8 @@ namespace GameServerStandIn
             _b.state = Battle.State.over;
             mBattles.Remove(_b.id);
             mEnded[_b.role] = _b.id;
+            if (_b.foeFights)
+                mEnded[_b.foe] = _b.id;
             WearDown(_b);
             Play(_session, _b, "sCombatResult " + _b.battleType + " " + _b.resultType + " " + _b.extraCode + " "
                 + (_b.winners.Count == 0 ? "0" : string.Join(",", _b.winners)));

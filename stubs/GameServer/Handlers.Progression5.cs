@@ -323,8 +323,9 @@ namespace GameServerStandIn
         // ---------------- duel ----------------
 
         /// <summary>cBattleStart levelid targetid: the answer to the challenge of targetid (cChallenge, Handlers.Social.cs)
-        /// → sCombatStart of a duel (WinBattleType pvp) on the combat map levelid against the challenger's team, which
-        /// the server plays. The challenger must still be online.</summary>
+        /// → sCombatStart of a duel (WinBattleType pvp) on the combat map levelid against the challenger's team, to both:
+        /// each fights it from its own client (a side whose client does not set it up is played by the server). The
+        /// challenger must still be online.</summary>
         private void DuelStart(Session _session, string[] _f)
         {
             Role role = NeedMap(_session);
@@ -341,8 +342,11 @@ namespace GameServerStandIn
             b.levelid = levelid;
             b.battleType = 2;
             b.ended = s => { };
+            b.foeFights = true;
             b.startLine = CombatStart(b, 2);
             _session.Send(CombatStart(b));
+            b.watchers.Add(mWorld.SessionOf(foe));
+            mWorld.SessionOf(foe).Send(CombatStart(b, 0, false, foe));
         }
 
         // ---------------- PvP activities (1v1, 5v5) ----------------

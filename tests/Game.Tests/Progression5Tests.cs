@@ -78,28 +78,43 @@ public class Progression5Tests
         Assert.Equal("ok", Game.Do("click ArenaWindow.OnClickClose"));
     }
 
+    /// <summary>A press on the other player standing beside the master, its view in the target window: the player menu's
+    /// challenge.</summary>
+    static void Challenge(OtherPlayer other)
+    {
+        Vector3 beside = MasterBehaviour.Instance.position + new Vector3(0f, 0f, 1f);
+        other.net.SendMsgToServer(new MoveReq { levelid = other.map, x = (int)(beside.x * 10), y = (int)(beside.y * 10), z = (int)(beside.z * 10) });
+        NetPlayerBehaviour shown = null;
+        Assert.True(Until(() => (shown = Array.Find(UnityEngine.Object.FindObjectsOfType<NetPlayerBehaviour>(), b => b.teaminfo.id == other.id)) != null
+            && Vector3.Distance(shown.transform.position, beside) < 0.2f), "the other player beside the master");
+        Vector3 at = Camera.main.WorldToScreenPoint(shown.trans.position + Vector3.up * 0.5f);
+        Assert.Equal("ok", Do("press " + (int)at.x + " " + (int)at.y + " 2"));
+        Assert.True(Until(() => Open<TownTargetWindow>() != null), "target window");
+        Assert.Equal("ok", Do("click TownTargetWindow.OnClickView"));
+        Assert.True(Until(() => Open<FriendsOperateWindow>() != null), "player menu");
+        Assert.Equal("ok", Do("click FriendsOperateWindow.OnClickChallenge"));
+        Assert.Equal(MyTeamInfo.Instance.id.ToString(), other.Expect("sChallenge")[1]);
+    }
+
     [Fact]
-    public void AChallengeIsDeclinedOrAcceptedAndTheDuelFought()
+    public void APlayerMetInTheTownIsChallengedAndBothFightTheDuelThenASecondChallengeIsDeclined()
     {
         Game.ToTown();
         using (OtherPlayer other = new OtherPlayer(7502, "Duelist2"))
         {
-            // Declined: the challenger's challenge is dropped, no duel starts.
-            other.net.SendMsgToServer(new ChallengeReq { id = MyTeamInfo.Instance.id });
-            Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null && Game.Do("show ComfirmWindow").Contains("Duelist2 challenges you")), "challenge asked");
-            Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickCancel"));
-            Handled();
-            Assert.Null(PKManager.Instance.pkMsg);
-            Assert.Null(CombatStage.Instance);
-
-            // Accepted: the duel, the challenger the enemy.
-            other.net.SendMsgToServer(new ChallengeReq { id = MyTeamInfo.Instance.id });
-            Confirm();
-            Assert.True(Game.Until(() => CombatStage.Instance != null && CombatStage.Instance.nowCommandCtrl != null, 20000), "duel");
+            // Accepted (the other's client answers with the battle start): the duel, for both.
+            Challenge(other);
+            other.net.SendMsgToServer(new BattleStartReq { levelid = MainGame.Instance.GetCurLevelInfo().pkLevelId, targetid = MyTeamInfo.Instance.id });
+            Assert.Equal("0", other.Expect("sCombatStart")[1]);
+            Assert.True(Until(() => AskedForCommand(), 20000), "duel");
             Assert.Equal(WinBattleType.pvp, CombatStage.Instance.battleType);
             Assert.Equal(WinCombatCamp.Enemy, CombatStage.Instance.FindWinCtrl(other.id * 1000).winPlayer.camp);
-            Assert.Equal("ok", Game.Do("click CombatWindow.OnClickAoto"));
-            BackInTown();
+            AutoToTown();
+
+            // Declined: the challenger is told.
+            Challenge(other);
+            other.net.SendMsgToServer(new ChallengeCancelReq { id = MyTeamInfo.Instance.id });
+            Assert.True(Until(() => Do("show NoticeWindow").Contains("Duelist2 turned your challenge down.")), "declined");
         }
     }
 
