@@ -32,6 +32,8 @@ namespace GameServerStandIn
 
         /// <summary>The chapter level each hanging role idles on.</summary>
         private readonly Dictionary<Role, int> mHanging = new Dictionary<Role, int>();
+        /// <summary>When each role that left while hanging left (unix ms): it fights on while away (HangAway).</summary>
+        private readonly Dictionary<Role, long> mHangLeft = new Dictionary<Role, long>();
 
         partial void RegisterProgression2()
         {
@@ -46,16 +48,24 @@ namespace GameServerStandIn
             }
             Action<Session, string[]> heart = mTable["cHeart"];
             mTable["cHeart"] = (s, f) => { heart(s, f); HangRound(s); };
+            mWorld.offline += r => { if (mHanging.ContainsKey(r)) mHangLeft[r] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(); };
             Action<Session, string[]> loadUser = mTable["cLoadUser"];
             mTable["cLoadUser"] = (s, f) =>
             {
                 Role role = NeedRole(s);
                 if (!role.attrs.ContainsKey("hangpoint"))
                     role.attrs["hangpoint"] = StartHangPoint;
-                // A reconnected role does not idle on: hang-up stops with the connection. Its copy progress is told again.
+                // A role back does not idle on: hang-up stops with its return, and what it won while away is told. Its
+                // copy progress is told again.
+                int chapterid;
+                long left = 0;
+                bool away = mHanging.TryGetValue(role, out chapterid) && mHangLeft.TryGetValue(role, out left);
                 mHanging.Remove(role);
+                mHangLeft.Remove(role);
                 role.attrs["is_hang_state"] = HangNone;
                 loadUser(s, f);
+                if (away)
+                    HangAway(s, role, chapterid, left);
                 if (mCopies.ContainsKey(role))
                     SendCopyProgress(s, role);
             };
@@ -128,9 +138,8 @@ namespace GameServerStandIn
             Attr(_session, "is_hang_state", HangNone);
         }
 
-        /// <summary>One idle battle of a hanging role: it seeks (sHangState SEEK), fights the chapter level's mob (COMBAT),
-        /// pays the level's needVp in hang points and wins its showGold and showExp, HangExpBoost times while hangexptime runs
-        /// (RESULT "gold,exp,0"). Without the points for one more round, hang-up stops.</summary>
+        /// <summary>One idle battle of a hanging role: it seeks (sHangState SEEK), fights the chapter level's mob (COMBAT)
+        /// and wins it (HangWin; RESULT "gold,exp,items"). Without the points for one more round, hang-up stops.</summary>
         private void HangRound(Session _session)
         {
             Role role = _session.role;
@@ -138,9 +147,7 @@ namespace GameServerStandIn
             if (role == null || !mHanging.TryGetValue(role, out chapterid))
                 return;
             JsonElement chapter = mWorld.config.Row("ChapterLevelTable", chapterid).Value;
-            int needVp = Config.Int(chapter, "needVp");
-            long points = role.attrs["hangpoint"];
-            if (points < needVp)
+            if (role.attrs["hangpoint"] < Config.Int(chapter, "needVp"))
             {
                 StopHang(_session, role);
                 return;
@@ -149,15 +156,56 @@ namespace GameServerStandIn
             Attr(_session, "is_hang_state", HangSeek);
             _session.Send("sHangState " + HangSeek + " " + chapterid + " 0");
             _session.Send("sHangState " + HangCombat + " " + chapterid + " 0");
-            int gold = Config.Int(chapter, "showGold");
-            int exp = Config.Int(chapter, "showExp") * (AttrOf(role, "hangexptime") > Now() ? HangExpBoost : 1);
-            role.attrs["hangpoint"] = points - needVp;
-            role.attrs["gold"] += gold;
-            role.exp += exp;
-            Attr(_session, "hangpoint", points - needVp);
-            Attr(_session, "gold", role.attrs["gold"]);
-            Attr(_session, "exp", role.exp);
-            _session.Send("sHangState " + HangResult + " " + chapterid + " " + gold + "," + exp + "," + HangItems(_session, role, chapter));
+            _session.Send("sHangState " + HangResult + " " + chapterid + " " + HangWin(_session, role, chapter));
+        }
+
+        /// <summary>A round won: the level's needVp paid in hang points, its showGold and showExp won (HangExpBoost times
+        /// while hangexptime runs) and its items put in the hang-up place → "gold,exp,items".</summary>
+        private string HangWin(Session _session, Role _role, JsonElement _chapter)
+        {
+            int gold = Config.Int(_chapter, "showGold");
+            int exp = Config.Int(_chapter, "showExp") * (AttrOf(_role, "hangexptime") > Now() ? HangExpBoost : 1);
+            _role.attrs["hangpoint"] -= Config.Int(_chapter, "needVp");
+            _role.attrs["gold"] += gold;
+            _role.exp += exp;
+            Attr(_session, "hangpoint", _role.attrs["hangpoint"]);
+            Attr(_session, "gold", _role.attrs["gold"]);
+            Attr(_session, "exp", _role.exp);
+            return gold + "," + exp + "," + HangItems(_session, _role, _chapter);
+        }
+
+        /// <summary>A role that left while hanging fought on while away: a round for each round time begun (GameParamData
+        /// hangseektime + hangcombattime seconds, as HangUpWindow counts a round) while its hang points pay one (HangWin).
+        /// Back, it gets sHangResult chapterid "gold,exp,items" seconds, which the town shows with its "to the bag".</summary>
+        private void HangAway(Session _session, Role _role, int _chapterid, long _left)
+        {
+            JsonElement chapter = mWorld.config.Row("ChapterLevelTable", _chapterid).Value;
+            JsonElement param = NeedRow("GameParamTable", 1);
+            long round = 1000L * (Config.Int(param, "hangseektime") + Config.Int(param, "hangcombattime"));
+            long away = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() - _left;
+            int gold = 0, exp = 0, rounds = 0;
+            Dictionary<int, int> items = new Dictionary<int, int>();
+            for (; rounds * round < away && _role.attrs["hangpoint"] >= Config.Int(chapter, "needVp"); rounds++)
+            {
+                string[] won = HangWin(_session, _role, chapter).Split(',');
+                gold += int.Parse(won[0]);
+                exp += int.Parse(won[1]);
+                if (won[2] != "0")
+                    foreach (string each in won[2].Split('|'))
+                    {
+                        string[] pair = each.Split('*');
+                        int count;
+                        items.TryGetValue(int.Parse(pair[0]), out count);
+                        items[int.Parse(pair[0])] = count + int.Parse(pair[1]);
+                    }
+            }
+            if (rounds == 0)
+                return;
+            List<string> list = new List<string>();
+            foreach (KeyValuePair<int, int> i in items)
+                list.Add(i.Key + "*" + i.Value);
+            _session.Send("sHangResult " + _chapterid + " " + gold + "," + exp + "," + (list.Count == 0 ? "0" : string.Join("|", list))
+                + " " + away / 1000);
         }
     
         // ---------------- copies ----------------

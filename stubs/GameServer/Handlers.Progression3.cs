@@ -253,10 +253,10 @@ namespace GameServerStandIn
             return add > 0;
         }
 
-        /// <summary>cPetTame petid num → num GameParamData.tameItem from the bag feed a pet (not the master) with no tame
-        /// running: tamecount goes up by num (at most tameCount in all; the soul-skill places follow it, as the client's
-        /// PartnerInfo.tameCount does) and a tame of num × tameTime seconds begins. The item, then sPetAttr tamecount,
-        /// tametime.</summary>
+        /// <summary>cPetTame petid num → num GameParamData.tameItem from the bag feed a pet (not the master): tamecount goes
+        /// up by num (at most tameCount in all; the soul-skill places follow it, as the client's PartnerInfo.tameCount does)
+        /// and a tame of num × tameTime seconds begins, or a running one lasts that much longer (PetTameWindow counts it into
+        /// its minutes and "(+n)"). The item, then sPetAttr tamecount, tametime.</summary>
         private void PetTame(Session _session, string[] _f)
         {
             Role role = NeedRole(_session);
@@ -267,14 +267,16 @@ namespace GameServerStandIn
                 throw new RequestException("the master is not tamed");
             if (num <= 0 || p.tameCount + num > Config.Int(param, "tameCount"))
                 throw new RequestException("tame " + num + " after " + p.tameCount);
-            if (p.TameLeft() > 0)
-                throw new RequestException("a tame is running");
             TakeItem(_session, role, NeedBagItem(role, Config.Int(param, "tameItem"), num), num);
             PayTame(p);
             p.tameCount += num;
             p.soulPlaces = p.tameCount;
-            p.tameEnd = DateTime.UtcNow.AddSeconds((double)num * Config.Int(param, "tameTime"));
-            mTames[p] = new Tame { start = DateTime.UtcNow };
+            if (!mTames.ContainsKey(p))
+            {
+                p.tameEnd = DateTime.UtcNow;
+                mTames[p] = new Tame { start = DateTime.UtcNow };
+            }
+            p.tameEnd = p.tameEnd.AddSeconds((double)num * Config.Int(param, "tameTime"));
             PetAttr(_session, p, "tamecount", p.tameCount);
             PetAttr(_session, p, "tametime", p.TameLeft());
         }

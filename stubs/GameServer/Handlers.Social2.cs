@@ -150,8 +150,8 @@ namespace GameServerStandIn
         private const int GuildActivitySeconds = 1800;
 
         /// <summary>cGuildActivities id → the head or subhead starts the guild's activity id (bonfire 1, robbers 2)
-        /// when it is not running: every member gets sTimeNotice id count 1 endtime; when its time is up they get
-        /// sTimeNotice id count 0 endtime.</summary>
+        /// when it is not running: every member gets sTimeNotice id count 1 endtime (one who logs in while it runs, at
+        /// login: SendRunningActivities); when its time is up they get sTimeNotice id count 0 endtime.</summary>
         private void GuildActivities(Session _session, string[] _f)
         {
             Role me = NeedRole(_session);
@@ -182,6 +182,15 @@ namespace GameServerStandIn
                 }
                 timer.Dispose();
             }, null, GuildActivitySeconds * 1000L, System.Threading.Timeout.Infinite);
+        }
+
+        /// <summary>At login: the guild's activities still running, as their start told the members then online.</summary>
+        private void SendRunningActivities(Session _session, Guild _g)
+        {
+            GuildGrowth growth = GrowthOf(_g);
+            foreach (KeyValuePair<int, long> a in growth.activityEnd)
+                if (a.Value > Now())
+                    _session.Send("sTimeNotice " + a.Key + " " + growth.activityCount[a.Key] + " 1 " + a.Value);
         }
 
         /// <summary>A mail carrying the gold of its MailTable row (the "gold" field), sent as SendMail sends.</summary>

@@ -32,6 +32,14 @@ public static class Player
                 try { Console.WriteLine(Commands.Run(line)); }
                 catch (Exception e) { Console.WriteLine("error: " + (e.InnerException ?? e).Message); }
             }
+            if (Commands.paused)
+            {
+                // in the background the application runs no frames; the pacing starts afresh on its return
+                Thread.Sleep(1000 / MainGame.FrameRate);
+                clock.Restart();
+                frame = 0;
+                continue;
+            }
             EngineLoop.RunFrame();
             frame++;
             long wait = frame * 1000 / MainGame.FrameRate - clock.ElapsedMilliseconds;
@@ -84,13 +92,17 @@ public static class Player
 /// <summary>What a user does with the open windows: click a button, type into an input, read the labels.</summary>
 public static class Commands
 {
+    /// <summary>Whether the application is in the background (pause), where the host runs no frames till resume.</summary>
+    public static bool paused;
+
     public static string Run(string line)
     {
         string[] parts = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
         if (parts.Length == 1 && (parts[0] == "pause" || parts[0] == "resume"))
         {
             // the host's part: the phone sends the application to the background and brings it back
-            EngineLoop.ApplicationPause(parts[0] == "pause");
+            paused = parts[0] == "pause";
+            EngineLoop.ApplicationPause(paused);
             return "ok";
         }
         if (parts.Length < 2) return "usage: click W[/child/path].Method [args] | type W[/child/path].field text | scroll W/list steps | show W | press x y frames | pause | resume | quit";
@@ -197,7 +209,8 @@ public static class Commands
         }
         string[] args = rest.Length == 0 ? new string[0] : rest.Split(' ');
         MethodInfo m = Methods(target, method).FirstOrDefault(x => x.GetParameters().Length == args.Length)
-            ?? Methods(target, method).First();
+            ?? Methods(target, method).FirstOrDefault();
+        if (m == null) return "no " + method + " on " + wnd.name;
         ParameterInfo[] ps = m.GetParameters();
         object[] values = new object[ps.Length];
         for (int i = 0; i < ps.Length; i++)

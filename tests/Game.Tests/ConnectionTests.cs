@@ -136,10 +136,15 @@ public class ConnectionTests
     public void PauseAndResumeAreToldToTheServer()
     {
         Game.ToTown();
+        System.Collections.Generic.List<int> told = new System.Collections.Generic.List<int>();
+        System.Action<TeamAttribute, int, int> heard = (a, o, n) => { if (a == TeamAttribute._pause) told.Add(n); };
+        MyTeamInfo.Instance.actionTeamAttributeChange += heard;
+        // In the background the game runs no frames: the server's answers are read on the return.
         Assert.Equal("ok", Game.Do("pause"));
-        Assert.True(Game.Until(() => MyTeamInfo.Instance.GetTeamAttribute(TeamAttribute._pause) == 1), "paused");
         Assert.Equal("ok", Game.Do("resume"));
-        Assert.True(Game.Until(() => MyTeamInfo.Instance.GetTeamAttribute(TeamAttribute._pause) == 0), "resumed");
+        Assert.True(Game.Until(() => told.Count == 2), "paused and resumed");
+        MyTeamInfo.Instance.actionTeamAttributeChange -= heard;
+        Assert.Equal(new[] { 1, 0 }, told);
     }
 
     [Fact]

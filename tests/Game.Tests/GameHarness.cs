@@ -85,13 +85,19 @@ public static class Game
     /// <summary>The settings' switch account, confirmed, and the guest login again into the town (the role exists).</summary>
     public static void LogInAgain()
     {
+        SwitchAccount();
+        Assert.True(Until(() => MainGame.Instance.curstage is TownStage && Open<TownWindow>() != null && NetworkManager.Instance.Connected), "town");
+        Leave<RoleInformationWindow>();
+    }
+
+    /// <summary>The settings' switch account, confirmed, and the guest login again.</summary>
+    public static void SwitchAccount()
+    {
         Assert.Equal("ok", Do("click TownWindow.OnClickShe"));
         Assert.True(Until(() => Open<RoleInformationWindow>() != null), "settings");
         Assert.Equal("ok", Do("click RoleInformationWindow.OnClickSwitchAccount"));
         Confirm();
         LogIn();
-        Assert.True(Until(() => MainGame.Instance.curstage is TownStage && Open<TownWindow>() != null && NetworkManager.Instance.Connected), "town");
-        Leave<RoleInformationWindow>();
     }
 
     /// <summary>The activity list's row of that activity (the town's activity button), pressed.</summary>

@@ -481,11 +481,17 @@ public class Progression12Tests
         Assert.True(Until(() => Open<PetTameWindow>() != null), "tame window");
         Assert.Equal("ok", Do("click PetTameWindow.OnClickUse"));
         Noticed("Choose how many charms");
-        // More than GameParamData.tameCount (3) in all are not offered.
-        for (int i = 0; i < 5; i++)
-            Assert.Equal("ok", Do("click PetTameWindow.OnClickAdd"));
+        Assert.Equal("ok", Do("click PetTameWindow.OnClickAdd"));
         Assert.Equal("ok", Do("click PetTameWindow.OnClickUse"));
-        Assert.True(Until(() => pet.tameCount == 3 && pet.tameTime > 0), "tamed");
+        Assert.True(Until(() => pet.tameCount == tamed + 1 && pet.tameTime > 0), "taming");
+        // While it runs, more are typed in (up to GameParamData.tameCount, 3, in all): the window counts the running tame
+        // (60 intimacy, 3600 s a charm) into its "(+n)", and they lengthen it.
+        int left = pet.tameTime;
+        Assert.Equal("ok", Do("type PetTameWindow.mInpuit " + (2 - tamed)));
+        Assert.Equal("ok", Do("click PetTameWindow.OnInput"));
+        Assert.Contains("(+" + (60 + (2 - tamed) * 60) + ")", Do("show PetTameWindow"));
+        Assert.Equal("ok", Do("click PetTameWindow.OnClickUse"));
+        Assert.True(Until(() => pet.tameCount == 3 && pet.tameTime > left + (2 - tamed) * 3600 - 60), "tamed");
         Assert.Equal(charms - (3 - tamed), Count(Charm));
         Assert.True(MyTeamInfo.Instance.HasTeamBuff(TeamBuff.pettame));
         Assert.Equal("ok", Do("click PetTameWindow.OnClickClose"));

@@ -136,6 +136,22 @@ public class Progression2Tests
         Assert.True(Until(() => Open<NoticeWindow>() != null), "no card left");
         Leave<NoticeWindow>();
 
+        // Left while hanging, it fights on while away: back, the town tells the rounds won (notice 169), whose button
+        // moves the hang-up place to the bag; hang-up ended with the return.
+        Assert.Equal("ok", Do("click HangUpWindow.OnClickStopHangUp"));
+        Assert.True(Until(() => team.isHangUp), "hanging");
+        Leave<HangUpWindow>();
+        SwitchAccount();
+        Assert.True(Until(() => Open<ComfirmWindow>() != null && Open<TownWindow>() != null), "the rounds won while away");
+        Assert.Matches("Goblin Camp for 1 min and won:\nGold \\+\\d+\nExp \\+\\d+,Items: .*Goblin Tooth.*x\\d", Do("show ComfirmWindow"));
+        team = MyTeamInfo.Instance;
+        won = Count(GoblinTooth) + BagManager.Instance.GetItemCountByConfigID(GoblinTooth, Place.GUAJI_BAG);
+        Confirm();
+        Assert.True(Until(() => Count(GoblinTooth) == won), "to the bag");
+        Assert.False(team.isHangUp);
+        Leave<RoleInformationWindow>();
+        ToHangUp();
+
         // Started again, it fights a round per heartbeat until the points don't pay another, then stops itself; with
         // too few points for a round the window refuses to start.
         int left = team.hangPoint;

@@ -161,6 +161,12 @@ public class Social3Tests
         Soc.Click("GuildWindow.OnClickGoGuild");
         Assert.True(Until(() => !MainGame.Instance.isInGuild && MainGame.Instance.curstage is TownStage && Open<TownWindow>() != null, 20000), "back in town");
         Leave<GuildWindow>();
+        // Logged in again while they run, the robbers' row counts down still.
+        LogInAgain();
+        Social2Tests.Guild("activities");
+        Soc.Click("GuildWindow.OnClickChooseActivities mScrollActive/node2/bk");
+        Assert.True(Until(() => System.Text.RegularExpressions.Regex.IsMatch(Do("show GuildWindow"), "mLabActiveCost: Ends in 00:[23][0-9]:[0-9][0-9]")), "still running");
+        Leave<GuildWindow>();
     }
 
     static void Answer(bool _ok)

@@ -274,10 +274,13 @@ public class SocialTests
             Assert.True(Until(() => FriendsManager.Instance.FindFriend(FriendListType.friend, other.id) != null), "friends");
             Soc.Close<FriendsAddWindow>("OnClickCloceWindow");
 
-            // The friend page lists them, online; their menu from the row ends the friendship.
+            // The friend page lists them, online; their menu from the row shows their guild and ends the friendship.
             Assert.True(FriendsManager.Instance.FindFriend(FriendListType.friend, other.id).isOnLine);
+            other.net.SendMsgToServer(new GuildCreateReq { guildname = "Blue\u3000Jays", guildLanugage = (int)LanguageType.English });
+            other.Expect("sGuildJoin");
             Soc.Click("FriendsMailWindow/" + Soc.FriendRow(other.id) + ".OnClickFriendInfo");
             Soc.Wait<FriendsOperateWindow>();
+            Assert.Contains("mLabGuild: Blue Jays", Do("show FriendsOperateWindow"));
             Soc.Click("FriendsOperateWindow.OnClickDelFriend");
             Assert.True(Until(() => FriendsManager.Instance.FindFriend(FriendListType.friend, other.id) == null), "no longer friends");
             Assert.Equal(me.ToString(), other.Expect("sFriendDel")[2]);
