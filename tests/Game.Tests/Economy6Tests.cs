@@ -142,50 +142,6 @@ public class Economy6Tests
     }
 
     [Fact]
-    public void BoxesOpenByTheHandfulAPouchIntoGoldAndAMapIntoItsTreasure()
-    {
-        // Lucky Box (ItemData 20005, a lottery box): AwardData 900102, a Gold Pouch; Gold Pouch: AwardData 900101, 100 gold.
-        ToTown();
-        MyTeamInfo team = MyTeamInfo.Instance;
-        BagWindow bag = ToBag();
-        int boxes = Count(LuckyBox), pouches = Count(GoldPouch);
-        Assert.True(boxes > 1, "boxes");
-        Assert.Equal("ok", Do("click BagWindow.OnClickChangePage mListCommonPageBtn1"));   // sundries
-        Assert.Equal("ok", Do("click BagWindow/" + BagCell(LuckyBox) + ".OnClickItem"));
-        Assert.True(bag.mTrUseMoreBtn.gameObject.activeSelf, "a box can be opened by the handful");
-        Assert.Equal("ok", Do("click BagWindow.OnClickUseMoreBtn"));
-        Assert.True(Until(() => Open<TreasureEffectWindow>() != null), "the boxes open");
-        Assert.True(Until(() => Count(LuckyBox) == 0 && Count(GoldPouch) == pouches + boxes), "each box gave its pouch");
-        Frames(70);   // the last one is shown
-        Assert.Equal("ok", Do("click TreasureEffectWindow.OnClickClose"));
-        Assert.True(Until(() => Open<TreasureEffectWindow>() == null), "closed");
-
-        pouches = Count(GoldPouch);
-        int gold = team.gold;
-        Assert.Equal("ok", Do("click BagWindow/" + BagCell(GoldPouch) + ".OnClickItem"));
-        Assert.Contains("mLabUseBtn: Use", Do("show BagWindow"));
-        Assert.Equal("ok", Do("click BagWindow.OnClickItemUse"));
-        Assert.True(Until(() => Count(GoldPouch) == pouches - 1 && team.gold >= gold + 100), "pouch used");
-        Assert.Contains(BagManager.Instance.GetLotteryItemList(), o => o.configID == 2 && o.count == 100);   // the award: 100 gold
-        Assert.Contains("value: " + team.gold.ToString("N0"), Do("show EasyBuyWindow"));
-
-        // A treasure map closes the bag; the hero walks to its spot (LevelRadomData 1: the town, LevelPositionData 1) and
-        // digs (TaskProgressData 2), which spends the map on the treasure the window shows (TreasureMapData).
-        int maps = Count(FadedMap);
-        Assert.True(maps > 0, "a map");
-        Assert.Equal("ok", Do("click BagWindow/" + BagCell(FadedMap) + ".OnClickItem"));
-        Assert.Equal("ok", Do("click BagWindow.OnClickItemUse"));
-        Assert.True(Until(() => Open<BagWindow>() == null && Open<TreasureMapWindow>() != null, 20000), "the treasure window");
-        Assert.Equal(maps - 1, Count(FadedMap));
-        int herbs = Count(Herb), charms = Count(LuckyCharm);
-        gold = team.gold;
-        Assert.True(Until(() => Open<TreasureMapWindow>() == null, 6000), "dug up");
-        // The treasure drawn (TreasureMapTable): 2 herbs, 100 gold or a lucky charm.
-        Assert.True(Until(() => Count(Herb) == herbs + 2 || team.gold == gold + 100 || Count(LuckyCharm) == charms + 1), "the treasure");
-        Leave<BagWindow>();
-    }
-
-    [Fact]
     public void SellingPicksWhatHasAPriceAndPaysGoldAndMallMoney()
     {
         // A Herb sells for 10 mall money (ItemData.price), a Gold Pouch for 5 gold (priceGold); Iron Ore has no price.
@@ -228,6 +184,60 @@ public class Economy6Tests
         Assert.True(Until(() => !BagManager.Instance.GetAllEquip().Contains(ring) && team.mallMoney == mall + 40), "ring sold");
         Leave<EquipSellWindow>();
         Leave<MasterWindow>();
+    }
+
+    [Fact]
+    public void BoxesOpenByTheHandfulAPouchIntoGoldAndAMapIntoItsTreasure()
+    {
+        // Lucky Box (ItemData 20005, a lottery box): AwardData 900102, a Gold Pouch; Gold Pouch: AwardData 900101, 100 gold.
+        ToTown();
+        MyTeamInfo team = MyTeamInfo.Instance;
+        BagWindow bag = ToBag();
+        int boxes = Count(LuckyBox), pouches = Count(GoldPouch);
+        Assert.True(boxes > 1, "boxes");
+        Assert.Equal("ok", Do("click BagWindow.OnClickChangePage mListCommonPageBtn1"));   // sundries
+        Assert.Equal("ok", Do("click BagWindow/" + BagCell(LuckyBox) + ".OnClickItem"));
+        Assert.True(bag.mTrUseMoreBtn.gameObject.activeSelf, "a box can be opened by the handful");
+        Assert.Equal("ok", Do("click BagWindow.OnClickUseMoreBtn"));
+        Assert.True(Until(() => Open<TreasureEffectWindow>() != null), "the boxes open");
+        Assert.True(Until(() => Count(LuckyBox) == 0 && Count(GoldPouch) == pouches + boxes), "each box gave its pouch");
+        Frames(70);   // the last one is shown
+        Assert.Equal("ok", Do("click TreasureEffectWindow.OnClickClose"));
+        Assert.True(Until(() => Open<TreasureEffectWindow>() == null), "closed");
+
+        pouches = Count(GoldPouch);
+        int gold = team.gold;
+        Assert.Equal("ok", Do("click BagWindow/" + BagCell(GoldPouch) + ".OnClickItem"));
+        Assert.Contains("mLabUseBtn: Use", Do("show BagWindow"));
+        Assert.Equal("ok", Do("click BagWindow.OnClickItemUse"));
+        Assert.True(Until(() => Count(GoldPouch) == pouches - 1 && team.gold >= gold + 100), "pouch used");
+        Assert.Contains(BagManager.Instance.GetLotteryItemList(), o => o.configID == 2 && o.count == 100);   // the award: 100 gold
+        Assert.Contains("value: " + team.gold.ToString("N0"), Do("show EasyBuyWindow"));
+
+        // A pouch got (ItemData quickShow) is offered on the quick-use card, whose use opens all that are left (so this
+        // test runs after the sale, which counts the start kit's pouches).
+        ItemShowUI card = null;
+        Assert.True(Until(() => Open<QuickUseItemWindow>() != null
+            && (card = Open<QuickUseItemWindow>().GetComponentInChildren<ItemShowUI>()) != null), "the card");
+        pouches = Count(GoldPouch);
+        gold = team.gold;
+        Assert.Equal("ok", Do("click QuickUseItemWindow/" + PathIn(Open<QuickUseItemWindow>(), card) + "/usetr.OnClick"));
+        Assert.True(Until(() => Count(GoldPouch) == 0 && team.gold >= gold + 100 * pouches && Open<QuickUseItemWindow>() == null), "the card used");
+
+        // A treasure map closes the bag; the hero walks to its spot (LevelRadomData 1: the town, LevelPositionData 1) and
+        // digs (TaskProgressData 2), which spends the map on the treasure the window shows (TreasureMapData).
+        int maps = Count(FadedMap);
+        Assert.True(maps > 0, "a map");
+        Assert.Equal("ok", Do("click BagWindow/" + BagCell(FadedMap) + ".OnClickItem"));
+        Assert.Equal("ok", Do("click BagWindow.OnClickItemUse"));
+        Assert.True(Until(() => Open<BagWindow>() == null && Open<TreasureMapWindow>() != null, 20000), "the treasure window");
+        Assert.Equal(maps - 1, Count(FadedMap));
+        int herbs = Count(Herb), charms = Count(LuckyCharm);
+        gold = team.gold;
+        Assert.True(Until(() => Open<TreasureMapWindow>() == null, 6000), "dug up");
+        // The treasure drawn (TreasureMapTable): 2 herbs, 100 gold or a lucky charm.
+        Assert.True(Until(() => Count(Herb) == herbs + 2 || team.gold == gold + 100 || Count(LuckyCharm) == charms + 1), "the treasure");
+        Leave<BagWindow>();
     }
 
     [Fact]

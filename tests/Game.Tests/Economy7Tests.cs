@@ -305,6 +305,10 @@ public class Economy7Tests
         Assert.Equal(1, offer.configId);
         Assert.Equal(1, offer.count);
         Assert.False(Open<MysteryShopWindow>().mTrEmpty.gameObject.activeSelf);
+        MysteryShopItemUI row = Open<MysteryShopWindow>().GetComponentsInChildren<MysteryShopItemUI>().Single(r => r.Data == offer);
+        Assert.Equal("1", row.mLabId.text);
+        Assert.Equal("1", row.mLabCount.text);
+        Assert.Equal(offer.buyCount.ToString(), row.mLabBuyCount.text);
         Leave<MysteryShopWindow>();
     }
 
@@ -437,28 +441,25 @@ public class Economy7Tests
         Leave<SingleRechargeWindow>();
     }
 
-    const int Fox = 1003;
-
-    /// <summary>A second player whose start-kit herbs are sold (50 mall money) and who takes a fox; returns its id.</summary>
+    /// <summary>A second player whose start-kit herbs are sold (50 mall money) and who catches the catcher's Rabbit with a
+    /// start-kit card; returns its id.</summary>
     static long Breeder(OtherPlayer other)
     {
         SellsItsHerbs(other);
-        other.net.SendMsgToServer(new PetExchangeReq { configid = Fox, count = 1 });
-        string[] pet = other.Expect("sPet")[1].Split(',');
-        while (pet[1] != Fox.ToString()) pet = other.Expect("sPet")[1].Split(',');
-        return long.Parse(pet[0]);
+        other.net.SendMsgToServer(new PetCatchReq { npcid = Progression12Tests.Catcher, itemid = Progression12Tests.Card });
+        return long.Parse(other.Expect("sPetCatch")[2]);
     }
 
     [Fact]
     public void APetBoughtInThePetShopKeepsAStallAndIsSoldThereAgain()
     {
-        // PartnerData 1003, a Glimmer Fox (taskPrice 40, prices within 20 % in steps of 10 %, no fee); PetStallData 1: a
+        // PartnerData 1093, a Rabbit (taskPrice 40, prices within 20 % in steps of 10 %, no fee); PetStallData 1: a
         // small stall, 50 gold for 120 minutes, for a player with something on the market.
         ToTown();
         using (OtherPlayer breeder = new OtherPlayer(7904, "Breeder7"))
         {
-            long fox = Breeder(breeder);
-            breeder.net.SendMsgToServer(new PetShopSaleReq { petid = fox, price = 32 });
+            long rabbit = Breeder(breeder);
+            breeder.net.SendMsgToServer(new PetShopSaleReq { petid = rabbit, price = 32 });
             long offer = long.Parse(breeder.Expect("sPetShopSale")[1].Split(',')[0]);
 
             // The Merchant's cap and my own: one sold to the breeder for 40 mall money, one kept on the market.
@@ -478,30 +479,31 @@ public class Economy7Tests
             MallSellInfo kept = SellCap(house);
             Leave<AuctionHouseWindow>();
 
-            // The Pet Dealer's shop: the breeder's fox, bought.
+            // The Pet Dealer's shop: the breeder's rabbit, bought.
             int mall = MyTeamInfo.Instance.mallMoney;
             ChooseNpcFun(Npc(2103), NpcFunType.petshop);
             Assert.True(Until(() => Open<PetShopWindow>() != null), "pet shop");
+            Press<PetShopShowUI>(Open<PetShopWindow>(), d => ((PartnerInfo)d).configID == Progression12Tests.Rabbit, "OnClickChoose");
             Press<PetShopBuyUI>(Open<PetShopWindow>(), d => ((PetShopInfo)d).petshopid == offer, "OnClickBuy");
             Assert.True(Until(() => Open<PetShopBuyWindow>() != null), "buy window");
             Assert.Equal("ok", Do("click PetShopBuyWindow.OnClickBuy"));
-            Assert.True(Until(() => MyTeamInfo.Instance.GetPartnerInfo(fox) != null && Open<PetShopBuyWindow>() == null), "fox bought");
+            Assert.True(Until(() => MyTeamInfo.Instance.GetPartnerInfo(rabbit) != null && Open<PetShopBuyWindow>() == null), "rabbit bought");
             Assert.Equal(mall - 32, MyTeamInfo.Instance.mallMoney);
             Leave<PetShopWindow>();
             breeder.net.SendMsgToServer(new PetShopGetReq { petShopID = offer });
             breeder.Expect("sPetShopGet");
 
-            // The partner window's stall button: the fox keeps a stall in the town, with a notice, until closed.
+            // The partner window's stall button: the rabbit keeps a stall in the town, with a notice, until closed.
             StallPartnerInfo stall = MallManager.Instance.myStallPartnerInfo;
             Assert.Equal("ok", Do("click TownWindow.OnClickPartnerIcon"));
             Assert.True(Until(() => Open<PartnerWindow>() != null), "partner window");
-            Press<PartnerHeadUI>(Open<PartnerWindow>(), d => ((PartnerInfo)d).id == fox, "OnClickPartner");
+            Press<PartnerHeadUI>(Open<PartnerWindow>(), d => ((PartnerInfo)d).id == rabbit, "OnClickPartner");
             Assert.Equal("ok", Do("click PartnerWindow/mTrData/PwDataPage(Clone).OnClickBaitan"));
             Assert.True(Until(() => Open<PetStallWindow>() != null && stall.stallID == 1), "stall window");
             Assert.True(Until(() => Row<MallSellPlaceItemUI>(Open<PetStallWindow>(), d => d == kept) != null), "its goods: the cap on the market");
             int gold = MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney;
             Assert.Equal("ok", Do("click PetStallWindow.OnClickStall"));
-            Assert.True(Until(() => stall.petStallState == PetStallState.stall && stall.stallPartnerID == fox), "stall open");
+            Assert.True(Until(() => stall.petStallState == PetStallState.stall && stall.stallPartnerID == rabbit), "stall open");
             Assert.Equal(gold - 50, MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney);
             Assert.Equal("ok", Do("type PetStallWindow.mInputNotice Fine caps"));
             Assert.Equal("ok", Do("click PetStallWindow.OnNoticeInputChange"));   // what the input calls as it changes
@@ -514,19 +516,20 @@ public class Economy7Tests
             Leave<PetStallWindow>();
             Leave<PartnerWindow>();
 
-            // Put back in the pet shop at its taskPrice, the fox is bought by the breeder, and its slot pays out.
+            // Put back in the pet shop at its taskPrice, the rabbit is bought by the breeder, and its slot pays out.
             mall = MyTeamInfo.Instance.mallMoney;
             ChooseNpcFun(Npc(2103), NpcFunType.petshop);
             Assert.True(Until(() => Open<PetShopWindow>() != null), "pet shop");
             Assert.Equal("ok", Do("click PetShopWindow.OnClickChangePage mListCommonPageBtn1"));
             Press<PetShopSellUI>(Open<PetShopWindow>(), d => d is PetShopSellInfo && ((PetShopSellInfo)d).isEmpty, "OnClickSellMallItem");
             Assert.True(Until(() => Open<PetShopSellWindow>() != null), "sell window");
+            Press<PetShopSellHeadUI>(Open<PetShopSellWindow>(), d => ((PartnerInfo)d).id == rabbit, "OnClickPartner");
             Assert.Equal("40", Open<PetShopSellWindow>().mLabPrice.text);
             Assert.Equal("ok", Do("click PetShopSellWindow.OnClickSell"));
             Confirm();
-            Assert.True(Until(() => PetShopManager.Instance.mySellCount == 1 && MyTeamInfo.Instance.GetPartnerInfo(fox) == null), "fox listed");
+            Assert.True(Until(() => PetShopManager.Instance.mySellCount == 1 && MyTeamInfo.Instance.GetPartnerInfo(rabbit) == null), "rabbit listed");
             breeder.net.SendMsgToServer(new PetShopBuyReq { petShopID = PetShopManager.Instance.GetMyPetShopInfo()[0].petshopid });
-            Assert.True(Until(() => PetShopManager.Instance.GetMyPetShopInfo()[0].isGet), "fox sold");
+            Assert.True(Until(() => PetShopManager.Instance.GetMyPetShopInfo()[0].isGet), "rabbit sold");
             Press<PetShopSellUI>(Open<PetShopWindow>(), d => ((PetShopSellInfo)d).isGet, "OnClickSellMallItem");
             Assert.True(Until(() => PetShopManager.Instance.mySellCount == 0 && MyTeamInfo.Instance.mallMoney == mall + 40), "paid out");
             Leave<PetShopWindow>();
@@ -544,15 +547,15 @@ public class Economy7Tests
     [Fact]
     public void TheGoodsOfAnotherPlayersPetStallAreViewedByTappingIt()
     {
-        // The keeper lists its start-kit Leather Cap at 120, takes a fox and opens a small stall beside me.
+        // The keeper lists its start-kit Leather Cap at 120, catches a rabbit and opens a small stall beside me.
         ToTown();
         using (OtherPlayer keeper = new OtherPlayer(7905, "StallKeeper7"))
         {
             long mallid = ListCap(keeper, 120);
-            long fox = Breeder(keeper);
+            long rabbit = Breeder(keeper);
             Vector3 me = MasterBehaviour.Instance.position;
             keeper.net.SendMsgToServer(new PetStallSetReq { type = (int)PetStallAttribute.stalltype, value = "1" });
-            keeper.net.SendMsgToServer(new PetStallReq { partnerid = fox, x = (int)(me.x * 10) + 20, y = 0, z = (int)(me.z * 10), name = "Caps" });
+            keeper.net.SendMsgToServer(new PetStallReq { partnerid = rabbit, x = (int)(me.x * 10) + 20, y = 0, z = (int)(me.z * 10), name = "Caps" });
             PetStallBehaviour stall = null;
             Assert.True(Until(() => (stall = Object.FindObjectsOfType<PetStallBehaviour>().FirstOrDefault(b => b.stallPartnerInfo.id == keeper.id)) != null), "stall seen");
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using DraviLix;
 using UnityEngine;
 using Xunit;
@@ -59,6 +60,10 @@ public class Progression5Tests
         int wins = history.GetRange(0, 5).FindAll(h => h.isWin).Count;
         Assert.Equal(shown, history.GetRange(0, 5).ConvertAll(h => h.isWin));
         Assert.False(Game.Open<ArenaHistoryWindow>().mTrEmpty.gameObject.activeSelf);
+        ArenaHistoryUI report = Game.Open<ArenaHistoryWindow>().GetComponentsInChildren<ArenaHistoryUI>().First(r => r.Data == history[0]);
+        Assert.Equal(history[0].enemyName, report.mLabName.text);
+        Assert.Equal(history[0].rank.ToString(), report.mLabRank.text);
+        Assert.Equal(history[0].isWin, report.mTrWin.gameObject.activeSelf);
         Assert.Equal("ok", Game.Do("click ArenaHistoryWindow.OnClickClose"));
         Assert.Equal(gold + 50 * wins, MyTeamInfo.Instance.gold);
 
