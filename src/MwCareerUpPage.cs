@@ -376,8 +376,9 @@ public class MwCareerUpPage : MonoBehaviour {
             Utils.SetActive(mTrMaster, false);
             Utils.SetActive(mTrPet, true);
         }
-        // At the top rank, mNextCareerData is never loaded here. The max-rank methods only read
-        // the current and previous career data.
+        // At the top rank nextCareer is 0, so mNextCareerData is null and the later refreshes
+        // (OnAttributeChange, OnCareerUpdateSuccess) show the top rank too.
+        mNextCareerData = LoaderManager.Instance.GetConfigData<CareerData>(mCareerData.nextCareer);
         if(mPartnerInfo.isMaxCareer) {
             if(mPartnerInfo.isMasterPartner) {
                 MasterMaxCareerOp();
@@ -386,7 +387,6 @@ public class MwCareerUpPage : MonoBehaviour {
             }
             return;
         }
-        mNextCareerData = LoaderManager.Instance.GetConfigData<CareerData>(mCareerData.nextCareer);
         Utils.SetActive(mTrMasterMax, false);
         // The need-item text is parsed as "id,count;id,count". Only the last pair is kept, so the
         // page shows a single item even when several are listed. If the list is empty, mItemInfo

@@ -651,6 +651,10 @@ public class Progression12Tests
         Confirm();
         Assert.True(Until(() => pet.careerID == 102), "advanced");
         Noticed(" is now a ");
+        // Its head sparkles (EffectData 1001), and the page shows the last tier: none is offered again.
+        PartnerHeadUI head = System.Array.Find(Open<PartnerWindow>().GetComponentsInChildren<PartnerHeadUI>(), h => h.nowPartnerInfo == pet);
+        Assert.True(Get<ParticleCtrl>(head, "mParticlePromoteEffect") != null, "promote effect");
+        Assert.False(Open<PartnerWindow>().GetComponentInChildren<MwCareerUpPage>().mTrPetJinJieBtn.gameObject.activeSelf, "no tier offered");
         Leave<PartnerWindow>();
     }
 
@@ -686,7 +690,12 @@ public class Progression12Tests
         Assert.True(Until(() => Master.careerID == career + 10 && MyTeamInfo.Instance.career == career + 10), "advanced");
         Assert.Equal(seals - 1, Count(20310));
         Assert.False(MyTeamInfo.Instance.hasFinishCareerTask);
-        Leave<CareerUpWindow>();
+        Assert.True(Until(() => Open<CareerUpWindow>() == null), "career window closed");
+        // The career page shows the new career as the top tier (its cap from CareerData id - 1).
+        Leave<NpcFunWindow>();
+        MasterPage<MwCareerUpPage>(4);
+        Assert.Contains("mLabNeedChengHao0: " + Master.careerName, Do("show MasterWindow"));
+        Leave<MasterWindow>();
     }
 
     [Fact]
