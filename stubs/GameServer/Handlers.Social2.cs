@@ -54,6 +54,14 @@ namespace GameServerStandIn
                 if (t != null)
                     LeaveTeam(t, r.id);
             };
+            // The guild and team a player is seen with on the map (sPlayerEnter).
+            mWorld.guildTeam = r =>
+            {
+                Guild g = GuildOf(r);
+                Team t = TeamOf(r);
+                return (g == null ? "0 0 0" : g.id + " " + g.name + " " + g.members[r.id]) + " " + (t == null ? "0 0 0"
+                    : t.id + " " + (t.members.IndexOf(r.id) + 1) + " " + (AwayOf(t).Contains(r.id) ? TeamAway : TeamIn));
+            };
             mTable["cGuildContribution"] = GuildContribution;
             mTable["cGuildLevelUpdate"] = GuildLevelUpdate;
             mTable["cGuildActivities"] = GuildActivities;
@@ -256,10 +264,12 @@ namespace GameServerStandIn
             SendTeamInfo(_t);
         }
 
-        /// <summary>Takes the member out (sUserAttr _team 0 to it); the next member leads; an empty team ends.</summary>
+        /// <summary>Takes the member out (sUserAttr _team 0 to it, its map sees it without); the next member leads; an
+        /// empty team ends.</summary>
         private void LeaveTeam(Team _t, long _id)
         {
             _t.members.Remove(_id);
+            mWorld.Reenter(mWorld.FindRole(_id));
             Session s = mWorld.SessionOf(mWorld.FindRole(_id));
             if (s != null)
                 Attr(s, "_team", 0);

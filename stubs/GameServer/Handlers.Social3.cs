@@ -260,7 +260,8 @@ namespace GameServerStandIn
             return away.Count == 0 ? "0" : string.Join(",", away);
         }
 
-        /// <summary>Each member's own place and state (sUserAttr _teampos, 1 = leader, and _teamstate).</summary>
+        /// <summary>Each member's own place and state (sUserAttr _teampos, 1 = leader, and _teamstate), and to the players
+        /// on its map (World.Reenter).</summary>
         private void SendTeamPositions(Team _t)
         {
             HashSet<long> away = AwayOf(_t);
@@ -271,6 +272,7 @@ namespace GameServerStandIn
                     continue;
                 Attr(s, "_teampos", i + 1);
                 Attr(s, "_teamstate", away.Contains(_t.members[i]) ? TeamAway : TeamIn);
+                mWorld.Reenter(s.role);
             }
         }
 

@@ -355,12 +355,29 @@ namespace GameServerStandIn
 
         /// <summary>sPlayerEnter(id:level:career:partnerid:petid:name:guildId:guildname:guildidentity:teamid:teampos:
         /// teamstate:usetitle:x:y:z:weaponid:clothesid:headwearid:shieldid:mountid:combatid:countryid:petName:
-        /// weaponStrengthenLevel); no guild, team, pet, mount or equipment yet.</summary>
-        public static string PlayerEnter(Role _r)
+        /// weaponStrengthenLevel); the role's guild and team from guildTeam; no pet, mount or equipment yet.</summary>
+        public string PlayerEnter(Role _r)
         {
             return "sPlayerEnter " + _r.id + " " + _r.level + " " + _r.career + " " + _r.partnerid + " 0 " + _r.name
-                + " 0 0 0 0 0 0 " + _r.useTitle + " " + _r.x + " " + _r.y + " " + _r.z
+                + " " + guildTeam(_r) + " " + _r.useTitle + " " + _r.x + " " + _r.y + " " + _r.z
                 + " 0 " + _r.cloth + " 0 0 0 0 " + _r.country + " 0 0";
+        }
+
+        /// <summary>The role's "guildId guildname guildidentity teamid teampos teamstate" (set by the handlers).</summary>
+        public Func<Role, string> guildTeam = r => "0 0 0 0 0 0";
+
+        /// <summary>The role's enter record again to the players on its map, after its leave: the client takes a new
+        /// guild or team of a player there only from a new entry.</summary>
+        public void Reenter(Role _r)
+        {
+            Session s = SessionOf(_r);
+            if (s == null || !s.inMap)
+                return;
+            foreach (Session other in Neighbours(s))
+            {
+                other.Send("sPlayerLeave " + _r.id);
+                other.Send(PlayerEnter(_r));
+            }
         }
 
         /// <summary>A connection ended: its role leaves the map, its account is free again.</summary>

@@ -83,9 +83,8 @@ public class Progression5Tests
         Assert.Equal("ok", Game.Do("click ArenaWindow.OnClickClose"));
     }
 
-    /// <summary>A press on the other player standing beside the master, its view in the target window: the player menu's
-    /// challenge.</summary>
-    static void Challenge(OtherPlayer other)
+    /// <summary>A press on the other player standing beside the master, its view in the target window: the player menu.</summary>
+    static void Press(OtherPlayer other)
     {
         Vector3 beside = MasterBehaviour.Instance.position + new Vector3(0f, 0f, 1f);
         other.net.SendMsgToServer(new MoveReq { levelid = other.map, x = (int)(beside.x * 10), y = (int)(beside.y * 10), z = (int)(beside.z * 10) });
@@ -97,6 +96,12 @@ public class Progression5Tests
         Assert.True(Until(() => Open<TownTargetWindow>() != null), "target window");
         Assert.Equal("ok", Do("click TownTargetWindow.OnClickView"));
         Assert.True(Until(() => Open<FriendsOperateWindow>() != null), "player menu");
+    }
+
+    /// <summary>The pressed player's menu's challenge.</summary>
+    static void Challenge(OtherPlayer other)
+    {
+        Press(other);
         Assert.Equal("ok", Do("click FriendsOperateWindow.OnClickChallenge"));
         Assert.Equal(MyTeamInfo.Instance.id.ToString(), other.Expect("sChallenge")[1]);
     }
@@ -120,6 +125,22 @@ public class Progression5Tests
             Challenge(other);
             other.net.SendMsgToServer(new ChallengeCancelReq { id = MyTeamInfo.Instance.id });
             Assert.True(Until(() => Do("show NoticeWindow").Contains("Duelist2 turned your challenge down.")), "declined");
+        }
+    }
+
+    [Fact]
+    public void APlayerWhoFoundsAGuildInTheTownShowsItWhenPressed()
+    {
+        Game.ToTown();
+        using (OtherPlayer other = new OtherPlayer(7503, "Founder"))
+        {
+            other.net.SendMsgToServer(new GuildCreateReq { guildname = "Red\u3000Owls", guildLanugage = (int)LanguageType.English });
+            other.Expect("sGuildJoin");
+            Press(other);
+            Assert.Contains("mLabGuild: Red Owls", Do("show FriendsOperateWindow"));
+            Assert.Equal("ok", Do("click FriendsOperateWindow.OnClickView"));
+            Assert.True(Until(() => Open<RoleInformationWindow>() != null && Do("show RoleInformationWindow").Contains("mLabGuild: Red Owls")), "their guild");
+            Soc.Close<RoleInformationWindow>();
         }
     }
 
