@@ -936,10 +936,36 @@ namespace GameServerStandIn
             equip.configid = _configid;
             equip.quality = _quality;
             equip.durable = Config.Int(data, "initendure");
+            equip.attributeid = PickAttributes(_configid, Config.Int(data, "attributeCount"));
             _role.equips.Add(equip);
             if (_session != null)
                 _session.Send(equip.ToAck());
             return equip;
+        }
+
+        /// <summary>The attribute ids of a new piece ("id,id", EquipInfo's attributeid): one EquipAttributeData row, at random,
+        /// of each of the first _count attribute types among the equipment's rows (id = equipment id × 10000 + type × 1000
+        /// + n, type the attribute's WinAttributeType less maxhp's 10); "0" when it has none.</summary>
+        private string PickAttributes(int _configid, int _count)
+        {
+            Dictionary<int, List<int>> types = new Dictionary<int, List<int>>();
+            List<int> order = new List<int>();
+            foreach (JsonElement row in mWorld.config.Rows("EquipAttributeTable"))
+            {
+                int id = Config.Int(row, "id");
+                if (id / 10000 != _configid)
+                    continue;
+                if (!types.ContainsKey(id / 1000))
+                {
+                    types[id / 1000] = new List<int>();
+                    order.Add(id / 1000);
+                }
+                types[id / 1000].Add(id);
+            }
+            List<string> picked = new List<string>();
+            for (int i = 0; i < order.Count && i < _count; i++)
+                picked.Add(types[order[i]][mEconomyRandom.Next(types[order[i]].Count)].ToString());
+            return picked.Count > 0 ? string.Join(",", picked) : "0";
         }
 
         private static void TakeItem(Session _session, Role _role, BagItem _item, int _num)

@@ -250,6 +250,9 @@ public class Economy6Tests
         Tips(IronSword);
         Assert.Equal("ok", Do("click EquipTipsWindow.OnClickOp mGridBtn/equip"));
         Assert.True(Until(() => Hero.GetEqip(EquipType.weapon) == sword), "sword worn");
+        // Its attributes (the EquipAttributeData rows the stand-in drew for it) raise the combat value by the sword's.
+        Assert.True(sword.combatValue > 0, "the sword has attributes");
+        Assert.True(Until(() => Do("show NoticeWindow").Contains("Combat value up " + sword.combatValue + ".")), "combat value up");
 
         // The page's one-click button puts on the best of each slot: the cap.
         Assert.Equal("ok", Do("click MasterWindow/" + EquipPage + ".OnClickPutOn " + EquipPage + "/putonlis"));
@@ -269,6 +272,7 @@ public class Economy6Tests
             Tips(piece);
             Assert.Equal("ok", Do("click EquipTipsWindow.OnClickOp mGridBtn/equip"));
             Assert.True(Until(() => Piece(piece).owner == null), "taken off");
+            Assert.True(Until(() => Do("show NoticeWindow").Contains("Combat value down " + Piece(piece).combatValue + ".")), "combat value down");
         }
         Assert.Null(Hero.GetEqip(EquipType.weapon));
         Leave<EquipTipsWindow>();
@@ -289,8 +293,11 @@ public class Economy6Tests
         ToEquipWindow(IronSword);
         string strengthen = "click EquipWindow/page/EwStrengthenPage(Clone).OnClickStrengthen page/EwStrengthenPage(Clone)/lisst";
         Assert.Contains("mLabStrengthenRate: 100%", Do("show EquipWindow"));
+        int atk = sword.GetInitAttribute().GetAttributeValue(WinAttributeType.atk);
+        Assert.Contains("name: Attack\nvalue: " + atk + "\n", Do("show EquipWindow"));
         Assert.Equal("ok", Do(strengthen));
         Assert.True(Until(() => sword.strengthenLevel == 1), "strengthened");
+        Assert.Contains("name: Attack\nvalue: " + (atk + 4) + "\n", Do("show EquipWindow"));   // its growth, AttributeData 30001
         Assert.Equal(ore - 1, Count(IronOre));
         Assert.Equal(purse - 50, Purse());
         Assert.Contains("mLabStrengthenRate: 0%", Do("show EquipWindow"));

@@ -497,6 +497,23 @@ public class Progression12Tests
         Assert.Equal("ok", Do("click PetTameWindow.OnClickClose"));
     }
 
+    [Fact]
+    public void TheTownsBuffPanelShowsTheRunningTameAndItsTimeLeft()
+    {
+        // The town's buff panel opens the buff window; its pet taming row (RoleBuffData 8) asks the server for the time
+        // left of each partner being tamed and counts it down (text 1656: hours and minutes).
+        Town();
+        PartnerInfo pet = FirstPet();
+        System.Threading.Thread.Sleep(1000);   // a moment on: the row shows the time once the server's (whole seconds) has moved
+        Assert.Equal("ok", Do("click TownWindow/left/buff.OnClickBuff"));
+        Assert.True(Until(() => Open<BuffWindow>() != null), "buff window");
+        System.Func<string> shown = () => { int s = pet.tameTime - 1; return pet.name + ": " + LanguageManager.Instance.GetLanguage(1656, s / 3600, s / 60 % 60); };
+        Assert.True(Until(() => Do("show BuffWindow").Contains("Pet taming\nmLabDes: Partners being tamed at the Tamer, and the time left.")), "the row");
+        Assert.True(Until(() => Do("show BuffWindow").Contains("mLabValue: " + shown())), "the time: " + Do("show BuffWindow"));
+        Assert.Equal("ok", Do("click BuffWindow.OnClickClose"));
+        Assert.True(Until(() => Open<BuffWindow>() == null), "closed");
+    }
+
     /// <summary>The path of the master window's page of that prefab.</summary>
     static string Page(string prefab) { return "MasterWindow/page/" + prefab + "(Clone)"; }
 
