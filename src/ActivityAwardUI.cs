@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// One liveness award box of ActivityWindow. Boxes 1 to 4 are daily and count today's liveness,
 /// boxes 5 and 6 are weekly and count the week's liveness. The box shows the liveness it needs,
-/// whether it is claimed, and glows while it can be claimed.
+/// whether it is claimed, and glows while it can be claimed; a click claims it then.
 /// </summary>
 public class ActivityAwardUI : MonoBehaviour
 {
@@ -13,9 +13,11 @@ public class ActivityAwardUI : MonoBehaviour
 
     private UIEffect mUIEffect;
     private ParticleCtrl mParticleEffect;
+    private int mIndex;
 
     public void Refresh(int _index, int _depth)
     {
+        mIndex = _index;
         LivenessAwardData data = LoaderManager.Instance.GetConfigData<LivenessAwardData>(_index);
         if (data == null)
         {
@@ -43,6 +45,23 @@ public class ActivityAwardUI : MonoBehaviour
         {
             ParticleCtrlPool.Instance.RevertParticleCtrl(1033, mParticleEffect);
             mParticleEffect = null;
+        }
+    }
+
+    public void OnClickAward()
+    {
+        LivenessAwardData data = LoaderManager.Instance.GetConfigData<LivenessAwardData>(mIndex);
+        if (data == null || ActivityManager.Instance.GetItem(mIndex))
+        {
+            return;
+        }
+        int liveness = mIndex < 5 ? MyTeamInfo.Instance.livenessCount : MyTeamInfo.Instance.livenessWeekCount;
+        if (liveness >= data.activation)
+        {
+            TaskAwardReq req = new TaskAwardReq();
+            req.type = 1;
+            req.id = mIndex;
+            NetworkManager.Instance.SendMsgToServer(req);
         }
     }
 }

@@ -202,6 +202,7 @@ namespace GameServerStandIn
                 GivePlaced(_session, role, g.item, 1, PlaceCaiji);
                 GainProficiency(_session, g.skill);
                 _session.Send("sLiveSkillCaiji " + g.item);
+                AddLiveness(_session, role, ActivityGathering);
             }
             if (gathered)
                 SetAttr(_session, role, "_unstamp_caiji", g.stamp);

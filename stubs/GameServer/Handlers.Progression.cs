@@ -522,7 +522,8 @@ namespace GameServerStandIn
         }
 
         /// <summary>sTaskFinish, then the task's award (AwardData of TaskData.awardID). A career task (type 1) done lets the
-        /// master advance its career: career_up_task 1. A task with TaskData.openGuideFunID opens that function: guide_fun.</summary>
+        /// master advance its career: career_up_task 1. A task with TaskData.openGuideFunID opens that function: guide_fun.
+        /// A task of an activity's task type (ActivityData.taskType) counts for that activity's liveness.</summary>
         private void FinishTask(Session _session, Role _role, RoleTask _task, JsonElement _data)
         {
             _role.tasks.Remove(_task);
@@ -531,6 +532,11 @@ namespace GameServerStandIn
                 SetAttr(_session, _role, "career_up_task", 1);
             if (Config.Int(_data, "openGuideFunID") > 0)
                 SetAttr(_session, _role, "guide_fun", AttrOf(_role, "guide_fun") | 1L << Config.Int(_data, "openGuideFunID"));
+            foreach (JsonElement activity in mWorld.config.Rows("ActivityTable"))
+            {
+                if (Config.Int(activity, "taskType") == _task.type)
+                    AddLiveness(_session, _role, Config.Int(activity, "id"));
+            }
             GiveAward(_session, _role, Config.Int(_data, "awardID"), 1);
         }
 

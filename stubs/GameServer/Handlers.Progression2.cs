@@ -171,6 +171,7 @@ namespace GameServerStandIn
             Attr(_session, "hangpoint", _role.attrs["hangpoint"]);
             Attr(_session, "gold", _role.attrs["gold"]);
             Attr(_session, "exp", _role.exp);
+            AddLiveness(_session, _role, ActivityHangUp);
             return gold + "," + exp + "," + HangItems(_session, _role, _chapter);
         }
 

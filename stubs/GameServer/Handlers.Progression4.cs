@@ -1,4 +1,4 @@
-// The game-server stand-in: five-ring task matching, tasks turned in with a chosen item, team-synced story talk, game targets, the share activity and double-exp points (formats: src/Req_NetMsg.cs, src/MessageTask.cs, src/MessageTeam.cs, src/MessageActivity.cs).
+// The game-server stand-in: five-ring task matching, tasks turned in with a chosen item, team-synced story talk, game targets, the share activity, liveness and its boxes, and double-exp points (formats: src/Req_NetMsg.cs, src/MessageTask.cs, src/MessageTeam.cs, src/MessageActivity.cs).
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
@@ -47,6 +47,7 @@ namespace GameServerStandIn
             mTable["cGameTargetAward"] = GameTargetAward;
 
             mTable["cShare"] = Share;
+            mTable["cTaskAward"] = TaskAward;
 
             mTable["cTakeDExpPoint"] = TakeDExpPoint;
             mTable["cBuyDExpPoint"] = BuyDExpPoint;
@@ -347,6 +348,10 @@ namespace GameServerStandIn
 
         /// <summary>LivenessActivityType.activity_Shares.</summary>
         private const int ActivityShare = 25;
+        /// <summary>LivenessActivityType of the other activities the stand-in ends: activity_arena, hang (a gathering),
+        /// activity_tower and activity_tower_hard (a floor), pvp_cr, colosseum, hangup (a round).</summary>
+        private const int ActivityArena = 2, ActivityGathering = 27, ActivityTower = 1, ActivityTowerHard = 29, ActivityCr = 31,
+            ActivityColosseum = 34, ActivityHangUp = 35;
 
         /// <summary>The role's count of a LivenessActivityType today, from its liveness_info ("type:count,…", "0": none).</summary>
         private static int LivenessCount(Role _role, int _type)
@@ -360,10 +365,23 @@ namespace GameServerStandIn
             return 0;
         }
 
-        /// <summary>One more of the activity done today: liveness_info with the new count (sUserAttr).</summary>
-        private static void AddLiveness(Session _session, Role _role, int _type)
+        /// <summary>One more of the activity (an ActivityData row) done today, up to its count a day (0: no limit): its
+        /// ActivityData.liveness, as far as today's maxliveness of it allows, added to liveness_point and
+        /// liveness_week_point, then liveness_info with the new count (sUserAttr, when there is a session). Called where
+        /// each activity ends; an activity without a row counts nothing.</summary>
+        private void AddLiveness(Session _session, Role _role, int _type)
         {
+            JsonElement? data = mWorld.config.Row("ActivityTable", _type);
             int count = LivenessCount(_role, _type) + 1;
+            if (!data.HasValue || (Config.Int(data.Value, "count") > 0 && count > Config.Int(data.Value, "count")))
+                return;
+            int liveness = Config.Int(data.Value, "liveness"), max = Config.Int(data.Value, "maxliveness");
+            int gained = Math.Min(count * liveness, max) - Math.Min((count - 1) * liveness, max);
+            if (gained > 0)
+            {
+                SetAttr(_session, _role, "liveness_point", AttrOf(_role, "liveness_point") + gained);
+                SetAttr(_session, _role, "liveness_week_point", AttrOf(_role, "liveness_week_point") + gained);
+            }
             List<string> list = new List<string>();
             foreach (string each in _role.livenessInfo.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
             {
@@ -373,11 +391,30 @@ namespace GameServerStandIn
             }
             list.Add(_type + ":" + count);
             _role.livenessInfo = string.Join(",", list);
-            Attr(_session, "liveness_info", _role.livenessInfo);
+            if (_session != null)
+                Attr(_session, "liveness_info", _role.livenessInfo);
+        }
+
+        /// <summary>cTaskAward type id, type 1: liveness box id (LivenessAwardData; 1-4 daily, against liveness_point, 5 and
+        /// up weekly, against liveness_week_point) whose activation is reached and not taken yet: its award
+        /// (LivenessAwardData.awardID), then bit id of liveness_award (sUserAttr).</summary>
+        private void TaskAward(Session _session, string[] _f)
+        {
+            Role role = NeedRole(_session);
+            int type = int.Parse(_f[0]), id = int.Parse(_f[1]);
+            if (type != 1)
+                throw new RequestException("task award type " + type);
+            JsonElement box = NeedRow("LivenessAwardTable", id);
+            long liveness = AttrOf(role, id < 5 ? "liveness_point" : "liveness_week_point");
+            if ((role.livenessAward & 1 << id) != 0 || liveness < Config.Int(box, "activation"))
+                throw new RequestException("liveness box " + id + " cannot be taken with " + liveness);
+            role.livenessAward |= 1 << id;
+            GiveAward(_session, role, Config.Int(box, "awardID"), 1);
+            Attr(_session, "liveness_award", role.livenessAward);
         }
 
         /// <summary>cShare → the share activity (ActivityData activity_Shares) counts once more for today, up to its count
-        /// a day; its liveness is the reward: sUserAttr liveness_info.</summary>
+        /// a day; its liveness is the reward (AddLiveness).</summary>
         private void Share(Session _session, string[] _f)
         {
             Role role = NeedRole(_session);

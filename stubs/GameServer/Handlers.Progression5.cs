@@ -263,6 +263,7 @@ namespace GameServerStandIn
                 + "," + DateTimeOffset.Now.ToUnixTimeSeconds());
             if (_a.history.Count > ArenaHistoryMax)
                 _a.history.RemoveAt(ArenaHistoryMax);
+            AddLiveness(_session, role, ActivityArena);
             _session.Send("sArenaResult");
         }
 
@@ -736,6 +737,7 @@ namespace GameServerStandIn
                     GiveAward(_session, role, Config.Int(row.Value, "first_award"), 1);
                 _session.Send("sPAGroupLevelUp " + group);
             }
+            AddLiveness(_session, role, ActivityColosseum);
             _session.Send("sPABattle " + eggId);
             SendPA(_session, place);
         }

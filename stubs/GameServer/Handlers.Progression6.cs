@@ -610,6 +610,7 @@ namespace GameServerStandIn
             Role role = WonTracked(_session, mTowerBattles);
             if (role == null)
                 return;
+            AddLiveness(_session, role, ActivityTower);
             long floor = AttrOf(role, "tower_level");
             if (floor >= Config.Int(TowerConfig(), "LevelCnt"))
             {

@@ -115,6 +115,7 @@ namespace GameServerStandIn
             Role role = WonTracked(_session, mHardBattles);
             if (role == null)
                 return;
+            AddLiveness(_session, role, ActivityTowerHard);
             long floor = AttrOf(role, "tower_level_hard");
             ToHardFloor(_session, role, floor >= Config.Int(TowerConfig(), "hardLevelCnt") ? 0 : floor + 1);
         }

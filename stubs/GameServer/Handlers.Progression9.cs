@@ -185,6 +185,7 @@ namespace GameServerStandIn
                 long today = (rec.day == DateTime.Today ? AttrOf(r, "today_cr_fight") : 0) + 1;
                 rec.day = DateTime.Today;
                 SetAttr(s, r, "today_cr_fight", today);
+                AddLiveness(s, r, ActivityCr);
                 JsonElement? tier = CrTier(rec.crown);
                 JsonElement? levelUp = mWorld.config.Row("LevelUpTable", r.level);
                 if (today <= CrAwardedFights && tier.HasValue)

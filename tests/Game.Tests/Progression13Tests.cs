@@ -141,6 +141,53 @@ public class Progression13Tests
         Leave<NpcFunWindow>();
     }
 
+    /// <summary>The activity window's award tab (GuideFunData 52 shows it).</summary>
+    static ActivityWindow AwardTab()
+    {
+        Assert.Equal("ok", Do("click TownWindow/left/fun/MasterFunUI(Clone).OnClickActivity"));
+        Assert.True(Until(() => Open<ActivityWindow>() != null), "activity window");
+        Assert.True(Open<ActivityWindow>().mTrBtn.Find("item").gameObject.activeSelf, "the award tab");
+        Assert.Equal("ok", Do("click ActivityWindow.OnClickChangePage mListCommonPageBtn2"));
+        return Open<ActivityWindow>();
+    }
+
+    /// <summary>LivenessAwardData: the daily boxes 1-4 need 20, 40, 60, 100 liveness (the first gives AwardData 900101,
+    /// 100 gold), the weekly 5 and 6 need 200 and 500; a gather (ActivityData 27) is worth 5.</summary>
+    [Fact]
+    public void GatheringRaisesTheLivenessAndABoxWithEnoughOfItIsTakenOnce()
+    {
+        ToTown();
+        MyTeamInfo team = MyTeamInfo.Instance;
+        int before = team.livenessCount;
+        Assert.Equal(before.ToString(), AwardTab().mLabLiveness.text);
+        Leave<ActivityWindow>();
+
+        // Gathering at the Miner (NpcData 102) until the first box's 20 are there.
+        ChooseNpcFun(Npc(102), NpcFunType.caiji);
+        Assert.True(Until(() => Open<LiveSkillWindow>() != null), "gathering window");
+        Assert.Equal("ok", Do("click LiveSkillWindow.OnClickStart"));
+        Assert.True(Until(() => team.livenessCount >= System.Math.Max(before + 5, 20) && Get<bool>(Open<LiveSkillWindow>(), "mbCaiji"), 40000), "liveness");
+        Assert.Equal("ok", Do("click LiveSkillWindow.OnClickStart"));
+        Assert.True(Until(() => !team.isCaiJi), "stopped");
+        Leave<LiveSkillWindow>();
+
+        // The tab shows it; the first box is taken once: its award, the notice, and it shows taken.
+        ActivityWindow wnd = AwardTab();
+        Assert.Equal(team.livenessCount.ToString(), wnd.mLabLiveness.text);
+        int gold = team.gold;
+        string box = "click ActivityWindow/mTrAwardDay/Grid/ActivityAwardUI0.OnClickAward";
+        Assert.Equal("ok", Do(box));
+        Assert.True(Until(() => team.gold == gold + 100 && Open<NoticeWindow>() != null && Do("show NoticeWindow").Contains("Liveness award taken.")), "taken");
+        Assert.True(wnd.mTrAwardDay.Find("Grid/ActivityAwardUI0").GetComponent<ActivityAwardUI>().mTrGet.gameObject.activeSelf);
+        Assert.Equal("ok", Do(box));
+        // The last weekly box needs more: refused.
+        Assert.Equal("ok", Do("click ActivityWindow/mTrAwardWeek/Grid/ActivityAwardUI1.OnClickAward"));
+        Handled();
+        Assert.Equal(gold + 100, team.gold);
+        Assert.False(ActivityManager.Instance.GetItem(6));
+        Leave<ActivityWindow>();
+    }
+
     /// <summary>The server stand-in's last-login day of the hero's role (its state, not the game's).</summary>
     static void SetLastLogin(System.DateTime day)
     {
