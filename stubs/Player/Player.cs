@@ -165,25 +165,24 @@ public static class Commands
         throw new ArgumentException("no field " + name);
     }
 
-    /// <summary>The child at path; a segment "name[n]" is the n-th (from 0) of the children of that name, as when a list
-    /// holds several clones of one prefab.</summary>
+    /// <summary>The child at path, among the shown children that exist (a user can't press what is not on the screen); a
+    /// segment "name[n]" is the n-th (from 0) of the children of that name, as when a list holds several clones of one prefab.</summary>
     static Transform Child(Transform parent, string path)
     {
-        if (path.IndexOf('[') < 0) return parent.Find(path);
         Transform t = parent;
-        foreach (string seg in path.Split('/'))
+        foreach (string seg in path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
         {
-            int open = seg.LastIndexOf('[');
-            if (open < 0 || !seg.EndsWith("]")) t = t.Find(seg);
-            else
+            int open = seg.LastIndexOf('['), n = 0;
+            string name = seg;
+            if (open >= 0 && seg.EndsWith("]"))
             {
-                string name = seg.Substring(0, open);
-                int n = int.Parse(seg.Substring(open + 1, seg.Length - open - 2));
-                Transform found = null;
-                foreach (Transform c in t) if (c.name == name && n-- == 0) { found = c; break; }
-                t = found;
+                name = seg.Substring(0, open);
+                n = int.Parse(seg.Substring(open + 1, seg.Length - open - 2));
             }
-            if (t == null) return null;
+            Transform found = null;
+            foreach (Transform c in t) if (c.name == name && n-- == 0) { found = c; break; }
+            t = found;
+            if (t == null || !t.gameObject.activeSelf) return null;
         }
         return t;
     }
@@ -214,7 +213,10 @@ public static class Commands
         ParameterInfo[] ps = m.GetParameters();
         object[] values = new object[ps.Length];
         for (int i = 0; i < ps.Length; i++)
+        {
             values[i] = i < args.Length ? Arg(wnd, ps[i].ParameterType, args[i]) : null;
+            if (values[i] == Missing) return "no " + args[i] + " in " + wnd.name;
+        }
         if (dot < 0)
             pressed = values.Select(v => v is GameObject ? (GameObject)v : v is Component ? ((Component)v).gameObject : null)
                 .FirstOrDefault(g => g != null) ?? pressed;
@@ -228,12 +230,16 @@ public static class Commands
         return c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(x => x.Name == name);
     }
 
-    /// <summary>A GameObject or widget argument names the child that was pressed; other arguments are plain values.</summary>
+    static readonly object Missing = new object();
+
+    /// <summary>A GameObject or widget argument names the child that was pressed (Missing when there is none); other
+    /// arguments are plain values.</summary>
     static object Arg(MyWindow wnd, Type type, string text)
     {
         if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
         {
-            Transform t = wnd.transform.Find(text) ?? wnd.GetComponentsInChildren<Transform>(true).First(x => x.name == text);
+            Transform t = Child(wnd.transform, text) ?? wnd.GetComponentsInChildren<Transform>().FirstOrDefault(x => x.name == text);
+            if (t == null) return Missing;
             return type == typeof(GameObject) ? (object)t.gameObject : t.GetComponent(type);
         }
         if (type.IsEnum) return Enum.Parse(type, text, true);

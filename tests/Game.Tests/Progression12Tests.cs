@@ -90,8 +90,7 @@ public class Progression12Tests
         int left = pet.freeePoint / GameUtils.pointBase, sudu = pet.GetPoint(WinAttributeType.sudupoint);
         for (int i = 0; i < left; i++)
             Assert.Equal("ok", Do("click AddPointWindow/pointtr/sudupoint/add.OnClick"));
-        Assert.Equal("ok", Do("click AddPointWindow/pointtr/sudupoint/add.OnClick"));
-        Noticed("No points left to add.");
+        Assert.StartsWith("no ", Do("click AddPointWindow/pointtr/sudupoint/add.OnClick"));   // none left: the button is hidden
         Assert.Equal("ok", Do("click AddPointWindow.OnClickSaveAddPoint"));
         Assert.True(Until(() => pet.freeePoint == 0), "partner's points saved");
         Assert.Equal(sudu + left * GameUtils.pointBase, pet.GetPoint(WinAttributeType.sudupoint));
@@ -588,9 +587,7 @@ public class Progression12Tests
             Assert.Equal("ok", Do("click " + page + "/mTrLevelUp.OnClick"));
             Assert.True(Until(() => MasterSkill(101).level == level && SkillManager.Instance.GetSkillTmpValue == 0), "level " + level);
         }
-        Assert.Equal("ok", Do("click " + page + "/mTrLevelUp.OnClick"));
-        Handled();
-        Assert.Equal(3, MasterSkill(101).level);
+        Assert.StartsWith("no ", Do("click " + page + "/mTrLevelUp.OnClick"));   // at the cap the button is hidden
         Leave<MasterWindow>();
     }
 

@@ -78,7 +78,7 @@ public class Social2Tests
         using (OtherPlayer owl = new OtherPlayer(3108, "BarnHead"))
         {
             long owls = Founded(owl, "Barn Owls");
-            GuildWindow wnd = Guild("guildlist");
+            GuildWindow wnd = Guild();   // without a guild it opens on the list (the tabs are hidden)
             Soc.Type("GuildWindow.mInputName", "barn");
             Soc.Click("GuildWindow/mTrSearchFind.OnClick");
             Soc.Click("GuildWindow/" + GuildRow(wnd, owls) + ".OnClickJion");

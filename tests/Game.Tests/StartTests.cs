@@ -38,6 +38,18 @@ public class StartTests
         Game.Frames(10);
         Assert.Null(Game.Open<GameProclamationWindow>());
     }
+
+    /// <summary>The activity list holds a cell past its last row, hidden: a click on it is answered as a missing method is.</summary>
+    [Fact]
+    public void AClickOnARowThatIsNotShownIsAnsweredNo()
+    {
+        Game.ToTown();
+        Assert.Equal("ok", Game.Do("click TownWindow/left/fun/MasterFunUI(Clone).OnClickActivity"));
+        Assert.True(Game.Until(() => Game.Open<ActivityWindow>() != null), "activity window");
+        string row = "mScroll/itemPrefab" + Game.Open<ActivityWindow>().GetComponentsInChildren<ActivityUI>().Length;
+        Assert.Equal("no " + row + " in ActivityWindow(Clone)", Game.Do("click ActivityWindow/" + row + ".OnClickBtn"));
+        Game.Leave<ActivityWindow>();
+    }
 }
 
 public class TownTests
