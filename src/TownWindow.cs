@@ -110,6 +110,7 @@ public class TownWindow : MyWindow
         LevelInfo levelInfo = MainGame.Instance.GetCurLevelInfo();
 
         RegisterMasterUI<MasterMenuUI>(mTrRightDown, "menu");
+        RegisterMasterUI<MasterBuffUI>(transform, "left/buff");
         switch (levelInfo.serviceMap)
         {
             case ServiceMapType.normal:

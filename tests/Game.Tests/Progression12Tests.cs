@@ -504,7 +504,7 @@ public class Progression12Tests
         Town();
         PartnerInfo pet = FirstPet();
         System.Threading.Thread.Sleep(1000);   // a moment on: the row shows the time once the server's (whole seconds) has moved
-        Assert.Equal("ok", Do("click TownWindow/left/buff.OnClickBuff"));
+        Assert.Equal("ok", Do("click TownWindow/left/buff/MasterBuffUI(Clone).OnClickBuff"));
         Assert.True(Until(() => Open<BuffWindow>() != null), "buff window");
         System.Func<string> shown = () => { int s = pet.tameTime - 1; return pet.name + ": " + LanguageManager.Instance.GetLanguage(1656, s / 3600, s / 60 % 60); };
         Assert.True(Until(() => Do("show BuffWindow").Contains("Pet taming\nmLabDes: Partners being tamed at the Tamer, and the time left.")), "the row");
