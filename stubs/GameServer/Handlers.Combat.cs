@@ -829,9 +829,8 @@ namespace GameServerStandIn
                 long have;
                 _b.role.attrs.TryGetValue("gold", out have);
                 _b.role.attrs["gold"] = have + gold;
-                _b.role.exp += exp;
                 Attr(_session, "gold", have + gold);
-                Attr(_session, "exp", _b.role.exp);
+                AddRoleExp(_session, _b.role, exp);
                 award = gold + "," + exp + ",0";
             }
             _session.Send("sLevelResult " + _b.chapterid + " " + award + " " + (chapter.HasValue ? Config.Int(chapter.Value, "copyChapterFightId") : 0) + " 0");

@@ -1008,11 +1008,7 @@ namespace GameServerStandIn
             if (money > 0)
                 SetAttr(_session, _role, "money", AttrOf(_role, "money") + money);
             if (exp > 0)
-            {
-                _role.exp += exp;
-                if (_session != null)
-                    Attr(_session, "exp", _role.exp);
-            }
+                AddRoleExp(_session, _role, exp);
         }
     }
 }

@@ -122,8 +122,7 @@ namespace GameServerStandIn
                 throw new RequestException("can not pay the exp recovery");
             long back = type == FindSeventyPercent ? exp * 70 / 100 : exp;
             role.expBackLevels[day] = -role.expBackLevels[day];
-            role.exp += back;
-            Attr(_session, "exp", role.exp);
+            AddRoleExp(_session, role, back);
             _session.Send("sActivityFindExpSucc " + day + " " + type + " " + back);
         }
     }

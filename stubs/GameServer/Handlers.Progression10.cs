@@ -176,11 +176,10 @@ namespace GameServerStandIn
                 int point = won ? PvpWinPoint : 0;
                 int exp = Config.Int(NeedRow("LevelUpTable", r.level), "circleTaskExp") / (won ? 1 : 2);
                 _k.points[r] += point;
-                r.exp += exp;
                 Session s = mWorld.SessionOf(r);
+                AddRoleExp(s, r, exp);
                 if (s == null)
                     continue;
-                Attr(s, "exp", r.exp);
                 s.Send("sCrossKingFightAward " + (won ? 1 : 0) + " " + (won && left == 1 ? 2 : 1) + " " + exp + " 0 " + point + " " + _k.points[r]);
             }
             KingRound(_k, _b.role);

@@ -167,10 +167,9 @@ namespace GameServerStandIn
             int exp = Config.Int(_chapter, "showExp") * (AttrOf(_role, "hangexptime") > Now() ? HangExpBoost : 1);
             _role.attrs["hangpoint"] -= Config.Int(_chapter, "needVp");
             _role.attrs["gold"] += gold;
-            _role.exp += exp;
             Attr(_session, "hangpoint", _role.attrs["hangpoint"]);
             Attr(_session, "gold", _role.attrs["gold"]);
-            Attr(_session, "exp", _role.exp);
+            AddRoleExp(_session, _role, exp);
             return gold + "," + exp + "," + HangItems(_session, _role, _chapter);
         }
 

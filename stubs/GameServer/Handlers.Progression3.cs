@@ -62,17 +62,46 @@ namespace GameServerStandIn
             return mWorld.config.Row("LevelUpTable", _level + 1).HasValue ? cap : Math.Min(cap, _level);
         }
 
-        /// <summary>Adds _add exp, levelling up through LevelUpData.PartnerLevelUpExp while below _cap.</summary>
-        private void AddExp(ref int _level, ref long _exp, long _add, int _cap)
+        /// <summary>Adds _add exp, levelling up through LevelUpData.PartnerLevelUpExp (_need) while below _cap.</summary>
+        private void AddExp(ref int _level, ref long _exp, long _add, int _cap, string _need = "PartnerLevelUpExp")
         {
             _exp += _add;
             long need;
             while (_level < _cap && mWorld.config.Row("LevelUpTable", _level + 1).HasValue
-                && _exp >= (need = Config.Int(NeedRow("LevelUpTable", _level), "PartnerLevelUpExp")))
+                && _exp >= (need = Config.Int(NeedRow("LevelUpTable", _level), _need)))
             {
                 _exp -= need;
                 _level++;
             }
+        }
+
+        /// <summary>Adds _add exp to the role, levelling up through LevelUpData.exp up to the last row; the master partner
+        /// keeps the role's level and exp. The client (when _session is set) gets sUserAttr exp and the master's exp; on a
+        /// level up sUserAttr level, maxexp, maxVp (the level's LevelUpData.vp) and guide_fun (the functions opened by
+        /// level), the master's level, then its sPet (the free points a level gives).</summary>
+        private void AddRoleExp(Session _session, Role _role, long _add)
+        {
+            int level = _role.level;
+            AddExp(ref _role.level, ref _role.exp, _add, int.MaxValue, "exp");
+            Partner master = _role.partners.Find(p => p.id == _role.masterPartnerId);
+            master.level = _role.level;
+            master.exp = _role.exp;
+            if (_role.level != level)
+                _role.attrs["maxVp"] = Config.Int(NeedRow("LevelUpTable", _role.level), "vp");
+            if (_session == null)
+                return;
+            Attr(_session, "exp", _role.exp);
+            if (_role.level == level)
+            {
+                PetAttr(_session, master, "exp", master.exp);
+                return;
+            }
+            Attr(_session, "level", _role.level);
+            Attr(_session, "maxexp", mWorld.MaxExp(_role));
+            Attr(_session, "maxVp", _role.attrs["maxVp"]);
+            SetAttr(_session, _role, "guide_fun", GuideFun(_role) | AttrOf(_role, "guide_fun"));
+            PetAttr(_session, master, "level", master.level);
+            _session.Send("sPet " + master.ToServerPet());
         }
 
         partial void RegisterProgression3()

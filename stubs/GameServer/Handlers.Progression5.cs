@@ -252,8 +252,7 @@ namespace GameServerStandIn
             {
                 SetAttr(_session, role, "arena_exp_count", count + 1);
                 SetAttr(_session, role, "gold", AttrOf(role, "gold") + Config.Int(levelUp.Value, "gold") * Config.Int(level.Value, "arenaGold") / 10);
-                role.exp += Config.Int(levelUp.Value, "circleTaskExp") * Config.Int(level.Value, "arenaexp") / 10;
-                Attr(_session, "exp", role.exp);
+                AddRoleExp(_session, role, Config.Int(levelUp.Value, "circleTaskExp") * Config.Int(level.Value, "arenaexp") / 10);
             }
             int group = _a.opponents.IndexOf(foe) / ArenaGroupSize;
             JsonElement? box = mWorld.config.Row("ArenaAwardTable", group + 1);

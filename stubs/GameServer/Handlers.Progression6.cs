@@ -639,8 +639,7 @@ namespace GameServerStandIn
                 throw new RequestException("not enough mall money");
             mTowerSwept[role] = DateTime.Today;
             SetAttr(_session, role, "gold", AttrOf(role, "gold") + Config.Int(levelUp.Value, "easyTowerGold"));
-            role.exp += Config.Int(levelUp.Value, "easyTowerExp");
-            Attr(_session, "exp", role.exp);
+            AddRoleExp(_session, role, Config.Int(levelUp.Value, "easyTowerExp"));
         }
 
         private Team NeedVote(Role _role)

@@ -193,11 +193,7 @@ namespace GameServerStandIn
                     int exp = (levelUp.HasValue ? Config.Int(levelUp.Value, "activityExp") : 0) * Config.Int(tier.Value, "exp" + kind[result]);
                     GiveAward(s, r, Config.Int(tier.Value, "award" + kind[result]), 1);
                     if (exp > 0)
-                    {
-                        r.exp += exp;
-                        if (s != null)
-                            Attr(s, "exp", r.exp);
-                    }
+                        AddRoleExp(s, r, exp);
                 }
                 if (s == null)
                     continue;

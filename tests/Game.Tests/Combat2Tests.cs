@@ -4,9 +4,9 @@ using UnityEngine;
 using Xunit;
 using static Game;
 
-/// <summary>The combat commands beyond a plain attack (C4, C5), catching up after a pause (C3) and the catch in battle (P8),
-/// each from the town: the Drillmaster's challenge (two goblins), the Warden's (a goblin with a wild Rabbit behind it), a
-/// duel. The command buttons are CombatWindow's mTrOpBtn children named after WinCommandType.</summary>
+/// <summary>A new master levelled by its fights (P13), the combat commands beyond a plain attack (C4, C5), catching up after a
+/// pause (C3) and the catch in battle (P8), each from the town: the Drillmaster's challenge (two goblins), the Warden's (a
+/// goblin with a wild Rabbit behind it), a duel. The command buttons are CombatWindow's mTrOpBtn children named after WinCommandType.</summary>
 public class Combat2Tests
 {
     const int Drillmaster = 2500, Warden = 2205, Bomb = 29304;
@@ -26,6 +26,66 @@ public class Combat2Tests
     {
         Vector3 at = Camera.main.WorldToScreenPoint(Ctrl(_fighter).trans.position + Vector3.up * _height);
         Assert.Equal("ok", Do("press " + (int)at.x + " " + (int)at.y + " 3"));
+    }
+
+    const int Slash = 101, Mighty = 102;   // SkillData 101: 8 mp; 102: Mighty Strike (learnCareer level 3)
+
+    /// <summary>Slash learned on the master window's skill page, unless it is already.</summary>
+    static void LearnSlash()
+    {
+        if (Progression12Tests.MasterSkill(Slash) != null) return;
+        Assert.Equal("ok", Do("click TownWindow.OnClickIcon"));
+        Assert.True(Until(() => Open<MasterWindow>() != null), "master window");
+        Assert.Equal("ok", Do("click MasterWindow.OnClickChangePage mListCommonPageBtn2"));
+        Assert.Equal("ok", Do("click MasterWindow/page/MwSkillPage(Clone).OnClickLearnSkill"));
+        Assert.True(Until(() => Open<SkillWindow>() != null), "learn window");
+        Assert.Equal("ok", Do("click SkillWindow.OnClickLearn"));
+        Assert.True(Until(() => Progression12Tests.MasterSkill(Slash) != null), "learned");
+        Leave<MasterWindow>();
+    }
+
+    /// <summary>The skill page's change button (for the master's skill), and that skill's row picked in the list.</summary>
+    static SkillWindow ChangeTo(int _skill)
+    {
+        Assert.Equal("ok", Do("click TownWindow.OnClickIcon"));
+        Assert.True(Until(() => Open<MasterWindow>() != null), "master window");
+        Assert.Equal("ok", Do("click MasterWindow.OnClickChangePage mListCommonPageBtn2"));
+        Assert.Equal("ok", Do("click MasterWindow/page/MwSkillPage(Clone).OnClickChangeSkill"));
+        Assert.True(Until(() => Open<SkillWindow>() != null), "change window");
+        Assert.Equal("ok", Do("click SkillWindow/" + Row<SkillShowUI>(Open<SkillWindow>(), d => ((SkillInfo)d).configID == _skill) + ".OnClickSkill"));
+        return Open<SkillWindow>();
+    }
+
+    /// <summary>The new role's master levels by its fights' exp through LevelUpData.exp (100 at level 1, 200 at 2; the
+    /// Drillmaster gives 20): Slash changes to Mighty Strike at level 3, not before.</summary>
+    [Fact]
+    public void FightsRaiseANewMasterToLevelThreeWhereSlashChangesToMightyStrike()
+    {
+        Progression12Tests.Town();
+        Assert.Equal(1, MyTeamInfo.Instance.level);
+        LearnSlash();
+        // Its row shows the level it needs; the change button is grey (takes no press).
+        Assert.False(ChangeTo(Mighty).mTrChangeBtn.GetComponent<BoxCollider>().enabled);
+        Assert.Contains("mLabLearnLevel: Lv.3", Do("show SkillWindow"));
+        Leave<SkillWindow>();
+        Leave<MasterWindow>();
+        int fights = 0;
+        for (; MyTeamInfo.Instance.level < 3; fights++)
+        {
+            Fight(Drillmaster);
+            AutoToTown();
+        }
+        Assert.Equal(15, fights);
+        Assert.Contains("mLabLevel: 3", Do("show TownWindow"));
+        Assert.True(ChangeTo(Mighty).mTrChangeBtn.GetComponent<BoxCollider>().enabled);
+        Assert.Equal("ok", Do("click SkillWindow.OnClickChange"));
+        Assert.True(Until(() => Progression12Tests.MasterSkill(Mighty) != null && Open<SkillWindow>() == null), "changed");
+        Leave<MasterWindow>();
+        // Slash back in its place, for the fights below.
+        ChangeTo(Slash);
+        Assert.Equal("ok", Do("click SkillWindow.OnClickChange"));
+        Assert.True(Until(() => Progression12Tests.MasterSkill(Slash) != null && Open<SkillWindow>() == null), "changed back");
+        Leave<MasterWindow>();
     }
 
     [Fact]
@@ -79,24 +139,11 @@ public class Combat2Tests
         Assert.Equal(1, record.configID);
     }
 
-    const int Slash = 101;   // SkillData 101: 8 mp
-
     [Fact]
     public void TheLastSkillUsedIsRepeatedInTheNextFightFromTheRepeatButton()
     {
         Progression12Tests.Town();
-        if (Progression12Tests.MasterSkill(Slash) == null)
-        {
-            // Learned on the master window's skill page.
-            Assert.Equal("ok", Do("click TownWindow.OnClickIcon"));
-            Assert.True(Until(() => Open<MasterWindow>() != null), "master window");
-            Assert.Equal("ok", Do("click MasterWindow.OnClickChangePage mListCommonPageBtn2"));
-            Assert.Equal("ok", Do("click MasterWindow/page/MwSkillPage(Clone).OnClickLearnSkill"));
-            Assert.True(Until(() => Open<SkillWindow>() != null), "learn window");
-            Assert.Equal("ok", Do("click SkillWindow.OnClickLearn"));
-            Assert.True(Until(() => Progression12Tests.MasterSkill(Slash) != null), "learned");
-            Leave<MasterWindow>();
-        }
+        LearnSlash();
         Fight(Drillmaster);
         Assert.True(Until(() => Open<CombatOperaWindow>() != null), "the command list");
         string row = Row<CombatSkillUI>(Open<CombatOperaWindow>(), d => ((ItemSkillOpData)d).skillinfo.configID == Slash);

@@ -30,14 +30,15 @@ public class CombatTests
     {
         Game.ToTown();
         int gold = MyTeamInfo.Instance.gold;
-        long exp = MyTeamInfo.Instance.exp;
+        long exp = MyTeamInfo.Instance.exp, need = MyTeamInfo.Instance.maxExp;
+        int level = MyTeamInfo.Instance.level;
         EnterBattle();
         Assert.Equal(WinCombatCamp.Partner, CombatStage.Instance.FindWinCtrl(Game.MasterId).winPlayer.camp);
         Assert.Equal(WinCombatCamp.Enemy, CombatStage.Instance.FindWinCtrl(Goblin0).winPlayer.camp);
         Assert.Equal(WinCombatCamp.Enemy, CombatStage.Instance.FindWinCtrl(Goblin1).winPlayer.camp);
         Game.AutoToTown();
         Assert.Equal(gold + 30, MyTeamInfo.Instance.gold);
-        Assert.Equal(exp + 20, MyTeamInfo.Instance.exp);
+        Assert.Equal(exp + 20, MyTeamInfo.Instance.exp + (MyTeamInfo.Instance.level - level) * need);   // a level up takes its exp
     }
 
     [Fact]

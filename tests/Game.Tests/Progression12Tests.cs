@@ -582,15 +582,16 @@ public class Progression12Tests
         MasterPage<AttributeAddPointUI>(0);   // the page shows the new skill once shown again
         MasterPage<MwSkillPage>(2);
 
-        // Each press of the level-up button raises it, up to LevelUpData.normalMaxSkillLevel (3 at level 1).
-        for (int level = 2; level <= 3; level++)
+        // Each press of the level-up button raises it, up to LevelUpData.normalMaxSkillLevel (3 at level 1, one more a level).
+        int cap = LoaderManager.Instance.GetConfigData<LevelUpData>(MyTeamInfo.Instance.level).normalMaxSkillLevel;
+        for (int level = 2; level <= cap; level++)
         {
             Assert.Equal("ok", Do("click " + page + "/mTrLevelUp.OnClick"));
             Assert.True(Until(() => MasterSkill(101).level == level && SkillManager.Instance.GetSkillTmpValue == 0), "level " + level);
         }
         Assert.Equal("ok", Do("click " + page + "/mTrLevelUp.OnClick"));
         Handled();
-        Assert.Equal(3, MasterSkill(101).level);
+        Assert.Equal(cap, MasterSkill(101).level);
         Leave<MasterWindow>();
     }
 

@@ -48,7 +48,7 @@ public class Progression5Tests
             Assert.True(Game.Until(() => ArenaManager.Instance.HasFight(foe.id)), "fought");
         }
 
-        // The reports: one a fight; the first wins of the day paid LevelUpData gold 50 × arenaGold 10 / 10 each.
+        // The reports: one a fight; the first wins of the day paid the level's LevelUpData gold (50 a level) × arenaGold 10 / 10 each.
         List<ArenaHistoryInfo> history = null;
         Action<List<ArenaHistoryInfo>> seen = l => history = l;
         ArenaManager.Instance.actionHistoryInfoUpdate += seen;
@@ -65,13 +65,14 @@ public class Progression5Tests
         Assert.Equal(history[0].rank.ToString(), report.mLabRank.text);
         Assert.Equal(history[0].isWin, report.mTrWin.gameObject.activeSelf);
         Assert.Equal("ok", Game.Do("click ArenaHistoryWindow.OnClickClose"));
-        Assert.Equal(gold + 50 * wins, MyTeamInfo.Instance.gold);
+        int paid = LoaderManager.Instance.GetConfigData<LevelUpData>(MyTeamInfo.Instance.level).gold * wins;
+        Assert.Equal(gold + paid, MyTeamInfo.Instance.gold);
 
         // The copper box has no delay: it opens at once with its award (AwardData 900101: 100 gold).
         Assert.True(ArenaManager.Instance.CanGetBox(2));
         Assert.Equal("ok", Game.Do("click ArenaWindow.OnClickGetBox mListGetBoxListener"));
         Assert.True(Game.Until(() => ArenaManager.Instance.HasGetAwardBox(2)), "box opened");
-        Assert.Equal(gold + 50 * wins + 100, MyTeamInfo.Instance.gold);
+        Assert.Equal(gold + paid + 100, MyTeamInfo.Instance.gold);
         Assert.Equal("ok", Game.Do("click ArenaWindow.OnClickGetBox mListGetBoxListener"));   // once only: a notice
         Assert.True(Game.Until(() => Game.Open<NoticeWindow>() != null), "already opened");
 
