@@ -68,7 +68,9 @@ public class NpcFunTests
         TaskInfo task = TaskOfType((int)TaskType.money_task);
         int gold = MyTeamInfo.Instance.gold;
         // Back at him (TaskData.openNpcFunWnd) his window offers the task's turn-in (NpcFunData 2: masterTask).
-        At(Courier, NpcFunType.masterTask);
+        NpcFunWindow wnd = ToNpc(Courier);
+        Assert.DoesNotContain("can not find", Do("show NpcFunWindow"));   // his greeting, his functions' names
+        Assert.Equal("ok", Do("click NpcFunWindow/" + Row<NpcFunUI>(wnd, d => ((NpcFunInfo)d).funType == NpcFunType.masterTask) + ".OnClickFun"));
         Assert.True(Until(() => TaskManager.Instance.FindTask(task.id) == null && MyTeamInfo.Instance.gold == gold + 100), "turned in");   // AwardData 900101
     }
 
