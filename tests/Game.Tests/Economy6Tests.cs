@@ -411,8 +411,7 @@ public class Economy6Tests
 
         // To the bag: the ore leaves the gathered place.
         Assert.Equal("ok", Do("click LiveSkillWindow.OnClickToBag"));
-        Assert.True(Until(() => In(CopperOre, Place.BAG) == ore + got), "ore in the bag");
-        Assert.Equal(0, In(CopperOre, Place.CAIJI_BAG));
+        Assert.True(Until(() => In(CopperOre, Place.BAG) == ore + got && In(CopperOre, Place.CAIJI_BAG) == 0), "ore in the bag");
 
         // Advance: 50 gold and an ore; mining may now reach its maxlevel of 3.
         int purse = Purse();
