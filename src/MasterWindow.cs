@@ -101,11 +101,13 @@ public class MasterWindow : MyWindow
     protected override void OnRegisterEvent()
     {
         FuncManager.Instance.actionFunOpen += OnFunOpen;
+        MyTeamInfo.Instance.masterPartner.actionSkillChange += OnSkillChange;
     }
 
     protected override void OnUnRegister()
     {
         FuncManager.Instance.actionFunOpen -= OnFunOpen;
+        MyTeamInfo.Instance.masterPartner.actionSkillChange -= OnSkillChange;
         LeavePage(mPage);
     }
 
@@ -124,6 +126,17 @@ public class MasterWindow : MyWindow
         foreach (var node in mCommonPageCtrl.mListBtn)
         {
             Utils.SetActive(node.pageBtn.transform, IsPageOpen(node.page));
+        }
+    }
+
+    /// <summary>
+    /// A skill learned or swapped (in SkillWindow) is shown on the skill page at once.
+    /// </summary>
+    private void OnSkillChange(SkillInfo _old, SkillInfo _now)
+    {
+        if (mPage == MasterWndPage.Skill && mSkillPage != null)
+        {
+            mSkillPage.SetSkill(MyTeamInfo.Instance.masterPartner, _now, depth);
         }
     }
 

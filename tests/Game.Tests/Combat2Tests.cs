@@ -41,8 +41,12 @@ public class Combat2Tests
         Assert.True(Until(() => Open<SkillWindow>() != null), "learn window");
         Assert.Equal("ok", Do("click SkillWindow.OnClickLearn"));
         Assert.True(Until(() => Progression12Tests.MasterSkill(Slash) != null), "learned");
+        Assert.True(Until(() => Shown() == Slash), "the skill page shows it");
         Leave<MasterWindow>();
     }
+
+    /// <summary>The skill chosen on the master window's skill page.</summary>
+    static int? Shown() { return Open<MasterWindow>().GetComponentInChildren<MwSkillPage>().NowSkillInfo?.configID; }
 
     /// <summary>The skill page's change button (for the master's skill), and that skill's row picked in the list.</summary>
     static SkillWindow ChangeTo(int _skill)
@@ -80,6 +84,7 @@ public class Combat2Tests
         Assert.True(ChangeTo(Mighty).mTrChangeBtn.GetComponent<BoxCollider>().enabled);
         Assert.Equal("ok", Do("click SkillWindow.OnClickChange"));
         Assert.True(Until(() => Progression12Tests.MasterSkill(Mighty) != null && Open<SkillWindow>() == null), "changed");
+        Assert.True(Until(() => Shown() == Mighty), "the skill page shows it");
         Leave<MasterWindow>();
         // Slash back in its place, for the fights below.
         ChangeTo(Slash);

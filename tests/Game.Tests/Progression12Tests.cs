@@ -595,8 +595,6 @@ public class Progression12Tests
             Assert.True(Until(() => MasterSkill(101) != null && Open<SkillWindow>() == null), "learned");
         }
         Assert.Equal(1, MasterSkill(101).level);
-        MasterPage<AttributeAddPointUI>(0);   // the page shows the new skill once shown again
-        MasterPage<MwSkillPage>(2);
 
         // Each press of the level-up button raises it, up to LevelUpData.normalMaxSkillLevel (3 at level 1, one more a level).
         int cap = LoaderManager.Instance.GetConfigData<LevelUpData>(MyTeamInfo.Instance.level).normalMaxSkillLevel;
@@ -606,6 +604,7 @@ public class Progression12Tests
             Assert.True(Until(() => MasterSkill(101).level == level && SkillManager.Instance.GetSkillTmpValue == 0), "level " + level);
         }
         Assert.StartsWith("no ", Do("click " + page + "/mTrLevelUp.OnClick"));   // at the cap the button is hidden
+        Assert.Contains("mLabToplevelValue: Lv." + (MyTeamInfo.Instance.level + 1), Do("show MasterWindow"));   // the level the next one needs
         Leave<MasterWindow>();
     }
 
