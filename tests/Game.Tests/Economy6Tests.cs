@@ -248,6 +248,10 @@ public class Economy6Tests
         Assert.True(sword.owner == null && cap.owner == null, "sword and cap in the equipment bag");
         ToHeroEquipment();
         Tips(IronSword);
+        // Its tips show each of its attributes.
+        string tips = Do("show EquipTipsWindow");
+        Assert.Contains("mLabName: Attack\nmLabValue: " + sword.strengthenAttributeSet.GetAttributeValue(WinAttributeType.atk) + "\n", tips);
+        Assert.Contains("mLabName: Speed\nmLabValue: " + sword.strengthenAttributeSet.GetAttributeValue(WinAttributeType.speed) + "\n", tips);
         Assert.Equal("ok", Do("click EquipTipsWindow.OnClickOp mGridBtn/equip"));
         Assert.True(Until(() => Hero.GetEqip(EquipType.weapon) == sword), "sword worn");
         // Its attributes (the EquipAttributeData rows the stand-in drew for it) raise the combat value by the sword's.
@@ -312,30 +316,44 @@ public class Economy6Tests
             Handled();
             Assert.Equal(purse - 130, Purse());
         }
+        RaiseQuality(sword);
+        Assert.Equal(1, sword.quality);
+        Assert.Equal(purse - 230, Purse());
+        Leave<EquipWindow>();
+    }
+
+    /// <summary>The equipment window's quality tab, then its button's window and the confirmation: a quality up.</summary>
+    static void RaiseQuality(EquipInfo piece)
+    {
+        int quality = piece.quality;
         Assert.Equal("ok", Do("click EquipWindow.OnClickChangePage mListCommonPageBtn3"));
         Assert.Equal("ok", Do("click EquipWindow/page/EwQualityPage(Clone).OnClickQuality page/EwQualityPage(Clone)/lisQua"));
         Assert.True(Until(() => Open<EquipCombatWindow>() != null), "quality window");
         Assert.Equal("ok", Do("click EquipCombatWindow.OnClickCombat"));
         Confirm();
-        Assert.True(Until(() => sword.quality == 1), "quality up");
-        Assert.Equal(purse - 230, Purse());
+        Assert.True(Until(() => piece.quality == quality + 1), "quality up");
         Leave<EquipCombatWindow>();
-        Leave<EquipWindow>();
+    }
+
+    /// <summary>The equipment window's wash tab, then its button: the wash window.</summary>
+    static void ToWash()
+    {
+        Assert.Equal("ok", Do("click EquipWindow.OnClickChangePage mListCommonPageBtn2"));
+        Assert.Equal("ok", Do("click EquipWindow/page/EwWashPage(Clone).OnClickRecast page/EwWashPage(Clone)/lisrewash"));
+        Assert.True(Until(() => Open<EquipWashWindow>() != null), "wash window");
     }
 
     [Fact]
     public void WashingDrawsNewAttributesThatReplaceTheOldOnlyWhenKept()
     {
-        // EquipWashCostData 1 and 2: a wash of a piece with one slot (quality 0: EquipQualityData(1).maxBonusAttributeNum)
-        // costs 30, then 60 gold; there is no third row, so the day's washes end there. The draw is one of the
-        // EquipSpecialData rows up to quality 1 (skills 1 and 2).
+        // EquipWashCostData 1 to 3: the day's first, second and third wash of a piece with n slots
+        // (EquipQualityData(quality + 1).maxBonusAttributeNum) cost costGold[n - 1]; there is no fourth row, so the day's
+        // washes end there. The draw is n different EquipSpecialData rows up to quality + 1 (at quality 0: skills 1 and 2).
         ToTown();
         EquipInfo plate = Piece(KnightPlate);
         Assert.Equal(0, MyTeamInfo.Instance.todayWashCount);
         ToEquipWindow(KnightPlate);
-        Assert.Equal("ok", Do("click EquipWindow.OnClickChangePage mListCommonPageBtn2"));
-        Assert.Equal("ok", Do("click EquipWindow/page/EwWashPage(Clone).OnClickRecast page/EwWashPage(Clone)/lisrewash"));
-        Assert.True(Until(() => Open<EquipWashWindow>() != null), "wash window");
+        ToWash();
         Assert.False(plate.hasReplaceSpecialInfo);
 
         int purse = Purse();
@@ -353,19 +371,46 @@ public class Economy6Tests
         Assert.True(Until(() => !plate.hasReplaceSpecialInfo), "kept");
         Assert.Equal(drawn, plate.GetSpecialInfoList(EquipInfo.SpecialAttriType.now).Select(a => a.skillID).ToList());
 
-        // The second wash of the day costs 60 and leaves the kept attribute as it is until kept again.
+        // Raised to Epic (quality 3; the plate's quality ups cost nothing), its 4 slots draw the 4 rows up to quality 4 for
+        // 120 gold, and the kept attribute stays as it is until kept again.
+        Leave<EquipWashWindow>();
+        while (plate.quality < 3)
+            RaiseQuality(plate);
+        ToWash();
         Assert.Equal("ok", Do("click EquipWashWindow.OnClickRecast data/wash"));
         Assert.True(Until(() => plate.hasReplaceSpecialInfo && MyTeamInfo.Instance.todayWashCount == 2), "washed again");
-        Assert.Equal(purse - 90, Purse());
+        Assert.Equal(purse - 150, Purse());
         Assert.Equal(drawn, plate.GetSpecialInfoList(EquipInfo.SpecialAttriType.now).Select(a => a.skillID).ToList());
+        Assert.Equal(new[] { 1, 2, 3, 4 }, plate.GetSpecialInfoList(EquipInfo.SpecialAttriType.temp).Select(a => a.skillID).OrderBy(id => id));
+        Assert.Equal("ok", Do("click EquipWashWindow.OnClickReplace data/replace"));
+        Assert.True(Until(() => !plate.hasReplaceSpecialInfo && plate.GetSpecialInfoList(EquipInfo.SpecialAttriType.now).Count == 4), "kept at Epic");
 
-        // No third wash today: nothing is sent, nothing paid.
+        // Legendary (quality 4) has as many slots as the wash shows (EquipInfo.washAttributeNum): the third wash, 180 gold.
+        Leave<EquipWashWindow>();
+        RaiseQuality(plate);
+        ToWash();
+        Assert.Equal("ok", Do("click EquipWashWindow.OnClickRecast data/wash"));
+        Assert.True(Until(() => plate.hasReplaceSpecialInfo && MyTeamInfo.Instance.todayWashCount == 3), "washed at Legendary");
+        Assert.Equal(purse - 330, Purse());
+        Assert.Equal("ok", Do("click EquipWashWindow.OnClickReplace data/replace"));
+        Assert.True(Until(() => !plate.hasReplaceSpecialInfo), "kept at Legendary");
+        Assert.Equal(4, plate.GetSpecialInfoList(EquipInfo.SpecialAttriType.now).Count);
+
+        // No fourth wash today: nothing is sent, nothing paid.
         Assert.Equal("ok", Do("click EquipWashWindow.OnClickRecast data/wash"));
         Handled();
-        Assert.Equal(2, MyTeamInfo.Instance.todayWashCount);
-        Assert.Equal(purse - 90, Purse());
+        Assert.Equal(3, MyTeamInfo.Instance.todayWashCount);
+        Assert.Equal(purse - 330, Purse());
         Leave<EquipWashWindow>();
         Leave<EquipWindow>();
+
+        // The plate's tips show all its wash attributes.
+        ToHeroEquipment();
+        Tips(KnightPlate);
+        string tips = Do("show EquipTipsWindow");
+        Assert.All(new[] { "Keen Edge", "Iron Skin", "Swift Step", "Second Wind" }, name => Assert.Contains(name, tips));
+        Leave<EquipTipsWindow>();
+        Leave<MasterWindow>();
     }
 
     static int In(int configId, Place place) { return BagManager.Instance.GetItemCountByConfigID(configId, place); }

@@ -405,6 +405,11 @@ public class Economy7Tests
         Assert.Equal("ok", Do("click " + Recharge + ".OnChangeViewNodeToggle page/AuctionRechargePage(Clone)/oneBuy"));
         Assert.Equal(BuyPage.oneBuy, page.currentPage);
         Assert.Contains("Knight Plate", page.nameLabelList[0].text);
+        // Its tips: the plate's attributes at its shop quality (EquipAttributeData 300030000 and 300031000).
+        string tips = Do("show AuctionHouseWindow");
+        Assert.Contains("mLabName: Max HP\nmLabValue: 50\n", tips);
+        Assert.Contains("mLabName: Defence\nmLabValue: 10\n", tips);
+        Assert.NotEqual("0", page.equipTips.mLabCombat.text);
         Assert.Equal("ok", Do("click " + Recharge + "/getOnceBtn.OnClick"));
         Assert.Equal(BuyPage.buy, page.currentPage);
         Leave<AuctionHouseWindow>();
