@@ -100,6 +100,7 @@ public class Combat2Tests
         Assert.Equal("ok", Do("click CombatWindow.OnClickCommand mTrOpBtn/grabpet"));
         Assert.True(Until(() => Open<CombatChooseItemWindow>() != null), "the catch items");
         string row = Row<CombatItemUI>(Open<CombatChooseItemWindow>(), d => ((ItemInfo)d).configID == Progression12Tests.Card);
+        Assert.DoesNotContain("can not find", Do("show CombatChooseItemWindow"));
         Assert.Equal("ok", Do("click CombatChooseItemWindow/" + row + ".OnClickUseItem"));
         Press(Rabbit, 1.5f);   // its head, over the goblin in front of it
         Assert.True(Until(() => MyTeamInfo.Instance.GetPartnerList(p => !before.Contains(p.id)).Count == 1, 20000), "caught");

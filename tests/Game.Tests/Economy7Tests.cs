@@ -505,6 +505,7 @@ public class Economy7Tests
             Assert.Equal("ok", Do("click PetStallWindow.OnClickStall"));
             Assert.True(Until(() => stall.petStallState == PetStallState.stall && stall.stallPartnerID == rabbit), "stall open");
             Assert.Equal(gold - 50, MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney);
+            Assert.Contains("mLabPetStallInfo: Stall on", Do("show PartnerWindow"));
             Assert.Equal("ok", Do("type PetStallWindow.mInputNotice Fine caps"));
             Assert.Equal("ok", Do("click PetStallWindow.OnNoticeInputChange"));   // what the input calls as it changes
             Assert.Equal("9/20", Open<PetStallWindow>().mLabNoticeInfo.text);
@@ -513,6 +514,7 @@ public class Economy7Tests
             Assert.Equal("ok", Do("click PetStallWindow.OnClickStall"));
             Confirm();
             Assert.True(Until(() => stall.petStallState == PetStallState.none), "stall closed");
+            Assert.Contains("mLabPetStallInfo: Stall off", Do("show PartnerWindow"));
             Leave<PetStallWindow>();
             Leave<PartnerWindow>();
 

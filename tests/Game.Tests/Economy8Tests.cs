@@ -126,6 +126,7 @@ public class Economy8Tests
         Assert.Equal("ok", Do("click CollectLiveWindow.OnClickChangePage mListCommonPageBtn1"));
         Assert.Equal("Mining", window.mLabItemName.text);
         Assert.Equal("Lv." + mining.level + "/" + mining.GetMaxLevel(), window.mLabLv.text);
+        Assert.DoesNotContain("can not find", Do("show CollectLiveWindow"));   // both pages: the ore rows, the hang-up row
 
         // The advance button shows until the last stage; below its stage's top level it asks, then refuses (notice 542).
         Assert.Equal(!mining.IsArriveLastMaxLevel(mining), window.mTrJinjiBtn.gameObject.activeSelf);

@@ -121,6 +121,7 @@ public class Progression12Tests
         Partners(pet);
         Assert.Equal("ok", Do("click PartnerWindow.OnClickExpBtn"));
         Tap(ExpRow);
+        Assert.DoesNotContain("can not find", Do("show PartnerWindow"));   // the exp list's rows
         Assert.True(Until(() => pet.level > level || pet.exp > exp), "exp");
         Assert.Equal(pills - 1, Count(20301));
 
@@ -244,6 +245,7 @@ public class Progression12Tests
         List<long> before = MyTeamInfo.Instance.GetPartnerList(p => true).ConvertAll(p => p.id);
         int cards = Count(card);
         string row = Row<GrabPetItemUI>(Open<GrabPetWindow>(), d => ((ItemInfo)d).configID == card);
+        Assert.DoesNotContain("can not find", Do("show GrabPetWindow"));   // the cards' fight texts
         Assert.Equal("ok", Do("click GrabPetWindow/" + row + ".OnClickUseItem"));
         Assert.True(Until(() => Count(card) == cards - 1), "thrown");
         long caught = 0;
@@ -486,6 +488,10 @@ public class Progression12Tests
         // While it runs, more are typed in (up to GameParamData.tameCount, 3, in all): the window counts the running tame
         // (60 intimacy, 3600 s a charm) into its "(+n)", and they lengthen it.
         int left = pet.tameTime;
+        Assert.Equal("ok", Do("type PetTameWindow.mInpuit 99"));
+        Assert.Equal("ok", Do("click PetTameWindow.OnInput"));
+        Assert.Equal("ok", Do("click PetTameWindow.OnClickUse"));
+        Noticed("You do not have that many charms.");
         Assert.Equal("ok", Do("type PetTameWindow.mInpuit " + (2 - tamed)));
         Assert.Equal("ok", Do("click PetTameWindow.OnInput"));
         Assert.Contains("(+" + (60 + (2 - tamed) * 60) + ")", Do("show PetTameWindow"));

@@ -177,7 +177,7 @@ public class SocialTests
             ChatWindow chat = Soc.Chat("world");
             other.net.SendMsgToServer(new ChatReq { channel = (int)ChatChannel.world, info = "for all" });
             Soc.Line(chat, c => c.playerId == other.id && c.info == "for all");
-            Assert.Contains("Lingo: for all", Do("show ChatSmallWindow"));
+            Assert.Contains("[World]Lingo: for all", Do("show ChatSmallWindow"));
             // The system tab only reads.
             Soc.Click("ChatWindow.OnClickChangePage chatPanelTrans/btn/system");
             Assert.Equal(ChatChannel.system, ChatManager.Instance.currentChatChannel);
@@ -245,6 +245,7 @@ public class SocialTests
             Assert.True(Until(() => line.translate), "translated");
             Assert.Equal("[" + Soc.MyLanTag() + "] hola amigos", line.translateChatInfo[0].Value);
             Assert.Equal("es", line.originalLang);
+            Assert.Contains("from Español)", Do("show ChatWindow"));   // the note of the language it was written in
             Soc.LongPress("ChatWindow/" + Soc.Line(chat, c => c == line) + "/mGroup/Label");
             Assert.Contains("Show the original", Do("show SimpleSelectWindow"));
             Soc.Select();
