@@ -106,6 +106,7 @@ public class RoalInfoManager :IGameData
     {
         id = msg.id;
         roleFight = msg.roleCombat;
+        petFight = 0;
         mountsFight = msg.mountsCombat;
         rank = msg.rank;
         SetParterner(msg.petCombat);
@@ -137,6 +138,11 @@ public class RoalInfoManager :IGameData
                 partnerInfo.level = int.Parse(subv[2]);
                 partnerInfo.OtherPlayerViewCombat = int.Parse(subv[3]);
                 partnerInfo.combatState = int.Parse(subv[4]);
+                // the partner fighting beside the master is the one whose combat the window shows
+                if (partnerInfo.partnerCombatState == DraviLix.PartnerCombatState.combat)
+                {
+                    petFight = partnerInfo.OtherPlayerViewCombat;
+                }
                 partnerInfo.careerID = int.Parse(subv[5]);
                 //{ 这里判断是否是高级伙伴勿删}
                 partnerInfo.isRarePet = int.Parse(subv[6]) > 0 ? true : false;

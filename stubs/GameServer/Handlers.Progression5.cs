@@ -136,13 +136,19 @@ namespace GameServerStandIn
             return r;
         }
 
-        /// <summary>The fighting strength of a role's team: its fighters' attributes added up (hp counting a tenth).</summary>
+        /// <summary>The fighting strength of a role's team: its fighters' strengths added up.</summary>
         private int TeamCombatValue(Role _role)
         {
             Battle b = new Battle();
             b.role = _role;
             AddRoleFighters(b, _role, Fighter.CampPartner);
-            return b.fighters.Sum(f => f.maxhp / 10 + f.atk + f.def + f.matk + f.mdef + f.speed);
+            return b.fighters.Sum(f => CombatValue(f));
+        }
+
+        /// <summary>A fighter's strength: its attributes added up (hp counting a tenth).</summary>
+        private static int CombatValue(Fighter _f)
+        {
+            return _f.maxhp / 10 + _f.atk + _f.def + _f.matk + _f.mdef + _f.speed;
         }
 
         /// <summary>The box state list as ArenaManager reads it: 1 opened, the seconds of delay left, else 0.</summary>

@@ -199,7 +199,7 @@ public static class Commands
         if (dot >= 0)
         {
             Transform child = Child(wnd.transform, method.Substring(0, dot));
-            if (child == null) return "no " + method.Substring(0, dot) + " in " + wnd.name;
+            if (child == null || Closed(child)) return "no " + method.Substring(0, dot) + " in " + wnd.name;
             method = method.Substring(dot + 1);
             pressed = child.gameObject;
             for (target = null; child != null && target == null; child = child.parent)
@@ -225,6 +225,13 @@ public static class Commands
         return "ok";
     }
 
+    /// <summary>Whether the object's box collider is off (a greyed button, GameUtils.SetGreyBtn): NGUI's UICamera hits
+    /// no such object, so a user can't press it any more than a hidden one.</summary>
+    static bool Closed(Transform t)
+    {
+        return t.GetComponents<BoxCollider>().Any(c => !c.enabled);
+    }
+
     static System.Collections.Generic.IEnumerable<MethodInfo> Methods(Component c, string name)
     {
         return c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(x => x.Name == name);
@@ -239,7 +246,7 @@ public static class Commands
         if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
         {
             Transform t = Child(wnd.transform, text) ?? wnd.GetComponentsInChildren<Transform>().FirstOrDefault(x => x.name == text);
-            if (t == null) return Missing;
+            if (t == null || Closed(t)) return Missing;
             return type == typeof(GameObject) ? (object)t.gameObject : t.GetComponent(type);
         }
         if (type.IsEnum) return Enum.Parse(type, text, true);

@@ -82,7 +82,7 @@ public class ConnectionTests
         Assert.Equal("ok", Game.Do("click RoleInformationWindow.ClickLanguage"));
         ChangeLanguageWindow window = Game.Open<ChangeLanguageWindow>();
         Assert.NotNull(window);
-        Assert.False(window.mGrid.transform.Find("German").GetComponent<BoxCollider>().enabled);
+        Assert.Equal("no mGrid/German in " + window.name, Game.Do("click ChangeLanguageWindow.OnClickChange mGrid/German"));   // greyed
         Assert.True(window.mGrid.transform.Find("French").GetComponent<BoxCollider>().enabled);
         // the language in use: nothing is sent, nothing restarts
         Assert.Equal("ok", Game.Do("click ChangeLanguageWindow.OnClickChange mGrid/English"));

@@ -660,25 +660,6 @@ public class Progression12Tests
         Leave<PartnerWindow>();
     }
 
-    [Fact]
-    public void APartnerAdvancesItsCareerFromTheCareerPage()
-    {
-        Town();
-        PartnerInfo pet = FirstPet();
-        Assert.Equal(101, pet.careerID);   // CareerData 101 (needlevel 1) leads to 102, the last tier
-        Partners(pet);
-        Assert.Equal("ok", Do("click PartnerWindow.OnClickChangePage mListCommonPageBtn3"));
-        Assert.Equal("ok", Do("click PartnerWindow/mTrQuality/MwCareerUpPage(Clone)/mTrPetJinJieBtn.OnClick"));
-        Confirm();
-        Assert.True(Until(() => pet.careerID == 102), "advanced");
-        Noticed(" is now a ");
-        // Its head sparkles (EffectData 1001), and the page shows the last tier: none is offered again.
-        PartnerHeadUI head = System.Array.Find(Open<PartnerWindow>().GetComponentsInChildren<PartnerHeadUI>(), h => h.nowPartnerInfo == pet);
-        Assert.True(Get<ParticleCtrl>(head, "mParticlePromoteEffect") != null, "promote effect");
-        Assert.False(Open<PartnerWindow>().GetComponentInChildren<MwCareerUpPage>().mTrPetJinJieBtn.gameObject.activeSelf, "no tier offered");
-        Leave<PartnerWindow>();
-    }
-
     const int CareerMaster = 2203;
 
     [Fact]
@@ -689,8 +670,8 @@ public class Progression12Tests
         Assert.True(career < 10, "a first-tier career");
         // The career page asks for the career task first.
         MasterPage<MwCareerUpPage>(4);
-        Assert.Equal("ok", Do("click " + Page("MwCareerUpPage") + "/mTrMasterCareerUpBtn.OnClick"));
-        Noticed("Finish the career task first.");
+        Assert.StartsWith("no ", Do("click " + Page("MwCareerUpPage") + "/mTrMasterCareerUpBtn.OnClick"));   // greyed
+        Assert.Contains("Career task not done", Do("show MasterWindow"));
         Leave<MasterWindow>();
 
         // The Career Master's career task (type 1), taken and turned in there.
@@ -717,6 +698,27 @@ public class Progression12Tests
         MasterPage<MwCareerUpPage>(4);
         Assert.Contains("mLabNeedChengHao0: " + Master.careerName, Do("show MasterWindow"));
         Leave<MasterWindow>();
+    }
+
+    [Fact]
+    public void APartnerAdvancesItsCareerFromTheCareerPage()
+    {
+        Town();
+        PartnerInfo pet = FirstPet();
+        // CareerData 101 (needlevel 1) leads to 102, the last tier; a pet rises no higher than its master's tier
+        // (qualityCount), so its button is open once the master has advanced.
+        Assert.Equal(101, pet.careerID);
+        Partners(pet);
+        Assert.Equal("ok", Do("click PartnerWindow.OnClickChangePage mListCommonPageBtn3"));
+        Assert.Equal("ok", Do("click PartnerWindow/mTrQuality/MwCareerUpPage(Clone)/mTrPetJinJieBtn.OnClick"));
+        Confirm();
+        Assert.True(Until(() => pet.careerID == 102), "advanced");
+        Noticed(" is now a ");
+        // Its head sparkles (EffectData 1001), and the page shows the last tier: none is offered again.
+        PartnerHeadUI head = System.Array.Find(Open<PartnerWindow>().GetComponentsInChildren<PartnerHeadUI>(), h => h.nowPartnerInfo == pet);
+        Assert.True(Get<ParticleCtrl>(head, "mParticlePromoteEffect") != null, "promote effect");
+        Assert.False(Open<PartnerWindow>().GetComponentInChildren<MwCareerUpPage>().mTrPetJinJieBtn.gameObject.activeSelf, "no tier offered");
+        Leave<PartnerWindow>();
     }
 
     [Fact]

@@ -137,12 +137,31 @@ public class Progression5Tests
         {
             other.net.SendMsgToServer(new GuildCreateReq { guildname = "Red\u3000Owls", guildLanugage = (int)LanguageType.English });
             other.Expect("sGuildJoin");
+            string[] pet = other.Expect("sPet")[1].Split(',');
+            while (long.Parse(pet[0]) == other.id * 1000) pet = other.Expect("sPet")[1].Split(',');
+            other.net.SendMsgToServer(new PetSetStateReq { petid = long.Parse(pet[0]), state = 2 });   // their pet fights
+            other.Expect("sPet");
             Press(other);
             Assert.Contains("mLabGuild: Red Owls", Do("show FriendsOperateWindow"));
             Assert.Equal("ok", Do("click FriendsOperateWindow.OnClickView"));
             Assert.True(Until(() => Open<RoleInformationWindow>() != null && Do("show RoleInformationWindow").Contains("mLabGuild: Red Owls")), "their guild");
+            // Their combat values: the master's (theirs) and their fighting pet's, each partner's on its row.
+            RoleInformationWindow info = Open<RoleInformationWindow>();
+            string labels = Do("show RoleInformationWindow");
+            Assert.Contains("mLabPlayerCombat: " + Combat(5), labels);
+            Assert.Contains("mLabPartnerCombat: " + Combat(int.Parse(pet[1])), labels);
+            Assert.True(Until(() => Row<OtherPlayerPartnerHeadUI>(info, d => true) != null), "their partners");
+            foreach (OtherPlayerPartnerHeadUI row in info.GetComponentsInChildren<OtherPlayerPartnerHeadUI>().Where(r => r.nowPartnerInfo != null))
+                Assert.Equal(Combat(row.nowPartnerInfo.partnerID).ToString(), row.mLabCombat.text);
             Soc.Close<RoleInformationWindow>();
         }
+    }
+
+    /// <summary>A partner's strength as its config gives it: its attributes added up (hp counting a tenth).</summary>
+    static int Combat(int _partnerid)
+    {
+        AttributeData a = LoaderManager.Instance.GetConfigData<AttributeData>(LoaderManager.Instance.GetConfigData<PartnerData>(_partnerid).attributeID);
+        return a.maxhp / 10 + a.atk + a.def + a.matk + a.mdef + a.speed;
     }
 
     static int AwardGold(int _award) { return LoaderManager.Instance.GetConfigData<AwardData>(_award).gold; }
