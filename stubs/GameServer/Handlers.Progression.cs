@@ -523,8 +523,9 @@ namespace GameServerStandIn
 
         /// <summary>sTaskFinish, then the task's award (AwardData of TaskData.awardID). A career task (type 1) done lets the
         /// master advance its career: career_up_task 1. A task with TaskData.openGuideFunID opens that function: guide_fun.
-        /// A task of an activity's task type (ActivityData.taskType) counts for that activity's liveness.</summary>
-        private void FinishTask(Session _session, Role _role, RoleTask _task, JsonElement _data)
+        /// A task of an activity's task type (ActivityData.taskType) counts for that activity's liveness. _award false:
+        /// no award (the instant finish gives its own).</summary>
+        private void FinishTask(Session _session, Role _role, RoleTask _task, JsonElement _data, bool _award = true)
         {
             _role.tasks.Remove(_task);
             _session.Send("sTaskFinish " + _task.id);
@@ -537,7 +538,8 @@ namespace GameServerStandIn
                 if (Config.Int(activity, "taskType") == _task.type)
                     AddLiveness(_session, _role, Config.Int(activity, "id"));
             }
-            GiveAward(_session, _role, Config.Int(_data, "awardID"), 1);
+            if (_award)
+                GiveAward(_session, _role, Config.Int(_data, "awardID"), 1);
         }
 
         /// <summary>cSubmitTask npcid itemtype itemid id → the task this NPC (config id, for the level's own NPCs) takes in
@@ -590,8 +592,10 @@ namespace GameServerStandIn
         }
 
         /// <summary>cTaskComplete tasktype → the task of that type is done at once for GameParamData.completeTask mall
-        /// money: the accepted one, else the next one of the type (sTask first). sUserAttr mall_money, sTaskFinish and
-        /// the award.</summary>
+        /// money: the accepted one, else the next one of the type (sTask first). sUserAttr mall_money, sTaskFinish, then
+        /// in place of its award what the confirm shows, from the level's LevelUpData: career (1) careerExp and
+        /// careerGold, guild (5) guildExp, guildContribution and guildmoney (to the guild's funds), treasure (7) baotuExp
+        /// and baotuGold.</summary>
         private void TaskComplete(Session _session, string[] _f)
         {
             Role role = NeedRole(_session);
@@ -612,7 +616,18 @@ namespace GameServerStandIn
                 role.lastTasks[type] = task.configid;
                 _session.Send(task.ToAck());
             }
-            FinishTask(_session, role, task, row.Value);
+            FinishTask(_session, role, task, row.Value, false);
+            JsonElement level = NeedRow("LevelUpTable", role.level);
+            string kind = type == 1 ? "career" : type == 5 ? "guild" : "baotu";
+            SetAttr(_session, role, "gold", AttrOf(role, "gold") + Config.Int(level, kind + "Gold"));
+            if (type == 5)
+            {
+                SetAttr(_session, role, "guild_contribution", AttrOf(role, "guild_contribution") + Config.Int(level, "guildContribution"));
+                Guild guild = GuildOf(role);
+                if (guild != null)
+                    ToMembers(guild, "sGuildAttr founds " + (GrowthOf(guild).founds += Config.Int(level, "guildmoney")));
+            }
+            AddRoleExp(_session, role, Config.Int(level, kind + "Exp"));
         }
 
         /// <summary>cTaskProgress progressid → the progress bar of the task whose next step (TaskData.taskProgress

@@ -58,7 +58,7 @@ public class Economy6Tests
     }
 
     /// <summary>The bag button of the town's master menu.</summary>
-    static BagWindow ToBag()
+    internal static BagWindow ToBag()
     {
         Assert.True(Open<TownWindow>().transform.Find(Menu + "/bag").gameObject.activeInHierarchy, "the bag button shows");
         Assert.Equal("ok", Do("click TownWindow/" + Menu + ".OnClickMenu " + Menu + "/bag"));
@@ -67,7 +67,7 @@ public class Economy6Tests
     }
 
     /// <summary>The bag's shown cell of that item.</summary>
-    static string BagCell(int configId)
+    internal static string BagCell(int configId)
     {
         string row = Row<BagUI>(Open<BagWindow>(), d => ((BagObjectInfo)d).configID == configId);
         Assert.True(row != null, "item " + configId + " shown");

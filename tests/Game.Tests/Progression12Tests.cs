@@ -379,13 +379,41 @@ public class Progression12Tests
         Assert.Equal(3004, TaskOfType(3).taskID);
         GiveUp(TaskOfType(3));
 
-        // The guild task: a career past tier 0 is offered to finish it at once (GameParamData.completeTask).
-        int gold = MyTeamInfo.Instance.gold, tokens = Count(Token);
+        // The guild task: a career past tier 0 is offered to finish it at once for GameParamData.completeTask mall money,
+        // which gives the level's LevelUpData guildExp, guildContribution and guildmoney. Mall money comes from the herbs
+        // sold (10 each); it is paid while it lasts, then too little is refused.
+        MyTeamInfo team = MyTeamInfo.Instance;
+        int cost = GameParamData.Instance.completeTask;
+        Economy6Tests.ToBag();
+        Assert.Equal("ok", Do("click BagWindow.OnClickSell"));
+        Assert.Equal("ok", Do("click BagWindow.OnClickChangePage mListCommonPageBtn5"));
+        Assert.Equal("ok", Do("click BagWindow/" + Economy6Tests.BagCell(20002) + ".OnClickItem"));
+        Assert.Equal("ok", Do("click BagWindow.OnClickSell"));
+        Confirm();
+        Assert.True(Until(() => Count(20002) == 0 && team.mallMoney >= cost), "herbs sold");
+        Leave<BagWindow>();
+        while (team.mallMoney >= cost)
+        {
+            LevelUpData level = LoaderManager.Instance.GetConfigData<LevelUpData>(team.level);
+            GuildInfo guild = GuildManager.Instance.GetMyGuild();
+            int mall = team.mallMoney, contribution = team.guildContribution, founds = guild != null ? guild.founds : 0;
+            long exp = team.exp;
+            Fun(Taskmaster, NpcFunType.taskType, 5);
+            Assert.True(Until(() => Open<ComfirmWindow>() != null), "price asked");
+            Assert.Contains("Finish the guild task at once for " + cost + " Mall money?", Do("show ComfirmWindow"));
+            Assert.Equal("ok", Do("click ComfirmWindow.OnClickOk"));
+            Assert.True(Until(() => Open<ComfirmWindow>() != null && Do("show ComfirmWindow").Contains("Go on?")), "reward shown");
+            Assert.Contains("gives " + level.guildExp + " exp, " + level.guildContribution + " contribution and " + level.guildmoney + " guild money.", Do("show ComfirmWindow"));
+            Assert.Equal("ok", Do("click ComfirmWindow.OnClickOk"));
+            Assert.True(Until(() => team.mallMoney == mall - cost && team.guildContribution == contribution + level.guildContribution && team.exp == exp + level.guildExp
+                && (guild == null || guild.founds == founds + level.guildmoney)), "paid, rewarded");
+            Assert.Null(TaskOfType(5));
+        }
         Fun(Taskmaster, NpcFunType.taskType, 5);
         Confirm();
-        Assert.True(Until(() => Open<ComfirmWindow>() != null && Do("show ComfirmWindow").Contains("Go on?")), "reward shown");
-        Assert.Equal("ok", Do("click ComfirmWindow.OnClickOk"));
-        Assert.True(Until(() => Count(Token) == tokens + 1 && MyTeamInfo.Instance.gold == gold + 100), "finished: its award");
+        Assert.True(Until(() => Open<ComfirmWindow>() != null && Do("show ComfirmWindow").Contains("Not enough mall money.")), "refused");
+        Assert.Equal("ok", Do("click ComfirmWindow.OnClickCancel"));
+        Handled();
         Assert.Null(TaskOfType(5));
         // Declined, it is taken the usual way.
         Fun(Taskmaster, NpcFunType.taskType, 5);
@@ -399,19 +427,31 @@ public class Progression12Tests
     public void TasksAreTurnedInWithTheItemOrPartnerChosen()
     {
         Town();
-        // The plain task: walking to the Elder turns it in.
+        // The plain task: walking to the Elder turns it in. It counts for the Elder's Tasks (ActivityData 4, taskType 3:
+        // 5 liveness each, up to 50), as its row shows.
         int gold = MyTeamInfo.Instance.gold, wash = Count(20101);
+        ActivityInfo elderTasks = ActivityManager.Instance.GetActivityInfo(LivenessActivityType.task_falancheng);
+        int passed = elderTasks.passCount;
         TaskInfo task = Accept(Elder, 3, 3001);
         WalkToNpc(Elder);
         Assert.True(Until(() => TaskManager.Instance.FindTask(task.id) == null), "turned in");
-        Assert.True(Until(() => MyTeamInfo.Instance.gold == gold + 200 && Count(20101) == wash + 1), "its award");
+        Assert.True(Until(() => MyTeamInfo.Instance.gold == gold + 200 && Count(20101) == wash + 1 && elderTasks.passCount == passed + 1), "its award");
+        Leave<NpcFunWindow>();
+        Assert.Equal("ok", Do("click TownWindow/left/fun/MasterFunUI(Clone).OnClickActivity"));
+        Assert.True(Until(() => Open<ActivityWindow>() != null), "activity window");
+        string row = Row<ActivityUI>(Open<ActivityWindow>(), d => d == elderTasks);
+        Assert.Equal(System.Math.Min(5 * (passed + 1), 50) + "/50", Open<ActivityWindow>().transform.Find(row).GetComponent<ActivityUI>().mLabLiveness.text);
+        Leave<ActivityWindow>();
 
-        // Any item of a kind (ItemData taskNeed 7: the guild task's token): the one chosen goes.
+        // Any item of a kind (ItemData taskNeed 7: the guild task's token, the award of guild task 5001, which the Elder
+        // takes in): the one chosen goes.
         if (Count(Token) == 0)
         {
             Fun(Taskmaster, NpcFunType.taskType, 5);
-            Confirm();
-            Confirm();
+            Assert.True(Until(() => Open<ComfirmWindow>() != null), "instant finish offered");
+            Assert.Equal("ok", Do("click ComfirmWindow.OnClickCancel"));
+            Assert.True(Until(() => TaskOfType(5) != null), "guild task");
+            WalkToNpc(Elder);
             Assert.True(Until(() => Count(Token) > 0), "a token");
         }
         int tokens = Count(Token);
@@ -696,6 +736,7 @@ public class Progression12Tests
         // The Career Master's career task (type 1), taken and turned in there.
         Fun(CareerMaster, NpcFunType.taskType, 1);
         Assert.True(Until(() => Open<ComfirmWindow>() != null), "instant finish offered");
+        Assert.Contains("Finish the career task at once for " + GameParamData.Instance.completeTask + " Mall money?", Do("show ComfirmWindow"));
         Assert.Equal("ok", Do("click ComfirmWindow.OnClickCancel"));
         Assert.True(Until(() => TaskOfType(1) != null), "career task");
         TaskInfo task = TaskOfType(1);
