@@ -80,6 +80,10 @@ public class Progression12Tests
         Confirm();
         Assert.True(Until(() => Master.GetPoint(WinAttributeType.tilipoint) == 0), "points reset");
         Assert.Equal(free + tili, Master.freeePoint);
+        // No attribute takes more than half of all the points (notice 46).
+        for (int i = 0; i <= Master.GetMaxPoint() / 2 / GameUtils.pointBase; i++)
+            Assert.Equal("ok", Do("click " + AttributePage + "/pointtr/tilipoint/add.OnClick"));
+        Noticed("An attribute can not take more than half of all the points.");
         Leave<MasterWindow>();
 
         // The partner's points, from the partner window's point button: no more than are free.
@@ -194,6 +198,9 @@ public class Progression12Tests
             Assert.False(p.isMasterPartner);
         ToFight(pet);
         Assert.Same(pet, MyTeamInfo.Instance.GetFirstCombatPartner());
+        Partners(pet);
+        Assert.Equal("ok", Do("click " + DataPage + ".OnClickBaitan"));   // a fighting partner keeps no stall (notice 281)
+        Noticed("A fighting partner can not keep a stall.");
         Partners(other);
         Assert.Equal("ok", Do("click " + DataPage + ".OnClickChooseCombat"));
         Confirm();
@@ -539,6 +546,10 @@ public class Progression12Tests
         Assert.True(Until(() => pet.tameCount == 3 && pet.tameTime > left + (2 - tamed) * 3600 - 60), "tamed");
         Assert.Equal(charms - (3 - tamed), Count(Charm));
         Assert.True(MyTeamInfo.Instance.HasTeamBuff(TeamBuff.pettame));
+        Assert.Equal("ok", Do("click PetTameWindow.OnClickItem"));
+        Assert.True(Until(() => Open<ItemTipsWindow>() != null), "the charm's tips");
+        Assert.Contains("Tame Charm", Do("show ItemTipsWindow"));   // its name
+        Leave<ItemTipsWindow>();
         Assert.Equal("ok", Do("click PetTameWindow.OnClickClose"));
     }
 

@@ -86,6 +86,8 @@ public class Progression13Tests
         // The target not reached, chosen in the list: its award is not asked for.
         Assert.Equal("ok", Do("click GameTargetWindow/" + Row<GameTargetItemUI>(Open<GameTargetWindow>(), d => d == far) + ".OnClickItem"));
         Assert.Same(far, Open<GameTargetWindow>().getCurGameTargetInfo);
+        Assert.Contains("Reach level 50 (" + far.targetInfoList[1].count + "/50)", Do("show GameTargetWindow"));   // its conditions
+        Assert.DoesNotContain("can not find", Do("show GameTargetWindow"));
         Assert.Equal("ok", Do("click GameTargetWindow.OnClickAward"));
         Handled();
         Assert.Equal(gold + 100, MyTeamInfo.Instance.gold);

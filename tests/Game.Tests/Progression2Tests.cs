@@ -22,6 +22,7 @@ public class Progression2Tests
     {
         ClearFirstCopy();
         HangUpList();
+        Assert.Contains("Hang-up at chapter 1", Do("show HangUpShowWindow"));   // copy 1's hang-up chapter
         Assert.Equal("ok", Do("click HangUpShowWindow/mScroll/itemPrefab0.OnClickBtn"));
         Assert.True(Until(() => Open<HangUpWindow>() != null), "hang-up window");
     }
@@ -61,6 +62,10 @@ public class Progression2Tests
         Assert.Equal(stars, copies.GetAllStarCount(CopyType.easy));
 
         if (Open<HangUpChapterWindow>() == null) Copies();
+        string shown = Do("show HangUpChapterWindow");                  // the chapters and the copy's fights
+        Assert.Contains("Chapter 1", shown);
+        Assert.Contains("Goblin Road", shown);
+        Assert.DoesNotContain("can not find", shown);
         FightCopy();                                                    // won: the copy moves on, its stars count
         Assert.Equal("ok", Do("click CombatWindow.OnClickAoto"));
         Assert.True(Until(() => copies.GetAllStarCount(CopyType.easy) == stars + 3, 40000), "the fight's stars");

@@ -153,6 +153,8 @@ public class Progression5Tests
             Assert.True(Until(() => Row<OtherPlayerPartnerHeadUI>(info, d => true) != null), "their partners");
             foreach (OtherPlayerPartnerHeadUI row in info.GetComponentsInChildren<OtherPlayerPartnerHeadUI>().Where(r => r.nowPartnerInfo != null))
                 Assert.Equal(Combat(row.nowPartnerInfo.partnerID).ToString(), row.mLabCombat.text);
+            Assert.Equal("ok", Do("click RoleInformationWindow.OnClickChangePage mListCommonPageBtn1"));   // their settings tab
+            Assert.True(Until(() => Do("show NoticeWindow").Contains("Settings are for your own role only.")), "not theirs");
             Soc.Close<RoleInformationWindow>();
         }
     }
