@@ -60,6 +60,21 @@ public class ConnectionTests
             Assert.Contains("mLabMapName: Ville", Game.Do("show TownWindow"));
             Assert.Equal((int)LanguageType.French, MyTeamInfo.Instance.language);   // sent again with the role
             CloseSettings();   // the town may come back as it was left (UIManager.RecoveryLastNode): the settings open
+            // the role window, its proclamation board and its switch-account notice read French too
+            OpenSettings();
+            string role = Game.Do("show RoleInformationWindow");
+            Assert.Contains("mLabTitle: Infos", role);
+            Assert.Contains("mLabGuild: Aucune guilde", role);
+            Assert.Contains("mLabServer: Serveur : ", role);
+            Assert.Equal("ok", Game.Do("click RoleInformationWindow.OnClickProclamation"));
+            Assert.True(Game.Until(() => Game.Open<GameProclamationWindow>() != null), "board");
+            Assert.Contains("mLabTitle: Bienvenue sur le serveur", Game.Do("show GameProclamationWindow"));
+            Assert.Equal("ok", Game.Do("click GameProclamationWindow.OnClickClose"));
+            Assert.Equal("ok", Game.Do("click RoleInformationWindow.OnClickSwitchAccount"));
+            Assert.True(Game.Until(() => Game.Open<ComfirmWindow>() != null), "switch account notice");
+            Assert.Contains("mLabContent: Quitter ce compte et revenir à la connexion ?", Game.Do("show ComfirmWindow"));
+            Assert.Equal("ok", Game.Do("click ComfirmWindow.OnClickCancel"));
+            CloseSettings();
         }
         finally
         {
