@@ -64,7 +64,7 @@ public class ConnectionTests
             OpenSettings();
             string role = Game.Do("show RoleInformationWindow");
             Assert.Contains("mLabTitle: Infos", role);
-            Assert.Contains("mLabGuild: Aucune guilde", role);
+            Assert.Contains("mLabGuild: Sans guilde", role);
             Assert.Contains("mLabServer: Serveur : ", role);
             Assert.Equal("ok", Game.Do("click RoleInformationWindow.OnClickProclamation"));
             Assert.True(Game.Until(() => Game.Open<GameProclamationWindow>() != null), "board");
