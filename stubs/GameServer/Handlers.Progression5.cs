@@ -145,10 +145,12 @@ namespace GameServerStandIn
             return b.fighters.Sum(f => CombatValue(f));
         }
 
-        /// <summary>A fighter's strength: its attributes added up (hp counting a tenth).</summary>
-        private static int CombatValue(Fighter _f)
+        /// <summary>A fighter's strength as the client reckons it (WinFormula.GetCombatValue): its attributes, each times its
+        /// AttributeParamData combatParam (the rows above 0, as MainGame.InitData loads them).</summary>
+        private int CombatValue(Fighter _f)
         {
-            return _f.maxhp / 10 + _f.atk + _f.def + _f.matk + _f.mdef + _f.speed;
+            return mWorld.config.Rows("AttributeParamTable").Where(r => Config.Int(r, "combatParam") > 0)
+                .Sum(r => (int)(typeof(Fighter).GetField(Config.Str(r, "attribute"))?.GetValue(_f) ?? 0) * Config.Int(r, "combatParam"));
         }
 
         /// <summary>The box state list as ArenaManager reads it: 1 opened, the seconds of delay left, else 0.</summary>

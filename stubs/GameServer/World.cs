@@ -228,6 +228,7 @@ namespace GameServerStandIn
             role.attrs["gold"] = 0;
             role.attrs["money"] = 0;
             role.attrs["mall_money"] = 0;
+            role.attrs["freechangecareercount"] = 1;
             role.attrs["vp"] = vp;
             role.attrs["maxVp"] = vp;
 

@@ -226,10 +226,11 @@ public static class Commands
     }
 
     /// <summary>Whether the object's box collider is off (a greyed button, GameUtils.SetGreyBtn): NGUI's UICamera hits
-    /// no such object, so a user can't press it any more than a hidden one.</summary>
+    /// no such object, so a user can't press it any more than a hidden one; nor one whose UIButton is off (its press
+    /// runs nothing).</summary>
     static bool Closed(Transform t)
     {
-        return t.GetComponents<BoxCollider>().Any(c => !c.enabled);
+        return t.GetComponents<BoxCollider>().Any(c => !c.enabled) || t.GetComponents<UIButton>().Any(b => !b.isEnabled);
     }
 
     static System.Collections.Generic.IEnumerable<MethodInfo> Methods(Component c, string name)

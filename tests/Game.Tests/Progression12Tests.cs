@@ -80,6 +80,8 @@ public class Progression12Tests
         Confirm();
         Assert.True(Until(() => Master.GetPoint(WinAttributeType.tilipoint) == 0), "points reset");
         Assert.Equal(free + tili, Master.freeePoint);
+        // With no points spent, the reset button's UIButton is off: a press on it does nothing.
+        Assert.StartsWith("no ", Do("click " + AttributePage + "/mTrRetSetPointBtn.OnClickReSetPoint"));
         Leave<MasterWindow>();
 
         // The partner's points, from the partner window's point button: no more than are free.
@@ -771,17 +773,41 @@ public class Progression12Tests
     public void TheMasterChangesCareerWithinItsTierAtTheCareerMaster()
     {
         Town();
-        int career = Master.careerID;
-        ChooseNpcFun(Npc(CareerMaster), NpcFunType.careerChange);
-        Assert.True(Until(() => Open<ChangeCareerWindow>() != null), "career change window");
-        string row = Row<ShowChangeCareerUI>(Open<ChangeCareerWindow>(), d => ((CareerData)d).id != career);
-        int target = ((CareerData)Open<ChangeCareerWindow>().transform.Find(row).GetComponent<ShowChangeCareerUI>().Data).id;
-        Assert.Equal("ok", Do("click ChangeCareerWindow/" + row + ".OnClickCareerIcon"));
-        Assert.Equal("ok", Do("click ChangeCareerWindow.OnClickChangeNormolCareer"));
-        Confirm();
-        Assert.True(Until(() => Master.careerID == target && Open<ChangeCareerWindow>() == null), "changed");
-        Assert.Equal(LoaderManager.Instance.GetConfigData<CareerData>(career).qualityCount, LoaderManager.Instance.GetConfigData<CareerData>(target).qualityCount);
-        Noticed("Your career has changed.");
+        // A new role's one free change (language 1156 counts it), then each for the new career's CareerData costNum
+        // diamonds, paid while they last; then too few are refused.
+        MyTeamInfo team = MyTeamInfo.Instance;
+        int career, money;
+        for (int free = 1; ; free = 0)
+        {
+            career = Master.careerID;
+            money = team.money;
+            ChooseNpcFun(Npc(CareerMaster), NpcFunType.careerChange);
+            Assert.True(Until(() => Open<ChangeCareerWindow>() != null), "career change window");
+            string row = Row<ShowChangeCareerUI>(Open<ChangeCareerWindow>(), d => ((CareerData)d).id != career);
+            CareerData target = (CareerData)Open<ChangeCareerWindow>().transform.Find(row).GetComponent<ShowChangeCareerUI>().Data;
+            Assert.Equal("ok", Do("click ChangeCareerWindow/" + row + ".OnClickCareerIcon"));
+            Assert.Equal(free == 1, Open<ChangeCareerWindow>().mLabLab.gameObject.activeSelf && Do("show ChangeCareerWindow").Contains("mLabLab: Free changes left: 1"));
+            Assert.Equal("ok", Do("click ChangeCareerWindow.OnClickChangeNormolCareer"));
+            Assert.True(Until(() => Open<ComfirmWindow>() != null), "asked");
+            string name = LanguageManager.Instance.GetLanguage(target.nameLid);
+            Assert.Contains(free == 1 ? "Change your career to " + name + " for free?" : "Change your career to " + name + " for " + target.costNum + " Diamonds?",
+                Do("show ComfirmWindow"));
+            if (free == 0 && money < target.costNum) break;
+            Assert.Equal("ok", Do("click ComfirmWindow.OnClickOk"));
+            Assert.True(Until(() => Master.careerID == target.id && Open<ChangeCareerWindow>() == null), "changed");
+            Assert.Equal(LoaderManager.Instance.GetConfigData<CareerData>(career).qualityCount, target.qualityCount);
+            Assert.Equal(free == 1 ? money : money - target.costNum, team.money);
+            Assert.Equal(0, team.GetTeamAttribute(TeamAttribute.freechangecareercount));
+            Noticed("Your career has changed.");
+        }
+        Assert.Equal("ok", Do("click ComfirmWindow.OnClickOk"));
+        Assert.True(Until(() => Open<ComfirmWindow>() != null && Do("show ComfirmWindow").Contains("Not enough diamonds. Recharge?")), "refused");
+        Assert.Equal("ok", Do("click ComfirmWindow.OnClickCancel"));
+        Noticed("Not enough diamonds.");
+        Handled();
+        Assert.Equal(career, Master.careerID);
+        Assert.Equal(money, team.money);
+        Leave<ChangeCareerWindow>();
     }
 
     static KindWindow.KindMatchType KindPage()

@@ -154,14 +154,32 @@ public class Progression5Tests
             foreach (OtherPlayerPartnerHeadUI row in info.GetComponentsInChildren<OtherPlayerPartnerHeadUI>().Where(r => r.nowPartnerInfo != null))
                 Assert.Equal(Combat(row.nowPartnerInfo.partnerID).ToString(), row.mLabCombat.text);
             Soc.Close<RoleInformationWindow>();
+
+            // Viewed by them, my values are those of my own pages: my information tab's (the master's) and each partner's
+            // on its row of my partner window.
+            other.net.SendMsgToServer(new ViewPlayerReq { id = MyTeamInfo.Instance.id });
+            string[] seen = other.Expect("sViewPlayer");
+            Assert.Equal("ok", Do("click TownWindow.OnClickShe"));
+            Assert.True(Until(() => Open<RoleInformationWindow>() != null), "my information");
+            Assert.Equal("ok", Do("click RoleInformationWindow.OnClickChangePage mListCommonPageBtn"));
+            Assert.Contains("mLabCombatValue: " + seen[2], Do("show RoleInformationWindow"));
+            Soc.Close<RoleInformationWindow>();
+            Assert.Equal("ok", Do("click TownWindow.OnClickPartnerIcon"));
+            Assert.True(Until(() => Open<PartnerWindow>() != null), "my partners");
+            foreach (string[] p in seen[3].Split(';').Select(x => x.Split(',')).Where(p => long.Parse(p[0]) != MyTeamInfo.Instance.masterPartner.id))
+            {
+                string row = Row<PartnerHeadUI>(Open<PartnerWindow>(), d => ((PartnerInfo)d).id == long.Parse(p[0]));
+                Assert.Equal(p[3], Open<PartnerWindow>().transform.Find(row).GetComponent<PartnerHeadUI>().mLabCombat.text);
+            }
+            Leave<PartnerWindow>();
         }
     }
 
-    /// <summary>A partner's strength as its config gives it: its attributes added up (hp counting a tenth).</summary>
+    /// <summary>A new role's partner's strength as its own pages reckon it: WinFormula.GetCombatValue of its config's
+    /// attributes.</summary>
     static int Combat(int _partnerid)
     {
-        AttributeData a = LoaderManager.Instance.GetConfigData<AttributeData>(LoaderManager.Instance.GetConfigData<PartnerData>(_partnerid).attributeID);
-        return a.maxhp / 10 + a.atk + a.def + a.matk + a.mdef + a.speed;
+        return WinFormula.GetCombatValue(GameUtils.GetWinAttributeSet(LoaderManager.Instance.GetConfigData<PartnerData>(_partnerid).attributeID));
     }
 
     static int AwardGold(int _award) { return LoaderManager.Instance.GetConfigData<AwardData>(_award).gold; }
