@@ -141,6 +141,7 @@ public class Progression12Tests
         Tap(ExpRow);
         Tap(ExpRow);
         Assert.True(Until(() => pet.crystalNum == 2 && Count(20302) == stones - 2), "holy stones");
+        Noticed("The Holy Stone raised the growth.");
         Assert.Equal(120, pet.sumGrow);
         Tap(ExpRow);
         Noticed("The growth is at its most.");

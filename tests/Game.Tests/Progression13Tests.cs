@@ -225,6 +225,7 @@ public class Progression13Tests
         int gold = MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney;
         Assert.Equal("ok", Do("click ExpBackWindow/canBackGrid/ExpBackUI0.OnClickBackHalf"));
         Assert.True(Until(() => !ActivityManager.Instance.GetExpBackList().ContainsKey(0)), "day 0 recovered");
+        Assert.True(Until(() => Do("show NoticeWindow").Contains("exp (70%).")), "recovered notice");
         Assert.True(Until(() => MyTeamInfo.Instance.exp == exp + level * 80 * 70 / 100), "exp");
         Assert.Equal(gold - level * 50, MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney);
 
