@@ -223,12 +223,12 @@ public class Progression13Tests
         // The window's first row: 70 % of the exp for the gold.
         Assert.Equal("ok", Do("click TownWindow/left/fun/MasterFunUI(Clone).OnClickExpBack"));
         Assert.True(Until(() => Open<ExpBackWindow>() != null), "exp back window");
-        long exp = MyTeamInfo.Instance.exp;
+        long exp = TotalExp();
         int gold = MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney;
         Assert.Equal("ok", Do("click ExpBackWindow/canBackGrid/ExpBackUI0.OnClickBackHalf"));
         Assert.True(Until(() => !ActivityManager.Instance.GetExpBackList().ContainsKey(0)), "day 0 recovered");
         Assert.True(Until(() => Do("show NoticeWindow").Contains("exp (70%).")), "recovered notice");
-        Assert.True(Until(() => MyTeamInfo.Instance.exp == exp + level * 80 * 70 / 100), "exp");
+        Assert.True(Until(() => TotalExp() == exp + level * 80 * 70 / 100), "exp");
         Assert.Equal(gold - level * 50, MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney);
 
         // All of the second day wants more diamonds than the hero has: the row refuses (offering a recharge).
@@ -239,8 +239,17 @@ public class Progression13Tests
         Assert.Equal("ok", Do("click ComfirmWindow.OnClickCancel"));
         Handled();
         Assert.True(ActivityManager.Instance.GetExpBackList().ContainsKey(1));
-        Assert.Equal(exp + level * 80 * 70 / 100, MyTeamInfo.Instance.exp);
+        Assert.Equal(exp + level * 80 * 70 / 100, TotalExp());
         Assert.Equal(money, MyTeamInfo.Instance.money);
         Leave<ExpBackWindow>();
+    }
+
+    /// <summary>The exp of the levels reached (LevelUpData.exp each) and of this one: the recovered exp may raise a level.</summary>
+    static long TotalExp()
+    {
+        long exp = MyTeamInfo.Instance.exp;
+        for (int l = 1; l < MyTeamInfo.Instance.level; l++)
+            exp += LoaderManager.Instance.GetConfigData<LevelUpData>(l).exp;
+        return exp;
     }
 }
