@@ -424,9 +424,10 @@ namespace GameServerStandIn
 
         /// <summary>cItemCombin skilllv configid bindtype info → CombinItemData configid, from level lvlimit: the
         /// materials (needMaterial "id,n;…") leave the bag, needGold gold (made up with mall money) and needSp sp are
-        /// paid, and the target (targetType ItemType, targetItem) goes to the bag; sItemCombin configid. The life skill
-        /// (skilllv) is trained in Handlers.Economy6.cs; the bind choice and the chosen jewels are not checked: the
-        /// stand-in keeps no binding.</summary>
+        /// paid, and the target (targetType ItemType, targetItem) goes to the bag; sItemCombin configid. The chosen
+        /// jewels (info: "id,id,id" of bag items, 0 for an empty slot) leave the bag, one each, and are set in the new
+        /// piece (its jewelid, their configids). The life skill (skilllv) is trained in Handlers.Economy6.cs; the bind
+        /// choice is not checked: the stand-in keeps no binding.</summary>
         private void ItemCombin(Session _session, string[] _f)
         {
             Role role = NeedMap(_session);
@@ -447,6 +448,15 @@ namespace GameServerStandIn
                 mats.Add(mat);
                 nums.Add(num);
             }
+            List<BagItem> jewels = new List<BagItem>();
+            foreach (string each in _f[3].Split(','))
+            {
+                BagItem jewel = role.items.Find(i => i.place == PlaceBag && i.id == long.Parse(each));
+                if (jewel == null && each != "0" || jewel != null && jewel.count <= jewels.FindAll(j => j == jewel).Count)
+                    throw new RequestException("no jewel " + each);
+                if (jewel != null)
+                    jewels.Add(jewel);
+            }
             int targetType = Config.Int(data, "targetType");
             int target = Config.Int(data, "targetItem");
             if (targetType == TypeEquip ? FreeEquipSlots(role) <= 0 : !RoomFor(role, target, 1))
@@ -460,8 +470,10 @@ namespace GameServerStandIn
                 SetAttr(_session, role, "sp", sp - Config.Int(data, "needSp"));
             for (int i = 0; i < mats.Count; i++)
                 TakeItem(_session, role, mats[i], nums[i]);
+            foreach (BagItem jewel in jewels)
+                TakeItem(_session, role, jewel, 1);
             if (targetType == TypeEquip)
-                GiveEquip(_session, role, target, 0);
+                GiveEquip(_session, role, target, 0, jewels.Count > 0 ? string.Join(",", jewels.ConvertAll(j => j.configid)) : "0");
             else
                 GiveItem(_session, role, target, 1);
             _session.Send("sItemCombin " + configid);
@@ -928,7 +940,7 @@ namespace GameServerStandIn
                 _session.Send(item.ToAck());
         }
 
-        private BagEquip GiveEquip(Session _session, Role _role, int _configid, int _quality)
+        private BagEquip GiveEquip(Session _session, Role _role, int _configid, int _quality, string _jewelid = "0")
         {
             JsonElement data = NeedRow("EquipTable", _configid);
             BagEquip equip = new BagEquip();
@@ -937,6 +949,7 @@ namespace GameServerStandIn
             equip.quality = _quality;
             equip.durable = Config.Int(data, "initendure");
             equip.attributeid = PickAttributes(_configid, Config.Int(data, "attributeCount"));
+            equip.jewelid = _jewelid;
             _role.equips.Add(equip);
             if (_session != null)
                 _session.Send(equip.ToAck());

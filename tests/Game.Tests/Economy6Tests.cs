@@ -288,7 +288,7 @@ public class Economy6Tests
     {
         // EquipStrengthenData 1: 50 gold and an Iron Ore, always succeeds; 2: 80 gold and an ore, never succeeds and
         // costs a level (failType 2). The sword's quality 0 → 1 costs its qualityUpCost of 100 gold and always succeeds
-        // (EquipQualityData 1).
+        // (EquipQualityData 1); the cap's quality tab asks as much.
         ToTown();
         EquipInfo sword = Piece(IronSword);
         Assert.Equal(0, sword.strengthenLevel);
@@ -320,6 +320,10 @@ public class Economy6Tests
         Assert.Equal(1, sword.quality);
         Assert.Equal(purse - 230, Purse());
         Leave<EquipWindow>();
+        ToEquipWindow(LeatherCap);
+        Assert.Equal("ok", Do("click EquipWindow.OnClickChangePage mListCommonPageBtn3"));
+        Assert.Contains("mLabQualityNeedGold: 100\n", Do("show EquipWindow"));
+        Leave<EquipWindow>();
     }
 
     /// <summary>The equipment window's quality tab, then its button's window and the confirmation: a quality up.</summary>
@@ -348,7 +352,8 @@ public class Economy6Tests
     {
         // EquipWashCostData 1 to 3: the day's first, second and third wash of a piece with n slots
         // (EquipQualityData(quality + 1).maxBonusAttributeNum) cost costGold[n - 1]; there is no fourth row, so the day's
-        // washes end there. The draw is n different EquipSpecialData rows up to quality + 1 (at quality 0: skills 1 and 2).
+        // washes end there. The draw is n different EquipSpecialData rows up to quality + 1 (at quality 0: skills 1 and 2;
+        // at Epic and Legendary 4 of the 7 rows).
         ToTown();
         EquipInfo plate = Piece(KnightPlate);
         Assert.Equal(0, MyTeamInfo.Instance.todayWashCount);
@@ -371,17 +376,18 @@ public class Economy6Tests
         Assert.True(Until(() => !plate.hasReplaceSpecialInfo), "kept");
         Assert.Equal(drawn, plate.GetSpecialInfoList(EquipInfo.SpecialAttriType.now).Select(a => a.skillID).ToList());
 
-        // Raised to Epic (quality 3; the plate's quality ups cost nothing), its 4 slots draw the 4 rows up to quality 4 for
-        // 120 gold, and the kept attribute stays as it is until kept again.
+        // Raised to Epic (quality 3; each of the plate's quality ups costs its qualityUpCost of 100 gold), its 4 slots draw 4
+        // of the 7 rows up to quality 4 for 120 gold, and the kept attribute stays as it is until kept again.
         Leave<EquipWashWindow>();
         while (plate.quality < 3)
             RaiseQuality(plate);
         ToWash();
         Assert.Equal("ok", Do("click EquipWashWindow.OnClickRecast data/wash"));
         Assert.True(Until(() => plate.hasReplaceSpecialInfo && MyTeamInfo.Instance.todayWashCount == 2), "washed again");
-        Assert.Equal(purse - 150, Purse());
+        Assert.Equal(purse - 450, Purse());
         Assert.Equal(drawn, plate.GetSpecialInfoList(EquipInfo.SpecialAttriType.now).Select(a => a.skillID).ToList());
-        Assert.Equal(new[] { 1, 2, 3, 4 }, plate.GetSpecialInfoList(EquipInfo.SpecialAttriType.temp).Select(a => a.skillID).OrderBy(id => id));
+        List<int> epic = plate.GetSpecialInfoList(EquipInfo.SpecialAttriType.temp).Select(a => a.skillID).ToList();
+        Assert.True(epic.Distinct().Count() == 4 && epic.All(id => id >= 1 && id <= 7), "4 of the 7 rows");
         Assert.Equal("ok", Do("click EquipWashWindow.OnClickReplace data/replace"));
         Assert.True(Until(() => !plate.hasReplaceSpecialInfo && plate.GetSpecialInfoList(EquipInfo.SpecialAttriType.now).Count == 4), "kept at Epic");
 
@@ -391,7 +397,9 @@ public class Economy6Tests
         ToWash();
         Assert.Equal("ok", Do("click EquipWashWindow.OnClickRecast data/wash"));
         Assert.True(Until(() => plate.hasReplaceSpecialInfo && MyTeamInfo.Instance.todayWashCount == 3), "washed at Legendary");
-        Assert.Equal(purse - 330, Purse());
+        Assert.Equal(purse - 730, Purse());
+        // The two draws are not bound to the first four rows (the chance that both are is 1 in 1225).
+        Assert.Contains(epic.Concat(plate.GetSpecialInfoList(EquipInfo.SpecialAttriType.temp).Select(a => a.skillID)), id => id > 4);
         Assert.Equal("ok", Do("click EquipWashWindow.OnClickReplace data/replace"));
         Assert.True(Until(() => !plate.hasReplaceSpecialInfo), "kept at Legendary");
         Assert.Equal(4, plate.GetSpecialInfoList(EquipInfo.SpecialAttriType.now).Count);
@@ -400,7 +408,7 @@ public class Economy6Tests
         Assert.Equal("ok", Do("click EquipWashWindow.OnClickRecast data/wash"));
         Handled();
         Assert.Equal(3, MyTeamInfo.Instance.todayWashCount);
-        Assert.Equal(purse - 330, Purse());
+        Assert.Equal(purse - 730, Purse());
         Leave<EquipWashWindow>();
         Leave<EquipWindow>();
 
@@ -408,7 +416,7 @@ public class Economy6Tests
         ToHeroEquipment();
         Tips(KnightPlate);
         string tips = Do("show EquipTipsWindow");
-        Assert.All(new[] { "Keen Edge", "Iron Skin", "Swift Step", "Second Wind" }, name => Assert.Contains(name, tips));
+        Assert.All(plate.GetSpecialInfoList(EquipInfo.SpecialAttriType.now), a => Assert.Contains(a.skillName, tips));
         Leave<EquipTipsWindow>();
         Leave<MasterWindow>();
     }

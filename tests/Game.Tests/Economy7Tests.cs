@@ -292,6 +292,7 @@ public class Economy7Tests
         ChooseNpcFun(Npc(2100), NpcFunType.shop);
         Assert.True(Until(() => Open<ShopWindow>() != null), "shop window");
         Press<ShopItemUI>(Open<ShopWindow>(), d => ((ShopItemInfo)d).configID == 10001, "OnClickItem");
+        Assert.Contains("mLabDes: A plain leather cap that guards the head.\n", Do("show ShopWindow"));   // its tips' description (desLid)
         List<long> caps = BagManager.Instance.GetAllEquip().Where(e => e.configID == LeatherCap).Select(e => e.id).ToList();
         int purse = MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney;
         Assert.Equal("ok", Do("click ShopWindow/mCwShopPage.OnClickBuy"));

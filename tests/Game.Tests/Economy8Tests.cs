@@ -67,11 +67,21 @@ public class Economy8Tests
         Leave<NoticeWindow>();
     }
 
-    const int Manual = 20704, IronOre = 20003, IronSword = 30001, CopperOre = 20201, Smithing = 4;
+    const int Manual = 20704, IronOre = 20003, IronSword = 30001, CopperOre = 20201, Smithing = 4, Ruby = 20801, Sapphire = 20802;
+
+    /// <summary>A jewel slot of the forge, pressed: its picker (the bag's jewels the recipe takes), the jewel's row.</summary>
+    static void SetJewel(string slot, int jewel)
+    {
+        Assert.Equal("ok", Do("click MakeLiveWindow/" + slot + "/mTrNode.OnClickAddJewel " + slot + "/mTrNode"));
+        Assert.True(Until(() => Open<BagObjectSelectWindow>() != null), "jewel picker");
+        Assert.Equal("ok", Do("click BagObjectSelectWindow/" + Row<BagObjectSelectItemUI>(Open<BagObjectSelectWindow>(), d => ((BagObjectInfo)d).configID == jewel) + ".OnClickChoosItem"));
+        Assert.True(Until(() => Open<BagObjectSelectWindow>() == null), "jewel picked");
+    }
 
     /// <summary>Weaponsmithing (LiveSkillData 4) crafts CombinData 401/402's recipe, CombinItemData 4: an Iron Sword from an
     /// Iron Ore and 20 gold. A craft is a proficiency point; LiveSkillLevelData 401's one point makes level 2, the top of
-    /// its first stage, whose advance (LiveCareerData 1) costs 50 gold and a Copper Ore.</summary>
+    /// its first stage, whose advance (LiveCareerData 1) costs 50 gold and a Copper Ore. The recipe takes jewels up to level
+    /// 1 (addcan): the start kit's Ruby (20801) and Sapphire (20802), set in a weapon for +10 Attack and +5 Speed.</summary>
     [Fact]
     public void TheSmithingManualOpensTheForgeWhereACraftTrainsTheSkillForItsAdvance()
     {
@@ -90,14 +100,20 @@ public class Economy8Tests
         Handled();
         Assert.Equal(1, smithing.state);
 
-        // The sword's recipe, made: the 2 s bar runs, then the ore and gold go and the sword comes.
+        // The sword's recipe with two jewels, made: the 2 s bar runs, then the ore, the jewels and gold go and the sword
+        // comes with the jewels set.
         int ore = Count(IronOre), swords = BagManager.Instance.GetAllEquip().Count(e => e.configID == IronSword);
         int purse = MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney;
         Assert.Equal("ok", Do("click MakeLiveWindow/" + Row<LiveSkillMakeItemUI>(forge, d => ((BagObjectInfo)d).configID == IronSword) + ".OnClickItem"));
+        Assert.True(Count(Ruby) == 1 && Count(Sapphire) == 1, "the start kit's jewels");
+        SetJewel("mListNeedJewel", Ruby);
+        SetJewel("mListNeedJewel1", Sapphire);
         Assert.Equal("ok", Do("click MakeLiveWindow.OnClickMake"));
+        Confirm();   // notice 284: the jewels are used up
         Assert.True(Until(() => BagManager.Instance.GetAllEquip().Count(e => e.configID == IronSword) == swords + 1), "sword made");
         Assert.Equal(ore - 1, Count(IronOre));
         Assert.Equal(purse - 20, MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney);
+        Assert.True(Until(() => Count(Ruby) == 0 && Count(Sapphire) == 0), "jewels set");
         Assert.True(Until(() => smithing.level == 2), "smithing level 2");
         Leave<EquipTipsWindow>();
 
@@ -112,6 +128,20 @@ public class Economy8Tests
         Assert.Equal(purse - 50, MyTeamInfo.Instance.gold + MyTeamInfo.Instance.mallMoney);
         Assert.Equal("ok", Do("click MakeLiveWindow.OnClickCloseWindow"));
         Leave<MakeLiveWindow>();
+
+        // The jewelled sword's tips (the hero window's equipment bag) show each jewel's attribute.
+        EquipInfo jewelled = BagManager.Instance.GetAllEquip().First(e => e.configID == IronSword && e.jewelCount > 0);
+        Assert.Equal(new[] { Ruby, Sapphire }, jewelled.jewelIDList);
+        Assert.Equal("ok", Do("click TownWindow.OnClickIcon"));
+        Assert.True(Until(() => Open<MasterWindow>() != null), "hero window");
+        Assert.Equal("ok", Do("click MasterWindow.OnClickChangePage mListCommonPageBtn1"));
+        Assert.Equal("ok", Do("click MasterWindow/" + Row<EquipPutItemUI>(Open<MasterWindow>(), d => d == jewelled) + ".OnClickEquip"));
+        Assert.True(Until(() => Open<EquipTipsWindow>() != null), "the sword's tips");
+        string tips = Do("show EquipTipsWindow");
+        Assert.Contains("mLabAttr1: Attack\nmLabValue:  +10\n", tips);
+        Assert.Contains("mLabAttr1: Speed\nmLabValue:  +5\n", tips);
+        Leave<EquipTipsWindow>();
+        Leave<MasterWindow>();
     }
 
     /// <summary>Mining (LiveSkillData 1) gathers Copper Ore at the Miner (CollectionNPCData 20201: NPC 102).</summary>
