@@ -239,6 +239,11 @@ public class Social3Tests
             Answer(true);
             Assert.True(Until(() => MyTeamInfo.Instance.isTeamHead && MyTeam(2).GetTeamByPos(1).id == me), "lead taken");
             Soc.Close<MultiTeamWindow>();
+
+            // No arena while in a team (notice 20003).
+            Activity(LivenessActivityType.activity_arena);
+            Assert.True(Until(() => Do("show NoticeWindow").Contains("Leave your team to enter the arena.")), "no arena in a team");
+            Leave<ActivityWindow>();
             Disband();
         }
     }
