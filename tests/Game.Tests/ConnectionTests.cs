@@ -94,6 +94,9 @@ public class ConnectionTests
         Game.ToTown();
         Assert.False(LanguageManager.Instance.CanShow(LanguageType.German));
         OpenSettings();
+        // the view-distance slider's ends: fewest and most players shown (GameParamData viewPlayerNum)
+        Assert.Equal("5", Game.Open<RoleInformationWindow>().mLabMinPlayerNum.text);
+        Assert.Equal("20", Game.Open<RoleInformationWindow>().mLabMaxPlayerNum.text);
         Assert.Equal("ok", Game.Do("click RoleInformationWindow.ClickLanguage"));
         ChangeLanguageWindow window = Game.Open<ChangeLanguageWindow>();
         Assert.NotNull(window);

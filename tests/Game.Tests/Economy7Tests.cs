@@ -18,7 +18,7 @@ public class Economy7Tests
     /// <summary>The town's market button opens the auction house on its store tab; its first tab is the market.</summary>
     static AuctionHouseWindow OpenMarket()
     {
-        Assert.Equal("ok", Do("click TownWindow.OnClickMall"));
+        Assert.Equal("ok", Do("click TownWindow/mTrMall.OnClickMall"));
         Assert.True(Until(() => Open<AuctionHouseWindow>() != null), "auction house");
         Assert.Equal("ok", Do("click AuctionHouseWindow.OnClickChangePage mListCommonPageBtn"));
         return Open<AuctionHouseWindow>();
@@ -253,7 +253,7 @@ public class Economy7Tests
         // The town's market button opens the store on what it names, ShopItemData 10100 (sub page 1, Charms): a Lucky
         // Charm for 10 diamonds. Its Everyday tab sells Herbs for 20 gold, 5 a day.
         ToTown();
-        Assert.Equal("ok", Do("click TownWindow.OnClickMall"));
+        Assert.Equal("ok", Do("click TownWindow/mTrMall.OnClickMall"));
         Assert.True(Until(() => Open<AuctionHouseWindow>() != null), "auction house");
         AuctionStorePage store = Open<AuctionHouseWindow>().GetComponentInChildren<AuctionStorePage>();
         Assert.Equal(10100, Get<ShopItemInfo>(store, "mNowShopItemInfo").configID);
@@ -357,7 +357,7 @@ public class Economy7Tests
         ToTown();
         int money = MyTeamInfo.Instance.money;
         Assert.False(Paying());
-        Assert.Equal("ok", Do("click TownWindow.OnClickMall"));
+        Assert.Equal("ok", Do("click TownWindow/mTrMall.OnClickMall"));
         Assert.True(Until(() => Open<AuctionHouseWindow>() != null), "auction house");
         AuctionHouseWindow house = Open<AuctionHouseWindow>();
         Assert.Equal("ok", Do("click AuctionHouseWindow.OnClickChangePage mListCommonPageBtn2"));
@@ -365,12 +365,17 @@ public class Economy7Tests
         Assert.True(Paying());
         Assert.Equal(MyTeamInfo.Instance.id.ToString(), PlayerPrefs.GetString("inapp_buyrole"));
         // No SDK answers here (the game's own gate keeps it off), so the first payment stays open: each later buy reaches
-        // doSdkPay too, which holds it back while one is paying.
-        Assert.Equal("ok", Do("click " + Recharge + ".OnChangeViewNodeToggle page/AuctionRechargePage(Clone)/monthBuy"));
+        // doSdkPay too, which holds it back while one is paying. The town's month-card button shows while buys are left
+        // (GameParamData monthBuyTimes: 1, none bought).
+        Leave<AuctionHouseWindow>();
+        Assert.Equal("ok", Do("click TownWindow/monthBuyInBtn.OnClickMonthBuy"));
+        Assert.True(Until(() => Open<AuctionHouseWindow>() != null), "month cards");
+        house = Open<AuctionHouseWindow>();
+        Assert.Equal("Monthly buys left: 1", house.GetComponentInChildren<AuctionRechargePage>().monthDes.text);
         Assert.Contains("paying ,hold on", Logged(() => Press<MonthBuyItemUI>(house, d => ((MonthBuyInfo)d).AndroidProductID == "month_card", "OnClickBuy")));
         Leave<AuctionHouseWindow>();
 
-        Assert.Equal("ok", Do("click TownWindow.OnClickSingleRechargeBuy"));
+        Assert.Equal("ok", Do("click TownWindow/singleRechargeBtn.OnClickSingleRechargeBuy"));
         Assert.True(Until(() => Open<SingleRechargeWindow>() != null), "deposit packages");
         Assert.Contains("paying ,hold on", Logged(() => Press<SingleRechargeItemUI>(Open<SingleRechargeWindow>(), d => ((SingleRechargeEventInfo)d).Id == 1, "OnClickBuyGift")));
         Leave<SingleRechargeWindow>();
@@ -391,7 +396,7 @@ public class Economy7Tests
         Assert.True(Until(() => Get<BuySalesGiftSwitchAck>(BuySalesGiftManager.Instance, "buySalesGiftSwitch") != null), "gift switch");
         Assert.False(BuySalesGiftManager.Instance.BuySalesGiftHasOpen());
 
-        Assert.Equal("ok", Do("click TownWindow.OnClickMall"));
+        Assert.Equal("ok", Do("click TownWindow/mTrMall.OnClickMall"));
         Assert.True(Until(() => Open<AuctionHouseWindow>() != null), "auction house");
         AuctionHouseWindow house = Open<AuctionHouseWindow>();
         Assert.Equal("ok", Do("click AuctionHouseWindow.OnClickChangePage mListCommonPageBtn2"));
@@ -401,9 +406,12 @@ public class Economy7Tests
         Assert.Equal("0/60", tier.tip.text);
         Assert.False(tier.getBtn.gameObject.activeSelf);
 
-        // The first-recharge gift's button leads to the diamonds.
-        AuctionRechargePage page = house.GetComponentInChildren<AuctionRechargePage>();
-        Assert.Equal("ok", Do("click " + Recharge + ".OnChangeViewNodeToggle page/AuctionRechargePage(Clone)/oneBuy"));
+        Leave<AuctionHouseWindow>();
+
+        // The gift menu's first-recharge row opens it; the gift's button leads to the diamonds.
+        Progression13Tests.Gift(OperateActivity.firstcost);
+        Assert.True(Until(() => Open<AuctionHouseWindow>() != null), "first recharge");
+        AuctionRechargePage page = Open<AuctionHouseWindow>().GetComponentInChildren<AuctionRechargePage>();
         Assert.Equal(BuyPage.oneBuy, page.currentPage);
         Assert.Contains("Knight Plate", page.nameLabelList[0].text);
         // Its tips: the plate's attributes at its shop quality (EquipAttributeData 300030000 and 300031000).
@@ -428,7 +436,7 @@ public class Economy7Tests
         // The town's deposit-package button opens SingleRechargeWindow, which asks on opening; the daily deals end at the
         // next midnight, the monthly ones with the month.
         ToTown();
-        Assert.Equal("ok", Do("click TownWindow.OnClickSingleRechargeBuy"));
+        Assert.Equal("ok", Do("click TownWindow/singleRechargeBtn.OnClickSingleRechargeBuy"));
         Assert.True(Until(() => Open<SingleRechargeWindow>() != null
             && BuyGoldManager.Instance.HasOpenDayBuy() && BuyGoldManager.Instance.HasOpenMonthBuy()), "packages");
         System.DateTime now = System.DateTime.Now;

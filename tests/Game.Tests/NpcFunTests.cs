@@ -46,7 +46,7 @@ public class NpcFunTests
         Assert.True(Until(() => Open<BagWindow>() != null), "bag window");
         Tabs<BagWindow>(7, "mMainPage");
 
-        Assert.Equal("ok", Do("click TownWindow.OnClickGift"));
+        Assert.Equal("ok", Do("click TownWindow/mTrJiangli.OnClickGift"));
         Assert.True(Until(() => Open<SimpleSelectWindow>() != null), "gift menu");
         Assert.NotNull(Row<SimpleSelectItemUI>(Open<SimpleSelectWindow>(), d => (OperateActivity)(int)((SimpleSelectInfo)d).param == OperateActivity.sign));
         Leave<SimpleSelectWindow>();

@@ -144,6 +144,7 @@ public class Progression12Tests
         Assert.Equal("ok", Do("click PartnerWindow.OnClickChangePage mListCommonPageBtn1"));
         int stones = Count(20302);
         Assert.Equal("ok", Do("click PartnerWindow.OnClickCrtstalBtn"));
+        Assert.Contains("Raises the growth by 10.", Do("show PartnerWindow"));   // the stone's row (ItemData simpleDesLid)
         Tap(ExpRow);
         Tap(ExpRow);
         Assert.True(Until(() => pet.crystalNum == 2 && Count(20302) == stones - 2), "holy stones");
@@ -227,7 +228,7 @@ public class Progression12Tests
     static void Release(PartnerInfo pet)
     {
         Partners(pet);
-        Assert.Equal("ok", Do("click " + DataPage + ".OnClickDisband"));
+        Assert.Equal("ok", Do("click " + DataPage + "/disbandbtn.OnClickDisband"));
         Confirm();
         Assert.True(Until(() => MyTeamInfo.Instance.GetPartnerInfo(pet.id) == null), "released");
     }
@@ -611,6 +612,7 @@ public class Progression12Tests
         string page = Page("MwMountsPage");
         MwMountsPage mounts = MasterPage<MwMountsPage>(3);
         Assert.Same(mount, mounts.getCurMountsInfo);
+        Assert.Equal("+25%", mounts.mLabMoveSpeed.text);   // MountData 1's moveSpeed 4.375 over the walk's 3.5
         Assert.Equal("ok", Do("click " + page + ".OnClickGetMount mTrGetOp"));   // MountData 1: one 20309
         Assert.True(Until(() => mount.hasGet), "got");
         Assert.Equal(keys - 1, Count(20309));
@@ -730,7 +732,11 @@ public class Progression12Tests
         // The career page asks for the career task first.
         MasterPage<MwCareerUpPage>(4);
         Assert.StartsWith("no ", Do("click " + Page("MwCareerUpPage") + "/mTrMasterCareerUpBtn.OnClick"));   // greyed
-        Assert.Contains("Career task not done", Do("show MasterWindow"));
+        string shown = Do("show MasterWindow");
+        Assert.Contains("Career task not done", shown);
+        // The skill and equipment caps now and after (CareerData skillMaxLevelDesLid, equipMaxLevelDesLid).
+        Assert.Contains("mLabNowSkillLevelMax: Lv.10\nmLabNextSkillLevelMax: Lv.20\n", shown);
+        Assert.Contains("mLabNowEquipLevelMax: Lv.50\nmLabNextEquipLevelMax: Lv.100\n", shown);
         Leave<MasterWindow>();
 
         // The Career Master's career task (type 1), taken and turned in there.

@@ -7,9 +7,9 @@ using static Game;
 public class Progression13Tests
 {
     /// <summary>The town's gift menu, then its row of that entry (the menu lists the open ones in OperateActivity order).</summary>
-    static void Gift(OperateActivity entry)
+    internal static void Gift(OperateActivity entry)
     {
-        Assert.Equal("ok", Do("click TownWindow.OnClickGift"));
+        Assert.Equal("ok", Do("click TownWindow/mTrJiangli.OnClickGift"));
         Assert.True(Until(() => Open<SimpleSelectWindow>() != null), "gift menu");
         string row = Row<SimpleSelectItemUI>(Open<SimpleSelectWindow>(), d => (OperateActivity)(int)((SimpleSelectInfo)d).param == entry);
         Assert.True(row != null, "gift menu offers " + entry);
@@ -149,7 +149,7 @@ public class Progression13Tests
         Assert.Equal("ok", Do("click TownWindow/left/fun/MasterFunUI(Clone).OnClickActivity"));
         Assert.True(Until(() => Open<ActivityWindow>() != null), "activity window");
         Assert.True(Open<ActivityWindow>().mTrBtn.Find("item").gameObject.activeSelf, "the award tab");
-        Assert.Equal("ok", Do("click ActivityWindow.OnClickChangePage mListCommonPageBtn2"));
+        Assert.Equal("ok", Do("click ActivityWindow.OnClickChangePage mTrBtn/item"));
         return Open<ActivityWindow>();
     }
 
@@ -162,6 +162,11 @@ public class Progression13Tests
         MyTeamInfo team = MyTeamInfo.Instance;
         int before = team.livenessCount;
         Assert.Equal(before.ToString(), AwardTab().mLabLiveness.text);
+        // The activity and challenge tabs (GuideFunData 50 and 51).
+        Assert.Equal("ok", Do("click ActivityWindow.OnClickChangePage mTrBtn/activity"));
+        Assert.Equal(ActivityPage.activity, Open<ActivityWindow>().mGetCurPage);
+        Assert.Equal("ok", Do("click ActivityWindow.OnClickChangePage mTrBtn/challenge"));
+        Assert.Equal(ActivityPage.challenge, Open<ActivityWindow>().mGetCurPage);
         Leave<ActivityWindow>();
 
         // Gathering at the Miner (NpcData 102) until the first box's 20 are there.
