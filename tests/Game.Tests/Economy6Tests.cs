@@ -15,6 +15,7 @@ public class Economy6Tests
     const int Miner = 102, Artisan = 2000, SparringMaster = 2001, Mining = 1, CopperOre = 20201;
     const int GoldPouch = 20001, Herb = 20002, IronOre = 20003, LuckyCharm = 20004, LuckyBox = 20005, Clover = 20006, FadedMap = 20502;
     const int IronSword = 30001, LeatherCap = 30002, KnightPlate = 30003, TarnishedRing = 30004;
+    const int SoulBook = 20306, SoulKey = 20307, PartnerShard = 20308;
     const string EquipPage = "page/MwEquipPage(Clone)";
     const string Menu = "mTrRightDown/menu/MasterMenuUI(Clone)";
 
@@ -554,6 +555,22 @@ public class Economy6Tests
         Assert.Contains("mLabTarName: [ffffff]Four-leaf Clover[-]", Do("show RecicleWindow"));
         Assert.Equal("ok", Do("click RecicleWindow.OnClickMake"));
         Assert.True(Until(() => Count(Clover) == clovers && Count(LuckyCharm) == charms), "recycled");
+
+        // The other tabs, one exchange each, round the circle: a Soul Place Key into a Soul Book (PofaSoulExchangeData 1
+        // → CombinItemData 5), the book into a Partner Shard (PartnerExchangeNewData 1 → 6), the shard into a key
+        // (JinghuaExchangeData 1 → 7).
+        int[] circle = { SoulKey, SoulBook, PartnerShard, SoulKey };
+        string[] groups = { "Souls", "Partners", "Essences" }, targets = { "Soul Book", "Partner Shard", "Soul Place Key" };
+        for (int tab = 1; tab <= 3; tab++)
+        {
+            int from = Count(circle[tab - 1]), to = Count(circle[tab]);
+            Assert.Equal("ok", Do("click RecicleWindow.OnClickChangePage mListCommonPageBtn" + tab));
+            string shown = Do("show RecicleWindow");
+            Assert.Contains("name: " + groups[tab - 1], shown);
+            Assert.Contains("mLabTarName: [ffffff]" + targets[tab - 1] + "[-]", shown);
+            Assert.Equal("ok", Do("click RecicleWindow.OnClickMake"));
+            Assert.True(Until(() => Count(circle[tab - 1]) == from - 1 && Count(circle[tab]) == to + 1), "exchanged on tab " + tab);
+        }
         Leave<RecicleWindow>();
     }
 }

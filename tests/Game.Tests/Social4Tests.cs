@@ -227,6 +227,10 @@ public class Social4Tests
             Soc.Wait<TreasureWindow>();
             Game.Handled();   // the box asked for: none without a sign-in
             Assert.Equal(0, TreasureManager.Instance.GetCurrentTreasureBoxId());
+            // Box 0 (PreciousAwardData 0) asks for a FaceBook binding.
+            string shown = Game.Do("show TreasureWindow");
+            Assert.Contains("boxLevel: Box level 0", shown);
+            Assert.Contains("conditionDes: Bind your Facebook account to open it.", shown);
             Soc.Click("TreasureWindow.OnClickBox");
             Game.Frames(70);   // the box opens, then it is claimed: refused, no box comes
             Game.Handled();
@@ -238,6 +242,11 @@ public class Social4Tests
             Assert.Equal(0, TreasureManager.Instance.GetLikeCount());
             Assert.Equal(0, TreasureManager.Instance.GetInviteCount());
             Assert.False(TreasureManager.Instance.ISGetThisLikeGift(1));
+            // The award lists (LikeAwardData 1, InviteAwardData 1: one like, one invitation) show their rows, none reached.
+            TreasureWindow treasure = Game.Open<TreasureWindow>();
+            Assert.NotNull(Game.Row<FBGetLikeAwardItemUI>(treasure, d => ((LikeAwardData)d).id == 1));
+            Assert.NotNull(Game.Row<FBGetInvitAwardItemUI>(treasure, d => ((InviteAwardData)d).id == 1));
+            Assert.Contains("mLabRequire: 0/1", Game.Do("show TreasureWindow"));
             Soc.Click("TreasureWindow.OnClickPage mListCommonPageBtn4");   // friends: none
             Assert.True(Game.Until(() => Game.Open<TreasureWindow>().noneFriends.gameObject.activeSelf), "no friends");
             Soc.Close<TreasureWindow>("OnCloseTreasureWindow");
