@@ -112,7 +112,7 @@ public class MachingWindow : MyWindow
 
     protected override List<object> OnGetWndParamList()
     {
-        return new List<object> { mMachingpage };
+        return new List<object> { mMachingpage, mMachingpage == Machingpage.soul ? (object)mSoulCombinData : mGemCombinData };
     }
 
     /// <summary>

@@ -71,6 +71,8 @@ public class Combat2Tests
         // Its row shows the level it needs; the change button is grey (takes no press).
         Assert.False(ChangeTo(Mighty).mTrChangeBtn.GetComponent<BoxCollider>().enabled);
         Assert.Contains("mLabLearnLevel: Lv.3", Do("show SkillWindow"));
+        // Its page buttons are named by the skill types (language 70: active, passive, soul).
+        Assert.Contains("name: Active\nname: Passive", Do("show SkillWindow"));
         Leave<SkillWindow>();
         Leave<MasterWindow>();
         int fights = 0;

@@ -211,6 +211,9 @@ public class Progression6Tests
     {
         ToTown();
         MyTeamInfo team = MyTeamInfo.Instance;
+        // The Artisan's combine window (NpcData 2000), open on its jewel page, goes along into the tower and back.
+        ChooseNpcFun(Npc(2000), NpcFunType.combin);
+        Assert.True(Until(() => Open<MachingWindow>() != null), "combine window");
         ChooseNpcFun(Npc(Steward), NpcFunType.climbTower_entrance);
         try
         {
@@ -223,6 +226,9 @@ public class Progression6Tests
                 FightItOut();
             }
             Assert.True(Until(() => OnMap(Town) && ClimbTowerManager.Instance.curTowerNum == 0, 40000), "out, on the config's way back");
+            Assert.True(Until(() => Open<MachingWindow>() != null), "the combine window back");
+            Assert.Contains("mLabTarName: [139821]Lucky Charm[-]", Do("show MachingWindow"));
+            Leave<MachingWindow>();
             Assert.Equal(2, team.tower_history_level);
 
             // Climbed once, the entrance offers the sweep: its price (GameParamData completeTower), then what it gives; a
