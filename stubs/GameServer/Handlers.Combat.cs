@@ -295,6 +295,7 @@ namespace GameServerStandIn
                 SetAttributes(f, Config.Int(data.Value, "attributeID"));
                 f.normalSkill = Config.Int(data.Value, "normalSkill");
             }
+            AddPoints(f, _p, master);
             foreach (PartnerSkill k in _p.skills)
             {
                 if (k.place == 1)
@@ -304,6 +305,38 @@ namespace GameServerStandIn
                 }
             }
             return f;
+        }
+
+        private static readonly string[] PointTypes = { "tilipoint", "liliangpoint", "lingqiaopoint", "sudupoint", "jinshengpoint" };
+
+        /// <summary>The allocated points' part of the main attributes, as PartnerInfo.CalculaAttribute reckons it: each
+        /// point times its weight in Master/PartnerAttributeGrowTable over 1000², times the growth over 1000 (1000 for the
+        /// master, else PartnerGrowthData value + crystalBonusGrowth a holy stone), for a partner then times (1000 + star
+        /// × its PartnerStarAttributeGrowTable weight) over 1000 for each point type.</summary>
+        private void AddPoints(Fighter _f, Partner _p, bool _master)
+        {
+            JsonElement? growth = mWorld.config.Row("PartnerGrowthTable", _p.baseGrowth);
+            long grow = _master ? 1000 : growth.HasValue ? Config.Int(growth.Value, "value") + ProgressionParam("crystalBonusGrowth") * _p.crystalNum : 0;
+            foreach (JsonElement row in mWorld.config.Rows(_master ? "MasterAttributeGrowTable" : "PartnerAttributeGrowTable"))
+            {
+                string attribute = Config.Str(row, "attribute");
+                long val = 0;
+                for (int i = 0; i < PointTypes.Length; i++)
+                    val += (long)_p.points[i] * Config.Int(row, PointTypes[i]) / 1000 / 1000;
+                val = val * grow / 1000;
+                if (!_master)
+                {
+                    JsonElement star = mWorld.config.Rows("PartnerStarAttributeGrowTable").Find(r => Config.Str(r, "attribute") == attribute);
+                    long stars = _p.starGrow;
+                    for (int i = 0; i < PointTypes.Length; i++, stars /= 100)
+                        if (Config.Int(star, PointTypes[i]) > 0)
+                            val = val * (1000 + stars % 100 * Config.Int(star, PointTypes[i])) / 1000;
+                }
+                var field = typeof(Fighter).GetField(attribute);
+                field?.SetValue(_f, (int)field.GetValue(_f) + (int)val);
+            }
+            _f.hp = _f.maxhp;
+            _f.mp = _f.maxmp;
         }
 
         /// <summary>A mob at a slot; its id is negative and unique per slot (-mobid*100-pos), as the client numbers them.</summary>

@@ -179,7 +179,7 @@ namespace GameServerStandIn
         /// LevelUpData.PartnerLevelUpExp to its cap (CareerData.nowMaxLevel, the role's level + 5, the last LevelUpData
         /// row); hollystoneItem adds a crystal (crystalBonusGrowth growth) while the growth is below
         /// CareerData.bonusGrowthServer + PartnerData.maxBaseGrowth; intimacyItem gives itemValue intimacy each, below
-        /// the last IntimacyData value. Answers: the item, then sPetAttr of what changed.</summary>
+        /// the last IntimacyData value. Answers: the item, then sPetAttr of what changed (and sPet on a new level).</summary>
         private void PartnerItemUse(Session _session, string[] _f)
         {
             Role role = NeedRole(_session);
@@ -201,7 +201,10 @@ namespace GameServerStandIn
                 int level = p.level;
                 AddExp(ref p.level, ref p.exp, (long)value * num, cap);
                 if (p.level != level)
+                {
                     PetAttr(_session, p, "level", p.level);
+                    _session.Send("sPet " + p.ToServerPet());   // the free points the new level gives
+                }
                 PetAttr(_session, p, "exp", p.exp);
             }
             else if (item.configid == Config.Int(param, "hollystoneItem"))

@@ -56,6 +56,12 @@ public class Progression12Tests
         return Open<PartnerWindow>();
     }
 
+    /// <summary>The combat value the partner's row in the partner window shows.</summary>
+    static string CombatOnRow(PartnerInfo pet)
+    {
+        return Open<PartnerWindow>().transform.Find(Row<PartnerHeadUI>(Open<PartnerWindow>(), d => d == pet)).GetComponent<PartnerHeadUI>().mLabCombat.text;
+    }
+
     /// <summary>Waits for the notice with that text, then lets the toast go.</summary>
     static void Noticed(string text)
     {
@@ -67,7 +73,7 @@ public class Progression12Tests
     public void TheMastersAndAPartnersPointsAreAddedAndReset()
     {
         Town();
-        int free = Master.freeePoint, tili = Master.GetPoint(WinAttributeType.tilipoint);
+        int free = Master.freeePoint, tili = Master.GetPoint(WinAttributeType.tilipoint), combat = Master.combatValue;
         Assert.True(free >= 2 * GameUtils.pointBase, "free points");
         MasterPage<AttributeAddPointUI>(0);
         Assert.Equal("ok", Do("click " + AttributePage + "/pointtr/tilipoint/add.OnClick"));
@@ -75,13 +81,29 @@ public class Progression12Tests
         Assert.Equal("ok", Do("click " + AttributePage + ".OnClickSaveAddPoint"));
         Assert.True(Until(() => Master.GetPoint(WinAttributeType.tilipoint) == tili + 2 * GameUtils.pointBase), "points saved");
         Assert.Equal(free - 2 * GameUtils.pointBase, Master.freeePoint);
+        // Two points of Stamina: 20 max HP (MasterAttributeGrowData maxhp, 10 a point), told in the town, and so 20
+        // combat value (AttributeParamData combatParam 1), on the information tab.
+        Assert.True(Until(() => Do("show NoticeWindow").Contains("Max HP up 20.")), "max HP up");
         Noticed("Attribute points saved.");
+        Leave<MasterWindow>();
+        Assert.Equal("ok", Do("click TownWindow.OnClickShe"));
+        Assert.True(Until(() => Open<RoleInformationWindow>() != null), "information");
+        Assert.Equal("ok", Do("click RoleInformationWindow.OnClickChangePage mListCommonPageBtn"));
+        Assert.Contains("mLabCombatValue: " + (combat + 20), Do("show RoleInformationWindow"));
+        Leave<RoleInformationWindow>();
+        MasterPage<AttributeAddPointUI>(0);
         Assert.Equal("ok", Do("click " + AttributePage + ".OnClickReSetPoint"));
         Confirm();
         Assert.True(Until(() => Master.GetPoint(WinAttributeType.tilipoint) == 0), "points reset");
         Assert.Equal(free + tili, Master.freeePoint);
         // With no points spent, the reset button's UIButton is off: a press on it does nothing.
         Assert.StartsWith("no ", Do("click " + AttributePage + "/mTrRetSetPointBtn.OnClickReSetPoint"));
+        // The recommend button spreads all the free points, some to each (RecommendPointData 0, named by every career
+        // and partner); cancelled again.
+        Assert.Equal("ok", Do("click " + AttributePage + "/mTrTuiJian.OnClickTuiJianAdd"));
+        Assert.Contains("mLabFreepoint: 0", Do("show MasterWindow"));
+        Assert.DoesNotContain("value: 0", Do("show MasterWindow"));
+        Assert.Equal("ok", Do("click " + AttributePage + "/mTrCancelTuiJian.OnClickCancel"));
         // No attribute takes more than half of all the points (notice 46).
         for (int i = 0; i <= Master.GetMaxPoint() / 2 / GameUtils.pointBase; i++)
             Assert.Equal("ok", Do("click " + AttributePage + "/pointtr/tilipoint/add.OnClick"));
@@ -93,13 +115,16 @@ public class Progression12Tests
         Partners(pet);
         Assert.Equal("ok", Do("click PartnerWindow.OnClickPointBtn"));
         Assert.True(Until(() => Open<AddPointWindow>() != null), "add point window");
-        int left = pet.freeePoint / GameUtils.pointBase, sudu = pet.GetPoint(WinAttributeType.sudupoint);
+        int left = pet.freeePoint / GameUtils.pointBase, sudu = pet.GetPoint(WinAttributeType.sudupoint), combat2 = pet.combatValue;
         for (int i = 0; i < left; i++)
             Assert.Equal("ok", Do("click AddPointWindow/pointtr/sudupoint/add.OnClick"));
         Assert.StartsWith("no ", Do("click AddPointWindow/pointtr/sudupoint/add.OnClick"));   // none left: the button is hidden
         Assert.Equal("ok", Do("click AddPointWindow.OnClickSaveAddPoint"));
         Assert.True(Until(() => pet.freeePoint == 0), "partner's points saved");
         Assert.Equal(sudu + left * GameUtils.pointBase, pet.GetPoint(WinAttributeType.sudupoint));
+        // Speed (PartnerAttributeGrowData speed, times the growth) and so the combat value rise: on its row, and told.
+        Assert.True(Until(() => pet.combatValue > combat2 && CombatOnRow(pet) == pet.combatValue.ToString()), "combat value up");
+        Assert.True(Until(() => Do("show NoticeWindow").Contains("Combat value up " + (pet.combatValue - combat2) + ".")), "told");
         Assert.Equal("ok", Do("click AddPointWindow.OnClickReSetPoint"));
         Confirm();
         Assert.True(Until(() => pet.GetPoint(WinAttributeType.sudupoint) == 0), "partner's points reset");
@@ -140,6 +165,18 @@ public class Progression12Tests
         Assert.Equal(fruit - 1, Count(20303));
         Assert.Equal("ok", Do("click AddIntimacyWindow.OnClickClose"));
 
+        // Its free points spread by the recommend button (RecommendPointData 0) and saved: more max HP.
+        int hp = pet.GetValue(WinAttributeType.maxhp);
+        Assert.Equal("ok", Do("click PartnerWindow.OnClickPointBtn"));
+        Assert.True(Until(() => Open<AddPointWindow>() != null), "add point window");
+        Assert.Equal("ok", Do("click AddPointWindow/mTrTuiJian.OnClickTuiJianAdd"));
+        Assert.Contains("mLabFreepoint: 0", Do("show AddPointWindow"));
+        Assert.Equal("ok", Do("click AddPointWindow.OnClickSaveAddPoint"));
+        Assert.True(Until(() => pet.freeePoint == 0 && pet.GetValue(WinAttributeType.maxhp) > hp), "recommended points saved");
+        Assert.Equal("ok", Do("click AddPointWindow.OnClickClose"));
+        hp = pet.GetValue(WinAttributeType.maxhp);
+        int combat = pet.combatValue;
+
         // The wash page's holy stones: growth 100 + 10 a stone, up to 120 (PartnerData maxBaseGrowth), then refused.
         Assert.Equal("ok", Do("click PartnerWindow.OnClickChangePage mListCommonPageBtn1"));
         int stones = Count(20302);
@@ -149,6 +186,9 @@ public class Progression12Tests
         Assert.True(Until(() => pet.crystalNum == 2 && Count(20302) == stones - 2), "holy stones");
         Noticed("The Holy Stone raised the growth.");
         Assert.Equal(120, pet.sumGrow);
+        // The growth multiplies what the points give: max HP and the combat value on its row rise.
+        Assert.True(Until(() => pet.GetValue(WinAttributeType.maxhp) > hp && pet.combatValue > combat && CombatOnRow(pet) == pet.combatValue.ToString()),
+            "the points give more");
         Tap(ExpRow);
         Noticed("The growth is at its most.");
         Assert.Equal(stones - 2, Count(20302));
