@@ -231,6 +231,9 @@ public class Social4Tests
             string shown = Game.Do("show TreasureWindow");
             Assert.Contains("boxLevel: Box level 0", shown);
             Assert.Contains("conditionDes: Bind your Facebook account to open it.", shown);
+            // The boxes' final award (GameParamData.fbshowAwardId, AwardData 900702: two Lucky Charms) is listed.
+            var finals = Game.Get<System.Collections.Generic.List<FinalItemUI>>(Game.Open<TreasureWindow>(), "finalItemUIList");
+            Assert.Equal(20004, Game.Get<BagObjectInfo>(Assert.Single(finals), "mInfo").configID);
             Soc.Click("TreasureWindow.OnClickBox");
             Game.Frames(70);   // the box opens, then it is claimed: refused, no box comes
             Game.Handled();
