@@ -799,7 +799,8 @@ namespace GameServerStandIn
         // ---------------- end ----------------
 
         /// <summary>sCombatResult(battleType:resultType:extraCode:winids), then sLevelResult(chapterid:award:copyChapterFightId:
-        /// star): a won chapter level gives its showGold and showExp ("gold,exp,0"); a lost one nothing ("0").</summary>
+        /// star): a won chapter level gives its showGold and showExp ("gold,exp,0"); a lost one nothing ("0"). A copy fight's
+        /// battle tells the copy fight fought and, won, its stars (StarsPerFight).</summary>
         private void EndBattle(Session _session, Battle _b)
         {
             _b.state = Battle.State.over;
@@ -833,7 +834,10 @@ namespace GameServerStandIn
                 AddRoleExp(_session, _b.role, exp);
                 award = gold + "," + exp + ",0";
             }
-            _session.Send("sLevelResult " + _b.chapterid + " " + award + " " + (chapter.HasValue ? Config.Int(chapter.Value, "copyChapterFightId") : 0) + " 0");
+            CopyProgress copy;
+            bool copied = mCopies.TryGetValue(_b.role, out copy) && copy.battle == _b;
+            _session.Send("sLevelResult " + _b.chapterid + " " + award + " " + (copied ? copy.fight : chapter.HasValue ? Config.Int(chapter.Value, "copyChapterFightId") : 0)
+                + " " + (copied && _b.winners.Contains(_b.role.id) ? StarsPerFight : 0));
         }
 
         /// <summary>cCombatGiveUp combatid turnCount → sCombatGiveUp(combatid:success): the role leaves a running battle; it is

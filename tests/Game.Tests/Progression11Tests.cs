@@ -1,11 +1,12 @@
+using UnityEngine;
 using Xunit;
 using static Game;
 
 public class Progression11Tests
 {
     // LevelData: the town, the village (through the town's ferryman, NpcData 161, and back through the village's, 164).
-    // NpcData 165: the village's hero ghost (award, npcAwardID hero_ghost, model 34 with icon Wizard4). HeroghostData
-    // mob_ghost: every day from 0h, a ghost each 20 s.
+    // NpcData 165: the village's hero ghost (award, npcAwardID hero_ghost: NpcAwardData 4; chapter level 10001; model 34 with
+    // icon Wizard4). HeroghostData mob_ghost: every day from 0h, a ghost each 20 s.
     const int Town = 1, Village = 11, Ferryman = 161, BackFerryman = 164, Ghost = 165;
 
     [Fact]
@@ -40,5 +41,61 @@ public class Progression11Tests
                 WalkToNpc(BackFerryman);
             Assert.True(Game.Until(() => OnMap(Town), 20000), "back in the town");
         }
+    }
+
+    [Fact]
+    public void TheHeroGhostPressedIsChallengedAndFought()
+    {
+        Game.ToTown();
+        try
+        {
+            WalkToNpc(Ferryman);
+            Assert.True(Game.Until(() => OnMap(Village), 20000), "in the village");
+            // Pressed, the master walks to the ghost (NpcAwardData 4 allows the fight) and challenges it: its chapter level's
+            // fight.
+            for (int i = 0; i < 40 && !Game.AskedForCommand(); i++)
+                TowardsGhost();
+            Assert.True(Game.AskedForCommand(), "fighting the ghost");
+            Game.AutoToTown();
+            Assert.True(OnMap(Village));
+        }
+        finally
+        {
+            if (Game.Open<TriggerHeroghostWindow>() != null) Game.Do("click TriggerHeroghostWindow.OnClickClose");
+            if (OnMap(Village))
+                WalkToNpc(BackFerryman);
+            Assert.True(Game.Until(() => OnMap(Town), 20000), "back in the town");
+        }
+    }
+
+    /// <summary>A press on the ghost once it stands on the screen, else on the bottom edge of the screen where the ground
+    /// shown is nearest to it: the follow camera looks down along -x, so the master walks a short step at a time towards
+    /// its +x side.</summary>
+    static void TowardsGhost()
+    {
+        NpcBehaviour ghost = null;
+        Assert.True(Game.Until(() => (ghost = TownStage.Instance.FindNpcBehaviourByNpcID(Ghost)) != null, 35 * 30), "the ghost");
+        Vector3 at = Camera.main.WorldToScreenPoint(ghost.trans.position + Vector3.up * 0.5f);
+        if (at.z > 0 && at.x >= 0 && at.y >= 0 && at.x < Screen.width && at.y < Screen.height)
+        {
+            Assert.Equal("ok", Game.Do("press " + (int)at.x + " " + (int)at.y + " 2"));
+            Game.Until(Game.AskedForCommand, 35 * 6);
+            return;
+        }
+        float nearest = float.MaxValue, enter;
+        Vector3 step = Vector3.zero;
+        for (int x = 0; x <= Screen.width; x += Screen.width / 8)
+        {
+            Ray ray = Camera.main.ScreenPointToRay(new Vector3(x, 1, 0));
+            if (new Plane(Vector3.up, Vector3.zero).Raycast(ray, out enter) && Vector3.Distance(ray.GetPoint(enter), ghost.trans.position) < nearest)
+            {
+                nearest = Vector3.Distance(ray.GetPoint(enter), ghost.trans.position);
+                step = ray.GetPoint(enter);
+                at = new Vector3(x, 1, 0);
+            }
+        }
+        Assert.Equal("ok", Game.Do("press " + (int)at.x + " " + (int)at.y + " 2"));
+        Game.Until(() => Vector3.Distance(MasterBehaviour.Instance.position, step) < 0.5f, 35 * 3);
+        Game.Frames(10);   // the camera catches up
     }
 }

@@ -599,6 +599,11 @@ public class Progression12Tests
         Handled();
         Assert.Equal(5, MyTeamInfo.Instance.petCard);
         Leave<MasterWindow>();
+        // The town's buff window shows the held card with its element (WuXingData 1).
+        Assert.Equal("ok", Do("click TownWindow/left/buff/MasterBuffUI(Clone).OnClickBuff"));
+        Assert.True(Until(() => Open<BuffWindow>() != null), "buff window");
+        Assert.Contains("mLabName: Metal", Do("show BuffWindow"));
+        Assert.Equal("ok", Do("click BuffWindow.OnClickClose"));
     }
 
     [Fact]

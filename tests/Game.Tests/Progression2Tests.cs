@@ -69,7 +69,10 @@ public class Progression2Tests
         FightCopy();                                                    // won: the copy moves on, its stars count
         Assert.Equal("ok", Do("click CombatWindow.OnClickAoto"));
         Assert.True(Until(() => copies.GetAllStarCount(CopyType.easy) == stars + 3, 40000), "the fight's stars");
-        BackInTown();
+        Assert.True(Until(() => Open<CopyFightEndWindow>() != null, 40000), "the copy fight's end window");
+        Assert.Contains("Stage cleared: 1 win needed.", Do("show CopyFightEndWindow"));   // CopyChapterFightData winLid
+        Assert.Equal(3, Get<int>(Open<CopyFightEndWindow>(), "starCount"));
+        CopyFightEnd();
         Assert.Equal(gold + 5, MyTeamInfo.Instance.gold);
 
         // Copy 1, chosen in the chapter list, has its 3 stars: its first star award (3 stars, AwardData 900101: 100 gold)
@@ -87,6 +90,14 @@ public class Progression2Tests
         Leave<HangUpShowWindow>();
     }
 
+    /// <summary>The copy fight's end window pressed: back in the town.</summary>
+    static void CopyFightEnd()
+    {
+        Assert.True(Until(() => Open<CopyFightEndWindow>() != null, 40000), "the copy fight's end window");
+        Assert.Equal("ok", Do("click CopyFightEndWindow.OnClick"));
+        BackInTown();
+    }
+
     /// <summary>Copy 1 cleared (its fights won from the copy window), so that hang-up opens on its hang-up chapter.</summary>
     static void ClearFirstCopy()
     {
@@ -97,7 +108,7 @@ public class Progression2Tests
             FightCopy();
             Assert.Equal("ok", Do("click CombatWindow.OnClickAoto"));
             Assert.True(Until(() => HangUpManager.Instance.GetCopyFightId(CopyType.easy) != fight, 40000), "copy fight " + fight + " won");
-            BackInTown();
+            CopyFightEnd();
         }
         Leave<HangUpChapterWindow>();
         Leave<HangUpShowWindow>();
