@@ -10,7 +10,7 @@ public class Progression11Tests
     const int Town = 1, Village = 11, Ferryman = 161, BackFerryman = 164, Ghost = 165;
 
     [Fact]
-    public void InTheVillageTheHeroGhostIsBornWithItsSummonBarWhichClosesItselfWhenFull()
+    public void InTheVillageTheHeroGhostIsBornWithItsSummonBarWhichClosesItselfWhenFullAndPressedIsFought()
     {
         Game.ToTown();
         try
@@ -32,25 +32,6 @@ public class Progression11Tests
                 return false;
             }, 2000), "closes itself");
             Assert.True(last > first && last > 0.9f, "the bar filled up: " + first + " → " + last);
-        }
-        finally
-        {
-            Game.Frames(10);
-            if (Game.Open<TriggerHeroghostWindow>() != null) Game.Do("click TriggerHeroghostWindow.OnClickClose");
-            if (OnMap(Village))
-                WalkToNpc(BackFerryman);
-            Assert.True(Game.Until(() => OnMap(Town), 20000), "back in the town");
-        }
-    }
-
-    [Fact]
-    public void TheHeroGhostPressedIsChallengedAndFought()
-    {
-        Game.ToTown();
-        try
-        {
-            WalkToNpc(Ferryman);
-            Assert.True(Game.Until(() => OnMap(Village), 20000), "in the village");
             // Pressed, the master walks to the ghost (NpcAwardData 4 allows the fight) and challenges it: its chapter level's
             // fight.
             for (int i = 0; i < 40 && !Game.AskedForCommand(); i++)
@@ -61,6 +42,7 @@ public class Progression11Tests
         }
         finally
         {
+            Game.Frames(10);
             if (Game.Open<TriggerHeroghostWindow>() != null) Game.Do("click TriggerHeroghostWindow.OnClickClose");
             if (OnMap(Village))
                 WalkToNpc(BackFerryman);
