@@ -307,8 +307,6 @@ namespace GameServerStandIn
             return f;
         }
 
-        private static readonly string[] PointTypes = { "tilipoint", "liliangpoint", "lingqiaopoint", "sudupoint", "jinshengpoint" };
-
         /// <summary>The allocated points' part of the main attributes, as PartnerInfo.CalculaAttribute reckons it: each
         /// point times its weight in Master/PartnerAttributeGrowTable over 1000², times the growth over 1000 (1000 for the
         /// master, else PartnerGrowthData value + crystalBonusGrowth a holy stone), for a partner then times (1000 + star
@@ -321,16 +319,16 @@ namespace GameServerStandIn
             {
                 string attribute = Config.Str(row, "attribute");
                 long val = 0;
-                for (int i = 0; i < PointTypes.Length; i++)
-                    val += (long)_p.points[i] * Config.Int(row, PointTypes[i]) / 1000 / 1000;
+                for (int i = 0; i < WashPoints.Length; i++)
+                    val += (long)_p.points[i] * Config.Int(row, WashPoints[i] + "point") / 1000 / 1000;
                 val = val * grow / 1000;
                 if (!_master)
                 {
                     JsonElement star = mWorld.config.Rows("PartnerStarAttributeGrowTable").Find(r => Config.Str(r, "attribute") == attribute);
                     long stars = _p.starGrow;
-                    for (int i = 0; i < PointTypes.Length; i++, stars /= 100)
-                        if (Config.Int(star, PointTypes[i]) > 0)
-                            val = val * (1000 + stars % 100 * Config.Int(star, PointTypes[i])) / 1000;
+                    for (int i = 0; i < WashPoints.Length; i++, stars /= 100)
+                        if (Config.Int(star, WashPoints[i] + "point") > 0)
+                            val = val * (1000 + stars % 100 * Config.Int(star, WashPoints[i] + "point")) / 1000;
                 }
                 var field = typeof(Fighter).GetField(attribute);
                 field?.SetValue(_f, (int)field.GetValue(_f) + (int)val);
