@@ -115,6 +115,7 @@ namespace UnityEngine
                 {
                     if (!(cur is Object) || (Object)cur == null) f.SetValue(c, new Font { name = f.Name });   // missing art: a blank font
                 }
+                else if (ft.IsEnum && Wiring().TryGetValue(PathOf(c.transform) + "/" + f.Name, out string value)) f.SetValue(c, Enum.Parse(ft, value));
                 else if (IsRef(ft))
                 {
                     if (!(cur is Object) || (Object)cur == null) f.SetValue(c, Blank(c, f.Name, ft, depth));
@@ -162,7 +163,8 @@ namespace UnityEngine
         /// <summary>Assets/PrefabWiring.json: "Prefab/child/field" -> the game component that blank child carries
         /// (what a real prefab would hold there, e.g. the item class of a scroll view's item prefab), or "=otherField" when
         /// the field holds the same object as another field, or "-" when the prefab has no child at that path (a lookup of
-        /// it gives null), or for a list field its size or its elements' names ("a|b|c"); a bare "Prefab" key names the
+        /// it gives null), or for a list field its size or its elements' names ("a|b|c"), for another field the names of
+        /// the children it holds ("a|b|c"), for an enum field its value; a bare "Prefab" key names the
         /// component of a prefab that is not named after its script.</summary>
         static Dictionary<string, string> Wiring()
         {
@@ -200,6 +202,7 @@ namespace UnityEngine
             Transform child = Child(owner.transform, fieldName, false);
             if (Wiring().TryGetValue(PathOf(child), out carried))
                 AddBlank(child.gameObject, Serialized.FindType(carried, typeof(MonoBehaviour)), depth + 1);
+            if (carried != null && carried.Contains("|")) foreach (string name in carried.Split('|')) Child(child, name);   // the rows a real prefab holds under it
             if (t == typeof(GameObject)) return child.gameObject;
             return AddBlank(child.gameObject, t, depth + 1);
         }

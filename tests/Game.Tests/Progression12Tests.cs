@@ -62,6 +62,18 @@ public class Progression12Tests
         return Open<PartnerWindow>().transform.Find(Row<PartnerHeadUI>(Open<PartnerWindow>(), d => d == pet)).GetComponent<PartnerHeadUI>().mLabCombat.text;
     }
 
+    /// <summary>The text of the value label at that path: an attribute's row on a page.</summary>
+    static string Shown(Component page, string label) { return page.transform.Find(label).GetComponent<UILabel>().text; }
+
+    /// <summary>The attribute window, from the button on that page, showing the attribute's row; closed again.</summary>
+    static void AttributeWindowShows(string button, WinAttributeType attri, int value)
+    {
+        Assert.Equal("ok", Do("click " + button + ".OnClickOpenMyAttrWindow"));
+        Assert.True(Until(() => Open<MyAttribyteWindow>() != null), "attribute window");
+        Assert.Equal(value.ToString(), Shown(Open<MyAttribyteWindow>(), attri + "/mLabValue"));
+        Assert.Equal("ok", Do("click MyAttribyteWindow.OnClickCloseWindow"));
+    }
+
     /// <summary>Waits for the notice with that text, then lets the toast go.</summary>
     static void Noticed(string text)
     {
@@ -74,10 +86,13 @@ public class Progression12Tests
     {
         Town();
         int free = Master.freeePoint, tili = Master.GetPoint(WinAttributeType.tilipoint), combat = Master.combatValue;
+        int hp = Master.GetValue(WinAttributeType.maxhp);
         Assert.True(free >= 2 * GameUtils.pointBase, "free points");
-        MasterPage<AttributeAddPointUI>(0);
+        AttributeAddPointUI page = MasterPage<AttributeAddPointUI>(0);
+        Assert.Equal(hp.ToString(), Shown(page, "attritr/maxhp/value"));
         Assert.Equal("ok", Do("click " + AttributePage + "/pointtr/tilipoint/add.OnClick"));
         Assert.Equal("ok", Do("click " + AttributePage + "/pointtr/tilipoint/add.OnClick"));
+        Assert.Equal((hp + 20).ToString(), Shown(page, "attritr/maxhp/value"));   // the preview
         Assert.Equal("ok", Do("click " + AttributePage + ".OnClickSaveAddPoint"));
         Assert.True(Until(() => Master.GetPoint(WinAttributeType.tilipoint) == tili + 2 * GameUtils.pointBase), "points saved");
         Assert.Equal(free - 2 * GameUtils.pointBase, Master.freeePoint);
@@ -85,6 +100,9 @@ public class Progression12Tests
         // combat value (AttributeParamData combatParam 1), on the information tab.
         Assert.True(Until(() => Do("show NoticeWindow").Contains("Max HP up 20.")), "max HP up");
         Noticed("Attribute points saved.");
+        Assert.Equal(hp + 20, Master.GetValue(WinAttributeType.maxhp));
+        Assert.Equal((hp + 20).ToString(), Shown(page, "attritr/maxhp/value"));
+        AttributeWindowShows(AttributePage, WinAttributeType.maxhp, hp + 20);
         Leave<MasterWindow>();
         Assert.Equal("ok", Do("click TownWindow.OnClickShe"));
         Assert.True(Until(() => Open<RoleInformationWindow>() != null), "information");
@@ -102,7 +120,7 @@ public class Progression12Tests
         // and partner); cancelled again.
         Assert.Equal("ok", Do("click " + AttributePage + "/mTrTuiJian.OnClickTuiJianAdd"));
         Assert.Contains("mLabFreepoint: 0", Do("show MasterWindow"));
-        Assert.DoesNotContain("value: 0", Do("show MasterWindow"));
+        foreach (WinAttributeType point in WinUtils.pointAttribute) Assert.NotEqual("0", Shown(page, "pointtr/" + point + "/value"));
         Assert.Equal("ok", Do("click " + AttributePage + "/mTrCancelTuiJian.OnClickCancel"));
         // No attribute takes more than half of all the points (notice 46).
         for (int i = 0; i <= Master.GetMaxPoint() / 2 / GameUtils.pointBase; i++)
@@ -112,9 +130,12 @@ public class Progression12Tests
 
         // The partner's points, from the partner window's point button: no more than are free.
         PartnerInfo pet = FirstPet();
-        Partners(pet);
+        int speed = pet.GetValue(WinAttributeType.speed);
+        Component data = Partners(pet).transform.Find("mTrData/PwDataPage(Clone)");
+        Assert.Equal(speed.ToString(), Shown(data, "attributetr/speed/mLabValue"));
         Assert.Equal("ok", Do("click PartnerWindow.OnClickPointBtn"));
         Assert.True(Until(() => Open<AddPointWindow>() != null), "add point window");
+        Assert.Equal(speed.ToString(), Shown(Open<AddPointWindow>(), "attritr/speed/value"));
         int left = pet.freeePoint / GameUtils.pointBase, sudu = pet.GetPoint(WinAttributeType.sudupoint), combat2 = pet.combatValue;
         for (int i = 0; i < left; i++)
             Assert.Equal("ok", Do("click AddPointWindow/pointtr/sudupoint/add.OnClick"));
@@ -125,6 +146,11 @@ public class Progression12Tests
         // Speed (PartnerAttributeGrowData speed, times the growth) and so the combat value rise: on its row, and told.
         Assert.True(Until(() => pet.combatValue > combat2 && CombatOnRow(pet) == pet.combatValue.ToString()), "combat value up");
         Assert.True(Until(() => Do("show NoticeWindow").Contains("Combat value up " + (pet.combatValue - combat2) + ".")), "told");
+        // Speed rises on the data page, the add-point page and the attribute window.
+        Assert.True(pet.GetValue(WinAttributeType.speed) > speed, "speed up");
+        Assert.Equal(pet.GetValue(WinAttributeType.speed).ToString(), Shown(data, "attributetr/speed/mLabValue"));
+        Assert.Equal(pet.GetValue(WinAttributeType.speed).ToString(), Shown(Open<AddPointWindow>(), "attritr/speed/value"));
+        AttributeWindowShows("AddPointWindow", WinAttributeType.speed, pet.GetValue(WinAttributeType.speed));
         Assert.Equal("ok", Do("click AddPointWindow.OnClickReSetPoint"));
         Confirm();
         Assert.True(Until(() => pet.GetPoint(WinAttributeType.sudupoint) == 0), "partner's points reset");
