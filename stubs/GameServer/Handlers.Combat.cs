@@ -295,6 +295,7 @@ namespace GameServerStandIn
                 SetAttributes(f, Config.Int(data.Value, "attributeID"));
                 f.normalSkill = Config.Int(data.Value, "normalSkill");
             }
+            AddEquips(f, _role, _p);
             AddPoints(f, _p, master);
             foreach (PartnerSkill k in _p.skills)
             {
@@ -305,6 +306,57 @@ namespace GameServerStandIn
                 }
             }
             return f;
+        }
+
+        /// <summary>The pieces the partner wears, as EquipInfo sums them for PartnerInfo.CalculaAttribute: each drawn
+        /// EquipAttributeData row, the piece's growAttributeID AttributeData times its strengthen level, each washed-in
+        /// EquipSpecialData that is no skill (skillID 0) and each inlaid jewel's AttributeData (ItemData inlayWeapon on a
+        /// weapon, type 0, else inlayArmor).</summary>
+        private void AddEquips(Fighter _f, Role _role, Partner _p)
+        {
+            foreach (BagEquip e in _role.equips.FindAll(e => e.partnerid == _p.id))
+            {
+                JsonElement data = NeedRow("EquipTable", e.configid);
+                foreach (string id in e.attributeid.Split(','))
+                {
+                    JsonElement? row = mWorld.config.Row("EquipAttributeTable", int.Parse(id));
+                    if (row.HasValue)
+                        AddAttribute(_f, Config.Str(row.Value, "attribute"), Config.Int(row.Value, "value"));
+                }
+                AddAttributeSet(_f, Config.Int(data, "growAttributeID"), e.strengthen);
+                foreach (string id in e.washid.Split(','))
+                {
+                    JsonElement? special = mWorld.config.Row("EquipSpecialTable", int.Parse(id));
+                    if (special.HasValue && Config.Int(special.Value, "skillID") <= 0)
+                        AddAttribute(_f, Config.Str(special.Value, "attribute"), Config.Int(special.Value, "addvalue"));
+                }
+                foreach (string id in e.jewelid.Split(','))
+                {
+                    JsonElement? jewel = mWorld.config.Row("ItemTable", int.Parse(id));
+                    if (jewel.HasValue)
+                        AddAttributeSet(_f, Config.Int(jewel.Value, Config.Int(data, "type") == 0 ? "inlayWeapon" : "inlayArmor"), 1);
+                }
+            }
+        }
+
+        /// <summary>An AttributeData row's attributes, _times over.</summary>
+        private void AddAttributeSet(Fighter _f, int _attributeid, int _times)
+        {
+            JsonElement? a = mWorld.config.Row("AttributeTable", _attributeid);
+            if (a.HasValue)
+            {
+                foreach (JsonProperty attribute in a.Value.EnumerateObject())
+                {
+                    if (attribute.Name != "id")
+                        AddAttribute(_f, attribute.Name, Config.Int(a.Value, attribute.Name) * _times);
+                }
+            }
+        }
+
+        private static void AddAttribute(Fighter _f, string _attribute, int _value)
+        {
+            var field = typeof(Fighter).GetField(_attribute);
+            field?.SetValue(_f, (int)field.GetValue(_f) + _value);
         }
 
         /// <summary>The allocated points' part of the main attributes, as PartnerInfo.CalculaAttribute reckons it: each
@@ -330,8 +382,7 @@ namespace GameServerStandIn
                         if (Config.Int(star, WashPoints[i] + "point") > 0)
                             val = val * (1000 + stars % 100 * Config.Int(star, WashPoints[i] + "point")) / 1000;
                 }
-                var field = typeof(Fighter).GetField(attribute);
-                field?.SetValue(_f, (int)field.GetValue(_f) + (int)val);
+                AddAttribute(_f, attribute, (int)val);
             }
             _f.hp = _f.maxhp;
             _f.mp = _f.maxmp;

@@ -45,7 +45,7 @@ namespace GameServerStandIn
     }
 
     /// <summary>One market listing: what is sold (an item stack or a piece of equipment), by whom, at what unit price,
-    /// until when (unix seconds).</summary>
+    /// shown until when and sold until when (unix seconds).</summary>
     internal class MallListing
     {
         public long mallid;
@@ -55,6 +55,7 @@ namespace GameServerStandIn
         public BagEquip equip;
         public int price;
         public long overtime;
+        public long showtime;
         public int mallPage;
         public int mallPageSubType;
         /// <summary>What the sold part brought, paid out when the owner takes the listing back (cMallGet).</summary>
@@ -64,11 +65,12 @@ namespace GameServerStandIn
         public int count { get { return item != null ? item.count : equip != null ? 1 : 0; } }
         public long objectId;
 
-        /// <summary>ServerMallItemData: "mallid,id,configid,type,count,price,ownerid,endtime,quality,strengthenlevel,careerid".</summary>
+        /// <summary>ServerMallItemData: "mallid,id,configid,type,count,price,ownerid,endtime,quality,strengthenlevel,careerid"
+        /// (endtime: the end of the show period).</summary>
         public string ToItemData()
         {
             return mallid + "," + objectId + "," + configid + "," + type + "," + count + "," + price + "," + ownerid + ","
-                + overtime + "," + (equip != null ? equip.quality : 0) + "," + (equip != null ? equip.strengthen : 0) + ",0";
+                + showtime + "," + (equip != null ? equip.quality : 0) + "," + (equip != null ? equip.strengthen : 0) + ",0";
         }
 
         /// <summary>SeverMallSaleData fields: mallid id configid type count price overtime mallmoney isshow quality
@@ -658,7 +660,8 @@ namespace GameServerStandIn
             listing.configid = item != null ? item.configid : equip.configid;
             listing.mallid = ++mWorld.lastMallId;
             JsonElement? page = mWorld.config.Row("MallPageTable", listing.mallPage);
-            listing.overtime = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + (page.HasValue ? Config.Int(page.Value, "sellTime") : 0);
+            listing.showtime = Now() + (page.HasValue ? Config.Int(page.Value, "showTime") : 0);
+            listing.overtime = Now() + (page.HasValue ? Config.Int(page.Value, "sellTime") : 0);
             mWorld.mallListings.Add(listing);
             _session.Send("sMallSale " + listing.ToSaleData());
         }

@@ -157,13 +157,14 @@ public class Economy7Tests
             Assert.Contains("Leather Cap", Do("show MallHistoryWindow"));
             Assert.Equal("ok", Do("click MallHistoryWindow.OnClickClose"));
 
-            // The trader lists its own cap at 35; bought from its row, it comes into my bag.
+            // The trader lists its own cap at 35 (the page shows it at once: showTime 0); bought with its row's buy
+            // part, it comes into my bag.
             long theirs = ListCap(trader, 35);
             List<long> caps = BagManager.Instance.GetAllEquip().Where(e => e.configID == LeatherCap).Select(e => e.id).ToList();
             ToArmour(house);
             Assert.Equal("ok", Do("click AuctionHouseWindow/" + ListingRow(house, theirs) + ".OnClickItem"));
             Assert.True(Until(() => Open<MallBuyWindow>() != null), "buy window");
-            Assert.Equal("ok", Do("click MallBuyWindow.OnClickBuy"));
+            Assert.Equal("ok", Do("click MallBuyWindow/mTrBuy.OnClickBuy"));
             Assert.True(Until(() => Open<MallBuyWindow>() == null && BagManager.Instance.GetAllEquip().Any(e => e.configID == LeatherCap && !caps.Contains(e.id))), "bought");
             Assert.Equal(mall + 5, MyTeamInfo.Instance.mallMoney);
             trader.net.SendMsgToServer(new MallGetReq { mallid = theirs });

@@ -157,8 +157,15 @@ public class Progression5Tests
             Assert.True(Until(() => Do("show NoticeWindow").Contains("Settings are for your own role only.")), "not theirs");
             Soc.Close<RoleInformationWindow>();
 
-            // Viewed by them, my values are those of my own pages: my information tab's (the master's) and each partner's
-            // on its row of my partner window.
+            // My master puts on the best piece of each slot (its equip page's one-click button); viewed by them, my values
+            // are those of my own pages, the worn pieces' attributes counted: my information tab's (the master's) and
+            // each partner's on its row of my partner window.
+            Assert.Equal("ok", Do("click TownWindow.OnClickIcon"));
+            Assert.True(Until(() => Open<MasterWindow>() != null), "hero window");
+            Assert.Equal("ok", Do("click MasterWindow.OnClickChangePage mListCommonPageBtn1"));
+            Assert.Equal("ok", Do("click MasterWindow/page/MwEquipPage(Clone).OnClickPutOn page/MwEquipPage(Clone)/putonlis"));
+            Assert.True(Until(() => BagManager.Instance.GetAllEquip().Count(e => e.owner == MyTeamInfo.Instance.masterPartner) >= 2), "pieces worn");
+            Leave<MasterWindow>();
             other.net.SendMsgToServer(new ViewPlayerReq { id = MyTeamInfo.Instance.id });
             string[] seen = other.Expect("sViewPlayer");
             Assert.Equal("ok", Do("click TownWindow.OnClickShe"));
