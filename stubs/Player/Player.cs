@@ -136,7 +136,10 @@ public static class Commands
                     owner = child.GetComponents<MonoBehaviour>().FirstOrDefault(c => Field(c.GetType(), member, false) != null);
                     if (owner == null) return "no " + member + " on " + child.name;
                 }
-                ((UIInput)Field(owner.GetType(), member).GetValue(owner)).value = rest;
+                object field = Field(owner.GetType(), member).GetValue(owner);
+                // a slider's text is its value from 0 to 1, set as a drag of its thumb sets it (its onChange runs)
+                if (field is UISlider) ((UISlider)field).value = float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture);
+                else ((UIInput)field).value = rest;
                 return "ok";
             case "show":
                 return string.Join("\n", wnd.GetComponentsInChildren<UILabel>(true)

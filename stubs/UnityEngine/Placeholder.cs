@@ -102,12 +102,14 @@ namespace UnityEngine
 
         /// <summary>The game's own serialized fields of Component/GameObject types (and arrays/lists of them) get blank
         /// children named after the field, each carrying the field's type (one element for arrays and lists); a font
-        /// field gets a blank font.</summary>
+        /// field gets a blank font; a number field (a plug-in's too) holds the value the wiring gives for it.</summary>
         static void FillRefs(Component c, int depth)
         {
             foreach (FieldInfo f in Serialized.Fields(c.GetType()))
             {
-                string asm = f.DeclaringType.Assembly.GetName().Name;
+                string asm = f.DeclaringType.Assembly.GetName().Name, set;
+                if (f.FieldType.IsPrimitive && Wiring().TryGetValue(PathOf(c.transform) + "/" + f.Name, out set))
+                    f.SetValue(c, Convert.ChangeType(set, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));   // e.g. a slider's steps
                 if (asm == "UnityEngine" || asm == "Plugins") continue;   // engine and plug-in stand-ins set up their own state
                 Type ft = f.FieldType;
                 object cur = f.GetValue(c);
@@ -162,8 +164,8 @@ namespace UnityEngine
         /// <summary>Assets/PrefabWiring.json: "Prefab/child/field" -> the game component that blank child carries
         /// (what a real prefab would hold there, e.g. the item class of a scroll view's item prefab), or "=otherField" when
         /// the field holds the same object as another field, or "-" when the prefab has no child at that path (a lookup of
-        /// it gives null), or for a list field its size or its elements' names ("a|b|c"); a bare "Prefab" key names the
-        /// component of a prefab that is not named after its script.</summary>
+        /// it gives null), or for a list field its size or its elements' names ("a|b|c"), or for a number field its value (a
+        /// slider's steps); a bare "Prefab" key names the component of a prefab that is not named after its script.</summary>
         static Dictionary<string, string> Wiring()
         {
             if (wiring != null) return wiring;

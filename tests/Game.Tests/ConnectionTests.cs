@@ -97,6 +97,19 @@ public class ConnectionTests
         // the view-distance slider's ends: fewest and most players shown (GameParamData viewPlayerNum)
         Assert.Equal("5", Game.Open<RoleInformationWindow>().mLabMinPlayerNum.text);
         Assert.Equal("20", Game.Open<RoleInformationWindow>().mLabMaxPlayerNum.text);
+        // the players seen moved to 10, then 20, and the sound volume: kept, and shown so when the window opens again
+        Game.Frames(1);   // the sliders are on the screen (started) before a drag
+        Assert.Equal("ok", Game.Do("type RoleInformationWindow.mPlayerNumSlider 0.5"));
+        Assert.Equal(10, MainGame.Instance.maxVisiblePlayer);
+        Assert.Equal("ok", Game.Do("type RoleInformationWindow.mPlayerNumSlider 1"));
+        Assert.Equal("ok", Game.Do("type RoleInformationWindow.mSoundSlider 0.25"));
+        CloseSettings();
+        OpenSettings();
+        Assert.Equal(20, MainGame.Instance.maxVisiblePlayer);
+        Assert.Equal(20, PlayerPrefs.GetInt("ViewPlayerNum", 0));
+        Assert.Equal(0.25f, PlayerPrefs.GetFloat("soundEffectVolume", 1f));
+        Assert.Equal(1f, Game.Open<RoleInformationWindow>().mPlayerNumSlider.value);
+        Assert.Equal(0.25f, Game.Open<RoleInformationWindow>().mSoundSlider.value);
         Assert.Equal("ok", Game.Do("click RoleInformationWindow.ClickLanguage"));
         ChangeLanguageWindow window = Game.Open<ChangeLanguageWindow>();
         Assert.NotNull(window);
