@@ -125,6 +125,28 @@ public class NpcAttrAck : Message.SCNetMsgBaseAck
     }
 }
 
+/// <summary>
+/// sNpcAwardAttr(configid:attr:value):n1:n2:s3
+/// </summary>
+public class NpcAwardAttrAck : Message.SCNetMsgBaseAck
+{
+    public int configid;
+    public int attr;
+    public string value;
+
+    public NpcAwardAttrAck()
+    {
+        SetTag("sNpcAwardAttr");
+    }
+
+    public override void OnDeserialize(string[] _datas)
+    {
+        configid = int.Parse(_datas[0]);
+        attr = int.Parse(_datas[1]);
+        value = _datas[2];
+    }
+}
+
 public class BossDamageRankAck : Message.SCNetMsgBaseAck
 {
     public string info;

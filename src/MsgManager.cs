@@ -217,6 +217,7 @@ public class MsgManager
         Register<NpcAppearAck>(a => NpcManager.Instance.OnNpcAppear(a));
         Register<NpcDisappearAck>(a => NpcManager.Instance.OnNpcDisAppear(a));
         Register<NpcAttrAck>(OnNpcAttrAck);
+        Register<NpcAwardAttrAck>(a => NpcManager.Instance.UpdateNpcAwardAttribute(a.configid, (NpcAwardAttribute)a.attr, a.value));
         Register<BossDamageRankAck>(a => GuildManager.Instance.bossDamageRankList = a.GetDamageRankInfoList());
         Register<MyBossDamageAck>(a => GuildManager.Instance.myBossDamage = a.value);
         Register<ConnectPKAck>(a => MainGame.Instance.ChangeServer(a));

@@ -1,4 +1,5 @@
-// The game-server stand-in: the hero ghost, born on its map on the clock of the ghost activity (formats: src/Message*.cs).
+// The game-server stand-in: the hero ghost, born on its map on the clock of the ghost activity, and the daily fights at the
+// award NPCs (formats: src/Message*.cs).
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
@@ -12,11 +13,40 @@ namespace GameServerStandIn
         private const int AwardHeroGhost = 4, ActivityMobGhost = 10;
         /// <summary>The end (Unix seconds) of the slot whose ghost each role on a ghost's map was shown.</summary>
         private readonly Dictionary<Role, long> mGhostSlots = new Dictionary<Role, long>();
+        /// <summary>The fights each role began at each award NPC (NpcAwardData id) on the day kept beside them.</summary>
+        private readonly Dictionary<Role, Dictionary<int, int>> mAwardFights = new Dictionary<Role, Dictionary<int, int>>();
+        private readonly Dictionary<Role, DateTime> mAwardDays = new Dictionary<Role, DateTime>();
 
         partial void RegisterProgression11()
         {
             Action<Session, string[]> heart = mTable["cHeart"];
             mTable["cHeart"] = (s, f) => { heart(s, f); HeroghostRound(s); };
+            Action<Session, string[]> challenge = mTable["cLevelChallenge"];
+            mTable["cLevelChallenge"] = (s, f) => { challenge(s, f); AwardFight(s, long.Parse(f[1])); };
+        }
+
+        /// <summary>cLevelChallenge levelid npcid type, answered, at an award NPC (NpcData award with an npcAwardID): one
+        /// more of the role's fights there today (a new day counts from 0) → sNpcAwardAttr npcAwardID count(0) fights.</summary>
+        private void AwardFight(Session _session, long _npcid)
+        {
+            int award = 0, count;
+            foreach (JsonElement npc in mWorld.config.Rows("NpcTable"))
+            {
+                if (Config.Int(npc, "id") == _npcid && Config.Int(npc, "type") == NpcTypeAward)
+                    award = Config.Int(npc, "npcAwardID");
+            }
+            if (award == 0)
+                return;
+            Role role = _session.role;
+            DateTime day;
+            if (!mAwardDays.TryGetValue(role, out day) || day != DateTime.Today)
+            {
+                mAwardDays[role] = DateTime.Today;
+                mAwardFights[role] = new Dictionary<int, int>();
+            }
+            mAwardFights[role].TryGetValue(award, out count);
+            mAwardFights[role][award] = ++count;
+            _session.Send("sNpcAwardAttr " + award + " 0 " + count);
         }
 
         /// <summary>On the clock (each heartbeat): the day's mob_ghost HeroghostData row ("weekday,hour", read as

@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using Xunit;
 using static Game;
@@ -10,7 +11,7 @@ public class Progression11Tests
     const int Town = 1, Village = 11, Ferryman = 161, BackFerryman = 164, Ghost = 165;
 
     [Fact]
-    public void InTheVillageTheHeroGhostIsBornWithItsSummonBarWhichClosesItselfWhenFullAndPressedIsFought()
+    public void InTheVillageTheHeroGhostIsBornWithItsSummonBarWhichClosesItselfWhenFullAndPressedIsFoughtTenTimesADay()
     {
         Game.ToTown();
         try
@@ -32,13 +33,23 @@ public class Progression11Tests
                 return false;
             }, 2000), "closes itself");
             Assert.True(last > first && last > 0.9f, "the bar filled up: " + first + " → " + last);
-            // Pressed, the master walks to the ghost (NpcAwardData 4 allows the fight) and challenges it: its chapter level's
-            // fight.
-            for (int i = 0; i < 40 && !Game.AskedForCommand(); i++)
-                TowardsGhost();
-            Assert.True(Game.AskedForCommand(), "fighting the ghost");
-            Game.AutoToTown();
-            Assert.True(OnMap(Village));
+            // Pressed, the master walks to the ghost (NpcAwardData 4 allows 10 fights a day) and challenges it: its chapter
+            // level's fight, each counted by the server. The press after the tenth shows the row's notice and starts none.
+            NpcAwardInfo award = NpcManager.Instance.FindNpcAwardInfo(4);
+            for (int fight = 1; fight <= 10; fight++)
+            {
+                for (int i = 0; i < 40 && !Game.AskedForCommand(); i++)
+                    TowardsGhost();
+                Assert.True(Game.AskedForCommand(), "fighting the ghost, fight " + fight);
+                Game.AutoToTown();
+                Assert.True(OnMap(Village));
+                Assert.Equal(fight, award.awardCount);
+            }
+            Func<bool> capped = () => Game.Do("show NoticeWindow").Contains("This is done for today.");
+            for (int i = 0; i < 40 && !capped(); i++)
+                TowardsGhost(capped);
+            Assert.True(capped(), "the notice of NpcAwardData 4");
+            Assert.False(Game.AskedForCommand(), "no eleventh fight");
         }
         finally
         {
@@ -52,8 +63,8 @@ public class Progression11Tests
 
     /// <summary>A press on the ghost once it stands on the screen, else on the bottom edge of the screen where the ground
     /// shown is nearest to it: the follow camera looks down along -x, so the master walks a short step at a time towards
-    /// its +x side.</summary>
-    static void TowardsGhost()
+    /// its +x side. A press on the ghost waits (6 s at most) for its fight, or for what reached tells.</summary>
+    static void TowardsGhost(Func<bool> reached = null)
     {
         NpcBehaviour ghost = null;
         Assert.True(Game.Until(() => (ghost = TownStage.Instance.FindNpcBehaviourByNpcID(Ghost)) != null, 35 * 30), "the ghost");
@@ -61,7 +72,7 @@ public class Progression11Tests
         if (at.z > 0 && at.x >= 0 && at.y >= 0 && at.x < Screen.width && at.y < Screen.height)
         {
             Assert.Equal("ok", Game.Do("press " + (int)at.x + " " + (int)at.y + " 2"));
-            Game.Until(Game.AskedForCommand, 35 * 6);
+            Game.Until(reached ?? Game.AskedForCommand, 35 * 6);
             return;
         }
         float nearest = float.MaxValue, enter;
