@@ -148,7 +148,7 @@ public class ActivityInfo
 
     public string weektimeDes
     {
-        get { return LanguageManager.Instance.GetLanguage(mData.weektimeLid); }
+        get { return mData.weektimeLid > 0 ? LanguageManager.Instance.GetLanguage(mData.weektimeLid) : string.Empty; }
     }
 
     /// <summary>

@@ -21,6 +21,7 @@ namespace GameServerStandIn
         {
             Action<Session, string[]> heart = mTable["cHeart"];
             mTable["cHeart"] = (s, f) => { heart(s, f); HeroghostRound(s); };
+            mWorld.entered += HeroghostRound;
             Action<Session, string[]> challenge = mTable["cLevelChallenge"];
             mTable["cLevelChallenge"] = (s, f) => { challenge(s, f); AwardFight(s, long.Parse(f[1])); };
         }
@@ -49,7 +50,7 @@ namespace GameServerStandIn
             _session.Send("sNpcAwardAttr " + award + " 0 " + count);
         }
 
-        /// <summary>On the clock (each heartbeat): the day's mob_ghost HeroghostData row ("weekday,hour", read as
+        /// <summary>On the clock (each heartbeat) and on entering a map: the day's mob_ghost HeroghostData row ("weekday,hour", read as
         /// ActivityManager.GetActivityRefreshTime reads it) cuts lastTime seconds from that hour into slots of resetTime;
         /// in each slot a role on the map of the hero ghost (NpcData award, npcAwardID hero_ghost) sees it born once, until
         /// the slot's end: sNpcAppear (its NpcData id as its id), sTriggerHeroghost id end resetTime. The ghost of the slot

@@ -162,12 +162,27 @@ public class Progression13Tests
         MyTeamInfo team = MyTeamInfo.Instance;
         int before = team.livenessCount;
         Assert.Equal(before.ToString(), AwardTab().mLabLiveness.text);
-        // The activity and challenge tabs (GuideFunData 50 and 51).
+        // The activity and challenge tabs (GuideFunData 50 and 51): the hero ghost's row (ActivityData mob_ghost; the guild's
+        // bonfire and robbers only with a guild), and the towers'; the easy tower's Go walks the master to the Steward
+        // (NpcData 162), whose functions open with the tower's (NpcFunData 67) marked.
         Assert.Equal("ok", Do("click ActivityWindow.OnClickChangePage mTrBtn/activity"));
         Assert.Equal(ActivityPage.activity, Open<ActivityWindow>().mGetCurPage);
+        Assert.NotNull(Row<ActivityActPageUI>(Open<ActivityWindow>(), d => ((ActivityInfo)d).GetActivityType == LivenessActivityType.mob_ghost));
+        Assert.DoesNotContain("No activities right now.", Do("show ActivityWindow"));
         Assert.Equal("ok", Do("click ActivityWindow.OnClickChangePage mTrBtn/challenge"));
         Assert.Equal(ActivityPage.challenge, Open<ActivityWindow>().mGetCurPage);
-        Leave<ActivityWindow>();
+        Assert.NotNull(Row<ActivityActPageUI>(Open<ActivityWindow>(), d => ((ActivityInfo)d).GetActivityType == LivenessActivityType.activity_tower_hard));
+        string tower = Row<ActivityActPageUI>(Open<ActivityWindow>(), d => ((ActivityInfo)d).GetActivityType == LivenessActivityType.activity_tower);
+        Assert.True(tower != null, "the easy tower's row");
+        string shown = Do("show ActivityWindow");
+        Assert.DoesNotContain("No challenges right now.", shown);
+        Assert.DoesNotContain("can not find the language", shown);   // no week time text: none shown
+        Assert.Equal("ok", Do("click ActivityWindow/" + tower + "/mTrBtn.OnClickGo"));
+        Assert.Null(Open<ActivityWindow>());
+        NpcInfo steward = Npc(162);
+        Assert.True(Until(() => UnityEngine.Vector3.Distance(team.position, steward.position) < 5f && Open<NpcFunWindow>() != null, 20000), "at the Steward");
+        Assert.Equal(new List<int> { 67 }, Get<List<int>>(Open<NpcFunWindow>(), "showEffectIdList"));
+        Leave<NpcFunWindow>();
 
         // Gathering at the Miner (NpcData 102) until the first box's 20 are there.
         ChooseNpcFun(Npc(102), NpcFunType.caiji);
