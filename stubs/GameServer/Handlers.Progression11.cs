@@ -21,7 +21,7 @@ namespace GameServerStandIn
         {
             Action<Session, string[]> heart = mTable["cHeart"];
             mTable["cHeart"] = (s, f) => { heart(s, f); HeroghostRound(s); };
-            mWorld.entered += HeroghostRound;
+            mWorld.entered += s => { HeroghostRound(s); AwardFights(s); };
             Action<Session, string[]> challenge = mTable["cLevelChallenge"];
             mTable["cLevelChallenge"] = (s, f) => { challenge(s, f); AwardFight(s, long.Parse(f[1])); };
         }
@@ -48,6 +48,17 @@ namespace GameServerStandIn
             mAwardFights[role].TryGetValue(award, out count);
             mAwardFights[role][award] = ++count;
             _session.Send("sNpcAwardAttr " + award + " 0 " + count);
+        }
+
+        /// <summary>On entering a map (a client logged in again knows none): today's fights at each award NPC → sNpcAwardAttr.</summary>
+        private void AwardFights(Session _session)
+        {
+            Dictionary<int, int> fights;
+            if (mAwardFights.TryGetValue(_session.role, out fights) && mAwardDays[_session.role] == DateTime.Today)
+            {
+                foreach (KeyValuePair<int, int> f in fights)
+                    _session.Send("sNpcAwardAttr " + f.Key + " 0 " + f.Value);
+            }
         }
 
         /// <summary>On the clock (each heartbeat) and on entering a map: the day's mob_ghost HeroghostData row ("weekday,hour", read as
