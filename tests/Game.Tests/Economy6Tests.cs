@@ -131,6 +131,7 @@ public class Economy6Tests
         Assert.True(Until(() => Open<MasterWindow>() != null), "hero window");
         Assert.Equal("ok", Do("click MasterWindow.OnClickChangePage mListCommonPageBtn1"));
         MasterWindow hero = Open<MasterWindow>();
+        Assert.Contains("mLabSortPage: Item id", Do("show MasterWindow"));   // text 434, an item for each BagSortType
         Assert.Equal("ok", Do("scroll MasterWindow/page/MwEquipPage(Clone)/mBagScroll -30"));
         Frames(2);
         gold = team.gold;

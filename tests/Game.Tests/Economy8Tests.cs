@@ -74,7 +74,7 @@ public class Economy8Tests
     {
         Assert.Equal("ok", Do("click MakeLiveWindow/" + slot + "/mTrNode.OnClickAddJewel " + slot + "/mTrNode"));
         Assert.True(Until(() => Open<BagObjectSelectWindow>() != null), "jewel picker");
-        Assert.StartsWith("You have no Lv.1 ", Open<BagObjectSelectWindow>().mLabEmpty.text);   // language 1780: the recipe's addcan is 1
+        Assert.Equal("You have no Lv.1 Jewel.", Open<BagObjectSelectWindow>().mLabEmpty.text);   // language 1780: the recipe's addcan is 1; GemCombinData 1's group
         Assert.Equal("ok", Do("click BagObjectSelectWindow/" + Row<BagObjectSelectItemUI>(Open<BagObjectSelectWindow>(), d => ((BagObjectInfo)d).configID == jewel) + ".OnClickChoosItem"));
         Assert.True(Until(() => Open<BagObjectSelectWindow>() == null), "jewel picked");
     }

@@ -634,8 +634,9 @@ public class Progression12Tests
         }
         Assert.Equal(cards - 2, Count(20305));
         Assert.True(MyTeamInfo.Instance.HasTeamBuff(TeamBuff.petcard));
-        // Card 6 needs level 30: the page sends nothing for it.
+        // Card 6 needs level 30 (LevelUpData 30's showLevel): the page says so and sends nothing for it.
         Assert.Equal("ok", Do("click MasterWindow/" + Row<PetCardUI>(Open<MasterWindow>(), d => ((MasterWuXingData)d).id == 6) + ".OnClickCard"));
+        Assert.Contains("mLabBtnUse: Needs Lv.30", Do("show MasterWindow"));
         Assert.Equal("ok", Do("click " + Page("MwPetCardPage") + ".OnClickUse"));
         Handled();
         Assert.Equal(5, MyTeamInfo.Instance.petCard);
@@ -662,9 +663,10 @@ public class Progression12Tests
         Assert.True(Until(() => mount.hasGet), "got");
         Assert.Equal(keys - 1, Count(20309));
 
-        // The ride button rides, and pressed again gets off.
+        // The ride button rides, and pressed again gets off (its label, text 20102 while riding).
         Assert.Equal("ok", Do("click " + page + ".OnClickMountRide"));
         Assert.True(Until(() => MyTeamInfo.Instance.mountID == 1 && mount.isRide), "riding");
+        Assert.True(Until(() => Do("show MasterWindow").Contains("mLabRideInfo: Dismount")), "the label while riding");
         Assert.Equal("ok", Do("click " + page + ".OnClickMountRide"));
         Assert.True(Until(() => MyTeamInfo.Instance.mountID == 0), "got off");
 

@@ -26,8 +26,10 @@ public class Progression5Tests
         List<TeamInfo> group = ArenaManager.Instance.GetBattleTeamList(2);     // the copper box's five
         Assert.False(ArenaManager.Instance.CanGetBox(2));
         List<bool> shown = new List<bool>();   // each fight's end as the battle showed it, the last first (as the reports)
+        int paid = 0;                          // a win pays the level's LevelUpData gold (50 a level) × arenaGold 10 / 10
         for (int i = 0; i < 5; i++)
         {
+            int level = MyTeamInfo.Instance.level;   // the level the fight is fought at (a win's exp may raise it)
             // The group's first item is its first challenger not fought yet.
             TeamInfo foe = Game.Open<ArenaWindow>().transform.Find("mTrTeam3/ArenaTeamItemUI(Clone)").GetComponent<ArenaTeamItemUI>().TeamInfo;
             Assert.False(ArenaManager.Instance.HasFight(foe.id));
@@ -43,12 +45,13 @@ public class Progression5Tests
             Assert.Equal("ok", Game.Do("click CombatWindow.OnClickAoto"));
             Assert.True(Game.Until(() => won != null, 40000), "the fight's end");
             shown.Insert(0, won.Value);
+            if (won.Value) paid += LoaderManager.Instance.GetConfigData<LevelUpData>(level).gold;
             BackInTown();   // the arena's result (sArenaResult) leaves the battle
             OpenArena();
             Assert.True(Game.Until(() => ArenaManager.Instance.HasFight(foe.id)), "fought");
         }
 
-        // The reports: one a fight; the first wins of the day paid the level's LevelUpData gold (50 a level) × arenaGold 10 / 10 each.
+        // The reports: one a fight; the first wins of the day paid as counted above.
         List<ArenaHistoryInfo> history = null;
         Action<List<ArenaHistoryInfo>> seen = l => history = l;
         ArenaManager.Instance.actionHistoryInfoUpdate += seen;
@@ -57,7 +60,6 @@ public class Progression5Tests
         ArenaManager.Instance.actionHistoryInfoUpdate -= seen;
         Assert.True(history.Count >= 5);
         Assert.True(group.TrueForAll(t => ArenaManager.Instance.HasFight(t.id)));
-        int wins = history.GetRange(0, 5).FindAll(h => h.isWin).Count;
         Assert.Equal(shown, history.GetRange(0, 5).ConvertAll(h => h.isWin));
         Assert.False(Game.Open<ArenaHistoryWindow>().mTrEmpty.gameObject.activeSelf);
         ArenaHistoryUI report = Game.Open<ArenaHistoryWindow>().GetComponentsInChildren<ArenaHistoryUI>().First(r => r.Data == history[0]);
@@ -65,7 +67,6 @@ public class Progression5Tests
         Assert.Equal(history[0].rank.ToString(), report.mLabRank.text);
         Assert.Equal(history[0].isWin, report.mTrWin.gameObject.activeSelf);
         Assert.Equal("ok", Game.Do("click ArenaHistoryWindow.OnClickClose"));
-        int paid = LoaderManager.Instance.GetConfigData<LevelUpData>(MyTeamInfo.Instance.level).gold * wins;
         Assert.Equal(gold + paid, MyTeamInfo.Instance.gold);
 
         // The copper box has no delay: it opens at once with its award (AwardData 900101: 100 gold).

@@ -68,6 +68,13 @@ public class Progression6Tests
         {
             Assert.True(Until(() => OnMap(Arena), 20000), "on the PK server's arena");
             Assert.Equal(ServiceMapType.livedekaron, MainGame.Instance.GetCurLevelInfo().serviceMap);
+            // The hero window's mount page refuses the ride button here (notice 20106).
+            Assert.Equal("ok", Do("click TownWindow.OnClickIcon"));
+            Assert.True(Until(() => Open<MasterWindow>() != null), "hero window");
+            Assert.Equal("ok", Do("click MasterWindow.OnClickChangePage mListCommonPageBtn3"));
+            Assert.Equal("ok", Do("click MasterWindow/page/MwMountsPage(Clone).OnClickMountRide"));
+            Assert.True(Until(() => Open<NoticeWindow>() != null && Do("show NoticeWindow").Contains("Mounts can't be handled while on the cross-server.")), "refused");
+            Leave<MasterWindow>();
             LeaveArena();
         }
         finally

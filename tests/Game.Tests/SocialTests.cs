@@ -308,6 +308,10 @@ public class SocialTests
             Soc.Close<FriendsAddWindow>("OnClickCloceWindow");
             Soc.FriendRow(other.id);
             Assert.True(friend.isOnLine);
+            // The group headers are named by text 324, in FriendListType order.
+            string shown = Do("show FriendsMailWindow");
+            Assert.Contains("mLabListName: Recent contacts", shown);
+            Assert.Contains("mLabListName: Friends", shown);
         }
         Assert.True(Until(() => !friend.isOnLine), "offline");
         Soc.Close<FriendsMailWindow>("OnClickCloceWindow");
