@@ -30,12 +30,8 @@ namespace GameServerStandIn
         /// more of the role's fights there today (a new day counts from 0) → sNpcAwardAttr npcAwardID count(0) fights.</summary>
         private void AwardFight(Session _session, long _npcid)
         {
-            int award = 0, count;
-            foreach (JsonElement npc in mWorld.config.Rows("NpcTable"))
-            {
-                if (Config.Int(npc, "id") == _npcid && Config.Int(npc, "type") == NpcTypeAward)
-                    award = Config.Int(npc, "npcAwardID");
-            }
+            JsonElement? npc = mWorld.config.Row("NpcTable", (int)_npcid);
+            int award = npc.HasValue && Config.Int(npc.Value, "type") == NpcTypeAward ? Config.Int(npc.Value, "npcAwardID") : 0, count;
             if (award == 0)
                 return;
             Role role = _session.role;
