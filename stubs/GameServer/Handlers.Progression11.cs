@@ -27,7 +27,8 @@ namespace GameServerStandIn
         }
 
         /// <summary>cLevelChallenge levelid npcid type, answered, at an award NPC (NpcData award with an npcAwardID): one
-        /// more of the role's fights there today (a new day counts from 0) → sNpcAwardAttr npcAwardID count(0) fights.</summary>
+        /// more of the role's fights there today (a new day counts from 0) → sNpcAwardAttr npcAwardID count(0) fights; at the
+        /// hero ghost one more of its activity too (AddLiveness mob_ghost).</summary>
         private void AwardFight(Session _session, long _npcid)
         {
             JsonElement? npc = mWorld.config.Row("NpcTable", (int)_npcid);
@@ -44,6 +45,8 @@ namespace GameServerStandIn
             mAwardFights[role].TryGetValue(award, out count);
             mAwardFights[role][award] = ++count;
             _session.Send("sNpcAwardAttr " + award + " 0 " + count);
+            if (award == AwardHeroGhost)
+                AddLiveness(_session, role, ActivityMobGhost);
         }
 
         /// <summary>On entering a map (a client logged in again knows none): today's fights at each award NPC → sNpcAwardAttr.</summary>

@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using DraviLix;
 using UnityEngine;
 using Xunit;
 using static Game;
@@ -44,6 +46,16 @@ public class Progression11Tests
                 Game.AutoToTown();
                 Assert.True(OnMap(Village));
                 Assert.Equal(fight, award.awardCount);
+                if (fight == 1)
+                {
+                    // The activity tab's Hero Ghost row (ActivityData mob_ghost, 10 a day) counts the fight.
+                    Assert.Equal("ok", Game.Do("click TownWindow/left/fun/MasterFunUI(Clone).OnClickActivity"));
+                    Assert.True(Game.Until(() => Game.Open<ActivityWindow>() != null), "activity window");
+                    Assert.Equal("ok", Game.Do("click ActivityWindow.OnClickChangePage mTrBtn/activity"));
+                    Assert.Equal("9/10", Game.Open<ActivityWindow>().GetComponentsInChildren<ActivityActPageUI>()
+                        .Single(r => r.Data != null && ((ActivityInfo)r.Data).GetActivityType == LivenessActivityType.mob_ghost).mLabCount.text);
+                    Game.Leave<ActivityWindow>();
+                }
             }
             Func<bool> capped = () => Game.Do("show NoticeWindow").Contains("This is done for today.");
             for (int i = 0; i < 40 && !capped(); i++)

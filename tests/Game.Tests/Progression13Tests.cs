@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using DraviLix;
 using Xunit;
 using static Game;
@@ -171,7 +172,10 @@ public class Progression13Tests
         Assert.DoesNotContain("No activities right now.", Do("show ActivityWindow"));
         Assert.Equal("ok", Do("click ActivityWindow.OnClickChangePage mTrBtn/challenge"));
         Assert.Equal(ActivityPage.challenge, Open<ActivityWindow>().mGetCurPage);
-        Assert.NotNull(Row<ActivityActPageUI>(Open<ActivityWindow>(), d => ((ActivityInfo)d).GetActivityType == LivenessActivityType.activity_tower_hard));
+        // The hard tower's row (ActivityData 29) and its Go only on Wednesdays, the day its entrance admits.
+        string hard = Row<ActivityActPageUI>(Open<ActivityWindow>(), d => ((ActivityInfo)d).GetActivityType == LivenessActivityType.activity_tower_hard);
+        Assert.Equal(GameTime.ServerDataTime.DayOfWeek == System.DayOfWeek.Wednesday, hard != null && Open<ActivityWindow>().GetComponentsInChildren<ActivityActPageUI>()
+            .Single(r => r.Data != null && ((ActivityInfo)r.Data).GetActivityType == LivenessActivityType.activity_tower_hard).mTrBtn.gameObject.activeSelf);
         string tower = Row<ActivityActPageUI>(Open<ActivityWindow>(), d => ((ActivityInfo)d).GetActivityType == LivenessActivityType.activity_tower);
         Assert.True(tower != null, "the easy tower's row");
         string shown = Do("show ActivityWindow");
