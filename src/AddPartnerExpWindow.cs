@@ -99,7 +99,7 @@ public class AddPartnerExpWindow : MonoBehaviour
 
     void OnStarGrowChange(List<WinAttributeType> _attrList)
     {
-        RefreshPetWash();
+        OnRefreshBag();
     }
 
     void Update()

@@ -181,6 +181,12 @@ public class Progression12Tests
         Assert.DoesNotContain("can not find", Do("show PartnerWindow"));   // the exp list's rows
         Assert.True(Until(() => pet.level > level || pet.exp > exp), "exp");
         Assert.Equal(pills - 1, Count(20301));
+        // Pills in a row through a level (its sPet raises the star change): the list still holds the pills and feeds.
+        Tap(ExpRow);
+        Assert.True(Until(() => pet.level > level && Count(20301) == pills - 2), "a level");
+        Assert.Contains("Exp Pill", Open<PartnerWindow>().transform.Find("mTrAddExp/AddPartnerExpWindow(Clone)/mScroll/itemPrefab0").GetComponent<AddPartnerExpUI>().mLabName.text);
+        Tap(ExpRow);
+        Assert.True(Until(() => Count(20301) == pills - 3), "a pill after the level");
 
         // Intimacy from the data page's button.
         int fruit = Count(20303), intimacy = pet.intimacy;
@@ -230,6 +236,8 @@ public class Progression12Tests
         Partners(pet);
         Assert.Equal("ok", Do("click PartnerWindow.OnClickChangePage mListCommonPageBtn1"));
         Assert.Equal("ok", Do("click PartnerWindow/mTrPetWash/PwPetWashPage(Clone)/wash/attr/Grid/tilipoint.OnClickBtn"));
+        Assert.Contains("Wash Stone", Do("show PartnerWindow"));   // the wash item's row (ItemData nameLid, simpleDesLid)
+        Assert.Contains("mLabDes: Adds a growth star.", Do("show PartnerWindow"));
         Tap(ExpRow);
         Assert.True(Until(() => pet.GetGrowStar(WinAttributeType.tilipoint) == star + 1), "a star");
         Assert.Equal(wash - 1, Count(20101));
