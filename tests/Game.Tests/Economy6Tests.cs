@@ -132,6 +132,16 @@ public class Economy6Tests
         Assert.Equal("ok", Do("click MasterWindow.OnClickChangePage mListCommonPageBtn1"));
         MasterWindow hero = Open<MasterWindow>();
         Assert.Contains("mLabSortPage: Item id", Do("show MasterWindow"));   // text 434, an item for each BagSortType
+        // Its sort picker lists ItemPageTypeData 9 (main page 8 + 1), the sorts its compare handles; by combat value.
+        List<EquipInfo> pieces = hero.GetComponentsInChildren<EquipPutItemUI>().Where(u => u.Data != null).OrderBy(u => u.CurIndex).Select(u => (EquipInfo)u.Data).ToList();
+        Assert.Equal("ok", Do("click MasterWindow/" + EquipPage + ".OnClickChangeSortPage"));
+        Assert.True(Until(() => Open<BagPageSelectWindow>() != null), "equipment sort picker");
+        Assert.Equal("ok", Do("click BagPageSelectWindow/" + Row<BagPageSelectUI>(Open<BagPageSelectWindow>(), d => ((BagPageInfo)d).pageType == (int)BagSortType.combatvalue) + ".OnClickSort"));
+        Assert.True(Until(() => Open<BagPageSelectWindow>() == null), "picker closed");
+        Assert.Contains("mLabSortPage: Combat value", Do("show MasterWindow"));
+        List<EquipInfo> sorted = hero.GetComponentsInChildren<EquipPutItemUI>().Where(u => u.Data != null).OrderBy(u => u.CurIndex).Select(u => (EquipInfo)u.Data).ToList();
+        Assert.Equal(pieces.OrderByDescending(e => e.combatValue).Select(e => e.combatValue), sorted.Select(e => e.combatValue));
+        Assert.NotEqual(pieces, sorted);
         Assert.Equal("ok", Do("scroll MasterWindow/page/MwEquipPage(Clone)/mBagScroll -30"));
         Frames(2);
         gold = team.gold;

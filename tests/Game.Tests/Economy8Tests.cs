@@ -75,6 +75,12 @@ public class Economy8Tests
         Assert.Equal("ok", Do("click MakeLiveWindow/" + slot + "/mTrNode.OnClickAddJewel " + slot + "/mTrNode"));
         Assert.True(Until(() => Open<BagObjectSelectWindow>() != null), "jewel picker");
         Assert.Equal("You have no Lv.1 Jewel.", Open<BagObjectSelectWindow>().mLabEmpty.text);   // language 1780: the recipe's addcan is 1; GemCombinData 1's group
+        // Its sort picker lists ItemPageTypeData 8 (main page 7 + 1), the sorts SortJewel handles; a pick closes it.
+        Assert.Equal("ok", Do("click BagObjectSelectWindow.OnClickChangeSortPage"));
+        Assert.True(Until(() => Open<BagPageSelectWindow>() != null), "jewel sort picker");
+        Assert.Equal(new[] { (int)BagSortType.none, (int)BagSortType.needlevel }, Open<BagPageSelectWindow>().GetComponentsInChildren<BagPageSelectUI>().Where(u => u.Data != null).Select(u => ((BagPageInfo)u.Data).pageType));
+        Assert.Equal("ok", Do("click BagPageSelectWindow/" + Row<BagPageSelectUI>(Open<BagPageSelectWindow>(), d => ((BagPageInfo)d).pageType == (int)BagSortType.needlevel) + ".OnClickSort"));
+        Assert.True(Until(() => Open<BagPageSelectWindow>() == null), "sort picked");
         Assert.Equal("ok", Do("click BagObjectSelectWindow/" + Row<BagObjectSelectItemUI>(Open<BagObjectSelectWindow>(), d => ((BagObjectInfo)d).configID == jewel) + ".OnClickChoosItem"));
         Assert.True(Until(() => Open<BagObjectSelectWindow>() == null), "jewel picked");
     }
