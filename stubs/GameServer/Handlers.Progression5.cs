@@ -333,7 +333,7 @@ namespace GameServerStandIn
         /// <summary>cBattleStart levelid targetid: the answer to the challenge of targetid (cChallenge, Handlers.Social.cs)
         /// → sCombatStart of a duel (WinBattleType pvp) on the combat map levelid against the challenger's team, to both:
         /// each fights it from its own client (a side whose client does not set it up is played by the server). The
-        /// challenger must still be online.</summary>
+        /// challenger must still be online. The two become each other's recent foes.</summary>
         private void DuelStart(Session _session, string[] _f)
         {
             Role role = NeedMap(_session);
@@ -355,6 +355,7 @@ namespace GameServerStandIn
             _session.Send(CombatStart(b));
             b.watchers.Add(mWorld.SessionOf(foe));
             mWorld.SessionOf(foe).Send(CombatStart(b, 0, false, foe));
+            MeetRecent(role, foe, FlFoe);
         }
 
         // ---------------- PvP activities (1v1, 5v5) ----------------

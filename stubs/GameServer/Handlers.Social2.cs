@@ -252,13 +252,16 @@ namespace GameServerStandIn
             SendTeamPositions(_t);
         }
 
-        /// <summary>Puts the role in the team (at most MaxTeam members): sTeamJoin to it, sTeamInfo to all.</summary>
+        /// <summary>Puts the role in the team (at most MaxTeam members): it and each member become each other's recent
+        /// teammates, sTeamJoin to it, sTeamInfo to all.</summary>
         private void JoinTeam(Team _t, Role _r)
         {
             if (TeamOf(_r) != null)
                 throw new RequestException(_r.id + " is already in a team");
             if (_t.members.Count >= MaxTeam)
                 throw new RequestException("team " + _t.id + " is full");
+            foreach (long id in _t.members)
+                MeetRecent(_r, mWorld.FindRole(id), FlTeammate);
             _t.members.Add(_r.id);
             SendTo(_r, "sTeamJoin " + _t.id);
             SendTeamInfo(_t);

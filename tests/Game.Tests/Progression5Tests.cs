@@ -112,6 +112,7 @@ public class Progression5Tests
     public void APlayerMetInTheTownIsChallengedAndBothFightTheDuelThenASecondChallengeIsDeclined()
     {
         Game.ToTown();
+        int[] known = { FriendsManager.Instance.GetFriendNum(FriendListType.teammate), FriendsManager.Instance.GetFriendNum(FriendListType.foe) };
         using (OtherPlayer other = new OtherPlayer(7502, "Duelist2"))
         {
             // Accepted (the other's client answers with the battle start): the duel, for both.
@@ -127,6 +128,24 @@ public class Progression5Tests
             Challenge(other);
             other.net.SendMsgToServer(new ChallengeCancelReq { id = MyTeamInfo.Instance.id });
             Assert.True(Until(() => Do("show NoticeWindow").Contains("Duelist2 turned your challenge down.")), "declined");
+
+            // Teamed up too: each lists the other under Teammates and Foes (the other as the server sent its lists).
+            TeamWith(other);
+            Soc.Menu("social");
+            FriendsMailWindow wnd = Soc.Wait<FriendsMailWindow>();
+            foreach (FriendListType g in new[] { FriendListType.teammate, FriendListType.foe })
+            {
+                Soc.FriendRow(other.id, g);
+                FriendItemUI[] rows = wnd.GetComponentsInChildren<FriendItemUI>().Where(i => i.Data != null).ToArray();
+                Assert.EndsWith("/" + (known[g - FriendListType.teammate] + 1), rows.First(i => ((FriendNodeInfo)i.Data).isListNode && ((FriendNodeInfo)i.Data).friendType == g).mLabListNum.text);
+                Assert.Equal("Duelist2", rows.First(i => ((FriendNodeInfo)i.Data).friendInfo != null && ((FriendNodeInfo)i.Data).friendInfo.id == other.id).mLabName.text);
+                string[] sent = other.Expect("sFriends " + (int)g);
+                if (sent[2] == "0") sent = other.Expect("sFriends " + (int)g);   // the empty list of the login
+                Assert.StartsWith(MyTeamInfo.Instance.id + "|", sent[2]);
+                Assert.Contains("," + MyTeamInfo.Instance.name + ",", sent[2]);
+            }
+            Soc.Close<FriendsMailWindow>("OnClickCloceWindow");
+            Progression6Tests.Disband();
         }
     }
 
