@@ -109,7 +109,7 @@ public class EquipTips : MonoBehaviour
             }
             mLabQualityLevel.text = mEquip.qualityLevel;
             string str = string.Empty;
-            if (mEquip.LockType == ItemLockType.notSell)
+            if (mEquip.LockType == ItemLockType.canSell)
             {
                 str += LanguageManager.Instance.GetLanguage(3345);
             }

@@ -88,7 +88,7 @@ public class GuildDonationWindow : MyWindow {
 			
 			if( data.needMoney > MyTeamInfo.Instance.money )
 			{
-				GameNotice.ShowNotice(8, null, null, null);
+				GameNotice.ShowNotice(210, null, null, null);
 				return ;
 			}
 

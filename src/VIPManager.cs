@@ -137,7 +137,7 @@ public class VIPManager : IGameData
         {
             if (MyTeamInfo.Instance.money < data.cost)
             {
-                GameNotice.ShowNotice(8, null, null, null);
+                GameNotice.ShowNotice(210, null, null, null);
                 return;
             }
 

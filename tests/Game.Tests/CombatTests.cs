@@ -141,6 +141,9 @@ public class CombatTests
         // The bandit comes after 30 to 60 s on the move (GameParamData min/maxAnLeiTime): to the Steward and back.
         for (int i = 0; i < 8 && !Game.AskedForCommand(); i++)
         {
+            // Searched from a standstill: a bandit met during the search would close the city map under it.
+            Game.Until(() => Game.AskedForCommand() || !MasterBehaviour.Instance.isRun);
+            if (Game.AskedForCommand()) break;
             Game.WalkToNpc(i % 2 == 0 ? Steward : Drillmaster);
             Game.Until(() => Game.AskedForCommand() || Game.Open<NpcFunWindow>() != null, 20000);
             if (Game.Open<NpcFunWindow>() != null) Assert.Equal("ok", Game.Do("click NpcFunWindow.OnClickClose"));

@@ -189,6 +189,7 @@ public class Economy7Tests
             Assert.Equal("ok", Do("click AuctionHouseWindow/" + ListingRow(house, mallid) + ".OnClickIcon"));
             Assert.True(Until(() => Open<EquipTipsWindow>() != null), "listing details");
             Assert.Equal(LeatherCap, Get<EquipInfo>(Open<EquipTipsWindow>(), "mEquipInfo").configID);
+            Assert.Contains("Can be sold on the market", Do("show EquipTipsWindow"));
             Leave<EquipTipsWindow>();
             Leave<AuctionHouseWindow>();
 

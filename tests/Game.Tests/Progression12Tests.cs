@@ -710,6 +710,7 @@ public class Progression12Tests
         Assert.True(Until(() => mount.level == 2), "mount level 2");
         Assert.Equal("ok", Do("click " + page + ".OnClickMountCareerUp"));
         Assert.Equal("ok", Do("click " + page + ".OnClickMountCareerUpReq"));
+        Assert.True(Until(() => Open<ComfirmWindow>() != null && Do("show ComfirmWindow").Contains("Raise the mount to rank 1?")), "asked");
         Confirm();
         Assert.True(Until(() => mount.careerId == 902), "advanced");
         Assert.Equal(gold - 30, MyTeamInfo.Instance.gold);
@@ -907,6 +908,24 @@ public class Progression12Tests
         Assert.Equal(career, Master.careerID);
         Assert.Equal(money, team.money);
         Leave<ChangeCareerWindow>();
+
+        // Too few for the next VP buy too (the day's two were bought: ExchangeVPData 3, 40): the town's buy says so
+        // and sends nothing.
+        int bought = team.todayBuyVpCount;
+        Assert.True(money < LoaderManager.Instance.GetConfigData<ExchangeVPData>(bought + 1).cost, "too few for the next VP");
+        Assert.Equal("ok", Do("click TownWindow.OnClickBuyVp"));
+        Assert.True(Until(() => Open<ExchangeVpWindow>() != null), "vp window");
+        // The notice window keeps the earlier notice's node (its tween never ends here): the newest node is read.
+        List<NoticeNodeUI> shown = UIManager.Instance.FindWindow<NoticeWindow>().mListShowingNotice;
+        NoticeNodeUI before = shown.Count > 0 ? shown[0] : null;
+        Assert.Equal("ok", Do("click ExchangeVpWindow.OnClickBuyVp"));
+        Assert.True(Until(() => Open<NoticeWindow>() != null && shown[0] != before && shown[0].mLabInfo.text == "Not enough diamonds."),
+            "diamonds notice");
+        UIManager.Instance.CloseWindow<NoticeWindow>();
+        Handled();
+        Assert.Equal(bought, team.todayBuyVpCount);
+        Assert.Equal(money, team.money);
+        Leave<ExchangeVpWindow>();
     }
 
     static KindWindow.KindMatchType KindPage()

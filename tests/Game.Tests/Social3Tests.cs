@@ -34,6 +34,14 @@ public class Social3Tests
         Soc.Click("GuildDonationWindow.OnClickDonation data/op1/op");
         Handled();
         Assert.Equal(founds + 100, guild.founds);
+        // GuildDonationData 2 takes 50 diamonds, more than the career changes left: refused, nothing sent.
+        int money = MyTeamInfo.Instance.money;
+        Assert.True(money < 50, "too few diamonds");
+        Soc.Click("GuildDonationWindow.OnClickDonation data/op2/op");
+        Assert.True(Until(() => Open<NoticeWindow>() != null && Do("show NoticeWindow").Contains("Not enough diamonds.")), "diamonds notice");
+        Handled();
+        Assert.Equal(founds + 100, guild.founds);
+        Assert.Equal(money, MyTeamInfo.Instance.money);
         Soc.Close<GuildDonationWindow>();
 
         // GuildLevelData 1 needs 100 funds (taken); the window closes on success.
