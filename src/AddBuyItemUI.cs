@@ -94,13 +94,13 @@ public class AddBuyItemUI : BetterScrollObject
                     items.Add(ItemInfo.NewItemInfo(info.Award.awardParterList[i].itemId));
                 }
                 // Icons are pooled across refreshes: existing ones are reused by index and only
-                // the shortfall is created. Surplus icons from a longer earlier list are left as
-                // they are.
+                // the shortfall is created. Surplus icons from a longer earlier list are hidden.
                 int oldCount = finalItemUIList.Count;
                 for (int i = 0; i < items.Count; i++)
                 {
                     if (i < oldCount)
                     {
+                        finalItemUIList[i].gameObject.SetActive(true);
                         // Only companion items open a tip from the icon; companion and mount-card
                         // items both get the click event.
                         bool isClickIcon = (items[i] as ItemInfo).subType == ItemSubType.pet;
@@ -129,6 +129,10 @@ public class AddBuyItemUI : BetterScrollObject
                                         isClickIcon, isClickEvent);
                         finalItemUIList.Add(itemUI);
                     }
+                }
+                for (int i = items.Count; i < finalItemUIList.Count; i++)
+                {
+                    finalItemUIList[i].gameObject.SetActive(false);
                 }
                 iconGrid.Reposition();
             }
