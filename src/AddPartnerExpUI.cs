@@ -114,8 +114,10 @@ public class AddPartnerExpUI : BetterScrollObject
 
     public void OnClickItem(GameObject _go, bool _state)
     {
-        if (nowInfo.subType == ItemSubType.hangupexpcard)
+        if (nowInfo != null && nowInfo.subType == ItemSubType.hangupexpcard)
         {
+            if (!_state)
+                return;
             // Idle experience cannot be started while in combat.
             if (MainGame.Instance.isInCombat)
             {
