@@ -661,10 +661,12 @@ public class AddPointWindow : MyWindow
 				int num7 = Mathf.Min(num5, current3.Value);
 				num5 -= num7;
 				num6 += num7;
-				if (num6 > dictionary2[current3.Key])
+				int num10;
+				dictionary3.TryGetValue(current3.Key, out num10);
+				if (num6 > dictionary2[current3.Key] - num10)
 				{
-					int num8 = num6 - dictionary2[current3.Key];
-					num6 = dictionary2[current3.Key];
+					int num8 = num6 - (dictionary2[current3.Key] - num10);
+					num6 = dictionary2[current3.Key] - num10;
 					i += num8;
 				}
 				dictionary4[current3.Key] = num6;
