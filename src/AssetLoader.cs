@@ -119,7 +119,7 @@ public class AssetLoader : MonoBehaviour {
         }
         for (int i = 0; i < clearList.Count;) {
             var www = cache[clearList[i]].www;
-            www.assetBundle.Unload(false);
+            if (www.assetBundle != null) { www.assetBundle.Unload(false); }
             www.Dispose();
             cache.Remove(clearList[i]);
             clearList.RemoveAt(i);
@@ -387,6 +387,8 @@ public class AssetLoader : MonoBehaviour {
 
     private void DownLoadFailed(DownloadInfo _info) {
         Debug.Log("Failed to download retry:" + _info.shortURL + ", " + _info.www.error);
+        _info.www.Dispose();
+        _info.www = null;
         pendingDownloads.Add(_info);
     }
 
@@ -686,6 +688,7 @@ public class AssetLoader : MonoBehaviour {
 
             int curLoadCount = 0;
             float curProgress = 0;
+            if (assetPaths.Count == 0 && _complete != null) { _complete(); }
 
             for (int i = 0; i < assetPaths.Count; ++i) {
                 VersionNumInfo localInfo;
