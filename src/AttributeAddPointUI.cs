@@ -678,10 +678,16 @@ public class AttributeAddPointUI : MonoBehaviour
                 int mod_inc = Mathf.Min(mod, pair.Value);//限制mod不超过pair.Value
                 mod -= mod_inc;
                 value += mod_inc;
-                if (value > dicLimitPoint[pair.Key])
+                int already;
+                if (dicFinalAdd.TryGetValue(pair.Key, out already) == false)
                 {
-                    int drop = value - dicLimitPoint[pair.Key];
-                    value = dicLimitPoint[pair.Key];
+                    already = 0;
+                }
+                int room = dicLimitPoint[pair.Key] - already;
+                if (value > room)
+                {
+                    int drop = value - room;
+                    value = room;
                     leftpoint += drop;
                 }
                 dicOneAdd[pair.Key] = value;
