@@ -168,6 +168,8 @@ public class AuctionRechargePage : MonoBehaviour
             RenderCameraManager.ReleaseRenderCamera(mMyRenderMonthBuyCamera);
         }
         mMyRenderCamera = null;
+        mMyRenderAddBuyCamera = null;
+        mMyRenderMonthBuyCamera = null;
     }
     #endregion
 
@@ -626,7 +628,7 @@ public class AuctionRechargePage : MonoBehaviour
                 GetSpecialInfo(_info, ref _rare, ref _partnerName);
                 MyTeamInfo _teamInfo = new MyTeamInfo();
                 _teamInfo.masterPartner = MyTeamInfo.Instance.masterPartner;
-                _teamInfo.mountID = _list[i].mountID;
+                _teamInfo.mountID = _info.mountID;
                 RefreshUIModle(null, _teamInfo, mTexMyAddBuyPreview, currentPage);
             }
         }
@@ -786,6 +788,12 @@ public class AuctionRechargePage : MonoBehaviour
                 {
                     for (int i = 0; i < _list.Count; i++)
                     {
+                        if (i < itemListUI.Count)
+                        {
+                            itemListUI[i].SetItem(_list[i], _list[i].count, false, false, false, false, false, false);
+                            nameLabelList[i].text = _list[i].name;
+                            continue;
+                        }
                         GameObject _awardItemGo = LoaderManager.Instance.GetUIPrefab("FinalItemUI");
                         Utils.SetTransParent(_awardItemGo, mOnceBuyItem);
                         _awardItemGo.name = "MonthBuyAwardItemUI" + i;
