@@ -57,7 +57,7 @@ public class BagItemUI : BetterScrollObject
             
             mSprRare.spriteName = info.qualitySpriteName;
             // Only equipment shows strengthen level, the best-equip mark and in-use state. Plain
-            // items hide the first two.
+            // items hide all three.
             if (info.itemType == DraviLix.ItemType.equip)
             {
                 EquipInfo eqInfo = (EquipInfo)info;
@@ -79,6 +79,10 @@ public class BagItemUI : BetterScrollObject
                 ItemInfo itemInfo = (ItemInfo)info;
                 Utils.SetActive(mTrStrengthen, false);
                 Utils.SetActive(mTrIsBest, false);
+                if (mSpEquipUse != null)
+                {
+                    Utils.SetActive(mSpEquipUse, false);
+                }
                 Utils.SetActive (mTrIsLock, itemInfo.LockType == DraviLix.ItemLockType.notSell);
             }
 
