@@ -1409,11 +1409,11 @@ public class BagManager : IGameData
             EquipInfo equip = MyTeamInfo.Instance.masterPartner.GetEqip(EquipType.shield);
             if (equip != null)
             {
-                // Rejects a one-handed weapon while a shield is worn. CanEquip below applies the
-                // opposite rule to two-handed weapons.
-                if (_info.isSingleHandWeapon())
+                // Rejects a two-handed weapon while a shield is worn, the same rule as CanEquip
+                // below.
+                if (!_info.isSingleHandWeapon())
                 {
-                    //已经装备盾牌,现装备单手武器.
+                    //已经装备盾牌,现装备双手武器.
                     return false;
                 }
             }
