@@ -138,9 +138,10 @@ public class BagObjectSelectWindow : MyWindow
 					jeList2[j].count--;
 					if (jeList2[j].count == 0)
 					{
-						// Removing while j moves forward skips the entry that slides into slot j.
+						// The scan stops right after this, so no entry slides past j unseen.
 						jeList2.Remove(jeList2[j]);
 					}
+					break;
 				}
 			}
 		}
