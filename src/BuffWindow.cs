@@ -135,9 +135,9 @@ public class BuffWindow : MyWindow
                 }
                 BuffUI buffUI = tr.GetComponent<BuffUI>();
 
-				// The loop index is type minus 1, so this test matches BuffType.pettame minus 1.
+				// The loop index is type minus 1, so this test matches BuffType.pettame.
 				// The hidden row is left out of mListBuffUI, so it is never laid out.
-				if (i == (int)BuffType.pettame - 2 && !MyTeamInfo.Instance.HasTeamBuff(TeamBuff.pettame))
+				if (i == (int)BuffType.pettame - 1 && !MyTeamInfo.Instance.HasTeamBuff(TeamBuff.pettame))
 				{
 					Utils.SetActive(tr, false);
 				}
