@@ -23,7 +23,7 @@ public class ChangeNameWindow : MyWindow
 
     protected override List<object> OnGetWndParamList()
     {
-        return new List<object>() { mPartner };
+        return new List<object>() { mPartner != null ? (object)mPartner : mGuildInfo };
     }
 
     protected override void OnSetWndParamList(List<object> _params)
