@@ -490,9 +490,9 @@ public class ChatWindow : MyWindow
         // id 0 if there is none; the general send below then runs as well.
         if (GameUtils.IsCurLevelServerPk(ServiceMapType.cr) && c == ChatChannel.map)
         {
-            c = ChatChannel.crchat;
+            ChatChannel cr = ChatChannel.crchat;
             var team = PvpActivityManager.crMatchOhterTeam;
-            MsgManager.Instance.SendChatRep(c, team == null ? 0L : team.id, 0, 0, value, 0L, 0L, 0, 0);
+            MsgManager.Instance.SendChatRep(cr, team == null ? 0L : team.id, 0, 0, value, 0L, 0L, 0, 0);
             lastChatTime = Time.realtimeSinceStartup;
         }
         MsgManager.Instance.SendChatRep(c, 0L, 0, 0, value, 0L, 0L, 0, 0);
