@@ -199,8 +199,8 @@ public class CityMapWindow : MyWindow
 
     protected override void OnUpdate()
     {
-        // Follows the player every frame while the map is visible.
-        if (mTrMap.gameObject.activeSelf)
+        // Follows the player every frame while the map and the player marker are visible.
+        if (mTrMap.gameObject.activeSelf && mTrMaster.gameObject.activeSelf)
         {
             UpdateMyPosition();
         }
@@ -231,8 +231,9 @@ public class CityMapWindow : MyWindow
 		WorldCityInfo cityInfo = mapInfo != null ? mapInfo.GetWorldCityInfo(curLevel) : null;
         if (cityInfo != null)
         {
-            // Sets only the city; RefreshCurLevel still uses the existing mLevelInfo.
+            // Sets the city and the player's current floor before redrawing.
             mWorldCityInfo = cityInfo;
+            mLevelInfo = curLevel;
             RefreshCurLevel();
         }
     }
