@@ -613,9 +613,9 @@ public class ColosseumWindow : MyWindow
         }
         else if (mSubViewType == SubViewType.Award) 
         {
-            // Uses the group from the ack if it has one, otherwise the player's group. playerInfo
-            // must already be set, or this throws.
-            int group= playerInfo.group;
+            // Uses the group from the ack if it has one, otherwise the player's group, or 0 while
+            // playerInfo is not yet set.
+            int group= playerInfo != null ? playerInfo.group : 0;
             if(ack != null && ack.group > 0)
             {
                 group = ack.group;
@@ -781,10 +781,9 @@ public class ColosseumWindow : MyWindow
         {
             NumTxtAward.text = "No." + msg.rank.ToString();
         }
-        else
+        else if (playerInfo != null)
         {
-            // The fallback reads playerInfo, so a daily bonus reply that arrives before any player
-            // update with rank 0 throws.
+            // The fallback reads playerInfo, so it is used only once a player update has arrived.
             NumTxtAward.text = "No." + playerInfo.rank.ToString();
         }
         if (msg.group != 0)
@@ -795,7 +794,7 @@ public class ColosseumWindow : MyWindow
                 GroupTxtAward.text = LanguageManager.Instance.GetLanguage(cfg.team_name);
             }
         }
-        else
+        else if (playerInfo != null)
         {
             PitMateData cfg = LoaderManager.Instance.GetConfigData<PitMateData>(playerInfo.group);
             if (cfg != null)
