@@ -106,10 +106,9 @@ public class CombatChooseSkillWindow : MyWindow
         if (showMenuSkill)
         {
             // An entry with neither item nor skill stands for defend. It goes at index 1, right
-            // after the first skill; with no skills at all, Insert(1) throws because the list is
-            // empty.
+            // after the first skill; with no skills at all, it goes first.
             ItemSkillOpData data = new ItemSkillOpData(null, null);
-            newlist.Insert(1, data);
+            newlist.Insert(Math.Min(1, newlist.Count), data);
 
             // Bomb items are added only in auto state, after all skills.
             List<ItemInfo> listTemp = BagManager.Instance.GetItemInfoListByType(ItemSubType.boom);
