@@ -97,8 +97,8 @@ public class CombatOperaWindow : MyWindow {
     protected override void OnOpenWindow() {
         mCombatOperaType = CombatOperaType.skill;
 
-        // The partner tab is greyed for a non-master fighter. Greying only changes the button's
-        // look; the shown code still lets the page switch on click.
+        // The partner tab is greyed for a non-master fighter, and OnClickChangePage refuses to
+        // switch to it.
         if (mWinCtrl.winPlayer.isMaster == false) {
             GameUtils.SetGreyBtn(mTrPartnerBtn, true);
 
@@ -265,15 +265,14 @@ public class CombatOperaWindow : MyWindow {
 
     private void OnRefreshPartner() {
         // The callback is rebuilt every time the partner page opens. It refuses partners already
-        // summoned, then those with curhp below zero, showing the matching notice for each.
+        // summoned, then those with curhp at or below zero, showing the matching notice for each.
         mCallBack = delegate(WinCtrl _wc, CombatPartnerInfo _combatpartner) {
             if (_combatpartner.hassummon == true) {
                 GameNotice.ShowNotice(494);
                 return;
             }
-            // Only negative HP is refused here, while CombatPartnerUI greys icons at curhp <= 0. A
-            // partner at exactly 0 HP looks disabled but still gets summoned.
-            if (_combatpartner.curhp < 0) {
+            // Matches CombatPartnerUI, which greys icons at curhp <= 0.
+            if (_combatpartner.curhp <= 0) {
                 GameNotice.ShowNotice(495);
                 return;
             }
@@ -359,6 +358,9 @@ public class CombatOperaWindow : MyWindow {
         // The tab button's listener parameter must hold the enum's int value. Casting a boxed
         // non-int throws.
         CombatOperaType type = (CombatOperaType)((int)listener.parameter);
+        if (type == CombatOperaType.partner && mWinCtrl.winPlayer.isMaster == false) {
+            return;
+        }
         // Clicking the tab that is already open does nothing, so the list does not rebuild.
         if (mCombatOperaType != type) {
             mCombatOperaType = type;
