@@ -268,7 +268,7 @@ public class EmojiGifInfo
     public float FrameTime
     {
         // Parses the config string on every read; a value that is not a valid float throws.
-        get { return float.Parse(emojiGifData.frameTime); }
+        get { return float.Parse(emojiGifData.frameTime, System.Globalization.CultureInfo.InvariantCulture); }
     }
 
     public int Languageid
