@@ -1385,12 +1385,11 @@ public class CombatStage : PlayerStage
             }
         }
 
-        // This shares mLastNoticeTime with the award notice above, so the two intervals reset each
-        // other.
-        if (GameTime.time - mLastNoticeTime > 0.1f)
+        // This keeps its own timestamp, separate from the award notice above.
+        if (GameTime.time - mLastCombatNoticeTime > 0.1f)
         {
             TownNoticeManager.Instance.ShowCombatNotice();
-            mLastNoticeTime = GameTime.time;
+            mLastCombatNoticeTime = GameTime.time;
         }
     }
 
@@ -1601,6 +1600,7 @@ public class CombatStage : PlayerStage
     }
 
     float mLastNoticeTime = 0;
+    float mLastCombatNoticeTime = 0;
     bool mTurnOk = true;
     int mCombatTurn = 0;
     int mTurnSumDamage = 0;
@@ -2781,7 +2781,7 @@ public class CombatStage : PlayerStage
                 if (j.triggleTime > nowt)
                 {
                     yield return new WaitForSeconds(j.triggleTime - nowt);
-                    j.triggleTime = nowt;
+                    nowt = j.triggleTime;
                 }
 
                 foreach (WinDamage i in j.damages)
