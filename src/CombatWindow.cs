@@ -244,7 +244,7 @@ public class CombatWindow : MyWindow
         {
             mMasterMenuUI = RegisterMasterUI<MasterMenuUI>(transform, "down/menu");
         }
-        if (needopenfun == true)
+        if (needopenfun == true && mMasterFunUI == null)
         {
             mMasterFunUI = RegisterMasterUI<MasterFunUI>(transform, "left");
         }
@@ -467,21 +467,22 @@ public class CombatWindow : MyWindow
             mastui.OnUnRegister();
         }
 
-        // The stage singleton can already be gone when the window is torn down. Its handlers, and
-        // the team handlers grouped with them, are removed only while it exists.
+        MultiTeamManager.Instance.actionSetFalseMasterArrow -= OnSetFalseMasterArrow;
+        MultiTeamManager.Instance.actionSetFalsePartnerArrow -= OnSetFalsePartnerArrow;
+
+        // The hero can be cleared before this window closes, so its handler is removed only
+        // when it is still present.
+        if(MyTeamInfo.Instance.masterPartner != null)
+        {
+            MyTeamInfo.Instance.masterPartner.actionLongAttributeChange -= OnLongAttributeChange;
+        }
+
+        MyTeamInfo.Instance.actionTeamAttributeChange -= OnTeamAttributeChange;
+
+        // The stage singleton can already be gone when the window is torn down. Its handlers are
+        // removed only while it exists.
         if (CombatStage.Instance != null)
         {
-            MultiTeamManager.Instance.actionSetFalseMasterArrow -= OnSetFalseMasterArrow;
-            MultiTeamManager.Instance.actionSetFalsePartnerArrow -= OnSetFalsePartnerArrow;
-
-            // The hero can be cleared before this window closes, so its handler is removed only
-            // when it is still present.
-            if(MyTeamInfo.Instance.masterPartner != null)
-            {
-                MyTeamInfo.Instance.masterPartner.actionLongAttributeChange -= OnLongAttributeChange;
-            }
-
-            MyTeamInfo.Instance.actionTeamAttributeChange -= OnTeamAttributeChange;
             CombatStage.Instance.actionCombatOpStateChange -= OnCombatStateChange;
             CombatStage.Instance.actionCombatStateChange -= OnCombatStateChange;
             CombatStage.Instance.actionCombatTurnCountChange -= OnCombatTurnCountChange;
