@@ -72,7 +72,7 @@ public class CopyFightEndWindow : MyWindow
 
     /// <summary>
     /// Parameter layout: normal is [type, Action, fightId, starCount]; autopet is [type, Action,
-    /// win]; autopetLevelUp reads only the type, so win keeps its earlier value.
+    /// win]; autopetLevelUp reads the type and the Action, so win keeps its earlier value.
     /// </summary>
     protected override void OnSetWndParamList (List<object> _params)
     {
@@ -87,6 +87,10 @@ public class CopyFightEndWindow : MyWindow
         {
             actionOnClick = (Action)_params[1] ;
             win = (bool)_params[2] ;
+        }
+        else if( battleType == BattleType.autopetLevelUp && _params.Count > 1 )
+        {
+            actionOnClick = (Action)_params[1] ;
         }
         normal.gameObject.SetActive( battleType == BattleType.normal );
         // The pet arena panel shows only on a win; a loss shows just the lose texture and a tip.
