@@ -17,8 +17,8 @@ public class DetectorItemTimeWindow : MyWindow
         mbLockDepth = true;
         mbIndependent = true;
 
-        // Marks the detector window as open; cleared again only when closed through the confirm
-        // dialog.
+        // Marks the detector window as open; cleared again when closed through the confirm
+        // dialog or when the detector timer runs out.
         ArenaManager.Instance.hasOpDetecWnd(true);
 
         mFinalItemUI = GameUtils.GetUIPrefabComponent<FinalItemUI>("FinalItemUI", transform, "item");
@@ -79,6 +79,8 @@ public class DetectorItemTimeWindow : MyWindow
         {
             LevelManager.Instance.CancelFinder();
             UIManager.Instance.CloseWindow<DetectorItemTimeWindow>();
+
+            ArenaManager.Instance.hasOpDetecWnd(false);
         }
     }
 
