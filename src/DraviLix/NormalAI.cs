@@ -40,7 +40,7 @@ namespace DraviLix
 			mListSkill.RemoveAll((a)=>a.turnCount < _wincombat.nowCombatTurn );
 			if(mListSkill.Count > 0){
 				UseSkillNode _useskill = mListSkill[0];
-				if(_useskill.turnCount >= _wincombat.nowCombatTurn){
+				if(_useskill.turnCount == _wincombat.nowCombatTurn){
 					WinSkillCommand _c =new WinSkillCommand();
 					_c.playerid = _wp.id;
 					_c.skillid = _useskill.skillid;
