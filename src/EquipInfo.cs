@@ -338,7 +338,7 @@ public class EquipInfo : BagObjectInfo
         get
         {
             // Quality rows are keyed by quality + 1, so quality is zero-based here. canMall uses
-            // the raw quality instead.
+            // the same row.
             EquipQualityData configData = LoaderManager.Instance.GetConfigData<EquipQualityData>(quality + 1);
             if (unlockTime >= 0 && overdueTime == 0L)
             {
@@ -392,13 +392,13 @@ public class EquipInfo : BagObjectInfo
                     specialInfoList.Add(equipSpecialInfo);
                 }
             }
+        }
 
-            // Only the current wash feeds into the stats. The temp wash is a preview and never
-            // triggers a recalculation.
-            if (_update && _type == SpecialAttriType.now)
-            {
-                OnUpdateAttribute();
-            }
+        // Only the current wash feeds into the stats. The temp wash is a preview and never
+        // triggers a recalculation.
+        if (_update && _type == SpecialAttriType.now)
+        {
+            OnUpdateAttribute();
         }
     }
 
@@ -554,7 +554,7 @@ public class EquipInfo : BagObjectInfo
 
     public bool canMall()
     {
-        EquipQualityData configData = LoaderManager.Instance.GetConfigData<EquipQualityData>(quality);
+        EquipQualityData configData = LoaderManager.Instance.GetConfigData<EquipQualityData>(quality + 1);
         if (configData == null)
         {
             return false;
@@ -642,8 +642,9 @@ public class EquipInfo : BagObjectInfo
         {
             mListJewelAttributeRateSet.Clear();
             mListJewelAttributeSet.Clear();
-            // For an empty or "0" value the sets are cleared but mListJewelID keeps its old ids,
-            // so jewelCount still reports them.
+            mListJewelID = null;
+            // For an empty or "0" value the sets and the id list are cleared, so jewelCount
+            // reports no jewels.
             if (!string.IsNullOrEmpty(_value) && !(_value == "0"))
             {
                 mListJewelID = Utils.GetIntListByComma(_value);
@@ -982,8 +983,8 @@ public class EquipInfo : BagObjectInfo
 
     /// <summary>
     /// Attribute ids encode the item id above the last 4 digits and the attribute type in the 2
-    /// digits above the last 3. Example: 1234502xxx means item 12345 with type 2. It throws when no
-    /// row matches, because list[0] is read.
+    /// digits above the last 3. Example: 1234502xxx means item 12345 with type 2. It gives "0 ~ 0"
+    /// when no row matches.
     /// </summary>
     public string GetEquipAttrRangeValue(WinAttributeType _type)
     {
@@ -1003,7 +1004,7 @@ public class EquipInfo : BagObjectInfo
         }
 
         int num = 0;
-        int num2 = list[0];
+        int num2 = list.Count > 0 ? list[0] : 0;
         for (int j = 0; j < list.Count; j++)
         {
             // num starts at 0, so the shown maximum is never below 0.
