@@ -167,7 +167,7 @@ public class EquipPutItemUI : BetterScrollObject
     public void OnClickEquip()
     {
         // Clicking a locked slot offers to unlock rows instead of selecting.
-        if (CurIndex > MyTeamInfo.Instance.equipBagCount - 1)
+        if (isPutUI && Data == null && CurIndex > MyTeamInfo.Instance.equipBagCount - 1)
         {
             OnClickLock();
         }
