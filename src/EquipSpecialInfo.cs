@@ -54,7 +54,7 @@ public class EquipSpecialInfo
         }
 
         // An entry of the top tier gets an extra suffix (9263).
-        if (quality == GameParamData.Instance.maxQuality - 1)
+        if (quality == GameParamData.Instance.maxQuality)
         {
             text += LanguageManager.Instance.GetLanguage(9263);
         }
