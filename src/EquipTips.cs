@@ -205,10 +205,9 @@ public class EquipTips : MonoBehaviour
     }
     public void SetScrollView(UIScrollView _uiscrollview)
     {
-        // Adds the drag forwarding on the background child but sets the scroll view through the
-        // component on this object, so a UIDragScrollView must already be there.
-        transform.Find("equip/bk/bk").gameObject.AddComponent<UIDragScrollView>();
-        gameObject.GetComponent<UIDragScrollView>().scrollView = _uiscrollview;
+        // Adds the drag forwarding on the background child and sets its scroll view.
+        UIDragScrollView dragScroll = transform.Find("equip/bk/bk").gameObject.AddComponent<UIDragScrollView>();
+        dragScroll.scrollView = _uiscrollview;
     }
     
     /// <summary>
@@ -272,10 +271,14 @@ public class EquipTips : MonoBehaviour
         }
         // Capped at 4 so the layout never reserves more than four rows.
         AttributeCount = num>=4 ? 4: num;
-        // With no attributes the rows are not hidden here; only the header is turned off.
+        // With no attributes every row is hidden and the header is turned off.
         if (num == 0)
         {
             Utils.SetActive(mTrAttrLabel, false);
+            for (int i = 0; i < mListEquipAttributeUI.Count; ++i)
+            {
+                mListEquipAttributeUI[i].Show(false);
+            }
         }
         else
         {
