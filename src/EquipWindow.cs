@@ -545,8 +545,8 @@ public class EquipWindow : MyWindow
     {
         UIEventListener mUIEventListener = _go.GetComponent<UIEventListener>();
         EquipWndPage mInEquipWndPage = (EquipWndPage)mUIEventListener.parameter;
-        // Leaving the equip tab is blocked only when both server checks report true.
-        if (mInEquipWndPage != EquipWndPage.Equip && GameUtils.IsServerPk(ServiceMapType.normal, true, 566) && GameUtils.IsCurLevelServerPk(ServiceMapType.normal, true, 566))
+        // Leaving the equip tab is blocked when either server check reports true.
+        if (mInEquipWndPage != EquipWndPage.Equip && (GameUtils.IsServerPk(ServiceMapType.normal, true, 566) || GameUtils.IsCurLevelServerPk(ServiceMapType.normal, true, 566)))
         {
             return;
         }
