@@ -9,6 +9,7 @@ public class FadeCtrl : MonoBehaviour {
 	private float fadevalue;
 	
 	private Dictionary<Renderer,Shader[]> originalShader = new Dictionary<Renderer, Shader[]>(); //初始shader
+	private Dictionary<Renderer,Color[]> originalColor = new Dictionary<Renderer, Color[]>(); //初始颜色
 	
 	private bool fadein; //是否显示
 	private float time; //时间
@@ -24,12 +25,15 @@ public class FadeCtrl : MonoBehaviour {
 			// Renderer.materials returns per-renderer instances, so shader changes here affect
 			// only this object.
 			Shader[] arr = new Shader[_renderers[i].materials.Length];
+			Color[] cols = new Color[_renderers[i].materials.Length];
 			for(int k = 0 ; k < _renderers[i].materials.Length ; k++)
 			{
 				arr[k] = _renderers[i].materials[k].shader;
+				cols[k] = _renderers[i].materials[k].color;
 			}
 			// Captured once in Awake, so renderers added later are never faded or restored.
 			originalShader[_renderers[i]] = arr;
+			originalColor[_renderers[i]] = cols;
 		}
 	}
 	
@@ -73,9 +77,8 @@ public class FadeCtrl : MonoBehaviour {
 				// Indexes the saved shaders by material slot, so the material count must match
 				// what Awake recorded.
 				arr[i].shader = pair.Value[i];
-				Color _color = Color.white;
-				// Restores the colour as opaque white.
-				_color.a = 1f;
+				Color _color = originalColor[pair.Key][i];
+				// Restores the colour saved in Awake.
 				arr[i].color = _color;
 			}
 		}
