@@ -161,6 +161,7 @@ public class FormWindow : MyWindow
         mViewType = ViewType.Form;
         mFormOperation = FormOperation.None;
         mPartnerInfo = null;
+        changePetUI = null;
         if (currentForm != null)
         {
             currentForm.Clear();
@@ -353,6 +354,7 @@ public class FormWindow : MyWindow
         if (mFormOperation != FormOperation.None)
         {
             mFormOperation = FormOperation.None;
+            changePetUI = null;
             UpdateSelectPet();
             UpdateRight();
         }
