@@ -16,8 +16,8 @@ public class GameObjectPool : ObjectPool<GameObject> {
                 // generating.
                 go.transform.position = new Vector3(0 , -10000f , 0);
                 ModelLoadRecord model= go.GetComponent<ModelLoadRecord>();
-                // The async create completes only for prefabs that carry ModelLoadRecord. If the
-                // prefab is missing or lacks that component, _onComplete never runs.
+                // Prefabs that carry ModelLoadRecord complete after the model is generated; others
+                // complete at once. A missing prefab completes with null.
                 if(model != null){
 	                model.GenerateModel(()=>{
 	                    Utils.SetTransParent(go , cacheRoot);
@@ -25,7 +25,17 @@ public class GameObjectPool : ObjectPool<GameObject> {
 	                        _onComplete(go);
 	                    }
 	                });
+	            }else{
+	                Utils.SetTransParent(go , cacheRoot);
+	                if(_onComplete != null) {
+	                    _onComplete(go);
+	                }
 	            }
+            }else{
+                Debuger.LogError("Can not find GameObject name = " + _path);
+                if(_onComplete != null) {
+                    _onComplete(null);
+                }
             }
         });
     }
