@@ -814,8 +814,8 @@ public class GameUtils
 		//判断是否在{}中中的值
 		bool isstartchanhe = false;
 		
-		// Scans the template once and swaps each "{attr}" for the current value; Replace changes
-		// every copy of that placeholder at once, and the scan then continues over the shortened
+		// Scans the template and swaps each "{attr}" for the current value; Replace changes
+		// every copy of that placeholder at once, and the scan then starts again over the shortened
 		// string.
 		for (int i = 0; i < resulttext.Length; i++) {
 			if (resulttext [i] == '{') {
@@ -839,6 +839,7 @@ public class GameUtils
 				//清空
 				isstartchanhe = false;
 				tempattributestr = string.Empty;
+				i = -1;
 			} else if (isstartchanhe) {
 				tempattributestr += resulttext [i];
 			}
@@ -1564,7 +1565,7 @@ public class GameUtils
 						// Item links always carry 0 as the instance id.
 						resstr = "[url="+tempstrlist[0] + "," + info.configID + "," + 0+"]"+GetColorFormatStringByQuality (info.name, info.quality)+"[/url]";
 				} else {
-						resstr = "[url="+tempstrlist[0] + "," + info.configID + "," + 0+"]"+_str+"[/url]";	
+						resstr = "[url="+tempstrlist[0] + "," + (info != null ? info.configID.ToString () : tempstrlist [3]) + "," + 0+"]"+_str+"[/url]";	
 				}
 			} else {
 				if (tempstrlist [0] == "itemlist") {
@@ -3027,6 +3028,7 @@ public class GameUtils
 	{
 		if (!MyTeamInfo.Instance.isMoveBySelf) {
 			GameNotice.ShowNotice (188);
+			return;
 		}
 		
 		ChapterLevelInfo chapinfo = null;
