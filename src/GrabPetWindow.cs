@@ -206,6 +206,10 @@ public class GrabPetWindow : MyWindow
                         ParticleCtrlPool.Instance.RevertParticleCtrl(effectId, effectpc);
                     });
             }
+            else
+            {
+                _callback();
+            }
         }
     }
 
@@ -243,6 +247,10 @@ public class GrabPetWindow : MyWindow
                     RefreshNormalModel();
                     ParticleCtrlPool.Instance.RevertParticleCtrl(effectId, effectpc);
                 });
+            }
+            else
+            {
+                _callback();
             }
         }
     }
