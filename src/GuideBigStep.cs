@@ -40,9 +40,8 @@ public class GuideBigStep
 
     public GuideData getGuideData(int stepId)
     {
-        // Looks up currentStepId, not the stepId argument, so the returned row always belongs to
-        // the current step.
-        int smallId = convertToSmallId(currentStepId);
+        // Looks up the row for the stepId argument.
+        int smallId = convertToSmallId(stepId);
         if (smallId > guideList.Count || smallId < 1)
         {
             return null;
