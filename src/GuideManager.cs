@@ -549,6 +549,8 @@ public class GuideManager:IGameData
         {
             return;
         }
+        mNowGuideBaseDict.Remove(showingGuide.condigID);
+        showingGuide.Close();
         tryBackToFirstStep(showingGuide);
         showingGuide = null;
     }
