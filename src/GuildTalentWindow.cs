@@ -313,7 +313,7 @@ public class GuildTalentWindow : MyWindow
 
         int maxLv = mGuildTalentInfo.GetMaxLevel(guild.level);
 
-        if (maxLv <= guild.level)
+        if (maxLv <= mGuildTalentInfo.level)
         {
             GameNotice.ShowNotice(410);
             return;
