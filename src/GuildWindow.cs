@@ -1688,7 +1688,7 @@ public class GuildWindow : MyWindow
 					}
 					else
 					{
-						Utils.SetActive(mTrActiveFun, false);
+						Utils.SetActive(mTrActiveFun, true);
 						Utils.SetActive(mLabActiveCost, true);
 						mLabActiveFunName.text = LanguageManager.Instance.GetLanguage(1468);
 					}
