@@ -216,7 +216,10 @@ public class HandBookManager : IGameData
         if (!mDicPartnerExchangeInfo.TryGetValue(_configid, out info))
         {
             info = PartnerExchangeInfo.NewPartnerExchangeInfo(_configid);
-            mDicPartnerExchangeInfo.Add(_configid, info);
+            if (info != null)
+            {
+                mDicPartnerExchangeInfo.Add(_configid, info);
+            }
         }
         return info;
     }
