@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using DraviLix;
 
@@ -42,7 +43,7 @@ public class HolidayGiftManager : IGameData
 	public HolidayGiftInfo GetCurGiftData()
 	{
         HolidayGiftInfo giftInfo = null;
-        string time = GameTime.ServerDataTime.ToString();
+        string time = GameTime.ServerDataTime.ToString(CultureInfo.InvariantCulture);
         int curTime = SwitchTimeFormat(time);
         foreach (HolidayGiftInfo data in giftData)
         {
@@ -102,7 +103,7 @@ public class HolidayGiftManager : IGameData
 
     public int GetHolidayNeedCurrentSeverTime()
     {
-        string time = GameTime.ServerDataTime.ToString();
+        string time = GameTime.ServerDataTime.ToString(CultureInfo.InvariantCulture);
         int today = Instance.SwitchTimeFormat(time);
         return today;
     }
@@ -116,14 +117,14 @@ public class HolidayGiftManager : IGameData
         long severDay = MyTeamInfo.Instance.holiday_gift_time;
         DateTime time = new DateTime(1970, 1, 1, 0, 0, 0);
         DateTime sevel = time.AddSeconds((double)severDay);
-        int today = SwitchTimeFormat(sevel.ToString());
+        int today = SwitchTimeFormat(sevel.ToString(CultureInfo.InvariantCulture));
         return today;
     }
 
     //打开节日面板
     public void SetBeforeHolidayOpenWindow()
     {
-        string time = GameTime.ServerDataTime.ToString();
+        string time = GameTime.ServerDataTime.ToString(CultureInfo.InvariantCulture);
         int todayTime = Instance.SwitchTimeFormat(time);
         string lastTime = GameSetting.BeforeHolidayOneDayFlag;
         if (string.IsNullOrEmpty(lastTime))
