@@ -228,8 +228,8 @@ public class ItemGetUI : MonoBehaviour {
                 }
                 else if (mWindow == opWindow.gameTarget)
                 {
-                    // Opens only while the function is not yet open, unlike the other branches.
-                    if (!FuncManager.Instance.HasOpen(GuideFunType.gametarget))
+                    // Opens only once the function is open.
+                    if (FuncManager.Instance.HasOpen(GuideFunType.gametarget))
                     {
                         UIManager.Instance.OpenWindow<GameTargetWindow>();
                     }
