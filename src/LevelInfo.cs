@@ -35,11 +35,10 @@ public class LevelInfo
         get
         {
             List<string> list = Utils.GetStringListByComma(mLevelData.defaultRotation);
-            // The check allows two entries, but three are read, so exactly two entries throws. The
-            // w component is fixed to 0.
-            if (list.Count > 1)
+            // Three entries are read and used as Euler angles.
+            if (list.Count > 2)
             {
-                return new Quaternion(float.Parse(list[0]), float.Parse(list[1]), float.Parse(list[2]), 0);
+                return Quaternion.Euler(float.Parse(list[0]), float.Parse(list[1]), float.Parse(list[2]));
             }
             return Quaternion.identity;
         }
