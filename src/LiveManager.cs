@@ -270,12 +270,14 @@ public class LiveManager : IGameData {
 
         var alllivedata = LoaderManager.Instance.GetAllConfigData<LiveSkillData>();
         var newIteminfo = new List<LiveSkillInfo>();
+        var addedTypes = new List<LiveSkillType>();
         for (int j = 0; j < alllivedata.Count; ++j )
         {
             // Takes the first skill of each gathering type 1 to 3. The lookup is made once per
-            // config row, so several rows of one type give duplicates, and an empty list throws.
-            if (alllivedata[j].type <= 3)
+            // gathering type, and an empty list throws.
+            if (alllivedata[j].type <= 3 && !addedTypes.Contains((LiveSkillType)alllivedata[j].type))
             {
+                addedTypes.Add((LiveSkillType)alllivedata[j].type);
                 newIteminfo.Add(Instance.GetMakeSkillList((LiveSkillType)alllivedata[j].type)[0]);
             }
         }
