@@ -266,7 +266,7 @@ public class LiveSkillInfo
 	public int GetNeedCount(LiveCareerData _data)
 	{
 		int result;
-		if (_data.needitem != string.Empty)
+		if (_data.needitem != string.Empty && _data.needitem != "0")
 		{
 			List<int> intListByComma = Utils.GetIntListByComma(_data.needitem);
 			result = intListByComma[1];
