@@ -42,8 +42,8 @@ public class LoaderManager : MonoBehaviour
     {
         loadTableProgress = 0;
         DownLoadLanguage();
-        // languageComplete is set only when the language bundle has loaded successfully. Until
-        // then this keeps polling every 0.1 s.
+        // languageComplete is set when the language bundle load has ended, whether it succeeded
+        // or failed. Until then this keeps polling every 0.1 s.
         while (!languageComplete)
         {
             yield return new WaitForSeconds(0.1f);
@@ -871,13 +871,15 @@ public class LoaderManager : MonoBehaviour
                             break;
                     }
                 }
-                // Set only here, after all three tables have been read. DownLoadLanguageResult
-                // waits for this flag.
+                // Set here after all three tables have been read, or below when the load fails.
+                // DownLoadLanguageResult waits for this flag.
                 languageComplete = true;
             }
             else
             {
-                Debuger.LogError("LoadLanguage: " + _path + " ERROR = " + _www.error);
+                Debuger.LogError("LoadLanguage: " + _path + " ERROR = " + (_www != null ? _www.error : null));
+                // The built-in texts are already loaded, so the wait ends with those.
+                languageComplete = true;
             }
         }, (p) => { loadLanguageProgress = p; }, WWWExistType.NotExist);
 
@@ -941,9 +943,11 @@ public class LoaderManager : MonoBehaviour
 
         AssetLoader.Instance.DownLoad(_path, (_www, _result) =>
         {
-            AssetBundleMainfest tmpAssetBundleMainfest = _www.assetBundle.mainAsset as AssetBundleMainfest;
+            AssetBundleMainfest tmpAssetBundleMainfest = null;
+            if (_result == AssetLoader.EResult.Success && _www != null && _www.assetBundle != null)
+                tmpAssetBundleMainfest = _www.assetBundle.mainAsset as AssetBundleMainfest;
 
-            for (int i = 0; i < tmpAssetBundleMainfest.sceneMainfests.Count; ++i)
+            for (int i = 0; tmpAssetBundleMainfest != null && i < tmpAssetBundleMainfest.sceneMainfests.Count; ++i)
             {
                 sceneMainfest[tmpAssetBundleMainfest.sceneMainfests[i].sceneName] = tmpAssetBundleMainfest.sceneMainfests[i];
             }
@@ -994,6 +998,12 @@ public class LoaderManager : MonoBehaviour
 
             AssetLoader.Instance.DownLoad(_path, (_www, _result) =>
             {
+                if (_result != AssetLoader.EResult.Success)
+                {
+                    Debuger.LogError("LoadMagicConfig: " + _path + " load failed");
+                    mDownloadPendings -= 1;
+                    return;
+                }
                 AssetBundle _assetbundle = _www.assetBundle;
               
                 // The bundle holds a scene named "MagicConfig". Loading that scene additively
@@ -1015,6 +1025,11 @@ public class LoaderManager : MonoBehaviour
                         mDownloadPendings -= 1;
                         PreLoadObj.Destroy("Config");
                         AssetLoader.Instance.UnloadCache(_path);
+                    }
+                    else
+                    {
+                        Debuger.LogError("LoadMagicConfig: Config PreLoadObj == NULL");
+                        mDownloadPendings -= 1;
                     }
                 }, (p) =>
                 {
@@ -1421,6 +1436,8 @@ public class LoaderManager : MonoBehaviour
             else
             {
                 Debuger.LogError("Can not load texture = " + _textureName);
+                if (_onComplete != null)
+                    _onComplete(null);
             }
         }, null, WWWExistType.NotExist);
     }
