@@ -930,14 +930,14 @@ public class MakeLiveWindow : MyWindow
         {
             case TeamAttribute.vp:
                 // Cost labels refresh only when not in a gathering state.
-                if (!MyTeamInfo.Instance.isCaiJi)
+                if (!MyTeamInfo.Instance.isCaiJi && mPage == MakeLivePage.make)
                 {
                     RefreshRightData();
                 }
                
                 break;
             case TeamAttribute.gold:
-                if (!MyTeamInfo.Instance.isCaiJi)
+                if (!MyTeamInfo.Instance.isCaiJi && mPage == MakeLivePage.make)
                 {
                     RefreshRightData();
                 }
@@ -1055,6 +1055,7 @@ public class MakeLiveWindow : MyWindow
         }
         else
         {
+            mColMakeItem.enabled = true;
             mColMake.enabled = true;
             mbComBin = false;
             makestate = false;
@@ -1082,8 +1083,8 @@ public class MakeLiveWindow : MyWindow
             IsComBinOp();
             return;
         }
-        // Auto craft compares stamina against sp, while a single craft uses vp.
-        if (mCombinItemInfo.needSp > MyTeamInfo.Instance.sp)
+        // Auto craft compares stamina against vp, like a single craft.
+        if (mCombinItemInfo.needSp > MyTeamInfo.Instance.vp)
         {
             GameNotice.ShowNotice(94);
             mbComBin = false;
@@ -1204,6 +1205,8 @@ public class MakeLiveWindow : MyWindow
     void OnCombinSuccess(int _flag)
     {
         showitem = false;
+        mColMakeItem.enabled = true;
+        mColMake.enabled = true;
         Utils.SetActive(mTrMaking, false);
 
         // Auto mode chains the next craft only after the previous request has been sent, which is
@@ -1340,12 +1343,12 @@ public class MakeLiveWindow : MyWindow
             if (_mLevelInfo != MainGame.Instance.GetCurLevelInfo())
             {
                 LevelManager.Instance.GoFinder(_mNpcInfo.configID);
-                UIManager.Instance.CloseWindow<CollectLiveWindow>();
+                UIManager.Instance.CloseWindow<MakeLiveWindow>();
             }
             else
             {
                 MasterBehaviour.Instance.GoNpc(_mNpcInfo.configID);
-                UIManager.Instance.CloseWindow<CollectLiveWindow>();
+                UIManager.Instance.CloseWindow<MakeLiveWindow>();
             }
 
         }, null, null, new object[] { _info.name });
