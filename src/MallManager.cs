@@ -74,13 +74,15 @@ public class MallManager : IGameData
     }
 
     /// <summary>
-    /// Sale slots and main pages are cleared, but search info, pet stall prices and stall partners
-    /// are kept, so calling Init again duplicates search and pet stall entries.
+    /// Sale slots, main pages, search info and pet stall prices are cleared, but stall partners
+    /// are kept, so calling Init again rebuilds the cleared lists.
     /// </summary>
     public void Clear()
     {
         mListMallMainPageInfo.Clear();
         mListSellInfo.Clear();
+        mListMallSearchInfo.Clear();
+        mListPetStallInfo.Clear();
     }
 	
 	public bool canPetStall()
