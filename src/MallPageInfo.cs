@@ -130,8 +130,8 @@ public class MallPageInfo
 			MallSearchInfo mallSearchInfo = MallSearchInfo.NewMallSearchInfo(this.mallPageID * 1000 + i);
 			if (mallSearchInfo != null)
 			{
-				// Subpage type 0 and out-of-range types leave subType unset.
-				if (mallSearchInfo.mallSubPageType > 0 && mallSearchInfo.mallSubPageType < this.mListMallSubPageInfo.Count)
+				// Out-of-range subpage types leave subType unset.
+				if (mallSearchInfo.mallSubPageType >= 0 && mallSearchInfo.mallSubPageType < this.mListMallSubPageInfo.Count)
 				{
 					mallSearchInfo.subType = this.mListMallSubPageInfo[mallSearchInfo.mallSubPageType].subPageName;
 				}
