@@ -517,9 +517,9 @@ public class MasterBehaviour : PlayerBehaviour
                         _npc.RotateTo(a.rotation);
                     };
 
-                    // The NPC is turned toward a point using the player's x with the NPC's own y
-                    // and z, so only the x offset sets the direction.
-                    _npc.RotateTo(Quaternion.LookRotation(new Vector3(position.x, _npc.position.y, _npc.position.z) - _npc.position));
+                    // The NPC is turned toward a point using the player's x and z with the NPC's
+                    // own y, so it faces the player horizontally.
+                    _npc.RotateTo(Quaternion.LookRotation(new Vector3(position.x, _npc.position.y, position.z) - _npc.position));
 
                     if (npcinfo.CanAotoBattle())
                     {
