@@ -108,6 +108,7 @@ public class MasterFunUI : MonoBehaviour,IMasterUI
 
     public void OnOpen()
     {
+        bool savedOpen = FuncManager.Instance.LeftFuncUIOpen;
         OnFunOpen();
         // In combat the menu always starts collapsed; outside combat it restores the state saved
         // in FuncManager.
@@ -117,7 +118,7 @@ public class MasterFunUI : MonoBehaviour,IMasterUI
         }
         else
         {
-            if (FuncManager.Instance.LeftFuncUIOpen)
+            if (savedOpen)
             {
                 SetOpen(true);
             }
