@@ -422,11 +422,7 @@ public class MwCareerUpPage : MonoBehaviour {
     void OnAttributeChange(WinAttributeType _type, int _old, int _new) {
         switch(_type) {
             case WinAttributeType.career:
-                if(mPartnerInfo.isMasterPartner) {
-                    OnRefreshMasterCareerUp();
-                } else {
-                    OnRefreshPetCareerUp();
-                }
+                SetPartnerInfo(mPartnerInfo);
                 break;
         }
     }
