@@ -96,6 +96,10 @@ public class MwPetCardPage : MonoBehaviour
                     ReFreshNowCard();
                     RefreshBag();
                     MasterWuXingData _masterWuXingData = LoaderManager.Instance.GetConfigData<MasterWuXingData>(MyTeamInfo.Instance.petCard);
+                    if (_masterWuXingData == null)
+                    {
+                        break;
+                    }
                     ItemInfo itemData = ItemInfo.NewItemInfo(_masterWuXingData.needItem);
                     // Time 0 uses text 239 instead of a duration. Otherwise time is divided by 60,
                     // so 7200 shows as 120.
