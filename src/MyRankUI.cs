@@ -65,11 +65,11 @@ public class MyRankUI : MonoBehaviour {
             {
                 Utils.SetActive(mTrCountry, true);
                 Utils.SetLocalPositionX(mTrCountry.transform, Utils.GetPerLocation(RankItemUI.distance, pageCount - 1, pageCount));
-                if (mListText.Count > 0)
+                if (textNum > 0)
                 {
                     // The country id is read from the last label's text; an empty text means 0,
                     // and other non-numeric text throws in int.Parse.
-                    int country = (mListText[mListText.Count - 1].text == string.Empty ? 0 : int.Parse(mListText[mListText.Count - 1].text));
+                    int country = (mListText[textNum - 1].text == string.Empty ? 0 : int.Parse(mListText[textNum - 1].text));
                     mSprCountry.spriteName = GameUtils.GetCountryIconById(country);
                 }
                 for (int i = 0; i < mListText.Count; i++)
