@@ -10,6 +10,7 @@ using DraviLix;
 public class NetPlayerBehaviour : PlayerBehaviour
 {
     TownPlayerAi mAi;
+    bool mCounted;
     /// <summary>
     /// With town AI data the character starts at the AI position unsnapped; otherwise it starts
     /// near its team head and is snapped onto the navmesh.
@@ -84,10 +85,14 @@ public class NetPlayerBehaviour : PlayerBehaviour
         // it is rebuilt.
         mTeamInfo.position = position;//将属性的位置更新到本地
 
-        // Lowers the count only when this id was still registered, so a character already counted
-        // out by OnNotVisible is not counted out twice.
-        if (MainGame.Instance.dynamicShowCtrl.RemoveBehav(BehavType.netplayer, teaminfo.id))
+        // Lowers the count only when this character is still counted as visible, so a character
+        // already counted out by OnNotVisible is not counted out twice.
+        MainGame.Instance.dynamicShowCtrl.RemoveBehav(BehavType.netplayer, teaminfo.id);
+        if (mCounted)
+        {
+            mCounted = false;
             --MainGame.Instance.curVisiblePlayer;
+        }
     }
 
     protected override void OnUpdate()
@@ -133,6 +138,7 @@ public class NetPlayerBehaviour : PlayerBehaviour
         base.OnVisible();
 
         ++MainGame.Instance.curVisiblePlayer;
+        mCounted = true;
     }
 
     protected override void OnNotVisible()
@@ -140,6 +146,7 @@ public class NetPlayerBehaviour : PlayerBehaviour
         base.OnNotVisible();
 
         --MainGame.Instance.curVisiblePlayer;
+        mCounted = false;
     }
 
     #endregion
