@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -190,6 +191,7 @@ public class NoticeWindow : MyWindow
 				{
 					noticeNodeUI = mListShowingPopNotice[mListShowingPopNotice.Count - 1];
 					mListShowingPopNotice.RemoveAt(mListShowingPopNotice.Count - 1);
+					mQuShowingPopnotice = new Queue<NoticeNodeUI>(mQuShowingPopnotice.Where(n => n != noticeNodeUI));
 				}
 				else
 				{
@@ -216,8 +218,8 @@ public class NoticeWindow : MyWindow
 	{
 		if (mListShowingPopNotice.Count > 0)
 		{
-			// The list entry and the queued node are removed separately; once a node has been
-			// reused, the removed entry can differ from the node that gets hidden.
+			// The list entry and the queued node are removed separately; both hold the showing
+			// nodes in the same order, so the removed entry is the node that gets hidden.
 			mListShowingPopNotice.RemoveAt(mListShowingPopNotice.Count - 1);
 		}
 		if (mQuShowingPopnotice.Count > 0)
