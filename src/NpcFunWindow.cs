@@ -234,6 +234,7 @@ public class NpcFunWindow : MyWindow
                 mUIEffect = GameUtils.GetUIEffect(mGoUIEffect, 100);
             }
             ParticleCtrl effectpc = GameUtils.ShowUIEffect(null, mUIEffect, _effectid);
+            mbShowing = effectpc != null;
             if (effectpc != null)
             {
                 Timer t = Timer.CreateTimer();
