@@ -46,17 +46,18 @@ public class PKManager : IGameData
             return;
         }
 
-        // Both the accept and the decline callbacks read mPkMsg before clearing it, so the clear
-        // must stay last.
+        ChallengeAck shownMsg = mPkMsg;
+        // Both the accept and the decline callbacks act on the shown challenge, and clear mPkMsg
+        // only while it still holds that one.
         GameNotice.ShowNotice(55, (object a) => {
-            MainGame.Instance.StartCombat(mPkMsg.id);
-            mPkMsg = null;
+            MainGame.Instance.StartCombat(shownMsg.id);
+            if (mPkMsg == shownMsg) mPkMsg = null;
         }, (object a) => {
             ChallengeCancelReq msg = new ChallengeCancelReq();
-            msg.id = mPkMsg.id;
+            msg.id = shownMsg.id;
             NetworkManager.Instance.SendMsgToServer<ChallengeCancelReq>(msg);
-            mPkMsg = null;
-        }, null, mPkMsg.name);
+            if (mPkMsg == shownMsg) mPkMsg = null;
+        }, null, shownMsg.name);
     }
 
     public void Clear()
