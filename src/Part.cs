@@ -80,7 +80,8 @@ using UnityEngine;
                     completeAssemble = true;
                     // 可能有的载入失败 没有进入OnCompleteProduction
                     for (int i = 0; i < dependedPart.Count; i++) {
-                        dependedPart [i].StartAssemble ();
+                        if (dependedPart [i].AllDependComplete ())
+                            dependedPart [i].StartAssemble ();
                     }
                 });
             }
@@ -98,6 +99,15 @@ using UnityEngine;
                 dependPart.Add (_part);
                 _part.AddDependedPart (this);
             }
+        }
+
+        bool AllDependComplete ()
+        {
+            for (int i = 0; i < dependPart.Count; i++) {
+                if (!dependPart [i].completeAssemble)
+                    return false;
+            }
+            return true;
         }
 
         void AddDependedPart (Part _part)
