@@ -38,6 +38,7 @@ public class ParticleCtrlPool : ObjectPool<ParticleCtrl> {
                 Debug.LogError("can not find ParticleCtrl : " + go.name);
                 return;
             }
+            AddRevertAction(data.path, ctrl);
 
 			ParticleEffectLink effectLink = go.GetComponent<ParticleEffectLink>();
 			if(effectLink != null){
@@ -151,8 +152,20 @@ public class ParticleCtrlPool : ObjectPool<ParticleCtrl> {
             // Clearing actionDestroy removes the return-to-pool handler, so the caller must return
             // the object through RevertParticleCtrl.
             ret.actionDestroy = null;
+        }else if(ret != null && ret.actionDestroy == null) {
+            AddRevertAction(_data.path, ret);
         }
         return ret;
+    }
+
+    private void AddRevertAction(string _name, ParticleCtrl _ctrl) {
+        _ctrl.actionDestroy += (ParticleCtrl a) => {
+            if(_ctrl.destroy) {
+                nowNum--;
+            }else {
+                RevertObject(_name, _ctrl, true);
+            }
+        };
     }
 
     public void RevertParticleCtrl(int _effectid, ParticleCtrl _particlectrl) {
