@@ -191,6 +191,10 @@ public class ParticleEffectLink : MonoBehaviour
                     _callback(tmpObj);
                 }
             }
+            else if (_callback != null)
+            {
+                _callback(null);
+            }
         }, null, WWWExistType.ExistTime);
     }
 
