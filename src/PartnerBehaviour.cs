@@ -164,7 +164,8 @@ public class PartnerBehaviour : BaseBehaviour
     public void OnEffect(Transform _tr, int _effectid)
     {
         ParticleCtrl ctrl = ParticleCtrlPool.Instance.ShowEffect(_effectid, this);
-        mListParticleCtrl.Add(ctrl);
+        if (ctrl != null)
+            mListParticleCtrl.Add(ctrl);
     }
 
     public void OnShakeCamera(Transform _trans, Vector3 _pos, float _time)
