@@ -1926,6 +1926,10 @@ public class PartnerInfo : WinInfo
 		int result = 0;
 		foreach(EquipInfo ei in mDicEquip.Values)
 		{
+			if(ei == null)
+			{
+				continue;
+			}
 			List<EquipSpecialInfo> infoList = ei.GetSpecialInfoList(EquipInfo.SpecialAttriType.now);
 			foreach(EquipSpecialInfo info in infoList)
 			{
