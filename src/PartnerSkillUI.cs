@@ -189,11 +189,10 @@ public class PartnerSkillUI : MonoBehaviour
             if (SkillManager.Instance.GetPartnerSkillList(i, partnerinfo, true).Count > 0)
             {
                 UIManager.Instance.OpenWindowByParamList<SkillWindow>(new List<object>() { partnerinfo, SkillPage.learn, NowSkillInfo });
-                break;
+                return;
             }
         }
-        // This notice shows even after the window was opened, since the loop only breaks and does
-        // not return.
+        // This notice shows only when no skill group has a learnable skill.
         GameNotice.ShowNotice(295);
     }
 }
