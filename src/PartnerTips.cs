@@ -539,8 +539,8 @@ public class PartnerTips : MonoBehaviour
         else if (mPartnerInfo.LockType() == ItemLockType.timeSell)
         {
             // unlockTime is counted in seconds from the Unix epoch.
-            System.DateTime dt = new System.DateTime(1970, 1, 1, 0, 0, 0);
-            string lockTime = dt.AddSeconds(mPartnerInfo.unlockTime).ToString("dd/MM/yyyy HH:mm");
+            System.DateTime dt = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
+            string lockTime = dt.AddSeconds(mPartnerInfo.unlockTime).ToLocalTime().ToString("dd/MM/yyyy HH:mm");
             strTime += LanguageManager.Instance.GetLanguage(3347, lockTime);
         }
         else
