@@ -84,9 +84,9 @@ public class PartnerTipsWindow : MyWindow
         {
             mPartnerTips.OnClose();
         }
-        // The handler stays attached until OnUnRegister; after this, an attribute update would
-        // call SetPartner with a null partner.
-        mPartnerInfo = null;
+        // The handler is detached together with the partner reference, so no attribute update
+        // can call SetPartner with a null partner.
+        SetPartnerInfo(null);
         MultiTeamManager.Instance.partnerTipsWindowIsOpen = false;
     }
     protected override void OnRegisterEvent()
