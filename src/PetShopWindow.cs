@@ -191,11 +191,12 @@ public class PetShopWindow : MyWindow
         }
     }
     /// <summary>
-    /// Reads mCurPartnerInfo without a null check, so it relies on RefreshBuy having picked a
-    /// partner first, even when the sell tab opens.
+    /// Does nothing until a partner has been picked, for example when the sell tab opens first.
     /// </summary>
     void RefreshInfo()
     {
+        if (mCurPartnerInfo == null)
+            return;
         challengeLevel.text = LanguageManager.Instance.GetLanguage(3888, GameUtils.GetLevelUpShowLevel(mCurPartnerInfo.canGrapLevel));
         Utils.SetActive(challengebtn, mCurPartnerInfo.IsVaildPlace(DraviLix.PartnerGetPlace.challenge));
         Utils.SetActive(challengeLevel, !mCurPartnerInfo.IsVaildPlace(DraviLix.PartnerGetPlace.challenge));
