@@ -237,15 +237,14 @@ public class PetSoulWindow : MyWindow
         if (itemInfo == null) return;
         // The item's itemValue holds the skill config id that the item teaches.
         SkillInfo sk = SkillInfo.NewSkillInfo(itemInfo.itemValue);
+        if (sk == null) return;
 
         ItemInfo cost = ItemInfo.NewItemInfo(sk.learnCostItem);
         if(cost == null)
         {
             Debug.LogError("cant find item id = " + sk.learnCostItem);
+            return;
         }
-        // This check comes after sk.learnCostItem has already been read above, so a null skill
-        // fails before it reaches this point.
-        if (sk == null) return;
 
         // Notice 550 is shown when the pet has no soul skill yet. Notice 323 is shown otherwise.
         // Both send the same learn request once confirmed.
