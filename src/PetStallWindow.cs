@@ -245,9 +245,9 @@ public class PetStallWindow : MyWindow
             delegate(MallSellInfo a)
             {
                 // Shows only items whose quality is at least the stall type's minimum and whose
-                // time has not run out. This reads info without a null check.
+                // time has not run out. Without a stall type config, quality is not filtered.
                 return a.sellItemInfo != null && 
-                    a.sellItemInfo.quality >= info.canShowQuality && a.leftTime > 0; 
+                    (info == null || a.sellItemInfo.quality >= info.canShowQuality) && a.leftTime > 0; 
             });
         
         Utils.SetActive(mTrNoitem, (list.Count == 0));
