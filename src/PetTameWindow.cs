@@ -111,7 +111,7 @@ public class PetTameWindow : MyWindow
 	}
 
 	/// <summary>
-	/// Local countdown: every 60 seconds of real time one minute is taken off and the labels are
+	/// Local countdown: every 60 seconds of real time one minute is taken off and the time label is
 	/// redrawn, without asking the server.
 	/// </summary>
 	protected override void OnUpdate ()
@@ -123,7 +123,7 @@ public class PetTameWindow : MyWindow
 			{
 				timer = 0;
 				time--;
-				RefreshAttr();
+				RefreshLeftTime();
 			}
 		}
 	}
@@ -357,6 +357,14 @@ public class PetTameWindow : MyWindow
 			LanguageManager.Instance.GetLanguage(3133);
 
 		Utils.SetActive(mTrIsOnTame, mPartnerInfo.tameTime > 0 && !(useNum > 0));
+	}
+
+	private void RefreshLeftTime()
+	{
+		string timeStr = time > 60 ? LanguageManager.Instance.GetLanguage(1656, time / 60, time % 60) :
+			LanguageManager.Instance.GetLanguage(1657, time);
+		mLabLeftTime.text = LanguageManager.Instance.GetLanguage(1655, 
+			timeStr, (GameParamData.Instance.tameCycle / 60));
 	}
 
 	private void RefreshItem()
