@@ -299,6 +299,8 @@ public class PetWashWindow : MyWindow
         if (!sendflag)
             return;
 
+        if (mPartner == null || mPartner.washItem == null) { return; }
+
         // Checked before the cooldown, so the missing-item notice appears even during a cooldown.
         if (BagManager.Instance.GetItemCountByConfigID(mPartner.washItem.configID, Place.BAG) < mPartner.washItem.count)
         {
