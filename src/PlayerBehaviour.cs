@@ -617,8 +617,8 @@ public class PlayerBehaviour : BaseBehaviour
             UpdateHeadUI();
         }
 
-        // The hang-up flag follows the local player's own hang-up state, not this player's.
-        if(MyTeamInfo.Instance.isHangUp)
+        // The hang-up flag follows this player's own hang-up state.
+        if(mTeamInfo.GetTeamAttribute(TeamAttribute.is_hang_state) != (int)HangState.NONE)
         {
             hangUpFlagGo.SetActive(true);
             UpdateHeadUI();
