@@ -62,6 +62,8 @@ public class PvpActivityHeadUI : MonoBehaviour, IMasterUI
 	/// </summary>
 	public void OnPvpServerActivityStateUpdate(PvpServerActivity _type, CrossKingFightState _state)
 	{
+		// A fight that has ended is no longer current, so the cached one is kept to show its end.
+		mKingFightInfo = PvpActivityManager.Instance.GetCurKingFightInfo() ?? mKingFightInfo;
 		RefreshState();
 		if(_state == CrossKingFightState.start)
 		{
