@@ -167,12 +167,12 @@ public class PvpMatchingWindow : MyWindow
     }
 
     /// <summary>
-    /// This runs every frame and dereferences mKingFightInfo while the info label is active, so the
-    /// label must stay hidden until fight info exists.
+    /// This runs every frame and writes the countdown while the info label is active; it does
+    /// nothing until fight info exists.
     /// </summary>
     protected override void OnUpdate()
     {
-        if(mLabInfo.gameObject.activeSelf && mKingFightInfo.fightState != CrossKingFightState.fight)
+        if(mKingFightInfo != null && mLabInfo.gameObject.activeSelf && mKingFightInfo.fightState != CrossKingFightState.fight)
         {
             // leftTime is in seconds and split into mm:ss, e.g. 125 becomes "02:05". The minutes
             // field widens past two digits from 6000 seconds upward.
