@@ -292,13 +292,13 @@ public class PwSoulPage : MonoBehaviour
         }
         else
         {
-            // This path holds the first skill but puts placepos on the first empty index, so
-            // selection and held skill can differ.
+            // This path holds the first skill and puts placepos on slot 0, so selection and held
+            // skill match.
             if (_allSoulSkillList.Count > 0)
                 mSkillinfo = _allSoulSkillList[0];
             else
                 mSkillinfo = null;
-            placepos = _allSoulSkillList.Count;
+            placepos = 0;
             RefreshUI();
             OnRefreshBtn();
             OnRefreshItem();
@@ -424,6 +424,7 @@ public class PwSoulPage : MonoBehaviour
             else
             {
                 // 你确定锁定兽心
+                mSkillToItem = ItemInfo.NewItemInfo(mSkillinfo.learnCostItem);
                 GameNotice.ShowNotice(328, (a) =>
                 {
                     if (GameUtils.IsCanBuy((ShopCostType)moneytype, moneycost))
