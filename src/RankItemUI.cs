@@ -126,7 +126,7 @@ public class RankItemUI : BetterScrollObject
                     Utils.SetActive(mListText[i], false);
                 }
 
-                for (int i = 0; i < nRes - 1; i++)
+                for (int i = 0; i < Math.Min(nRes - 1, nShowTextNum); i++)
                 {
                     Utils.SetActive(mListText[i], true);
                 }
