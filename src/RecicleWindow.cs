@@ -145,6 +145,8 @@ public class RecicleWindow : MyWindow
         // _params[0] is the page. _params[1] must be the exchange data type that belongs to that
         // page, or the cast throws.
         mReciclepage = ((Reciclepage)_params[0]);
+        if (_params.Count < 2)
+            return;
         switch (mReciclepage)
         {
             case Reciclepage.mp:
@@ -454,6 +456,8 @@ public class RecicleWindow : MyWindow
             GameNotice.ShowNotice(94);
             mbComBin = false;
             aotostate = false;
+            makestate = false;
+            mColMake.enabled = true;
             IsComBinOp();
             return false;
         }
