@@ -73,9 +73,10 @@ public class RecoveryUIWindow : MyWindow
 
     protected override void OnOpenWindow()
     {
-        // mMasterTaskUI is assigned only for the normal map type, so on other map types this line
-        // dereferences null.
-        mMasterTaskUI.isRecovey = true;
+        // mMasterTaskUI is assigned only for the normal map type, so it is checked for null
+        // before use.
+        if (mMasterTaskUI != null)
+            mMasterTaskUI.isRecovey = true;
         GuideManager.Instance.isRecovery = true;
         // Cleared on every open so the recovery panel is not requested again while it is already
         // showing.
@@ -259,7 +260,8 @@ public class RecoveryUIWindow : MyWindow
     public void OnClickClose()
     {
         // Clears both recovery flags before closing, mirroring OnOpenWindow.
-        mMasterTaskUI.isRecovey = false;
+        if (mMasterTaskUI != null)
+            mMasterTaskUI.isRecovey = false;
         GuideManager.Instance.isRecovery = false;
         UIManager.Instance.CloseWindow<RecoveryUIWindow>(true);
     }
