@@ -36,6 +36,10 @@ public class RenderCamera : WinBehaviour
 	/// path.
 	/// </summary>
 	public RenderTexture CreateTexture(int _width,int _height,int _layer,WinInfo _info,RenderTextureType _type = RenderTextureType.partner,string _startani = "",WrapMode _wrapMode = WrapMode.Loop,Vector3 rota = default(Vector3)){
+        if (mTeamInfo != null)
+        {
+            mTeamInfo.actionTeamAttributeChange -= OnTeamAttributeChange;
+        }
         mTeamInfo = null;
 		return CreateRenderTexture(_width,_height,_layer,_info,_type,_startani,_wrapMode,rota);
 	}
@@ -45,6 +49,10 @@ public class RenderCamera : WinBehaviour
     /// </summary>
     public RenderTexture CreateTexture(int _width, int _height, int _layer, TeamInfo _teamInfo, RenderTextureType _type = RenderTextureType.partner, string _startani = "", WrapMode _wrapMode = WrapMode.Loop,Vector3 rota = default(Vector3))
 	{
+        if (mTeamInfo != null)
+        {
+            mTeamInfo.actionTeamAttributeChange -= OnTeamAttributeChange;
+        }
         mTeamInfo = _teamInfo;
         return CreateRenderTexture(_width, _height, _layer, _teamInfo.masterPartner, _type, _startani, _wrapMode,rota);
     }
@@ -420,7 +428,7 @@ public class RenderCamera : WinBehaviour
     }
 
 	public void Enable(bool _enable){
-		camera.enabled = _enable;
+		mCamera.enabled = _enable;
 	}
 
 	/// <summary>
