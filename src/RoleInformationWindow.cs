@@ -325,15 +325,14 @@ public class RoleInformationWindow : MyWindow
             {
                 if (temp == DraviLix.LiveSkillType.caiji)
                     continue;
-                if (LiveManager.Instance.GetMakeSkillList(temp).Count > 0)
+                if (RoalInfoManager.Instance.GetMakeSkillList(temp).Count > 0)
                 {
-                    levelList.Add(LiveManager.Instance.GetMakeSkillList(temp)[0].level);
+                    levelList.Add(RoalInfoManager.Instance.GetMakeSkillList(temp)[0].level);
                 }
             }
-            // Max() throws on an empty list. If no make-skill list other than caiji has any
-            // entries, this line fails. The gathering label shows the highest first-entry level
-            // among the other skill types.
-            mLabCaiji.text = LanguageManager.Instance.GetLanguage(69, levelList.Max());
+            // If no make-skill list other than caiji has any entries, the level shows 0. The
+            // gathering label shows the highest first-entry level among the other skill types.
+            mLabCaiji.text = LanguageManager.Instance.GetLanguage(69, levelList.DefaultIfEmpty().Max());
 
             foreach (DraviLix.LiveSkillType temp in Enum.GetValues(typeof(DraviLix.LiveSkillType)))
             {
@@ -349,9 +348,9 @@ public class RoleInformationWindow : MyWindow
                 Transform obj = transform.Find("otherPlayer/livelevel/" + temp.ToString() + "/name");
                 if (obj != null)
                 {
-                    // Max() throws when the fetched skill list is empty. The label is only written
+                    // An empty fetched skill list shows level 0. The label is only written
                     // when a child named after the enum value exists under otherPlayer/livelevel.
-                    obj.GetComponent<UILabel>().text = LanguageManager.Instance.GetLanguage(69, levelList.Max());
+                    obj.GetComponent<UILabel>().text = LanguageManager.Instance.GetLanguage(69, levelList.DefaultIfEmpty().Max());
                 }
             }
 
@@ -460,7 +459,7 @@ public class RoleInformationWindow : MyWindow
         {
             // Facebook-bound accounts load the remote picture through GameUtils. Otherwise the
             // sprite is shown and the texture is hidden.
-            GameUtils.SetPlayerIcon(mSprIcon, mTexFbIcon, MyTeamInfo.Instance.masterPartner.id, mSprIcon.spriteName, MyTeamInfo.Instance.masterPartner.fbUrl);
+            GameUtils.SetPlayerIcon(mSprFbIcon, mTexFbIcon, MyTeamInfo.Instance.masterPartner.id, mSprMyIcon.spriteName, MyTeamInfo.Instance.masterPartner.fbUrl);
         }
         else
         {
