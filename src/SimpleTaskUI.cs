@@ -66,7 +66,7 @@ public class SimpleTaskUI : MonoBehaviour
         // The countdown shows for a limited-time task that either has time left or has an activity
         // open-time string to display instead.
         if (mTaskInfo.isLimitTime && (mTaskInfo.taskLeftTime > 0 ||
-               (mTaskInfo.taskTypeInfo != null && !string.IsNullOrEmpty(mTaskInfo.taskTypeInfo.activityInfo.openTime))))
+               (mTaskInfo.taskTypeInfo != null && mTaskInfo.taskTypeInfo.activityInfo != null && !string.IsNullOrEmpty(mTaskInfo.taskTypeInfo.activityInfo.openTime))))
         {
             mLabCD.SetActive(true);
             mLabCD.transform.SetLocalPositionY(mLabDes.transform.GetLocalPositionY() - mLabDes.height - mLabDes.spacingY);
