@@ -145,9 +145,8 @@ public class SingleRechargeItemUI : BetterScrollObject
             AwardInfo info = singleInfo.AwardItem;
             if (info != null)
             {
-                List<BagObjectInfo> bagObjectInfoList = info.awardItemList;
-                // Partner rewards are appended into the award's own item list, so every refresh of
-                // the same info adds them again.
+                List<BagObjectInfo> bagObjectInfoList = new List<BagObjectInfo>(info.awardItemList);
+                // Partner rewards are appended into a copy of the award's item list.
                 for (int k = 0; k < info.awardParterList.Count; k++)
                 {
                     bagObjectInfoList.Add(ItemInfo.NewItemInfo(info.awardParterList[k].itemId, 0));
@@ -182,6 +181,7 @@ public class SingleRechargeItemUI : BetterScrollObject
                     finalItemUIList[i].gameObject.SetActive(false);
                 }
 
+                awardItemGrid.gameObject.SetActive(true);
                 awardItemGrid.Reposition();
                 addBg.SetActive(true);
  
@@ -201,6 +201,10 @@ public class SingleRechargeItemUI : BetterScrollObject
         else
         {
             awardDiamondInfo = singleInfo.DiamondItem;
+        }
+        if (DiaFinalItemUI != null)
+        {
+            DiaFinalItemUI.gameObject.SetActive(false);
         }
         if (awardDiamondInfo != null)
         {
