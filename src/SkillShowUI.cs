@@ -126,10 +126,12 @@ public class SkillShowUI : BetterScrollObject
             }
         }
 
-        // If the pool returned null, the next line throws, because the null check above covers
-        // only the parenting.
-        mParticleEffect.TurnOn = true;
-        mParticleEffect.gameObject.SetActive(true);
+        // If the pool returned null, no particle effect is turned on for this refresh.
+        if (mParticleEffect != null)
+        {
+            mParticleEffect.TurnOn = true;
+            mParticleEffect.gameObject.SetActive(true);
+        }
         mEffect.UpdateUIEffect();
     }
 
