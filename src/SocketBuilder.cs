@@ -28,6 +28,7 @@ internal class SocketBuilder
     {
         hostName = _hostname.Trim();
         port = _port;
+        hasConnected = false;
         Thread thread = new Thread(StartConnect);
         thread.IsBackground = true;
         thread.Start ();
