@@ -254,8 +254,9 @@ public class SpecialSkillTipsWindow : MyWindow
             ui = tr.GetComponent<SpecialSkillTipsUI>();
 			ui.actionClickIcon = OnClickIcon;
 			mountCount ++;
-			// If the player has no mount with this id, the item keeps its earlier icon, count and
-			// tip from a reused object.
+			// If the player has no mount with this id, the item shows zero owned with no icon or tip.
+			ui.SetCount(showType, iconString, 0, count, true);
+			ui.tipsStr = string.Empty;
 			for(int i = 0; i < vList.Count; i ++) {
 				if(vList[i] != null) {
 					if(vList[i].configID == mountid) {
