@@ -121,7 +121,7 @@ public class TargetSelectWindow : MyWindow
         // The window closes before the target is applied.
         UIManager.Instance.CloseWindow<TargetSelectWindow>();
 
-        if (_behav as NpcBehaviour || MasterBehaviour.Instance != null)
+        if (_behav as NpcBehaviour && MasterBehaviour.Instance != null)
         {
             MasterBehaviour.Instance.SetTargetBehaiour(_behav as NpcBehaviour);
         }
