@@ -463,7 +463,7 @@ public class TaskTypeInfo
 				}
 				// Any other liveness activity counts as time-limited only while lastTime is
 				// positive. Double experience always counts as time-limited.
-				return activityInfo.lastTime > 0;
+				return activityInfo != null && activityInfo.lastTime > 0;
 			}
 			return false;
 		}
@@ -477,9 +477,9 @@ public class TaskTypeInfo
 			{
 				if( livenessActivityType == DraviLix.LivenessActivityType.activity_double_exp )
 				{
-					return (int)activityInfo.dExpLeftTime;
+					return activityInfo != null ? (int)activityInfo.dExpLeftTime : 0;
 				}
-				return activityInfo.leftTime;
+				return activityInfo != null ? activityInfo.leftTime : 0;
 			}
 			return 0;
 		}
@@ -518,7 +518,7 @@ public class TaskTypeInfo
 				}
 				return info.inTime;
 			}
-			else if( activityInfo.IsServerPkActivity() )
+			else if( activityInfo != null && activityInfo.IsServerPkActivity() )
 			{
 				// The current server time is shifted forward by advanceTime seconds, so the task
 				// opens that many seconds before the cue time. With a cue of 20:00 and advanceTime
