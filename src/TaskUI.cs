@@ -44,7 +44,7 @@ public class TaskUI : BetterScrollObject
         if (info != null)
         {
 
-            if (info.GetTaskTypeInfo().type == 4)
+            if (info.GetTaskTypeInfo() != null && info.GetTaskTypeInfo().type == 4)
             {
                 mLabName.color = GameUtils.guildNameColor;
             }
