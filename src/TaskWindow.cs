@@ -207,6 +207,11 @@ public class TaskWindow : MyWindow
 					mGirdAward.Reposition ();
 				}
 			}
+			if (typeinfo == null || typeinfo.awardInfo == null) {
+				foreach (FinalItemUI _award in mListAwardItemUI) {
+					_award.gameObject.SetActive (false);
+				}
+			}
 		}
 	}
 	
