@@ -88,7 +88,7 @@ public class TitleManager : IGameData {
         TitleInfo _info;
         if(mDicTitleInfo.TryGetValue(_id, out _info))
         {
-            return true;
+            return _info.hasGet;
         }
         return false;
     }
