@@ -493,12 +493,12 @@ public class TownNoticeManager : IGameData
         info.level = ack.level;
         info.clotheID = ack.nClothes;
         info.career = ack.career;
-        // Newest accepts go to the front, and the list is trimmed from the front back to
+        // Newest accepts go to the front, and the list is trimmed from the back to
         // GameUtils.maxKindNum.
         mTeamInfoList.Insert(0, info);
         while (mTeamInfoList.Count > GameUtils.maxKindNum)
         {
-            mTeamInfoList.RemoveAt(0);
+            mTeamInfoList.RemoveAt(mTeamInfoList.Count - 1);
         }
     }
 
@@ -711,11 +711,11 @@ public class TownNoticeManager : IGameData
         }
         mListAnnounceSystem.Add(node);
 
-        // The config lookup here has no null check, unlike the other overload.
+        // A missing config skips only the sort here; the listener is still told.
         GameNoticeData gameNoticeData = LoaderManager.Instance.GetConfigData<GameNoticeData>(_msg.id);
         // Announcements whose broadcastType is 3 skip the sort and keep their arrival order at the
         // end of the list.
-        if (gameNoticeData.broadcastType != 3)
+        if (gameNoticeData != null && gameNoticeData.broadcastType != 3)
         {
             mListAnnounceSystem.Sort(CommonSortCompare);
         }
