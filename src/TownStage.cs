@@ -36,6 +36,7 @@ public class TownStage : PlayerStage
     protected bool mbIsPressDrag;
     private float mCurPressTime;
     private float mLastTime;
+    private float mSurvivalLastTime;
 
     protected override bool OnInitStage()
     {
@@ -86,12 +87,22 @@ public class TownStage : PlayerStage
         mTrPetStall.parent = transform;
 
         mTrUIEffect = transform.Find("UIEffect");
-        PinchRecognizer pinchRecognizer = base.gameObject.AddComponent<PinchRecognizer>();
+        PinchRecognizer pinchRecognizer = base.gameObject.GetComponent<PinchRecognizer>();
+        if (pinchRecognizer == null)
+        {
+            pinchRecognizer = base.gameObject.AddComponent<PinchRecognizer>();
+        }
         pinchRecognizer.UseSendMessage = false;
+        pinchRecognizer.OnGesture -= OnPinch;
         pinchRecognizer.OnGesture += OnPinch;
 
-        DragRecognizer dragRecognizer = base.gameObject.AddComponent<DragRecognizer>();
+        DragRecognizer dragRecognizer = base.gameObject.GetComponent<DragRecognizer>();
+        if (dragRecognizer == null)
+        {
+            dragRecognizer = base.gameObject.AddComponent<DragRecognizer>();
+        }
         dragRecognizer.UseSendMessage = false;
+        dragRecognizer.OnGesture -= OnDrag;
         dragRecognizer.OnGesture += OnDrag;
 
         MsgManager.Instance.loginSuccess += OnLoginSuccess;
@@ -1358,9 +1369,10 @@ public class TownStage : PlayerStage
             {
                 LevelInfo curLevel = MainGame.Instance.GetCurLevelInfo();
                 if (curLevel.serviceMap == ServiceMapType.livedekaron
-                    && GameTime.time - mLastTime > 0.5f)
+                    && GameTime.time - mSurvivalLastTime > 0.5f)
                 {
                     TownNoticeManager.Instance.ShowSurvivalNotice();
+                    mSurvivalLastTime = GameTime.time;
                 }
             }
 
