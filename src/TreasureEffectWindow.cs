@@ -150,7 +150,7 @@ public class TreasureEffectWindow : MyWindow
                     mListAttr[showAttrCount].ShowTweens(moveSpeed);
                     showAttrCount++;
                 }
-                if (showAttrCount >= attrcount)
+                if (showAttrCount >= attrcount || showAttrCount >= mListAttr.Count)
                 {
                     show = true;
                 }
@@ -200,9 +200,16 @@ public class TreasureEffectWindow : MyWindow
 
     private void SetAttr()
     {
-        // Only equipment has attribute lines; other items keep the previous lines.
+        // Only equipment has attribute lines; other items show none.
         if (NowInfo == null || NowInfo.itemType != DraviLix.ItemType.equip)
+        {
+            attrcount = 0;
+            for (int i = 0; i < mListAttr.Count; i++)
+            {
+                mListAttr[i].Show(false);
+            }
             return;
+        }
         EquipInfo mEquip = (EquipInfo)NowInfo;
         mListAttr[0].Show(false);
         mListAttr[0].SetAttribute(mEquip.name, "");
@@ -266,6 +273,7 @@ public class TreasureEffectWindow : MyWindow
         {
             GameNotice.ShowNotice(2031);
             canClose = true;
+            canSendMsg = false;
             return;
         }
 
