@@ -199,20 +199,19 @@ public class TreasureMapWindow : MyWindow
         result.Add(id);
         for (int i = 0; i < 5; i++)
         {
-            // Random.Range with int arguments excludes the upper bound, hence the + 1. Ids between
-            // 1 and the band maximum that are absent from the config make the lookup below fail
-            // and stop the refresh.
-            int ruid = UnityEngine.Random.Range(1, c1.Max() + 1);
+            // Random.Range with int arguments excludes the upper bound, so any index of the band's
+            // config ids can be picked.
+            int ruid = c1[UnityEngine.Random.Range(0, c1.Count)];
             result.Add(ruid);
         }
         for (int i = 0; i < 5; i++)
         {
-            int ruid = UnityEngine.Random.Range(1000, c2.Max() + 1);
+            int ruid = c2[UnityEngine.Random.Range(0, c2.Count)];
             result.Add(ruid);
         }
         for (int i = 0; i < 5; i++)
         {
-            int ruid = UnityEngine.Random.Range(2000, c3.Max() + 1);
+            int ruid = c3[UnityEngine.Random.Range(0, c3.Count)];
             result.Add(ruid);
         }
         // Swaps each position with a random one across the whole list. The won id is moved along
