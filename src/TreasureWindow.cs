@@ -336,8 +336,8 @@ public class TreasureWindow : MyWindow {
     }
     private void RefreshTreasureFriendsInfo()
     {
-        // Rebuilt from scratch on every refresh; pageNum is kept, so the page being shown depends
-        // on it staying below cutFriendsList.Count.
+        // Rebuilt from scratch on every refresh; pageNum is kept, and pulled back to the last page
+        // when fewer pages remain.
         cutFriendsList.Clear();
         List<FBFriendsItemInfo> friendsInfos = TreasureManager.Instance.GetFaceBookTreasureFriendsForSever();
         // Splits the friend list into pages of exactly 5 entries, padding the last page with
@@ -377,6 +377,10 @@ public class TreasureWindow : MyWindow {
                     break;
                 }
             }
+        }
+        if (pageNum >= cutFriendsList.Count)
+        {
+            pageNum = Mathf.Max(0, cutFriendsList.Count - 1);
         }
     }
 
