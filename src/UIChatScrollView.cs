@@ -364,6 +364,7 @@ public class UIChatScrollView : MonoBehaviour
 			// once.
 			if (Mathf.Sign(mScroll) != Mathf.Sign(_delta)) mScroll = 0f;
 			mScroll += _delta * scrollWheelFactor;
+			mShouldMove |= mCanMove;
 		}
 	}
 
@@ -1086,7 +1087,7 @@ public class UIChatScrollView : MonoBehaviour
 						ChatScrollObj item = chatObjData[i].go;
 						postion = item.transform.localPosition;
 						maxX = postion.x + chatObjData[i].bounds.Value.max.x;
-						if(maxX > min.x)
+						if(maxX > min.x || i == lastIndex)
 						{
 							curIndex = i;
 							break;
@@ -1350,7 +1351,8 @@ public class UIChatScrollView : MonoBehaviour
 		else
 		{
 			cod = chatObjData[_index];
-			lastPostionXY = movement == Movement.Horizontal? cod.getBounds.max.x: cod.getBounds.max.y;
+			cod.bounds = cod.go.GetBounds();
+			lastPostionXY = movement == Movement.Horizontal? cod.getBounds.max.x + space: cod.getBounds.min.y - space;
 		}
 
 		float pivot = GetPivot(min, max);
@@ -1378,6 +1380,7 @@ public class UIChatScrollView : MonoBehaviour
 			if(remainCount > 0)
 			{
 				cod = chatObjData[_index];
+				cod.bounds = cod.go.GetBounds();
 				RefreshPostion(cod, true, pivot, lastPostionXY, out bounds);
 				remainCount --;
 			}
