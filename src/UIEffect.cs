@@ -80,9 +80,9 @@ public class UIEffect : UIWidget
                         shader = Shader.Find("Mobile/Particles/Additive");
                         break;
                     }
-                    // If the current material is already a copy it is changed in place, so clipMat
-                    // and normalMat can end up as the same instance.
-                    if(this.render.sharedMaterial.name != newCopyName)
+                    // If the current material is already a copy it is changed in place, unless it is
+                    // normalMat, in which case a separate copy is made.
+                    if(this.render.sharedMaterial.name != newCopyName || this.render.sharedMaterial == mNormalMat)
                     {
                         mClipMat = new Material(this.render.sharedMaterial);
                         mClipMat.name = newCopyName;
@@ -118,7 +118,7 @@ public class UIEffect : UIWidget
                         shader = Shader.Find("NGUI/Particles/MobileAdditive");
                         break;
                     }
-                    if(this.render.sharedMaterial.name != newCopyName)
+                    if(this.render.sharedMaterial.name != newCopyName || this.render.sharedMaterial == mClipMat)
                     {
                         mNormalMat = new Material(this.render.sharedMaterial);
                         mNormalMat.name = newCopyName;
@@ -319,14 +319,15 @@ public class UIEffect : UIWidget
 
                     angle = delta.z;
                 }
-                // Reads the first UIRoot before the count check below, so the list must not be
-                // empty at this point.
-                UIRoot root = UIRoot.list[0];
-                Vector3 v = root.transform.worldToLocalMatrix.MultiplyPoint3x4 (p.cachedTransform.position);
-                cr.x += v.x;
-                cr.y += v.y;
+                // Reads the first UIRoot only when the list is not empty.
                 if (UIRoot.list.Count > 0)
+                {
+                    UIRoot root = UIRoot.list[0];
+                    Vector3 v = root.transform.worldToLocalMatrix.MultiplyPoint3x4 (p.cachedTransform.position);
+                    cr.x += v.x;
+                    cr.y += v.y;
                     cr *= NGUITools.screenSize.y / (float)root.activeHeight;
+                }
 
                 SetClipping(cr, p.clipSoftness,angle);
                 break;
