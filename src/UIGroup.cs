@@ -237,9 +237,9 @@ public class UIGroup : UIWidgetContainer
     void OnEnable()
     {
         GroupContainer.AddToContainer(this);
-        // Re-enabling clears the element list through SetText with no arguments, so content added
-        // before a disable is dropped, not restored.
-        SetText(widgetElement.ToArray());
+        // Re-enabling lays out the current element list again, so content added before a disable
+        // is shown again.
+        ProcessElement(widgetElement);
     }
 
     void OnDisable()
@@ -372,13 +372,15 @@ public class UIGroup : UIWidgetContainer
             // When the local pool is empty, the shared container is tried next. A fresh label is
             // built below only if that also returns null.
             label = GroupContainer.TakeOutLabel();
-            curUserLabel.Add(label);
+            if (label != null)
+                curUserLabel.Add(label);
         }
 
         if (label != null)
         {
             Utils.SetTransParent(label.gameObject, transform);
             label.gameObject.SetActive(true);
+            label.ambigiousFont = mTrueTypeFont;
             label.depth = mDepth + 2;
         }
         else
@@ -424,7 +426,8 @@ public class UIGroup : UIWidgetContainer
         else
         {
             sp = GroupContainer.TakeOutSprite();
-            curUserSprite.Add(sp);
+            if (sp != null)
+                curUserSprite.Add(sp);
         }
         if (sp != null)
         {
@@ -466,7 +469,8 @@ public class UIGroup : UIWidgetContainer
         else
         {
             sp = GroupContainer.TakeOutGif();
-            curUserGif.Add(sp);
+            if (sp != null)
+                curUserGif.Add(sp);
         }
         if (sp != null)
         {
@@ -531,9 +535,14 @@ public class UIGroup : UIWidgetContainer
         // re-acquires from them and reuses the same objects.
         ReplacePool();
         BetterList<RowLine> lines = GenElementList(widgetElements);
-        // With no rows, the height and width from the previous layout are left unchanged.
+        // With no rows, the height and width are reset and every pooled widget is handed back.
         if (lines.size == 0)
+        {
+            mHeight = 0;
+            mWidth = 0;
+            ReplaceAllPool();
             return;
+        }
 
         int lineY = 0;
 
