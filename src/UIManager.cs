@@ -665,6 +665,7 @@ public class UIManager : MonoBehaviour
         {
             GameObject.Destroy(wnd.gameObject);
             mDicWnd.Remove(wndname);
+            mListRemoveWnd.Remove(wnd);
         }
     }
 
