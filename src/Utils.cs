@@ -196,9 +196,9 @@ public static class Utils {
                 // index instead of by child name. Only the last one or two digits are used, so
                 // "item12" gives 12 and "item5" gives 5.
                 if(scroll != null && idNameLength > 0 && char.IsDigit(defineName[i][idNameLength-1])) {
-                    // Two-digit indices are read only when i > 1, so at the first two levels of
-                    // the path only the final digit counts.
-                    if(i > 1 && char.IsDigit(defineName[i][idNameLength-2])) {
+                    // Two-digit indices are read at any level when the segment has at least two
+                    // characters.
+                    if(idNameLength > 1 && char.IsDigit(defineName[i][idNameLength-2])) {
                         tmpTr = scroll.GetTransByIndex(int.Parse(defineName[i].Substring(idNameLength-2, 2)));
                     } else {
                         tmpTr = scroll.GetTransByIndex(int.Parse(defineName[i][idNameLength-1].ToString()));
