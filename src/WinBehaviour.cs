@@ -49,9 +49,9 @@ public class WinBehaviour : MonoBehaviour
 	public float modelHeight { get { return mWinInfo.bodyHeight; } }
 	public float modelWidth { get { return mWinInfo.bodyWidth; } }
 	/// <summary>
-	/// Reports the Production's recycle flag, not isVisible; the two are set by different paths.
+	/// Reports the inverse of the Production's recycle flag, not isVisible; the two are set by different paths.
 	/// </summary>
-	public bool visible { get { return production.recycle; } }
+	public bool visible { get { return !production.recycle; } }
 
 	/// <summary>
 	/// Awake this instance.
