@@ -281,6 +281,7 @@ public abstract class WinInfo
 
         // 加载动作
         mListAniData = new List<AniData>();
+        mListAnimationPath = null;
         string[] _aniarr = mModelData.animationPath.Split(WinUtils.defineCommaSplitChar, StringSplitOptions.RemoveEmptyEntries);
         foreach (string _aniidstr in _aniarr)
         {
@@ -952,7 +953,7 @@ public abstract class WinInfo
     {
         get
         {
-            // The list of names is built once and cached. It is not rebuilt when ReSetModelData
+            // The list of names is built once and cached. It is rebuilt after ReSetModelData
             // loads a new animation list.
             if (mListAnimationPath == null)
             {
