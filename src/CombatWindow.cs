@@ -1086,14 +1086,14 @@ public class CombatWindow : MyWindow
                 {
                     System.Action<WinCtrl, CombatPartnerInfo> summonact = (_wc, _combatpartner) =>
                     {
-                        // A partner that is already summoned, or whose health is below zero, is
-                        // refused with a notice and is not summoned.
+                        // A partner that is already summoned, or whose health is zero or below
+                        // (its icon is greyed), is refused with a notice and is not summoned.
                         if (_combatpartner.hassummon)
                         {
                             GameNotice.ShowNotice(494);
                             return;
                         }
-                        if (_combatpartner.curhp < 0)
+                        if (_combatpartner.curhp <= 0)
                         {
                             GameNotice.ShowNotice(495);
                             return;
