@@ -600,6 +600,15 @@ public class Progression12Tests
     public void TheFightingPartnerIsTamedWithCharmsUpToTheTameCount()
     {
         Town();
+        // Before any tame the town's buff panel leaves out the pet taming row (RoleBuffData 8) and keeps the VP row (7).
+        Assert.False(MyTeamInfo.Instance.HasTeamBuff(TeamBuff.pettame));
+        Assert.Equal("ok", Do("click TownWindow/left/buff/MasterBuffUI(Clone).OnClickBuff"));
+        Assert.True(Until(() => Open<BuffWindow>() != null), "buff window");
+        BuffUI[] rows = Open<BuffWindow>().GetComponentsInChildren<BuffUI>();
+        Assert.DoesNotContain(rows, r => r.Buff == BuffType.pettame);
+        Assert.Contains(rows, r => r.Buff == BuffType.mastervp);
+        Assert.Equal("ok", Do("click BuffWindow.OnClickClose"));
+        Assert.True(Until(() => Open<BuffWindow>() == null), "closed");
         PartnerInfo pet = FirstPet();
         ToFight(pet);
         int charms = Count(Charm), tamed = pet.tameCount;
