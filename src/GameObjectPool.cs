@@ -95,6 +95,9 @@ public class GameObjectPool : ObjectPool<GameObject> {
 	            }
             }else{
                 Debuger.LogError("Can not find GameObject name = " + _name);
+                if(_onComplete != null) {
+                    _onComplete(_name);
+                }
             }
         });
     }
