@@ -38,7 +38,7 @@ public class LevelInfo
             // Three entries are read and used as Euler angles.
             if (list.Count > 2)
             {
-                return Quaternion.Euler(float.Parse(list[0]), float.Parse(list[1]), float.Parse(list[2]));
+                return Quaternion.Euler(float.Parse(list[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(list[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(list[2], System.Globalization.CultureInfo.InvariantCulture));
             }
             return Quaternion.identity;
         }
