@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// 动画事件控制器
@@ -49,10 +50,10 @@ public class AnimationEventCtrl : MonoBehaviour
 			string[] _arr = _str.Split(',');
 			if(_arr.Length >= 4)
 			{
-				Vector3 _value = new Vector3(float.Parse(_arr[0]),float.Parse(_arr[1]),float.Parse(_arr[2]));
+				Vector3 _value = new Vector3(float.Parse(_arr[0], CultureInfo.InvariantCulture),float.Parse(_arr[1], CultureInfo.InvariantCulture),float.Parse(_arr[2], CultureInfo.InvariantCulture));
 				if(actionShakeCamera != null)
 				{
-					actionShakeCamera(transform,_value,float.Parse(_arr[3]));
+					actionShakeCamera(transform,_value,float.Parse(_arr[3], CultureInfo.InvariantCulture));
 				}
 			}
 		}
@@ -67,8 +68,8 @@ public class AnimationEventCtrl : MonoBehaviour
 			string[] _arr = _str.Split(',');
 			if(_arr.Length >= 2)
 			{
-				float _fTimeScale = float.Parse(_arr[0]);
-				float _playtime = float.Parse(_arr[1]);
+				float _fTimeScale = float.Parse(_arr[0], CultureInfo.InvariantCulture);
+				float _playtime = float.Parse(_arr[1], CultureInfo.InvariantCulture);
 				if(actionTimeScale != null)
 				{
 					actionTimeScale(transform,_fTimeScale,_playtime);
