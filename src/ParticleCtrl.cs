@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Sits on the root of every particle effect prefab. It plays the effect while TurnOn is set and,
@@ -154,7 +155,7 @@ public class ParticleCtrl : MonoBehaviour
         string[] arr = _str.Split(',');
         if (arr.Length >= 4 && actionShakeCamera != null)
         {
-            actionShakeCamera(cacheTrans, new Vector3(float.Parse(arr[0]), float.Parse(arr[1]), float.Parse(arr[2])), float.Parse(arr[3]));
+            actionShakeCamera(cacheTrans, new Vector3(float.Parse(arr[0], CultureInfo.InvariantCulture), float.Parse(arr[1], CultureInfo.InvariantCulture), float.Parse(arr[2], CultureInfo.InvariantCulture)), float.Parse(arr[3], CultureInfo.InvariantCulture));
         }
     }
 
@@ -168,7 +169,7 @@ public class ParticleCtrl : MonoBehaviour
         string[] arr = _str.Split(',');
         if (arr.Length >= 2 && actionTimeScale != null)
         {
-            actionTimeScale(cacheTrans, float.Parse(arr[0]), float.Parse(arr[1]));
+            actionTimeScale(cacheTrans, float.Parse(arr[0], CultureInfo.InvariantCulture), float.Parse(arr[1], CultureInfo.InvariantCulture));
         }
     }
 
