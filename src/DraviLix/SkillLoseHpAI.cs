@@ -17,7 +17,7 @@ namespace DraviLix
 		
 		override public void OnInit(){
 			if(!string.IsNullOrEmpty(param)){
-				mMaxHpRate = float.Parse(param);
+				mMaxHpRate = float.Parse(param, System.Globalization.CultureInfo.InvariantCulture);
 			}
 		}
 		
