@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 using DraviLix;
+using System.Globalization;
 
 /// <summary>
 ///  公共工具类
@@ -426,7 +427,7 @@ public static class Utils {
             string[] _arr = _data.Split(WinUtils.defineCommaSplitChar, System.StringSplitOptions.RemoveEmptyEntries);
             foreach(var item in _arr)
             {
-                list.Add(float.Parse(item));
+                list.Add(float.Parse(item, CultureInfo.InvariantCulture));
             }
         }
         return list;
@@ -498,7 +499,7 @@ public static class Utils {
         // to the log.
         if(strArray.Length >= 3)
         {
-            return new Vector3(float.Parse(strArray[0]), float.Parse(strArray[1]), float.Parse(strArray[2]));
+            return new Vector3(float.Parse(strArray[0], CultureInfo.InvariantCulture), float.Parse(strArray[1], CultureInfo.InvariantCulture), float.Parse(strArray[2], CultureInfo.InvariantCulture));
         }
         else {
             Debuger.LogError("position is error " + _str, 0);
