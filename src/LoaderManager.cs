@@ -812,7 +812,7 @@ public class LoaderManager : MonoBehaviour
             string path = data[0];
             info.shortUrl = path;
             info.version = int.Parse(data[1]);
-            info.size = float.Parse(data[2]);
+            info.size = float.Parse(data[2], System.Globalization.CultureInfo.InvariantCulture);
             assetBundleVersions.Add(path, info);
             Debug.Log("assetBundleVersions:" + path);
         }
