@@ -367,7 +367,7 @@ public class ActivityManager : IGameData
         {
             info.dExpStartTime = int.Parse(infos[0]);
             info.dExpLastTime = int.Parse(infos[1]);
-            info.dExpExpTimes = float.Parse(infos[2]) / 10.0f;
+            info.dExpExpTimes = float.Parse(infos[2], System.Globalization.CultureInfo.InvariantCulture) / 10.0f;
             info.dExpAct = infos[3];
         }
     }
