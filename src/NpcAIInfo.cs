@@ -34,7 +34,7 @@ public class NpcAIInfo
             {
                 string[] xyz = each.Split(',');
                 if (xyz.Length >= 3)
-                    mListPos.Add(new Vector3(float.Parse(xyz[0]), float.Parse(xyz[1]), float.Parse(xyz[2])));
+                    mListPos.Add(new Vector3(float.Parse(xyz[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(xyz[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(xyz[2], System.Globalization.CultureInfo.InvariantCulture)));
             }
         }
         else
