@@ -17,7 +17,7 @@ namespace DraviLix
 		
 		override public void OnInit(){
 			if(!string.IsNullOrEmpty(param)){
-				mMinMpRate = float.Parse(param);
+				mMinMpRate = float.Parse(param, System.Globalization.CultureInfo.InvariantCulture);
 			}
 		}
 		
