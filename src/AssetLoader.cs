@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using System.Globalization;
 
 public class AssetLoader : MonoBehaviour {
     private class DownloadInfo {
@@ -437,7 +438,7 @@ public class AssetLoader : MonoBehaviour {
             string path = data[0];
             info.shortUrl = path;
             info.version = int.Parse(data[1]);
-            info.size = float.Parse(data[2]);
+            info.size = float.Parse(data[2], CultureInfo.InvariantCulture);
             assetBundleVersions.Add(path, info);
         }
         _reader.Close();
@@ -579,7 +580,7 @@ public class AssetLoader : MonoBehaviour {
                 VersionNumInfo info = new VersionNumInfo();
                 info.version = int.Parse(data[1]);
                 info.islocal = true;
-                info.size = float.Parse(data[2]);
+                info.size = float.Parse(data[2], CultureInfo.InvariantCulture);
                 info.shortUrl = path;
                 assetBundleVersions.Add(path, info);
             }
@@ -596,7 +597,7 @@ public class AssetLoader : MonoBehaviour {
                 string path = data[0];
                 info.shortUrl = path;
                 info.version = int.Parse(data[1]);
-                info.size = float.Parse(data[2]);
+                info.size = float.Parse(data[2], CultureInfo.InvariantCulture);
                 info.islocal = bool.Parse(data[3]);
 
                 if (info.islocal && !assetBundleVersions.ContainsKey(path)) {
@@ -648,7 +649,7 @@ public class AssetLoader : MonoBehaviour {
             string path = data[0];
             info.shortUrl = path;
             info.version = int.Parse(data[1]);
-            info.size = float.Parse(data[2]);
+            info.size = float.Parse(data[2], CultureInfo.InvariantCulture);
             info.islocal = false;
             serverBundleVersion.Add(path, info);
         }
