@@ -17,7 +17,7 @@ namespace DraviLix
 		
 		override public void OnInit(){
 			if(!string.IsNullOrEmpty(param)){
-				mMaxMpRate = float.Parse(param);
+				mMaxMpRate = float.Parse(param, System.Globalization.CultureInfo.InvariantCulture);
 			}
 		}
 		
