@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Renders a preview model into a pooled RenderTexture: a camera built from preview config,
@@ -71,17 +72,17 @@ public class RenderCamera : WinBehaviour
 			cam.backgroundColor = Color.clear;
 			cam.clearFlags = (CameraClearFlags)data.transformCameraFlags;
 			cam.cullingMask = data.transformCamermMask;
-			cam.fieldOfView = float.Parse (data.transformCamerFieldOfView);
-			cam.nearClipPlane = float.Parse (data.transformCameraNear);
-			cam.farClipPlane = float.Parse (data.transformCameraFar);
+			cam.fieldOfView = float.Parse (data.transformCamerFieldOfView, CultureInfo.InvariantCulture);
+			cam.nearClipPlane = float.Parse (data.transformCameraNear, CultureInfo.InvariantCulture);
+			cam.farClipPlane = float.Parse (data.transformCameraFar, CultureInfo.InvariantCulture);
 			go.transform.localPosition = data.transformPosition;
 			go.transform.localScale = data.transformScale;
 
 			if (data.transformHaveLight == 1) {
 				Light l = go.AddComponent<Light> ();
 				List<string> colorString = Utils.GetStringListByComma (data.transformLightColor);
-				l.color = new Color (float.Parse (colorString [0]), float.Parse (colorString [1]), float.Parse (colorString [2]), float.Parse (colorString [3]));
-				l.intensity = float.Parse (data.transformLinghtIntensity);
+				l.color = new Color (float.Parse (colorString [0], CultureInfo.InvariantCulture), float.Parse (colorString [1], CultureInfo.InvariantCulture), float.Parse (colorString [2], CultureInfo.InvariantCulture), float.Parse (colorString [3], CultureInfo.InvariantCulture));
+				l.intensity = float.Parse (data.transformLinghtIntensity, CultureInfo.InvariantCulture);
 			}
 
 			GameObject root = new GameObject ("root");
@@ -106,9 +107,9 @@ public class RenderCamera : WinBehaviour
 				lgt.type = (LightType)data.lightType;
 				lgt.spotAngle = data.lightAngle;
 				List<string> colorString = Utils.GetStringListByComma (data.lightColor);
-				lgt.color = new Color (float.Parse (colorString [0]), float.Parse (colorString [1]), float.Parse (colorString [2]), float.Parse (colorString [3]));
+				lgt.color = new Color (float.Parse (colorString [0], CultureInfo.InvariantCulture), float.Parse (colorString [1], CultureInfo.InvariantCulture), float.Parse (colorString [2], CultureInfo.InvariantCulture), float.Parse (colorString [3], CultureInfo.InvariantCulture));
 				lgt.range = data.lightRange;
-				lgt.intensity = float.Parse (data.linghtIntensity);
+				lgt.intensity = float.Parse (data.linghtIntensity, CultureInfo.InvariantCulture);
 			}
 		} else {
 			Debuger.LogError ("can not find the PreviewConfigID = " + _id);
