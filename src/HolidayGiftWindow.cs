@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using DraviLix;
 
@@ -36,7 +37,7 @@ public class HolidayGiftWindow : MyWindow
             string nowTimeStr;
             int nowTimeInt;
             DateTime time = GameTime.ServerDataTime;
-            nowTimeStr = time.ToString();
+            nowTimeStr = time.ToString(CultureInfo.InvariantCulture);
             nowTimeInt = HolidayGiftManager.Instance.SwitchTimeFormat(nowTimeStr);            
             HolidayGiftManager.Instance.isBeforeHolidayOpenWindow = true;
             HolidayGiftManager.Instance.actionRefreshBeforeHolidayFlag();
