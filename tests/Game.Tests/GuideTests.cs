@@ -39,12 +39,17 @@ public class GuideTests
         Assert.True(Until(() => MyTeamInfo.Instance.guide == "102" && Open<ActivityWindow>() != null), "done, and kept by the server");
         Assert.Equal(0, Shown());
         Leave<ActivityWindow>();
+        Assert.Equal("ok", Do("click TownWindow/left/fun/MasterFunUI(Clone).OnClickChange"));   // the function menu folded
+        Assert.False(FuncManager.Instance.LeftFuncUIOpen);
 
         // A fight on the way (the town's windows are built anew after it), then the task is turned in.
         ChooseNpcFun(Npc(2500), NpcFunType.challenge);   // the Drillmaster's
         Assert.True(Until(() => CombatStage.Instance != null && CombatStage.Instance.nowCommandCtrl != null && Open<CombatWindow>() != null, 20000), "battle");
         Assert.Equal("ok", Do("click CombatWindow.OnClickAoto"));
         BackInTown();
+        Assert.False(FuncManager.Instance.LeftFuncUIOpen, "the menu stays folded");
+        Assert.Equal("ok", Do("click TownWindow/left/fun/MasterFunUI(Clone).OnClickChange"));
+        Assert.True(FuncManager.Instance.LeftFuncUIOpen);
         TurnIn();
         Assert.True(Until(() => Shown() == 201 && Says("The handbook keeps every partner you meet.")), "the handbook's step");
         Assert.Equal("ok", Do("click TownWindow/left/fun/MasterFunUI(Clone)/mTrFun/tujian.OnClickHandBook"));

@@ -150,7 +150,7 @@ public class Social3Tests
         if (!fire.inTime)
         {
             Soc.Click("GuildWindow.OnClickChooseActivities mScrollActive/node1/bk");   // the bonfire row
-            Soc.Click("GuildWindow.OnClickJionActivities");
+            Soc.Click("GuildWindow/mTrActiveFun.OnClickJionActivities");   // its start button shows
             Assert.True(Until(() => fire.inTime), "bonfire lit");
         }
         Soc.Click("GuildWindow.OnClickChooseActivities mScrollActive/node2/bk");   // the robbers row
