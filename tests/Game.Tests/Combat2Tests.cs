@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using DraviLix;
 using UnityEngine;
 using Xunit;
@@ -37,6 +38,13 @@ public class Combat2Tests
         Assert.Equal("ok", Do("click TownWindow.OnClickIcon"));
         Assert.True(Until(() => Open<MasterWindow>() != null), "master window");
         Assert.Equal("ok", Do("click MasterWindow.OnClickChangePage mListCommonPageBtn2"));
+        // The first slot's learn button opens the learn window too, without the notice of nothing to learn (295).
+        PartnerSkillUI slot = Open<MasterWindow>().GetComponentsInChildren<PartnerSkillUI>().First(s => s.SkillNum == 0);
+        Assert.Equal("ok", Do("click MasterWindow/" + PathIn(Open<MasterWindow>(), slot) + ".OnClickSkillLearn"));
+        Assert.True(Until(() => Open<SkillWindow>() != null), "learn window from the slot");
+        Frames(35);
+        Assert.False(Open<NoticeWindow>() != null && Do("show NoticeWindow").Contains("No skill can be learned now."), "no notice 295");
+        Leave<SkillWindow>();
         Assert.Equal("ok", Do("click MasterWindow/page/MwSkillPage(Clone).OnClickLearnSkill"));
         Assert.True(Until(() => Open<SkillWindow>() != null), "learn window");
         Assert.Equal("ok", Do("click SkillWindow.OnClickLearn"));
