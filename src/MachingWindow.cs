@@ -440,6 +440,8 @@ public class MachingWindow : MyWindow
             GameNotice.ShowNotice(94);
             mbComBin = false;
             aotostate = false;
+            makestate = false;
+            mColMake.enabled = true;
 
             IsComBinOp();
             return false;
