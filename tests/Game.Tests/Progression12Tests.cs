@@ -633,6 +633,10 @@ public class Progression12Tests
         Assert.True(Until(() => pet.tameCount == 3 && pet.tameTime > left + (2 - tamed) * 3600 - 60), "tamed");
         Assert.Equal(charms - (3 - tamed), Count(Charm));
         Assert.True(MyTeamInfo.Instance.HasTeamBuff(TeamBuff.pettame));
+        // Left open, the window counts the time left down, a minute each minute.
+        string time = Get<UILabel>(Open<PetTameWindow>(), "mLabLeftTime").text;
+        Frames(61 * 35);
+        Assert.NotEqual(time, Get<UILabel>(Open<PetTameWindow>(), "mLabLeftTime").text);
         Assert.Equal("ok", Do("click PetTameWindow.OnClickItem"));
         Assert.True(Until(() => Open<ItemTipsWindow>() != null), "the charm's tips");
         Assert.Contains("Tame Charm", Do("show ItemTipsWindow"));   // its name
@@ -795,6 +799,13 @@ public class Progression12Tests
         Assert.True(Until(() => Soul(pet) != null && Open<PetSoulWindow>() == null), "learned");
         Assert.Equal(501, Soul(pet).configID);
         Assert.Equal(0, Count(20306));
+
+        // Learned, it is the skill selected: the lock button locks it as it is, and it is unlocked again.
+        Assert.Equal("ok", Do("click " + SoulPage + ".OnClickLockSoul"));
+        Confirm();
+        Assert.True(Until(() => Soul(pet).isOn), "locked as learned");
+        SoulPress(pet, "OnClickLockSoul");
+        Assert.True(Until(() => !Soul(pet).isOn), "unlocked again");
 
         // Locked (20 gold) it cannot be forgotten; unlocked for nothing, it is forgotten for 10 gold.
         int gold = MyTeamInfo.Instance.gold;
