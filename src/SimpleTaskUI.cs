@@ -110,7 +110,7 @@ public class SimpleTaskUI : MonoBehaviour
         if (mTaskInfo != null && mLabName != null)
         {
             mLabName.text = mTaskInfo.showName;
-            if (mTaskInfo.GetTaskTypeInfo().type == 4)
+            if (mTaskInfo.GetTaskTypeInfo() != null && mTaskInfo.GetTaskTypeInfo().type == 4)
             {
                 mLabName.color = GameUtils.guildNameColor;
             }
