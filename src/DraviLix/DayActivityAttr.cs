@@ -1,43 +1,36 @@
-using System;
-
-
 namespace DraviLix
 {
-    [Serializable]
-    public enum EnumArenaAward
+    /// <summary>
+    /// 每日活动
+    /// </summary>
+    public enum DayActivityAttr
     {
         /// <summary>
-        /// Starts at 1: jin 1, yin 2, tong 3.
+        /// count is key 0, buy key 1.
         /// </summary>
-        jin = 1,
-        yin = 2,
-        tong = 3
+        count = 0,
+        buy = 1
     }
 
-    [Serializable]
-    public enum EnumNpcAwardType
+    /// <summary>
+    /// 每日活动
+    /// </summary>
+    public enum DayActivityType
     {
-		treasure = 1,      //rest - caijitishi
-		treasure_boss = 2, //rest - caijitishi
-		bonfire_chest = 3, //rest - caijitishi
-		hero_ghost = 4,    //rest - caijitishi-birthnpc
-		/// <summary>
-		/// No member has 5; invade follows hero_ghost at 4 with 6.
-		/// </summary>
-		invade = 6,        //rest - shouweijiu
-		invase_boss1 = 7,  //rest - shouweijiu - monster结束
-		invase_boss2 = 8,  //rest - shouweijiu - monster结束
-		invase_boss3 = 9,  //rest - shouweijiu - monster结束
-		invase_boss4 = 10, //rest - shouweijiu - monster结束
-		invase_boss5 = 11, //rest - shouweijiu - monster结束
-		invase_boss6 = 12, //rest - shouweijiu - monster结束
-		invase_boss7 = 13, //rest - shouweijiu - monster结束
-		treasure_fall = 14, //rest - caijitishi
         /// <summary>
-        /// Members from here carry no rest note.
+        /// Starts at 1; 0 matches no daily activity.
         /// </summary>
-        guild_robber = 15,
-        tower_boss_easy = 16,
-        tower_boss_hard = 17
+        climbtower = 1, //登塔
+        arena = 2, //擂台  
+        biwu = 3,//比武
+        falan_circle = 4, //法轮
+        treasuremap = 5, //宝图任务
+        hero = 6,    //勇者士兵
+        career = 7,//职业任务
+        mowu = 8,  //魔物强袭
+        mowang = 9,//魔王袭击
+        pet_arena = 10,//宠物比武
+        hangup = 11,//挂机
+
     }
 }

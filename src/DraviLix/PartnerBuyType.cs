@@ -3,51 +3,81 @@ using System;
 namespace DraviLix
 {
     /// <summary>
-    /// 技能分类
+    /// Starts at 1; 0 matches no buy type.
     /// </summary>
-    [Serializable]
-    public enum PetSkillType
-    {
-		/// <summary>
-		/// attack is 0, so an unset category reads as attack.
-		/// </summary>
-		attack = 0, //进攻技能
-		assist = 1, //辅助技能
-		soul = 2,//魂魄技能
-		talent=3//天赋技能
-	}
-
-    /// <summary>
-    /// 摆摊属性
-    /// </summary>
-    [Serializable]
-    public enum PetStallAttribute
-    {
-        pettypeid = 0,     //摆摊宠物id
-
-        stalltype = 1,     //摆摊类型 摊位的大小
-
-        remaintime = 2,     //摆摊 剩余使用时限 秒
-
-        starttime = 3,   //摆摊 开始时间 时间戳
-
-        isstall = 4,    //是否在摆摊中 摊位是否可用
-
-        title = 5,      //出售板title
-
-        content = 6,     //出售版显示内容
-
-        petid = 7,          //宠物数据
-    }
-
-    //摆摊状态
-    [Serializable]
-    public enum PetStallState
+    public enum PartnerBuyType
     {
         /// <summary>
-        /// none is 0, so an unset stall state reads as not stalling.
+        /// 魔币
         /// </summary>
-        none = 0, //未摆摊
-        stall = 1//摆摊
+        mana = 1,
+        /// <summary>
+        /// 银币
+        /// </summary>
+        money = 2,
+
+        /// <summary>
+        /// VIP免费
+        /// </summary>
+        vip = 3,
+
+        /// <summary>
+        /// 活动赠送
+        /// </summary>
+        activities = 4,
+    }
+
+    /// <summary>
+    /// 图鉴属性
+    /// </summary>
+    [Serializable]
+    public enum PartnerCollectAttribute
+    {
+       num=0,  //数量
+       flag=1 //最大等级标记,不减少
+    }
+
+    /// <summary>
+    /// 宠物的战斗状态（备注：自动遇怪也会导致出整场景宠物持续收到消息，注意自动遇怪的原场景的隐藏）
+    /// </summary>
+	[Serializable]
+	public enum PartnerCombatState
+	{
+		/// <summary>
+		/// 空闲
+		/// </summary>
+		free = 0,
+
+        /// <summary>
+        /// 助战
+        /// </summary>
+        assist = 1,
+		
+        /// <summary>
+        /// 出战
+        /// </summary>
+        combat = 2
+	}
+
+    [Serializable]
+    public enum PartnerGetPlace
+    {
+        /// <summary>
+        /// challenge is 0, so an unset place reads as challenge.
+        /// </summary>
+        challenge=0,//挑战
+        buy=1,//购买
+        get=2,//领取
+    }
+    public enum PartnerSortType
+    {
+        /// <summary>
+        /// define is 0; assistdefine is 4, the assist-list default.
+        /// </summary>
+        define = 0,//默认
+        level = 1,//等级
+        career = 2,//职业
+        combatvalue = 3,//战斗力
+        assistdefine = 4//助战默认
     }
 }
