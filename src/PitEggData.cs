@@ -9,10 +9,6 @@ using UnityEngine;
 public class PitEggTable : ScriptableObject, IDataList
 {
 
-	/// <summary>
-	/// The file is named PitFloot but holds the PitEgg types; search by class name when looking for
-	/// it.
-	/// </summary>
 	public List<PitEggData> itemList = new List<PitEggData> ();
 
     public System.Collections.IEnumerable GetEnumerator()
