@@ -94,14 +94,14 @@ namespace GameServerStandIn
         /// <summary>The connections watching the battle.</summary>
         public List<Session> watchers = new List<Session>();
         /// <summary>The role fought instead of mobs (a duel, an arena opponent), and what ends the battle in place of the
-        /// chapter level's result (Handlers.Progression5.cs).</summary>
+        /// chapter level's result (Handlers.Progression.ArenaAndPvp.cs).</summary>
         public Role foe;
-        /// <summary>The foe fights from its own client too (a duel, Handlers.Progression5.cs): it is shown the battle as it
+        /// <summary>The foe fights from its own client too (a duel, Handlers.Progression.ArenaAndPvp.cs): it is shown the battle as it
         /// goes, its fighters take its commands, and each step waits for the ask of every side whose client set it up.</summary>
         public bool foeFights;
         public HashSet<Role> joined = new HashSet<Role>(), asked = new HashSet<Role>();
         public Action<Session> ended;
-        /// <summary>Raised once the battle is over or stopped (Handlers.Combat5.cs).</summary>
+        /// <summary>Raised once the battle is over or stopped (Handlers.Combat.NpcBattles.cs).</summary>
         public Action stopped;
 
         public Fighter Find(long _id)

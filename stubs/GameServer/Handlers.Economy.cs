@@ -428,7 +428,7 @@ namespace GameServerStandIn
         /// materials (needMaterial "id,n;…") leave the bag, needGold gold (made up with mall money) and needSp sp are
         /// paid, and the target (targetType ItemType, targetItem) goes to the bag; sItemCombin configid. The chosen
         /// jewels (info: "id,id,id" of bag items, 0 for an empty slot) leave the bag, one each, and are set in the new
-        /// piece (its jewelid, their configids). The life skill (skilllv) is trained in Handlers.Economy6.cs; the bind
+        /// piece (its jewelid, their configids). The life skill (skilllv) is trained in Handlers.Economy.TimedItemsAndCrafting.cs; the bind
         /// choice is not checked: the stand-in keeps no binding.</summary>
         private void ItemCombin(Session _session, string[] _f)
         {

@@ -31,7 +31,7 @@ namespace GameServerStandIn
         public int career;
         /// <summary>PartnerCombatState: free 0, assist 1, combat 2.</summary>
         public int combatState;
-        /// <summary>huangstate: 1 while it idles with the role's hang-up (Handlers.Progression2.cs).</summary>
+        /// <summary>huangstate: 1 while it idles with the role's hang-up (Handlers.Progression.HangUpAndCopies.cs).</summary>
         public int hangState;
         public int skillPos;
         /// <summary>Allocated attribute points (server units, 1000 a point): tili, liliang, lingqiao, sudu, jinsheng.</summary>
@@ -45,7 +45,7 @@ namespace GameServerStandIn
         public List<PartnerSkill> skills = new List<PartnerSkill>();
         /// <summary>Holy stones used (crystalnum), intimacy, soul-skill places (petsoulskillcount), tame items fed
         /// (tamecount) and when the running tame ends (server clock, 0: none), and the learned soul skills
-        /// (Handlers.Progression3.cs).</summary>
+        /// (Handlers.Progression.PartnersAndMounts.cs).</summary>
         public int crystalNum, intimacy, soulPlaces, tameCount;
         public DateTime tameEnd;
         public List<PartnerSkill> soulSkills = new List<PartnerSkill>();
@@ -122,11 +122,11 @@ namespace GameServerStandIn
         public long lastObjectId;
         public bool kitGiven;
         /// <summary>The TreasureMapData / TreasureKingData id drawn for the role and not yet claimed, 0 for none
-        /// (Handlers.Economy4.cs).</summary>
+        /// (Handlers.Economy.PetShopAndTreasure.cs).</summary>
         public int treasureMapDraw, treasureKingDraw;
-        /// <summary>The role's pet stall (Handlers.Economy4.cs).</summary>
+        /// <summary>The role's pet stall (Handlers.Economy.PetShopAndTreasure.cs).</summary>
         public PetStall stall = new PetStall();
-        /// <summary>Experience recovery (Handlers.Economy5.cs): the day of the last login (none yet for a fresh role), and
+        /// <summary>Experience recovery (Handlers.Economy.ViewsAndExpRecovery.cs): the day of the last login (none yet for a fresh role), and
         /// the role's level on each day missed before it, oldest first (negative once claimed).</summary>
         public DateTime lastLogin;
         public List<int> expBackLevels = new List<int>();
@@ -162,9 +162,9 @@ namespace GameServerStandIn
         public readonly List<MallRecord> mallRecords = new List<MallRecord>();
         public long lastMallId;
         /// <summary>Recorded colosseum (pet arena) fights by battle_record_id: the lines a replay sends, in order (sCombatStart
-        /// as a replay of an autopet battle, then sAutoPetBattle); recorded by Handlers.Progression5.cs.</summary>
+        /// as a replay of an autopet battle, then sAutoPetBattle); recorded by Handlers.Progression.ArenaAndPvp.cs.</summary>
         public readonly Dictionary<long, List<string>> PetArenaRecords = new Dictionary<long, List<string>>();
-        /// <summary>The pet shop's listings and the last listing id handed out (Handlers.Economy4.cs).</summary>
+        /// <summary>The pet shop's listings and the last listing id handed out (Handlers.Economy.PetShopAndTreasure.cs).</summary>
         public readonly List<PetListing> petListings = new List<PetListing>();
         public long lastPetShopId;
 

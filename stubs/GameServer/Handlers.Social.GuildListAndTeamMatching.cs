@@ -1,4 +1,4 @@
-// The game-server stand-in: the social requests left by Handlers.Social.cs and Handlers.Social2.cs (guild query and list, talents, history, top list; team matching, stepping away, call back, lead hand-over, team links), formats as src/Req_NetMsg.cs and src/Message*.cs read them.
+// The game-server stand-in: the social requests left by Handlers.Social.cs and Handlers.Social.TeamsAndGuildGrowth.cs (guild query and list, talents, history, top list; team matching, stepping away, call back, lead hand-over, team links), formats as src/Req_NetMsg.cs and src/Message*.cs read them.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -246,7 +246,7 @@ namespace GameServerStandIn
                 players.Add(r.id + "_" + r.name + "_" + r.partnerid + "_" + r.career + "_" + r.level + "_0");
             }
             string line = "sTeamInfo " + _t.id + " " + _t.tasktype + " " + _t.levelstr + " " + string.Join(";", players)
-                + " " + TeamLeaveList(_t) + " 0 " + _t.applied.Count;   // who stepped away: Handlers.Social3.cs
+                + " " + TeamLeaveList(_t) + " 0 " + _t.applied.Count;   // who stepped away: Handlers.Social.GuildListAndTeamMatching.cs
             foreach (long id in _t.members)
                 SendTo(mWorld.FindRole(id), line);
             SendTeamPositions(_t);
@@ -379,7 +379,7 @@ namespace GameServerStandIn
             }
             if (id == me.id || !team.members.Contains(id))
                 throw new RequestException(id + " is not another member");
-            OfferLead(me, id);   // the member answers with cTeamAcceptLead (Handlers.Social3.cs)
+            OfferLead(me, id);   // the member answers with cTeamAcceptLead (Handlers.Social.GuildListAndTeamMatching.cs)
         }
 
         // ---------------- FaceBook (stand-in: no FaceBook sign-in here) ----------------

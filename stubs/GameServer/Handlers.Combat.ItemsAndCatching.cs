@@ -23,7 +23,7 @@ namespace GameServerStandIn
             mTable["cPAPlay"] = PAPlay;
         }
 
-        /// <summary>cPAPlay battle_record_id → a recorded colosseum fight (World.PetArenaRecords, kept by Handlers.Progression5.cs),
+        /// <summary>cPAPlay battle_record_id → a recorded colosseum fight (World.PetArenaRecords, kept by Handlers.Progression.ArenaAndPvp.cs),
         /// line by line: its start (sCombatStart of an autopet battle), then sAutoPetBattle with all its turns and its
         /// result, which the client plays by itself; the same each time.</summary>
         private void PAPlay(Session _session, string[] _f)
