@@ -17,7 +17,7 @@ namespace GameServerStandIn
 
         private readonly Random mCatchRandom = new Random();
 
-        partial void RegisterCombat3()
+        partial void RegisterCombatItemsAndCatching()
         {
             mTable["cPetCatch"] = PetCatch;
             mTable["cPAPlay"] = PAPlay;

@@ -11,7 +11,7 @@ namespace GameServerStandIn
         /// <summary>The running battle against each server NPC (its NpcData id, also its id on the map).</summary>
         private readonly Dictionary<int, long> mNpcBattles = new Dictionary<int, long>();
 
-        partial void RegisterCombat5()
+        partial void RegisterNpcBattles()
         {
             mWorld.entered += ServerNpcsAppear;
             Action<Session, string[]> challenge = mTable["cLevelChallenge"];

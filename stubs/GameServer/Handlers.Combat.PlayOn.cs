@@ -9,7 +9,7 @@ namespace GameServerStandIn
         /// <summary>The battles played on while their client was away, until it asks for what comes after the turn they reached.</summary>
         private readonly HashSet<long> mPlayedOn = new HashSet<long>();
 
-        partial void RegisterCombat6()
+        partial void RegisterPlayOn()
         {
             Action<Session, string[]> pause = mTable["cClientPause"];
             mTable["cClientPause"] = (s, f) =>

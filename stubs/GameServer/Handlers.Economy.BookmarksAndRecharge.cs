@@ -14,7 +14,7 @@ namespace GameServerStandIn
         /// <summary>The shop the colosseum's store page shows (ColosseumWindow: CwShopPage of shop 17).</summary>
         private const int ColosseumShop = 17;
 
-        partial void RegisterEconomy7()
+        partial void RegisterBookmarksAndRecharge()
         {
             mTable["cMallForever"] = MallForever;
             mTable["cStoreQuery"] = StoreQuery;

@@ -46,7 +46,7 @@ namespace GameServerStandIn
         private System.Threading.Timer mGatherClock;
         private const int GatherClockMs = 200;
 
-        partial void RegisterEconomy3()
+        partial void RegisterGatheringAndRepair()
         {
             mTable["cLiveSkillCaiji"] = LiveSkillCaiji;
             mTable["cLiveSkillSpeed"] = LiveSkillSpeed;

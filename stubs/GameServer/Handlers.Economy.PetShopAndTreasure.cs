@@ -56,7 +56,7 @@ namespace GameServerStandIn
         /// <summary>ItemData.type of the treasure maps (ItemSubType treasuremap, treasuremap_high).</summary>
         private const int SubTreasureMap = 14, SubTreasureMapHigh = 15;
 
-        partial void RegisterEconomy4()
+        partial void RegisterPetShopAndTreasure()
         {
             mTable["cPetShopQuery"] = PetShopQuery;
             mTable["cPetShopSale"] = PetShopSale;

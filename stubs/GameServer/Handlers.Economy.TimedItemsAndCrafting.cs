@@ -22,7 +22,7 @@ namespace GameServerStandIn
             { 10, "crown" }, { 11, "honor" }, { 12, "kind" }, { 47, "pit_point" },
         };
 
-        partial void RegisterEconomy6()
+        partial void RegisterTimedItemsAndCrafting()
         {
             Action<Session, string[]> itemUse = mTable["cItemUse"];
             mTable["cItemUse"] = (s, f) => { if (!UseTimedItem(s, f)) itemUse(s, f); };

@@ -8,7 +8,7 @@ namespace GameServerStandIn
 {
     internal partial class Handlers
     {
-        partial void RegisterEconomy5()
+        partial void RegisterViewsAndExpRecovery()
         {
             mTable["cPetStallQuery"] = PetStallQuery;
             mTable["cGuildGetPurpose"] = GuildGetPurpose;

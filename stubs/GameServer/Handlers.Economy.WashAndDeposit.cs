@@ -10,7 +10,7 @@ namespace GameServerStandIn
         /// <summary>EquipAttribute washid, tempwashid.</summary>
         private const int EquipAttrWash = 4, EquipAttrTempWash = 5;
 
-        partial void RegisterEconomy2()
+        partial void RegisterWashAndDeposit()
         {
             mTable["cEquipRecast"] = EquipRecast;
             mTable["cEquipReplace"] = EquipReplace;

@@ -57,7 +57,7 @@ namespace GameServerStandIn
         /// <summary>Arena robots (opponents that are no role) get ids below 0.</summary>
         private long mNextRobotId = -1;
 
-        partial void RegisterProgression5()
+        partial void RegisterArenaAndPvp()
         {
             mTable["cArenaQuery"] = ArenaQuery;
             mTable["cArenaRefresh"] = ArenaRefresh;

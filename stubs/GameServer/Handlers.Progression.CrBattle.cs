@@ -31,7 +31,7 @@ namespace GameServerStandIn
         private readonly List<Role> mCrSeeking = new List<Role>();
         private readonly List<CrMatch> mCrMatches = new List<CrMatch>();
 
-        partial void RegisterProgression9()
+        partial void RegisterCrBattle()
         {
             mTable["cCrWnd"] = CrWnd;
             Action<Session, string[]> enlist = mTable["cPVPEnlist"];

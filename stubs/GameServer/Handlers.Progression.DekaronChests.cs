@@ -14,9 +14,9 @@ namespace GameServerStandIn
         private readonly Dictionary<Role, int> mChestOpenings = new Dictionary<Role, int>();
         private readonly HashSet<int> mChestsOpened = new HashSet<int>();
 
-        partial void RegisterProgression7()
+        partial void RegisterDekaronChests()
         {
-            Chain6("cLevelChallenge", ChestStart);
+            ChainBefore("cLevelChallenge", ChestStart);
             Action<Session, string[]> progress;
             mTable.TryGetValue("cTaskProgress", out progress);
             mTable["cTaskProgress"] = (s, f) => { if (!ChestDone(s, f) && progress != null) progress(s, f); };

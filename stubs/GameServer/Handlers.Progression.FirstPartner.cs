@@ -7,7 +7,7 @@ namespace GameServerStandIn
 {
     internal partial class Handlers
     {
-        partial void RegisterProgression12()
+        partial void RegisterFirstPartner()
         {
             // A new role comes with its first partner: the first PartnerData row of the chosen hero's race that is no
             // hero itself (no PartnerCreateData offers it); it goes out with the role's other partners at the load.

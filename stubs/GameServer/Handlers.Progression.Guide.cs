@@ -10,7 +10,7 @@ namespace GameServerStandIn
         /// <summary>Each role's guide progress: by big step (GuideData id / 100), the last step finished in it.</summary>
         private readonly Dictionary<long, SortedDictionary<int, int>> mGuides = new Dictionary<long, SortedDictionary<int, int>>();
 
-        partial void RegisterProgression14()
+        partial void RegisterGuide()
         {
             mTable["cGuide"] = Guide;
 

@@ -35,7 +35,7 @@ namespace GameServerStandIn
         /// <summary>When each role that left while hanging left (unix ms): it fights on while away (HangAway).</summary>
         private readonly Dictionary<Role, long> mHangLeft = new Dictionary<Role, long>();
 
-        partial void RegisterProgression2()
+        partial void RegisterHangUpAndCopies()
         {
             mTable["cHangBegin"] = HangBegin;
             mTable["cLevelChallengeStar"] = LevelChallengeStar;

@@ -15,11 +15,11 @@ namespace GameServerStandIn
         /// <summary>The guard battle each role fights in the hard tower.</summary>
         private readonly Dictionary<Role, Battle> mHardBattles = new Dictionary<Role, Battle>();
 
-        partial void RegisterProgression8()
+        partial void RegisterHardTower()
         {
-            Chain6("cTriggerNpc", HardTowerTrigger);
+            ChainBefore("cTriggerNpc", HardTowerTrigger);
             Action<Session, string[]> confirm = mTable["cTeamVoteConfirm"];
-            mTable["cTeamVoteConfirm"] = (s, f) => TeamVoteConfirm8(s, f, confirm);
+            mTable["cTeamVoteConfirm"] = (s, f) => HardTowerVoteConfirm(s, f, confirm);
             Action<Session, string[]> quit = mTable["cTeamVoteQuit"];
             mTable["cTeamVoteQuit"] = (s, f) => { Team team = TeamOf(NeedRole(s)); quit(s, f); mHardVotes.Remove(team); };
             Action<Session, string[]> enterMap = mTable["cEnterMap"];
@@ -134,7 +134,7 @@ namespace GameServerStandIn
 
         /// <summary>cTeamVoteConfirm: each member learns who confirmed (sTeamVoteConfirm its id); once every member has,
         /// a hard vote takes them all to the hard tower's first floor (an easy one to the easy tower's).</summary>
-        private void TeamVoteConfirm8(Session _session, string[] _f, Action<Session, string[]> _easy)
+        private void HardTowerVoteConfirm(Session _session, string[] _f, Action<Session, string[]> _easy)
         {
             Role role = NeedMap(_session);
             Team team = NeedVote(role);

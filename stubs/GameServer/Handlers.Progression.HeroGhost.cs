@@ -17,7 +17,7 @@ namespace GameServerStandIn
         private readonly Dictionary<Role, Dictionary<int, int>> mAwardFights = new Dictionary<Role, Dictionary<int, int>>();
         private readonly Dictionary<Role, DateTime> mAwardDays = new Dictionary<Role, DateTime>();
 
-        partial void RegisterProgression11()
+        partial void RegisterHeroGhost()
         {
             Action<Session, string[]> heart = mTable["cHeart"];
             mTable["cHeart"] = (s, f) => { heart(s, f); HeroghostRound(s); };

@@ -6,7 +6,7 @@ namespace GameServerStandIn
 {
     internal partial class Handlers
     {
-        partial void RegisterProgression13()
+        partial void RegisterHolidayGift()
         {
             mTable["cHolidayGift"] = HolidayGift;
         }

@@ -28,7 +28,7 @@ namespace GameServerStandIn
         /// <summary>The king fight on the PK server; a new one begins with the first arrival after the last one ended.</summary>
         private KingFight mKingFight;
 
-        partial void RegisterProgression10()
+        partial void RegisterKingFight()
         {
             Action<Session, string[]> loadUser = mTable["cLoadUser"];
             mTable["cLoadUser"] = (s, f) => { loadUser(s, f); KingArrive(s); };

@@ -56,10 +56,10 @@ namespace GameServerStandIn
         private readonly long mDekaronStart = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
         private readonly Random mPkRandom = new Random();
 
-        partial void RegisterProgression6()
+        partial void RegisterMapsAndTower()
         {
             mTable["cHangBuyPet"] = HangBuyPet;
-            Chain6("cTriggerNpc", TriggerNpc6);
+            ChainBefore("cTriggerNpc", TransferNpc);
             Action<Session, string[]> enterMap = mTable["cEnterMap"];
             mTable["cEnterMap"] = (s, f) => { GuildMapCheck(s, f); enterMap(s, f); LeftTower(s); };
 
@@ -72,12 +72,12 @@ namespace GameServerStandIn
             mTable["cCrossChallenge"] = CrossChallenge;
             mTable["cCrossQueryRank"] = CrossQueryRank;
 
-            Chain6("cTriggerNpc", SealedEnter);
-            Chain6("cTriggerNpc", TowerTrigger);
+            ChainBefore("cTriggerNpc", SealedEnter);
+            ChainBefore("cTriggerNpc", TowerTrigger);
             mTable["cMopTower"] = MopTower;
             mTable["cTeamVoteConfirm"] = TeamVoteConfirm;
             mTable["cTeamVoteQuit"] = TeamVoteQuit;
-            Chain6("cLevelChallenge", SealedChallenge);
+            ChainBefore("cLevelChallenge", SealedChallenge);
             foreach (string tag in new string[] { "cWinCombatStart", "cCombatOverTurn", "cWinCombatCommand", "cCombatGiveUp" })
             {
                 Action<Session, string[]> played = mTable[tag];
@@ -87,7 +87,7 @@ namespace GameServerStandIn
 
         /// <summary>Puts _handler before the tag's handler of another area, if any: _handler returns false for what it
         /// leaves to that one.</summary>
-        private void Chain6(string _tag, Func<Session, string[], bool> _handler)
+        private void ChainBefore(string _tag, Func<Session, string[], bool> _handler)
         {
             Action<Session, string[]> before;
             mTable.TryGetValue(_tag, out before);
@@ -121,7 +121,7 @@ namespace GameServerStandIn
 
         /// <summary>cTriggerNpc npcid 18: a transfer NPC (NpcData type 2) of the role's map takes it to its transferLevelid,
         /// on that map's birth point (sEnterMap). Other functions are another area's.</summary>
-        private bool TriggerNpc6(Session _session, string[] _f)
+        private bool TransferNpc(Session _session, string[] _f)
         {
             if (int.Parse(_f[1]) != FunTransfer)
                 return false;

@@ -104,7 +104,7 @@ namespace GameServerStandIn
             _session.Send("sPet " + master.ToServerPet());
         }
 
-        partial void RegisterProgression3()
+        partial void RegisterPartnersAndMounts()
         {
             // An item used on a partner (partnerid set) raises it; any other use is the bag's (Handlers.Economy.cs).
             Action<Session, string[]> itemUse = mTable["cItemUse"];

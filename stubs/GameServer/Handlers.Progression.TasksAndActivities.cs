@@ -18,7 +18,7 @@ namespace GameServerStandIn
         /// <summary>The day (days since 0001-01-01, UTC) each role last had its double-exp points given.</summary>
         private readonly Dictionary<Role, long> mDExpDay = new Dictionary<Role, long>();
 
-        partial void RegisterProgression4()
+        partial void RegisterTasksAndActivities()
         {
             // A player without a team who accepts the five-ring task asks for a partner; with a team it is accepted as before.
             Action<Session, string[]> accept = mTable["cAcceptTask"];

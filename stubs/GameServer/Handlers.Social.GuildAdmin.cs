@@ -17,7 +17,7 @@ namespace GameServerStandIn
         /// <summary>RankWindowType: the guild board.</summary>
         private const int RankGuild = 3;
 
-        partial void RegisterSocial5()
+        partial void RegisterGuildAdmin()
         {
             mTable["cGuildSearch"] = GuildSearch;
             mTable["cGuildFastJoin"] = GuildFastJoin;

@@ -47,7 +47,7 @@ namespace GameServerStandIn
         /// <summary>Who looks for members, in the order they asked.</summary>
         private readonly List<TeamMatch> mMatching = new List<TeamMatch>();
 
-        partial void RegisterSocial3()
+        partial void RegisterGuildListAndTeamMatching()
         {
             mTable["cGuildQuery"] = GuildQuery;
             mTable["cGuildTalentLevelUp"] = GuildTalentLevelUp;

@@ -40,7 +40,7 @@ namespace GameServerStandIn
         private readonly Dictionary<long, Team> mTeams = new Dictionary<long, Team>();
         private long mNextTeamId = 1;
 
-        partial void RegisterSocial2()
+        partial void RegisterTeamsAndGuildGrowth()
         {
             mTable["cTeamInvite"] = TeamInvite;
             mTable["cTeamInviteJoin"] = TeamInviteJoin;
