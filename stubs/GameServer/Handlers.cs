@@ -44,7 +44,6 @@ namespace GameServerStandIn
             RegisterTasksAndActivities();
             RegisterArenaAndPvp();
             RegisterMapsAndTower();
-            RegisterCombat4();
             RegisterViewsAndExpRecovery();
             RegisterDekaronChests();
             RegisterHardTower();
@@ -59,7 +58,6 @@ namespace GameServerStandIn
             RegisterNpcBattles();
             RegisterGuide();
             RegisterPlayOn();
-            RegisterSocial6();
         }
 
         /// <summary>Each area's handlers, added to the table (Handlers.Combat.cs, Handlers.Economy.cs, …).</summary>
@@ -79,7 +77,6 @@ namespace GameServerStandIn
         partial void RegisterTasksAndActivities();
         partial void RegisterArenaAndPvp();
         partial void RegisterMapsAndTower();
-        partial void RegisterCombat4();
         partial void RegisterViewsAndExpRecovery();
         partial void RegisterDekaronChests();
         partial void RegisterHardTower();
@@ -94,7 +91,6 @@ namespace GameServerStandIn
         partial void RegisterNpcBattles();
         partial void RegisterGuide();
         partial void RegisterPlayOn();
-        partial void RegisterSocial6();
 
         /// <summary>Handles one checked request line "cTag f1 f2 …" under the world's lock. A request without a handler,
         /// with bad fields, or that needs a login or a role the connection lacks is logged and dropped.</summary>
