@@ -31,7 +31,7 @@ namespace GameServerStandIn
             }
         }
 
-        // ---------------- the hard tower (P32) ----------------
+        // ---------------- the hard tower ----------------
 
         /// <summary>The LevelData copyMap of a TowerSetData row's map: which tower the floor is of.</summary>
         private int FloorMode(JsonElement _towerSet)

@@ -101,7 +101,7 @@ namespace GameServerStandIn
             };
         }
 
-        // ---------------- hang-up slots (P31) ----------------
+        // ---------------- hang-up slots ----------------
 
         /// <summary>cHangBuyPet → one more hang-up partner slot: the HangUpBuyPetData row hang_pet_buy_count + 1 gives its
         /// price (type ShopCostType, needMoney); no row, no more slots. sUserAttr of the currency, hang_pet_buy_count.</summary>
@@ -117,7 +117,7 @@ namespace GameServerStandIn
             SetAttr(_session, role, "hang_pet_buy_count", count + 1);
         }
 
-        // ---------------- maps (P34) ----------------
+        // ---------------- maps ----------------
 
         /// <summary>cTriggerNpc npcid 18: a transfer NPC (NpcData type 2) of the role's map takes it to its transferLevelid,
         /// on that map's birth point (sEnterMap). Other functions are another area's.</summary>
@@ -156,7 +156,7 @@ namespace GameServerStandIn
                 throw new RequestException("map " + map + " is not the guild's");
         }
 
-        // ---------------- the PK server (P27) ----------------
+        // ---------------- the PK server ----------------
 
         /// <summary>The PK map of a ServiceMapType: the first LevelData (by id) of that serviceMap, or 0.</summary>
         private int PkMap(int _type)
@@ -242,7 +242,7 @@ namespace GameServerStandIn
             role.z = trip.z;
         }
 
-        // ---------------- live dekaron (P28) ----------------
+        // ---------------- live dekaron ----------------
 
         private Dekaron DekaronOf(Role _role)
         {
@@ -364,7 +364,7 @@ namespace GameServerStandIn
             _session.Send("sCrossQueryRank " + (rows.Count == 0 ? "0" : string.Join(";", rows)));
         }
 
-        // ---------------- sealed grounds (P33) ----------------
+        // ---------------- sealed grounds ----------------
 
         /// <summary>The sealed grounds' map: the first LevelData (by id) of copyMap sealedgrounds, or 0.</summary>
         private int SealedMap()
@@ -498,7 +498,7 @@ namespace GameServerStandIn
             _session.Send("sSealedToBox " + Config.Int(layer.Value, "boxID"));
         }
 
-        // ---------------- the tower (P32) ----------------
+        // ---------------- the tower ----------------
 
         private JsonElement TowerConfig()
         {

@@ -172,7 +172,7 @@ namespace GameServerStandIn
             return item;
         }
 
-        // ---------------- raising a partner with items (P2) ----------------
+        // ---------------- raising a partner with items ----------------
 
         /// <summary>cItemUse id num partnerid 1 → num of the item are used on the partner (not the master), by what
         /// GameParamData makes of it: an expItemID gives ItemData.itemValue exp each, the partner levelling up through
@@ -264,7 +264,7 @@ namespace GameServerStandIn
             PetAttr(_session, p, "stargrow", p.starGrow);
         }
 
-        // ---------------- taming (P7) ----------------
+        // ---------------- taming ----------------
 
         /// <summary>Pays out the intimacy of the tame cycles (GameParamData.tameCycle seconds, tameIntimacy each) the
         /// running tame has gone through since the last time; a finished tame is dropped.</summary>
@@ -323,7 +323,7 @@ namespace GameServerStandIn
             PetAttr(_session, p, "tametime", p.TameLeft());
         }
 
-        // ---------------- five-element pet card (P10) ----------------
+        // ---------------- five-element pet card ----------------
 
         /// <summary>cChangeWuxing num → the master takes the MasterWuXingData card num, from its needLevel, for one needItem
         /// from the bag; it lasts its time in seconds (0: for good). The item, then sUserAttr pet_cardtime (end, unix
@@ -341,7 +341,7 @@ namespace GameServerStandIn
             SetAttr(_session, role, "pet_card", num);
         }
 
-        // ---------------- soul skills (P14) ----------------
+        // ---------------- soul skills ----------------
 
         /// <summary>ServerSkill place of a soul skill: 1 locked, 0 not.</summary>
         private const int SoulLocked = 1;
@@ -436,7 +436,7 @@ namespace GameServerStandIn
             PetAttr(_session, p, "petsoulskillcount", p.soulPlaces);
         }
 
-        // ---------------- hand book, combine, exchange (P9) ----------------
+        // ---------------- hand book, combine, exchange ----------------
 
         /// <summary>The PartnerData ids each role has ever had (the hand book's "got" marks).</summary>
         private readonly Dictionary<Role, HashSet<int>> mPokedex = new Dictionary<Role, HashSet<int>>();
@@ -525,7 +525,7 @@ namespace GameServerStandIn
             _session.Send("sPet " + p.ToServerPet());
         }
 
-        // ---------------- mounts (P11) ----------------
+        // ---------------- mounts ----------------
 
         /// <summary>cItemUse id num mountid 2 → num exp items (GameParamData.expItemID, ItemData.itemValue exp each) raise
         /// the mount, up to its cap (RaiseCap with CareerData.maxLevel): the item, then sHorseAttr level, exp.</summary>

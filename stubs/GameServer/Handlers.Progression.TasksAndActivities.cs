@@ -71,7 +71,7 @@ namespace GameServerStandIn
             };
         }
 
-        // ---------------- five-ring matching (P15) ----------------
+        // ---------------- five-ring matching ----------------
 
         /// <summary>"id name level clothes career" of a role, as FiveRingTaskInviteAck reads it.</summary>
         private static string RingPlayer(Role _r)
@@ -174,7 +174,7 @@ namespace GameServerStandIn
             RingDrop(NeedRole(_session).id);
         }
 
-        // ---------------- a chosen item turned in (P16) ----------------
+        // ---------------- a chosen item turned in ----------------
 
         /// <summary>cSubmitTask npcid itemtype 0 id with an item id: the task this NPC takes in asks for any item of
         /// a kind (TaskData.itemTaskNeed, matched by ItemData.taskNeed); the chosen bag item id is taken, one of it,
@@ -242,7 +242,7 @@ namespace GameServerStandIn
             return false;
         }
 
-        // ---------------- team-synced talk (P17) ----------------
+        // ---------------- team-synced talk ----------------
 
         /// <summary>cTeamTalk storyid step → the leader's story step goes to the other members: sTeamTalk storyid step.
         /// Only a team's leader leads the talk.</summary>
@@ -262,7 +262,7 @@ namespace GameServerStandIn
             }
         }
     
-        // ---------------- game targets (P20) ----------------
+        // ---------------- game targets ----------------
 
         /// <summary>TargetData.type of a condition the stand-in counts: the role's level.</summary>
         private const int TargetLevel = 1;
@@ -315,7 +315,7 @@ namespace GameServerStandIn
             _session.Send("sGameTarget " + TargetState(role, target));
         }
     
-        // ---------------- double-exp points (P21) ----------------
+        // ---------------- double-exp points ----------------
 
         /// <summary>cTakeDExpPoint → the day's points still in the system pool move to the role's own:
         /// sUserAttr dexp_point_pool, then dexp_point_pool_sys 0.</summary>
@@ -344,7 +344,7 @@ namespace GameServerStandIn
             SetAttr(_session, role, "dexp_point_buy_count", bought + count);
         }
     
-        // ---------------- activities and liveness (P18) ----------------
+        // ---------------- activities and liveness ----------------
 
         /// <summary>LivenessActivityType.activity_Shares.</summary>
         private const int ActivityShare = 25;

@@ -114,7 +114,7 @@ namespace GameServerStandIn
             return flag;
         }
 
-        // ---------------- attribute points (P1) ----------------
+        // ---------------- attribute points ----------------
 
         /// <summary>cPetAddGrowPoint id tili liliang lingqiao sudu jingshen (server units, 1000 a point) → sPet with the
         /// new points, then sPetAddGrowPoint(id). Negative amounts, or more than the free points, are refused.</summary>
@@ -151,7 +151,7 @@ namespace GameServerStandIn
             _session.Send("sPet " + p.ToServerPet());
         }
 
-        // ---------------- partner roster (P3) ----------------
+        // ---------------- partner roster ----------------
 
         /// <summary>cPetFollow petid (0: none) → sUserAttr idpetid. The master itself does not follow.</summary>
         private void PetFollow(Session _session, string[] _f)
@@ -335,7 +335,7 @@ namespace GameServerStandIn
             SetAttr(_session, role, "partner_count", count + 1);
         }
 
-        // ---------------- skills (P13) ----------------
+        // ---------------- skills ----------------
 
         /// <summary>LevelUpData of the partner's level: the cap of a skill of that SkillType (passive 1) — passiveSkillMaxLevel,
         /// else normalMaxSkillLevel for the master and partnerMaxSkillLevel for a pet (MwSkillPage.CheckCanLevelSkill).</summary>
@@ -466,7 +466,7 @@ namespace GameServerStandIn
             _session.Send("sSkillUp " + p.id + " " + skill.id + " " + skill.level);
         }
 
-        // ---------------- tasks (P15, P16) ----------------
+        // ---------------- tasks ----------------
 
         /// <summary>The TaskData of the type the role's level allows and it has not accepted: the one asked for when it is
         /// of that type, else the next (by id) after the last one given of the type, round the type's ring.</summary>
@@ -649,7 +649,7 @@ namespace GameServerStandIn
             throw new RequestException("no task waits for progress " + progressid);
         }
 
-        // ---------------- sign-in (P19) ----------------
+        // ---------------- sign-in ----------------
 
         /// <summary>cSign → once a day: signed 1, sign (the day of the 7-day row, 1..7, a new row after the 7th) and
         /// sign2 (all signs, which picks the NewSignData row) go up.</summary>
@@ -703,7 +703,7 @@ namespace GameServerStandIn
             GiveAward(_session, role, Config.Int(gift, "AwardId"), 1);
         }
 
-        // ---------------- career (P12) ----------------
+        // ---------------- career ----------------
 
         /// <summary>cChangeCareer careerid → the master takes another career of the same tier (CareerData.qualityCount):
         /// free while freechangecareercount lasts (or from a career of type 0), else for the new career's costNum of
@@ -773,7 +773,7 @@ namespace GameServerStandIn
             _session.Send("sPetUpdateStar " + p.id);
         }
 
-        // ---------------- pet wash (P6) ----------------
+        // ---------------- pet wash ----------------
 
         private readonly Random mWashRandom = new Random();
         private static readonly string[] WashPoints = { "tili", "liliang", "lingqiao", "sudu", "jinsheng" };

@@ -5,8 +5,8 @@ using UnityEngine;
 using Xunit;
 using static Game;
 
-/// <summary>A new master levelled by its fights (P13), the combat commands beyond a plain attack (C4, C5), catching up after a
-/// pause (C3) and the catch in battle (P8), each from the town: the Drillmaster's challenge (two goblins), the Warden's (a
+/// <summary>A new master levelled by its fights, the combat commands beyond a plain attack, catching up after a
+/// pause and the catch in battle, each from the town: the Drillmaster's challenge (two goblins), the Warden's (a
 /// goblin with a wild Rabbit behind it), a duel. The command buttons are CombatWindow's mTrOpBtn children named after WinCommandType.</summary>
 public class Combat2Tests
 {

@@ -2,7 +2,7 @@ using DraviLix;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The combat jobs (C1–C8), each from the town: the Drillmaster's challenge (chapter level 10001: two goblins,
+/// <summary>The combat jobs, each from the town: the Drillmaster's challenge (chapter level 10001: two goblins,
 /// showGold 30, showExp 20), the Field Guide's field with its encounters, the Champion's fights that others watch, the
 /// Chronicler's replays.</summary>
 public class CombatTests

@@ -2,8 +2,8 @@ using DraviLix;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The start jobs beyond the first way to the town: the game language (S1), the sign-in services (S3), pause,
-/// kicks and reconnects (S6).</summary>
+/// <summary>The start jobs beyond the first way to the town: the game language, the sign-in services, pause,
+/// kicks and reconnects.</summary>
 public class ConnectionTests
 {
     /// <summary>From the login window back to the town with the guest account, whose role already exists.</summary>

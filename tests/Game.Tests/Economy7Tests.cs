@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static Game;
 
-/// <summary>Items and economy, the seventh part: the market (browsing, searching, bookmarks, selling, buying, the trade
+/// <summary>Items and economy: the market (browsing, searching, bookmarks, selling, buying, the trade
 /// history, the details of what is offered), the shops, real money, the recharge gifts, VP, pets and treasure, each
 /// walked from the town. The market's Equipment page (MallMainPageData 1, MallPageData 100: All|Weapons|Helmets)
 /// trades the Leather Cap (EquipData 30002, sub type Helmets, initTradePrice 50, prices within 20 % in steps of 10 %);

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static Game;
 
-/// <summary>Items and economy, the eighth part: the timed items and their stop buttons, the hang-up exp card, crafting
+/// <summary>Items and economy: the timed items and their stop buttons, the hang-up exp card, crafting
 /// with a live skill, the arena and colosseum stores and the herald's horn, each walked from the town. The start kit
 /// (AwardData 900001) brings a Beast Detector (GameParamData.grapItemID 20701), two Repel Incenses (20702), a Hang-up Exp
 /// Card (113), each running ItemData.itemValue 600 s, a Herald's Horn (20703, use type 17), a Smithing Manual (20704, use

@@ -2,7 +2,7 @@ using DraviLix;
 using Xunit;
 using static Game;
 
-/// <summary>P22, the guides: the Mentor (NpcData 2700) gives the new-player task (TaskData 2700, type 19); holding it
+/// <summary>The guides: the Mentor (NpcData 2700) gives the new-player task (TaskData 2700, type 19); holding it
 /// starts the new-player guide (GuideData 101: a notice, 102: the activity button). Turning it in opens the handbook
 /// (its openGuideFunID 25), and the handbook's guide (201), waiting since the login, then points at its new button.</summary>
 public class GuideTests

@@ -3,7 +3,7 @@ using DraviLix;
 using Xunit;
 using static Game;
 
-/// <summary>The NPC functions that the first round's NPCs did not offer, each at an NPC reached from the town; and the
+/// <summary>More NPC functions, each at an NPC reached from the town; and the
 /// master's, partner's and bag's pages and the gift menu, each opened from the town without an error.</summary>
 public class NpcFunTests
 {

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static Game;
 
-/// <summary>Progression roads P1–P17, each walked from the town with the Player's lines. The start kit (AwardData
+/// <summary>Progression roads, each walked from the town with the Player's lines. The start kit (AwardData
 /// 900001) brings: 20301 exp pills (itemValue 150) x12, 20302 holy stones x3, 20303 intimacy fruit (itemValue 60) x6,
 /// 20304 tame charms x5, 20305 pet cards x2, 20306 soul book (skill 501) x1, 20307 soul-place keys x3, 20308 partner
 /// shards x2, 20309 mount tokens x2, 20310 career seals x2, 29302 catch cards x7, 29303 a worn catch card, 29304 a fire

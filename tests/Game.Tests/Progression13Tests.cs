@@ -4,7 +4,7 @@ using DraviLix;
 using Xunit;
 using static Game;
 
-/// <summary>Progression jobs P18–P21: activities, sign-in and gifts, game targets, exp recovery.</summary>
+/// <summary>Progression jobs: activities, sign-in and gifts, game targets, exp recovery.</summary>
 public class Progression13Tests
 {
     /// <summary>The town's gift menu, then its row of that entry (the menu lists the open ones in OperateActivity order).</summary>

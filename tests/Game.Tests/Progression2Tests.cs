@@ -3,7 +3,7 @@ using DraviLix;
 using Xunit;
 using static Game;
 
-/// <summary>Copies (P30) and hang-up (P31): the town's hang-up button lists the hang-up modes; the automatic one leads
+/// <summary>Copies and hang-up: the town's hang-up button lists the hang-up modes; the automatic one leads
 /// to the copy chapters and, once the first copy is cleared, to hang-up on its hang-up chapter.</summary>
 public class Progression2Tests
 {

@@ -3,8 +3,8 @@ using UnityEngine;
 using Xunit;
 using static Game;
 
-/// <summary>The steward's roads (NpcData 162): the world map (P34), the guild hall (P34), the PK server's live dekaron
-/// (P28), the sealed grounds (P33) and the tower (P32).</summary>
+/// <summary>The steward's roads (NpcData 162): the world map, the guild hall, the PK server's live dekaron,
+/// the sealed grounds and the tower.</summary>
 public class Progression6Tests
 {
     // LevelData; the village is city 101 of world map 1; the arena is the PK server's live dekaron map.

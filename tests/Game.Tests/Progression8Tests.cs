@@ -3,7 +3,7 @@ using DraviLix;
 using Xunit;
 using static Game;
 
-/// <summary>The hard tower (P32), open on Wednesdays (the server's day) only.</summary>
+/// <summary>The hard tower, open on Wednesdays (the server's day) only.</summary>
 public class Progression8Tests
 {
     // LevelData: the town, the hard tower's floors (copyMap hard). NpcData: the town's steward, the hard floors' guards.

@@ -2,7 +2,7 @@ using DraviLix;
 using Xunit;
 using static Game;
 
-/// <summary>The Cr battle (P27) from the town's Cr button: seek, match on the PK server, fight or watch, result, home.</summary>
+/// <summary>The Cr battle from the town's Cr button: seek, match on the PK server, fight or watch, result, home.</summary>
 public class Progression9Tests
 {
     const int Town = 1;
