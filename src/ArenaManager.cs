@@ -158,7 +158,7 @@ public class ArenaManager : IGameData {
 	{
 		// An index past the known states counts as not claimed.
 		if(mListBoxState != null && _boxnum < mListBoxState.Count) {
-			return mListBoxState[(int)_boxnum] == 1;
+			return mListBoxState[_boxnum] == 1;
 		}
 		return false;
 	}
@@ -182,7 +182,7 @@ public class ArenaManager : IGameData {
 		if(_boxnum < 0) {
 			return false;
 		}
-		if(!HasGetAwardBox((int)_boxnum))
+		if(!HasGetAwardBox(_boxnum))
 		{
 			for(int i=0; i<arenaBattePlayerNum; i++)
 			{

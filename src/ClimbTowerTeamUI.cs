@@ -80,7 +80,7 @@ public class ClimbTowerTeamUI : MonoBehaviour
         }
         else
         {
-            mTeamInfo = _multiteaminfo.GetTeamByPos((int)_pos + 1);
+            mTeamInfo = _multiteaminfo.GetTeamByPos(_pos + 1);
         }
 
         if (mTeamInfo != null)

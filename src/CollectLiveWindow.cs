@@ -674,7 +674,7 @@ public class CollectionItemUI : BetterScrollObject
     {
         // Each unit of caijiBagNum unlocks 5 slots; with 3 units, indexes 15 and above count as
         // locked.
-        if ((int)placepos >= MyTeamInfo.Instance.caijiBagNum * 5)// 超出最大仓数量
+        if (placepos >= MyTeamInfo.Instance.caijiBagNum * 5)// 超出最大仓数量
         {
             return true;
         }

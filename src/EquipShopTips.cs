@@ -110,7 +110,7 @@ public class EquipShopTips : MonoBehaviour
                 if (count < mListEquipShopAttributeUI.Count)
                 {
                     mListEquipShopAttributeUI[count].Show(true);
-                    mListEquipShopAttributeUI[count].SetAttribute(v.Key, v.Value, (int)0);
+                    mListEquipShopAttributeUI[count].SetAttribute(v.Key, v.Value, 0);
                 }
                 ++count;
             }

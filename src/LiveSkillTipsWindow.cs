@@ -125,7 +125,7 @@ public class LiveSkillTipsWindow : MyWindow
             // Own data comes from LiveManager, another player's from RoalInfoManager.
             if (mTeamInfo.id == MyTeamInfo.Instance.id)
             {
-                List<LiveSkillInfo> infoList = LiveManager.Instance.GetMakeSkillListByLiveSkillTypeConfig((int)i);
+                List<LiveSkillInfo> infoList = LiveManager.Instance.GetMakeSkillListByLiveSkillTypeConfig(i);
                 // An empty list skips the row without activating it, so a row left over from an
                 // earlier open keeps its old text and visibility.
                 if (infoList.Count == 0) continue;
@@ -134,7 +134,7 @@ public class LiveSkillTipsWindow : MyWindow
             }
             else
             {
-                List<LiveSkillInfo> infoList = RoalInfoManager.Instance.GetMakeSkillListByConfig((int)i);
+                List<LiveSkillInfo> infoList = RoalInfoManager.Instance.GetMakeSkillListByConfig(i);
                 if (infoList.Count == 0) continue;
                 go.Find("name").GetComponent<UILabel>().text = infoList[0].name + LanguageManager.Instance.GetLanguage(1987);
                 go.Find("value").GetComponent<UILabel>().text = LanguageManager.Instance.GetLanguage(69, infoList[0].level);

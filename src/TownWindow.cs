@@ -965,7 +965,7 @@ public class TownWindow : MyWindow
 
     public void OnClickIcon()
     {
-        UIManager.Instance.OpenWindowByParamList<MasterWindow>(new List<object>() { MasterWindow.MasterWndPage.Attribute, (int)1 });
+        UIManager.Instance.OpenWindowByParamList<MasterWindow>(new List<object>() { MasterWindow.MasterWndPage.Attribute, 1 });
     }
 
     public void OnClickTeamHPMP()
