@@ -44,7 +44,6 @@ using UnityEngine;
 
         public List<AnimationClip> GetProduct()
         {
-            List<AnimationClip> list = new List<AnimationClip>(clips.Values);
-            return list;
+            return new List<AnimationClip>(clips.Values);
         }
     }

@@ -79,8 +79,7 @@ public class ColosseumFormPartnerHeadUI : BetterScrollObject {
 		if (transConfig == null) {
 			return _level;
 		}
-		int level = _level - transConfig.levelReduce;
-		return level;
+		return _level - transConfig.levelReduce;
 	}
 
     /// <summary>

@@ -183,8 +183,7 @@ public class ColosseumFormPetSelectUI : BetterScrollObject {
 		if (transConfig == null) {
 			return _level;
 		}
-		int level = _level - transConfig.levelReduce;
-		return level;
+		return _level - transConfig.levelReduce;
 	}
 
     bool showFlag() {

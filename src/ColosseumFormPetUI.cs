@@ -105,8 +105,7 @@ public class ColosseumFormPetUI : MonoBehaviour {
 		if (transConfig == null) {
 			return _level;
 		}
-		int level = _level - transConfig.levelReduce;
-		return level;
+		return _level - transConfig.levelReduce;
 	}
 	private void OnClickObj(GameObject go) {
         if (actionClick != null) {

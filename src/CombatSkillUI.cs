@@ -33,8 +33,7 @@ public class CombatSkillUI : BetterScrollObject {
             }
             // With no data, a blank record comes back instead of null, so RefreshUI shows the
             // fallback entry and callbacks receive a non-null object.
-            ItemSkillOpData result = new ItemSkillOpData(null, null);
-            return result;
+            return new ItemSkillOpData(null, null);
         }
     }
 

@@ -76,8 +76,7 @@ public class KingFightInfo
             Debuger.LogError("Can not find the KingFightData id = " + _id);
             return null;
         }
-        KingFightInfo kingfightinfo = new KingFightInfo(data);
-        return kingfightinfo;
+        return new KingFightInfo(data);
     }
 
     public PvpServerActivity pvpServerActivity

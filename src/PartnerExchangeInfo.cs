@@ -24,8 +24,7 @@ public class PartnerExchangeInfo
         PartnerExchangeData data = LoaderManager.Instance.GetConfigData<PartnerExchangeData>(_configid);
         if (null != data)
         {
-            PartnerExchangeInfo info = new PartnerExchangeInfo(data);
-            return info;
+            return new PartnerExchangeInfo(data);
         }
         Debuger.LogError("can not find the PartnerExchangeData configid = " + _configid);
         return null; 

@@ -13,8 +13,7 @@ public class PetStallInfo
         mPetStallData = _data;
     }
     public static PetStallInfo NewPetStallInfo(PetStallData _pdata){
-        PetStallInfo _info = new PetStallInfo(_pdata);
-        return _info;
+        return new PetStallInfo(_pdata);
     }
     public int configID
     {

@@ -30,8 +30,7 @@ public class ShopItemInfo
         ShopItemData _datainfo = LoaderManager.Instance.GetConfigData<ShopItemData>(_id);
         if (_datainfo != null)
         {
-            ShopItemInfo _shopInfo = new ShopItemInfo(_datainfo);
-            return _shopInfo;
+            return new ShopItemInfo(_datainfo);
         }
         Debuger.LogError("can not find the ShopItemInfo id = " + _id);
         return null;

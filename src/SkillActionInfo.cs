@@ -49,8 +49,7 @@ public class SkillActionInfo
         SkillActionData _sdata = LoaderManager.Instance.GetConfigData<SkillActionData>(_id);
         if (_sdata != null)
         {
-            SkillActionInfo _info = new SkillActionInfo( _sdata);
-            return _info;
+            return new SkillActionInfo( _sdata);
         }
         Debuger.LogError("Can not find the SkillActionData id = " + _id);
         return null;

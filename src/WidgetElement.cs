@@ -71,8 +71,7 @@ public class LabelElement : WidgetElement
             labelPool.RemoveAt(0);
             return element;
         }
-        LabelElement ret = new LabelElement();
-        return ret;
+        return new LabelElement();
     }
 
     public void SetValue(string _text, int _fontSize, bool _bbCode = true, object _parameter = null, Action<object> _onClick = null, Action<object> _onLongPress = null)
@@ -138,8 +137,7 @@ public class GifElement : WidgetElement
             gifPool.RemoveAt(0);
             return element;
         }
-        GifElement ret = new GifElement();
-        return ret;
+        return new GifElement();
     }
 
     public void SetValue(string _spriteName, int _width, int _height, int _horCount, int _verCount,WrapMode _wrapMode = WrapMode.Loop,float _time = 0.2f)
@@ -182,8 +180,7 @@ public class SpriteElement : WidgetElement
             spritePool.RemoveAt(0);
             return element;
         }
-        SpriteElement ret = new SpriteElement();
-        return ret;
+        return new SpriteElement();
     }
 
     /// <summary>

@@ -255,8 +255,7 @@ namespace DraviLix
         }
         public override string ToString()
         {
-            string tempstr = "playerid = " + playerid + " skillid = " + skillid;
-            return tempstr;
+            return "playerid = " + playerid + " skillid = " + skillid;
         }
 
         /// <summary>
@@ -363,8 +362,7 @@ namespace DraviLix
         }
         public override string ToString()
         {
-            string tempstr = "playerid = " + playerid + " targetid = " + targetid + " result = " + result;
-            return tempstr;
+            return "playerid = " + playerid + " targetid = " + targetid + " result = " + result;
         }
     }
 }

@@ -21,8 +21,7 @@ namespace DraviLix {
         }
 
         protected int GetPerDamage() {
-            int damage = mTargeter.GetValue(WinAttributeType.poison);
-            return damage;
+            return mTargeter.GetValue(WinAttributeType.poison);
         }
 
         /// <summary>
@@ -30,8 +29,7 @@ namespace DraviLix {
         /// starts from zero.
         /// </summary>
         public ZhongDuBuff CopyBuff(WinPlayer _targter) {
-            ZhongDuBuff zd = new ZhongDuBuff(this.mWinBuffData, this.mMaker, _targter);
-            return zd;
+            return new ZhongDuBuff(this.mWinBuffData, this.mMaker, _targter);
         }
     }
 }
