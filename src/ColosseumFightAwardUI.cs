@@ -38,24 +38,24 @@ public class ColosseumFightAwardUI : BetterScrollObject {
             pitEggData = LoaderManager.Instance.GetConfigData<PitEggData>(_eggInfo.quality);
             // The countdown label only shows while hatching; the animated marker only shows when
             // hatching can start.
-            mCount.gameObject.SetActive(eggInfo.status == 3);
-            gif.gameObject.SetActive(eggInfo.status == 2);
-            if (eggInfo.status == 1) {
+            mCount.gameObject.SetActive(eggInfo.status == (int)DraviLix.PAEggStatus.hatching);
+            gif.gameObject.SetActive(eggInfo.status == (int)DraviLix.PAEggStatus.init);
+            if (eggInfo.status == (int)DraviLix.PAEggStatus.empty) {
                 mNeed.text = string.Empty;
             }
-            else if (eggInfo.status == 2) {
+            else if (eggInfo.status == (int)DraviLix.PAEggStatus.init) {
                 mCount.text = LanguageManager.Instance.GetLanguage(6109);
                 mCount.color = GameUtils.yellowTextColor;
                 //总时间
                 mNeed.text = (pitEggData.time / 3600).ToString() + "H";
             }
-            else if (eggInfo.status == 3) {
+            else if (eggInfo.status == (int)DraviLix.PAEggStatus.hatching) {
                 //孵蛋倒计时
                 mCount.text = GameUtils.FormatSecondToCDTime(eggInfo.left_seconds - 3L);
                 mCount.color = GameUtils.blueTextColor;
                 mNeed.text = string.Empty;
             }
-            else if (eggInfo.status == 4) {
+            else if (eggInfo.status == (int)DraviLix.PAEggStatus.hatched) {
                 mNeed.text = LanguageManager.Instance.GetLanguage(6108);
             }
         }
@@ -68,7 +68,7 @@ public class ColosseumFightAwardUI : BetterScrollObject {
     /// </summary>
     public void UpdateCd() {
         //冷却时间
-        if (eggInfo != null && eggInfo.status == 3) {
+        if (eggInfo != null && eggInfo.status == (int)DraviLix.PAEggStatus.hatching) {
             mCount.text = GameUtils.FormatSecondToCDTime(eggInfo.left_seconds - 3L);
         }
     }
@@ -76,9 +76,9 @@ public class ColosseumFightAwardUI : BetterScrollObject {
     public void OnClickEgg() {
         if (eggInfo != null) {
             //还没孵
-            if (eggInfo.status == 1) {
+            if (eggInfo.status == (int)DraviLix.PAEggStatus.empty) {
             }
-            else if (eggInfo.status == 2) {
+            else if (eggInfo.status == (int)DraviLix.PAEggStatus.init) {
                 // Asks for confirmation, with the total hours filled into the notice, before
                 // sending the hatch request.
                 GameNotice.ShowNotice(775, (result) => {
@@ -88,7 +88,7 @@ public class ColosseumFightAwardUI : BetterScrollObject {
                 }, null, null, new System.Object[] { (pitEggData.time / 3600).ToString()});
             }
             //孵蛋倒计时
-            else if (eggInfo.status == 3) {
+            else if (eggInfo.status == (int)DraviLix.PAEggStatus.hatching) {
                 pitEggData = LoaderManager.Instance.GetConfigData<PitEggData>(eggInfo.quality);
                 // Remaining seconds, clamped to at least 1 so the cost below is never zero.
                 long count = eggInfo.left_seconds - GameTime.CurrentTime;
@@ -112,7 +112,7 @@ public class ColosseumFightAwardUI : BetterScrollObject {
                     NetworkManager.Instance.SendMsgToServer<PAClearHatchingTimeReq>(req);
                 }, null, null, new System.Object[] { eggsCount.ToString() });
             }
-            else if (eggInfo.status == 4) {
+            else if (eggInfo.status == (int)DraviLix.PAEggStatus.hatched) {
                 //领取奖励
                 PAGetEggAwardReq req = new PAGetEggAwardReq();
                 req.eggId = eggInfo.id;
@@ -149,7 +149,7 @@ public class ColosseumFightAwardUI : BetterScrollObject {
     }
     public void RefreshUIModle(string modleAction, WrapMode _mode,bool checkStatus = true) {
         // Empty slots get no model unless checkStatus is false, as in OpenEggs.
-        if (checkStatus && eggInfo != null && eggInfo.status == 1) {
+        if (checkStatus && eggInfo != null && eggInfo.status == (int)DraviLix.PAEggStatus.empty) {
             return;
         }
         NpcInfo info = NpcInfo.NewNPCInfo(GetNPCId(), 0);

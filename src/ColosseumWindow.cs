@@ -574,7 +574,7 @@ public class ColosseumWindow : MyWindow
         {
             // The arrow shows when any egg has status 4, which the update handler treats as ready
             // to open.
-            if (list[i].status == 4)
+            if (list[i].status == (int)DraviLix.PAEggStatus.hatched)
                 bResult = true;
         }
         Utils.SetActive(mTrArrowFight, bResult);
@@ -684,8 +684,8 @@ public class ColosseumWindow : MyWindow
             // For status changes 2 to 3 and 3 to 4, Stand01 plays once and then Stand00 resumes
             // after 1.87 seconds. The timer checks that the window and slot still exist.
             // currentChange is not null-checked before these calls.
-            if (oldInfo.status == 2
-                && newInfo.status == 3)
+            if (oldInfo.status == (int)DraviLix.PAEggStatus.init
+                && newInfo.status == (int)DraviLix.PAEggStatus.hatching)
             {
                 currentChange.RefreshUIModle("Stand01", WrapMode.Once, true);
                 Timer timer = Timer.CreateTimer();
@@ -701,8 +701,8 @@ public class ColosseumWindow : MyWindow
                 );
 
             }
-            else if (oldInfo.status == 3
-                && newInfo.status == 4)
+            else if (oldInfo.status == (int)DraviLix.PAEggStatus.hatching
+                && newInfo.status == (int)DraviLix.PAEggStatus.hatched)
             {
                 currentChange.RefreshUIModle("Stand01", WrapMode.Once, true);
                 Timer timer = Timer.CreateTimer();
@@ -719,8 +719,8 @@ public class ColosseumWindow : MyWindow
                 //提示
                 GameNotice.ShowNotice(794);
             }
-            else if (oldInfo.status == 4
-                && newInfo.status == 1)
+            else if (oldInfo.status == (int)DraviLix.PAEggStatus.hatched
+                && newInfo.status == (int)DraviLix.PAEggStatus.empty)
             {
                 //开蛋
                 currentChange.OpenEggs();

@@ -1135,7 +1135,7 @@ public class GuildWindow : MyWindow
 			
 			// Combine visibility set here by identity is overridden further down by the title's
 			// combine flag.
-			Utils.SetActive(mTrCombin, MyTeamInfo.Instance.guildIdentity == 1);
+			Utils.SetActive(mTrCombin, MyTeamInfo.Instance.guildIdentity == (int)GuildIdentity.head);
 			
 			mLabID.text = tempInfo.id.ToString();
 			mLabCreateTime.text = tempInfo.createTimeStr;
