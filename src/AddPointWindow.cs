@@ -133,10 +133,10 @@ public class AddPointWindow : MyWindow
 		protected void OnClickPoint(GameObject _go)
 		{
 			UIEventListener component = _go.GetComponent<UIEventListener>();
-			bool flag = (bool)component.parameter;
+			bool add = (bool)component.parameter;
 			if (this.actionClickPoint != null)
 			{
-				this.actionClickPoint(this.mWinAttributeType, flag, false);
+				this.actionClickPoint(this.mWinAttributeType, add, false);
 			}
 		}
 
@@ -382,18 +382,18 @@ public class AddPointWindow : MyWindow
 	private void OnReset()
 	{
 		this.mLeftPoint = this.mPartnerInfo.freeePoint / GameUtils.pointBase;
-		foreach (KeyValuePair<DraviLix.WinAttributeType, AddPointWindow.AddPointUI> current in this.mDicAddPointUI)
+		foreach (KeyValuePair<DraviLix.WinAttributeType, AddPointWindow.AddPointUI> pair in this.mDicAddPointUI)
 		{
-			int point = this.mPartnerInfo.GetPoint(current.Key);
+			int point = this.mPartnerInfo.GetPoint(pair.Key);
 			int ref_point = point / GameUtils.pointBase;
-			current.Value.ReSetPoint(ref_point, 0);
+			pair.Value.ReSetPoint(ref_point, 0);
 		}
-		int num = 0;
+		int usedPoint = 0;
 		foreach (DraviLix.WinAttributeType type in this.pointAttribute)
 		{
-			num += this.mPartnerInfo.GetPoint(type);
+			usedPoint += this.mPartnerInfo.GetPoint(type);
 		}
-		if (num <= 0)
+		if (usedPoint <= 0)
 		{
 			Utils.SetGrey(this.mTrRetSetPointBtn, true);
 			this.mTrRetSetPointBtn.GetComponent<UIButton>().enabled = false;
@@ -413,20 +413,20 @@ public class AddPointWindow : MyWindow
 		{
 			this.press = false;
 		}
-		int num = 0;
-		Dictionary<DraviLix.WinAttributeType, int> dictionary = new Dictionary<DraviLix.WinAttributeType, int>();
-		foreach (KeyValuePair<DraviLix.WinAttributeType, AddPointWindow.AddPointUI> current in this.mDicAddPointUI)
+		int count = 0;
+		Dictionary<DraviLix.WinAttributeType, int> dicAddPoint = new Dictionary<DraviLix.WinAttributeType, int>();
+		foreach (KeyValuePair<DraviLix.WinAttributeType, AddPointWindow.AddPointUI> pair in this.mDicAddPointUI)
 		{
-			current.Value.ShowAddPoint(this.mLeftPoint > 0);
+			pair.Value.ShowAddPoint(this.mLeftPoint > 0);
 			// The preview is asked for in stored units, so pending display points are multiplied
 			// back by pointBase.
-			dictionary.Add(current.Key, current.Value.addPoint * GameUtils.pointBase);
-			if (this.mDicAddPointUI[current.Key].addPoint > 0)
+			dicAddPoint.Add(pair.Key, pair.Value.addPoint * GameUtils.pointBase);
+			if (this.mDicAddPointUI[pair.Key].addPoint > 0)
 			{
-				num++;
+				count++;
 			}
 		}
-		if (num == 0)
+		if (count == 0)
 		{
 			Utils.SetActive(this.mTrCancelTuiJian, false);
 			Utils.SetActive(this.mTrTuiJian, true);
@@ -442,12 +442,12 @@ public class AddPointWindow : MyWindow
 			Utils.SetActive(this.mTrCancelTuiJian, true);
 			Utils.SetActive(this.mTrTuiJian, false);
 		}
-		WinAttributeSet winAttributeSet = this.mPartnerInfo.TryCalculaAttributeSet(dictionary);
-		foreach (KeyValuePair<DraviLix.WinAttributeType, AddPointWindow.AttributeUI> current2 in this.mDicAttributeUI)
+		WinAttributeSet winAttributeSet = this.mPartnerInfo.TryCalculaAttributeSet(dicAddPoint);
+		foreach (KeyValuePair<DraviLix.WinAttributeType, AddPointWindow.AttributeUI> pair in this.mDicAttributeUI)
 		{
-			int value = this.mPartnerInfo.GetValue(current2.Key);
-			int attributeValue = winAttributeSet.GetAttributeValue(current2.Key);
-			current2.Value.SetInfo(value, attributeValue);
+			int value = this.mPartnerInfo.GetValue(pair.Key);
+			int attributeValue = winAttributeSet.GetAttributeValue(pair.Key);
+			pair.Value.SetInfo(value, attributeValue);
 		}
 		this.mLabFreepoint.text = this.mLeftPoint.ToString();
 	}
@@ -472,38 +472,38 @@ public class AddPointWindow : MyWindow
 			GameNotice.ShowNotice(86, null, null, null, new object[0]);
 			return;
 		}
-		int num;
+		int step;
 		// Held steps move 10 at a time, dropping to 1 below 10 so the spend never passes zero;
 		// e.g. 13 left goes 13, 3, 2, 1.
 		if (_press && _add)
 		{
 			if (this.mLeftPoint < 10)
 			{
-				num = 1;
+				step = 1;
 			}
 			else
 			{
-				num = 10;
+				step = 10;
 			}
 		}
 		else if (_press && !_add)
 		{
 			if (this.mDicAddPointUI[_wt].addPoint < 10)
 			{
-				num = -1;
+				step = -1;
 			}
 			else
 			{
-				num = -10;
+				step = -10;
 			}
 		}
 		else
 		{
-			num = ((!_add) ? -1 : 1);
+			step = ((!_add) ? -1 : 1);
 		}
 		AddPointWindow.AddPointUI addPointUI = this.mDicAddPointUI[_wt];
-		addPointUI.AddPoint(num);
-		this.mLeftPoint -= num;
+		addPointUI.AddPoint(step);
+		this.mLeftPoint -= step;
 		// Left points are capped at the free total, so a refused subtract cannot create extra
 		// points.
 		if (this.mLeftPoint > this.mPartnerInfo.freeePoint / GameUtils.pointBase)
@@ -555,48 +555,48 @@ public class AddPointWindow : MyWindow
 	/// </summary>
 	public void OnClickSaveAddPoint()
 	{
-		int num = 0;
+		int count = 0;
 		foreach (AddPointWindow.AddPointUI current in this.mDicAddPointUI.Values)
 		{
 			if (current.addPoint > 0)
 			{
-				num++;
+				count++;
 			}
 		}
-		if (num > 0)
+		if (count > 0)
 		{
 			MasterAddGrowPointReq masterAddGrowPointReq = new MasterAddGrowPointReq();
 			masterAddGrowPointReq.id = this.mPartnerInfo.id;
-			int num2 = this.mDicAddPointUI[DraviLix.WinAttributeType.tilipoint].addPoint * GameUtils.pointBase;
-			if (num2 < 0)
+			int tili = this.mDicAddPointUI[DraviLix.WinAttributeType.tilipoint].addPoint * GameUtils.pointBase;
+			if (tili < 0)
 			{
 				return;
 			}
-			masterAddGrowPointReq.tili = num2;
-			int num3 = this.mDicAddPointUI[DraviLix.WinAttributeType.liliangpoint].addPoint * GameUtils.pointBase;
-			if (num3 < 0)
+			masterAddGrowPointReq.tili = tili;
+			int liliang = this.mDicAddPointUI[DraviLix.WinAttributeType.liliangpoint].addPoint * GameUtils.pointBase;
+			if (liliang < 0)
 			{
 				return;
 			}
-			masterAddGrowPointReq.liliang = num3;
-			int num4 = this.mDicAddPointUI[DraviLix.WinAttributeType.lingqiaopoint].addPoint * GameUtils.pointBase;
-			if (num4 < 0)
+			masterAddGrowPointReq.liliang = liliang;
+			int lingqiao = this.mDicAddPointUI[DraviLix.WinAttributeType.lingqiaopoint].addPoint * GameUtils.pointBase;
+			if (lingqiao < 0)
 			{
 				return;
 			}
-			masterAddGrowPointReq.lingqiao = num4;
-			int num5 = this.mDicAddPointUI[DraviLix.WinAttributeType.sudupoint].addPoint * GameUtils.pointBase;
-			if (num5 < 0)
+			masterAddGrowPointReq.lingqiao = lingqiao;
+			int sudu = this.mDicAddPointUI[DraviLix.WinAttributeType.sudupoint].addPoint * GameUtils.pointBase;
+			if (sudu < 0)
 			{
 				return;
 			}
-			masterAddGrowPointReq.sudu = num5;
-			int num6 = this.mDicAddPointUI[DraviLix.WinAttributeType.jinshengpoint].addPoint * GameUtils.pointBase;
-			if (num6 < 0)
+			masterAddGrowPointReq.sudu = sudu;
+			int jingshen = this.mDicAddPointUI[DraviLix.WinAttributeType.jinshengpoint].addPoint * GameUtils.pointBase;
+			if (jingshen < 0)
 			{
 				return;
 			}
-			masterAddGrowPointReq.jingshen = num6;
+			masterAddGrowPointReq.jingshen = jingshen;
 			NetworkManager.Instance.SendMsgToServer(masterAddGrowPointReq);
 		}
 	}
@@ -617,81 +617,81 @@ public class AddPointWindow : MyWindow
 			Debuger.LogError("can not find Recommend data !!", new object[0]);
 			return;
 		}
-		Dictionary<DraviLix.WinAttributeType, int> dictionary = new Dictionary<DraviLix.WinAttributeType, int>();
-		dictionary.Add(DraviLix.WinAttributeType.tilipoint, recommendPointData.autotili);
-		dictionary.Add(DraviLix.WinAttributeType.liliangpoint, recommendPointData.autoliliang);
-		dictionary.Add(DraviLix.WinAttributeType.lingqiaopoint, recommendPointData.autolingqiao);
-		dictionary.Add(DraviLix.WinAttributeType.sudupoint, recommendPointData.autosudu);
-		dictionary.Add(DraviLix.WinAttributeType.jinshengpoint, recommendPointData.autojinsheng);
-		Dictionary<DraviLix.WinAttributeType, int> dictionary2 = new Dictionary<DraviLix.WinAttributeType, int>();
-		int num = this.mPartnerInfo.GetMaxPoint() / GameUtils.pointBase;
-		foreach (DraviLix.WinAttributeType current in this.pointAttribute)
+		Dictionary<DraviLix.WinAttributeType, int> dicWeight = new Dictionary<DraviLix.WinAttributeType, int>();
+		dicWeight.Add(DraviLix.WinAttributeType.tilipoint, recommendPointData.autotili);
+		dicWeight.Add(DraviLix.WinAttributeType.liliangpoint, recommendPointData.autoliliang);
+		dicWeight.Add(DraviLix.WinAttributeType.lingqiaopoint, recommendPointData.autolingqiao);
+		dicWeight.Add(DraviLix.WinAttributeType.sudupoint, recommendPointData.autosudu);
+		dicWeight.Add(DraviLix.WinAttributeType.jinshengpoint, recommendPointData.autojinsheng);
+		Dictionary<DraviLix.WinAttributeType, int> dicLimitPoint = new Dictionary<DraviLix.WinAttributeType, int>();
+		int lastmax = this.mPartnerInfo.GetMaxPoint() / GameUtils.pointBase;
+		foreach (DraviLix.WinAttributeType t in this.pointAttribute)
 		{
 			// Room per stat in display units, e.g. max 100 with 40 already used leaves 60.
-			dictionary2.Add(current, num - this.mDicAddPointUI[current].sumPoint);
+			dicLimitPoint.Add(t, lastmax - this.mDicAddPointUI[t].sumPoint);
 		}
-		Dictionary<DraviLix.WinAttributeType, int> dictionary3 = new Dictionary<DraviLix.WinAttributeType, int>();
-		Dictionary<DraviLix.WinAttributeType, int> dictionary4 = new Dictionary<DraviLix.WinAttributeType, int>();
-		int i = this.mLeftPoint;
-		int num2 = 0;
+		Dictionary<DraviLix.WinAttributeType, int> dicFinalAdd = new Dictionary<DraviLix.WinAttributeType, int>();
+		Dictionary<DraviLix.WinAttributeType, int> dicOneAdd = new Dictionary<DraviLix.WinAttributeType, int>();
+		int leftpoint = this.mLeftPoint;
+		int round = 0;
 		// At most two rounds: points cut off by a cap in round one are spread again over stats
 		// that still have room.
-		while (i > 0 && num2 < 2)
+		while (leftpoint > 0 && round < 2)
 		{
-			dictionary4.Clear();
-			int num3 = 0;
-			foreach (int current2 in dictionary.Values)
+			dicOneAdd.Clear();
+			int sum = 0;
+			foreach (int w in dicWeight.Values)
 			{
-				num3 += current2;
+				sum += w;
 			}
 			// With no weights left, dividing by 1 avoids a divide by zero.
-			if (num3 <= 0)
+			if (sum <= 0)
 			{
-				num3 = 1;
+				sum = 1;
 			}
 			// Each stat gets whole shares by weight, and the remainder goes one weight-sized bite
 			// at a time in dictionary order; e.g. 23 points over weights 3,2 gives 4 shares: 12
 			// and 8, then remainder 3 gives 3 and 0.
-			int num4 = i / num3;
-			int num5 = i % num3;
-			i = 0;
-			foreach (KeyValuePair<DraviLix.WinAttributeType, int> current3 in dictionary)
+			int inc = leftpoint / sum;
+			int mod = leftpoint % sum;
+			leftpoint = 0;
+			foreach (KeyValuePair<DraviLix.WinAttributeType, int> pair in dicWeight)
 			{
-				int num6 = num4 * current3.Value;
-				int num7 = Mathf.Min(num5, current3.Value);
-				num5 -= num7;
-				num6 += num7;
-				int num10;
-				dictionary3.TryGetValue(current3.Key, out num10);
-				if (num6 > dictionary2[current3.Key] - num10)
+				int value = inc * pair.Value;
+				int mod_inc = Mathf.Min(mod, pair.Value);
+				mod -= mod_inc;
+				value += mod_inc;
+				int already;
+				dicFinalAdd.TryGetValue(pair.Key, out already);
+				if (value > dicLimitPoint[pair.Key] - already)
 				{
-					int num8 = num6 - (dictionary2[current3.Key] - num10);
-					num6 = dictionary2[current3.Key] - num10;
-					i += num8;
+					int drop = value - (dicLimitPoint[pair.Key] - already);
+					value = dicLimitPoint[pair.Key] - already;
+					leftpoint += drop;
 				}
-				dictionary4[current3.Key] = num6;
+				dicOneAdd[pair.Key] = value;
 			}
-			foreach (KeyValuePair<DraviLix.WinAttributeType, int> current4 in dictionary4)
+			foreach (KeyValuePair<DraviLix.WinAttributeType, int> pair in dicOneAdd)
 			{
-				int num9;
-				if (!dictionary3.TryGetValue(current4.Key, out num9))
+				int value;
+				if (!dicFinalAdd.TryGetValue(pair.Key, out value))
 				{
-					num9 = 0;
+					value = 0;
 				}
-				dictionary3[current4.Key] = num9 + current4.Value;
-				if (dictionary3[current4.Key] >= dictionary2[current4.Key])
+				dicFinalAdd[pair.Key] = value + pair.Value;
+				if (dicFinalAdd[pair.Key] >= dicLimitPoint[pair.Key])
 				{
 					// A full stat gets weight zero so the next round skips it.
-					dictionary[current4.Key] = 0;
+					dicWeight[pair.Key] = 0;
 				}
 			}
-			num2++;
+			round++;
 		}
-		foreach (KeyValuePair<DraviLix.WinAttributeType, int> current5 in dictionary3)
+		foreach (KeyValuePair<DraviLix.WinAttributeType, int> pair in dicFinalAdd)
 		{
-			if (current5.Value > 0)
+			if (pair.Value > 0)
 			{
-				this.mDicAddPointUI[current5.Key].AddPoint(current5.Value);
+				this.mDicAddPointUI[pair.Key].AddPoint(pair.Value);
 			}
 		}
 		// Left points are zeroed even if both rounds could not place everything.
