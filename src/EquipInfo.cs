@@ -989,37 +989,37 @@ public class EquipInfo : BagObjectInfo
     public string GetEquipAttrRangeValue(WinAttributeType _type)
     {
         List<EquipAttributeData> allConfigData = LoaderManager.Instance.GetAllConfigData<EquipAttributeData>();
-        System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
+        System.Collections.Generic.List<int> values = new System.Collections.Generic.List<int>();
         for (int i = 0; i < allConfigData.Count; i++)
         {
-            string text = allConfigData[i].id.ToString();
+            string idText = allConfigData[i].id.ToString();
             // These parses throw on ids shorter than 3 digits, even though their results are
             // unused.
-            int.Parse(text[0].ToString());
-            int.Parse(text[text.Length - 3].ToString());
+            int.Parse(idText[0].ToString());
+            int.Parse(idText[idText.Length - 3].ToString());
             if (allConfigData[i].id / 10000 == mEquipData.id && (allConfigData[i].id / 1000 % 100 == (int)_type))
             {
-                list.Add(allConfigData[i].value);
+                values.Add(allConfigData[i].value);
             }
         }
 
-        int num = 0;
-        int num2 = list.Count > 0 ? list[0] : 0;
-        for (int j = 0; j < list.Count; j++)
+        int max = 0;
+        int min = values.Count > 0 ? values[0] : 0;
+        for (int j = 0; j < values.Count; j++)
         {
-            // num starts at 0, so the shown maximum is never below 0.
-            if (list[j] >= num)
+            // max starts at 0, so the shown maximum is never below 0.
+            if (values[j] >= max)
             {
-                num = list[j];
+                max = values[j];
             }
 
-            if (list[j] <= num2)
+            if (values[j] <= min)
             {
-                num2 = list[j];
+                min = values[j];
             }
         }
 
-        return num2 + " ~ " + num;
+        return min + " ~ " + max;
     }
 
     public int shopQuality => mEquipData.shopShowValue;
