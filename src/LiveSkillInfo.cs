@@ -433,36 +433,36 @@ public class LiveSkillInfo
 
 	public bool ShowCombinJinjieFlag(DraviLix.LiveSkillType _type)
 	{
-		List<LiveSkillInfo> list = new List<LiveSkillInfo>();
-		list = LiveManager.Instance.GetMakeSkillList(_type);
+		List<LiveSkillInfo> makeSkillList = new List<LiveSkillInfo>();
+		makeSkillList = LiveManager.Instance.GetMakeSkillList(_type);
 		LiveCareerData configData = LoaderManager.Instance.GetConfigData<LiveCareerData>(1);
-		List<int> list2 = new List<int>();
-		for (int i = 0; i < list.Count; i++)
+		List<int> levelList = new List<int>();
+		for (int i = 0; i < makeSkillList.Count; i++)
 		{
-			if (list[i].level > configData.upskilllevel)
+			if (makeSkillList[i].level > configData.upskilllevel)
 			{
-				list2.Add(list[i].level);
+				levelList.Add(makeSkillList[i].level);
 			}
 		}
 		// The result depends only on whether any make skill of this type exists; the level filter
 		// above has no effect on it.
-		return list.Count > 0;
+		return makeSkillList.Count > 0;
 	}
 
 	public bool CombinIsNotOneJinjie(DraviLix.LiveSkillType _type)
 	{
-		List<LiveSkillInfo> list = new List<LiveSkillInfo>();
-		list = LiveManager.Instance.GetMakeSkillList(_type);
-		List<LiveSkillInfo> list2 = new List<LiveSkillInfo>();
-		for (int i = 0; i < list.Count; i++)
+		List<LiveSkillInfo> makeSkillList = new List<LiveSkillInfo>();
+		makeSkillList = LiveManager.Instance.GetMakeSkillList(_type);
+		List<LiveSkillInfo> promotedSkillList = new List<LiveSkillInfo>();
+		for (int i = 0; i < makeSkillList.Count; i++)
 		{
-			if (list[i].state > 1)
+			if (makeSkillList[i].state > 1)
 			{
-				list2.Add(list[i]);
+				promotedSkillList.Add(makeSkillList[i]);
 			}
 		}
 		// True when no make skill of this type has a state above 1.
-		return list2.Count == 0;
+		return promotedSkillList.Count == 0;
 	}
 
 	public bool IsArriveLastMaxLevel(LiveSkillInfo _info)
