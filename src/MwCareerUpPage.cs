@@ -127,25 +127,25 @@ public class MwCareerUpPage : MonoBehaviour {
         Utils.SetActive(mLabPetNeedLevel, true);
         Utils.SetActive(mLabNeedCareer, true);
         Utils.SetActive(mTrPetNeedIntimacy, true);
-        List<string> list = new List<string>();
+        List<string> needList = new List<string>();
         if(mPartnerInfo.showTownLevel < mCareerData.needlevel) {
-            list.Add(LanguageManager.Instance.GetLanguage(2296, "Lv." + mCareerData.needlevel));
+            needList.Add(LanguageManager.Instance.GetLanguage(2296, "Lv." + mCareerData.needlevel));
         }
 		if (mCareerData.qualityCount >= careerMaxCount) {
-			list.Add(LanguageManager.Instance.GetLanguage(1172, mCareerData.qualityCount + 1));
+			needList.Add(LanguageManager.Instance.GetLanguage(1172, mCareerData.qualityCount + 1));
 		}
         if(mPartnerInfo.intimacy < mCareerData.needIntimacy) {
-            list.Add(LanguageManager.Instance.GetLanguage(3492, "Lv." + mCareerData.intimacyLv));
+            needList.Add(LanguageManager.Instance.GetLanguage(3492, "Lv." + mCareerData.intimacyLv));
         }
         // The list is padded to three entries so the fixed indexes below never go out of range.
         // Reasons fill the labels from the last index backwards: with one unmet reason it lands in
-        // list[0] (the intimacy label), and the other two labels are cleared.
-        for(int i = list.Count; i < 3; i++) {
-            list.Add(string.Empty);
+        // needList[0] (the intimacy label), and the other two labels are cleared.
+        for(int i = needList.Count; i < 3; i++) {
+            needList.Add(string.Empty);
         }
-        mLabPetNeedLevel.text = list[2];
-        mLabNeedCareer.text = list[1];
-        mLabPetNeedIntimacy.text = list[0];
+        mLabPetNeedLevel.text = needList[2];
+        mLabNeedCareer.text = needList[1];
+        mLabPetNeedIntimacy.text = needList[0];
     }
 
     void InitMaster() {
@@ -190,12 +190,12 @@ public class MwCareerUpPage : MonoBehaviour {
             }
             mLabunlockCareer.text = unlockCareerName;
             Utils.SetActive(mTrunlockCareer, tempnumber > 0);
-            List<string> list1 = new List<string>();
-            TaskInfo info2 = TaskManager.Instance.FindTaskByType(mCareerData.needTask);
+            List<string> needList = new List<string>();
+            TaskInfo task = TaskManager.Instance.FindTaskByType(mCareerData.needTask);
             // When the required task is not in the task list but one is configured, the task is
             // assumed done or gone. Readiness then depends only on the team's hasFinishCareerTask
             // flag and the level.
-            if(info2 == null && mCareerData.needTask != 0) {
+            if(task == null && mCareerData.needTask != 0) {
                 if(MyTeamInfo.Instance.hasFinishCareerTask && MyTeamInfo.Instance.masterPartner.showTownLevel >= mCareerData.needlevel) {
                     if(mUIEffect == null) {
                         mUIEffect = GameUtils.GetUIEffect(mGoEffect,100);
@@ -204,7 +204,7 @@ public class MwCareerUpPage : MonoBehaviour {
                     mParticleEffect = GameUtils.ShowUIEffect(mParticleEffect, mUIEffect, 509);
                     mAroundEffect.SetTarget(mTrMasterCareerUpBtn);
                     if(mLabNeedTaskNameFlag != null) {
-                        list1.Add(SetNormalColor(LanguageManager.Instance.GetLanguage(3326)));
+                        needList.Add(SetNormalColor(LanguageManager.Instance.GetLanguage(3326)));
                     }
                     Utils.SetActive(mTrMasterCareerUpBtn, true);
                     GameUtils.SetGreyBtn(mTrMasterCareerUpBtn, false, true);
@@ -216,7 +216,7 @@ public class MwCareerUpPage : MonoBehaviour {
 						Utils.SetActive(mUIEffect.transform,false);
                     }
                     if(mLabNeedTaskNameFlag != null) {
-                        list1.Add(SetRedColor(LanguageManager.Instance.GetLanguage(3327)));
+                        needList.Add(SetRedColor(LanguageManager.Instance.GetLanguage(3327)));
                     }
                     Utils.SetActive(mTrMasterCareerUpBtn, true);
                     GameUtils.SetGreyBtn(mTrMasterCareerUpBtn, true, true);
@@ -225,17 +225,17 @@ public class MwCareerUpPage : MonoBehaviour {
                     Utils.SetActive(mTrNeedTask, true);
                 }
                 if(MyTeamInfo.Instance.masterPartner.showTownLevel >= mCareerData.needlevel) {
-                    list1.Add(SetNormalColor(LanguageManager.Instance.GetLanguage(mCareerData.taskDesLid)));
+                    needList.Add(SetNormalColor(LanguageManager.Instance.GetLanguage(mCareerData.taskDesLid)));
                 } else {
-                    list1.Add(SetNormalColor(LanguageManager.Instance.GetLanguage(mCareerData.taskDesLid)));
-                    list1.Add(SetNormalColor(LanguageManager.Instance.GetLanguage(2296, "Lv." + mCareerData.needlevel)));
+                    needList.Add(SetNormalColor(LanguageManager.Instance.GetLanguage(mCareerData.taskDesLid)));
+                    needList.Add(SetNormalColor(LanguageManager.Instance.GetLanguage(2296, "Lv." + mCareerData.needlevel)));
                 }
-                // A placeholder task info is built here, but nothing after this reads info2.
-                info2 = TaskInfo.NewTaskInfo(mCareerData.needTask, 0L);
+                // A placeholder task info is built here, but nothing after this reads task.
+                task = TaskInfo.NewTaskInfo(mCareerData.needTask, 0L);
             } else {
                 if(MyTeamInfo.Instance.hasFinishCareerTask && MyTeamInfo.Instance.masterPartner.showTownLevel >= mCareerData.needlevel) {
                     if(mLabNeedTaskNameFlag != null) {
-                        list1.Add(SetNormalColor(LanguageManager.Instance.GetLanguage(3326)));
+                        needList.Add(SetNormalColor(LanguageManager.Instance.GetLanguage(3326)));
                     }
                     Utils.SetActive(mTrMasterCareerUpBtn, true);
                     GameUtils.SetGreyBtn(mTrMasterCareerUpBtn, false, true);
@@ -243,7 +243,7 @@ public class MwCareerUpPage : MonoBehaviour {
                     Utils.SetActive(mTrNeedItem, true);
                     Utils.SetActive(mTrNeedTask, false);
                 } else {
-                    list1.Add(SetRedColor(LanguageManager.Instance.GetLanguage(3327)));
+                    needList.Add(SetRedColor(LanguageManager.Instance.GetLanguage(3327)));
                     Utils.SetActive(mTrMasterCareerUpBtn, true);
                     GameUtils.SetGreyBtn(mTrMasterCareerUpBtn, true, true);
                     Utils.SetActive(mTrNeedGold, true);
@@ -251,24 +251,24 @@ public class MwCareerUpPage : MonoBehaviour {
                     Utils.SetActive(mTrNeedTask, true);
                 }
                 if(MyTeamInfo.Instance.masterPartner.showTownLevel >= mCareerData.needlevel) {
-                    list1.Add(SetNormalColor(LanguageManager.Instance.GetLanguage(mCareerData.taskDesLid)));
+                    needList.Add(SetNormalColor(LanguageManager.Instance.GetLanguage(mCareerData.taskDesLid)));
                 } else {
-                    list1.Add(SetNormalColor(LanguageManager.Instance.GetLanguage(mCareerData.taskDesLid)));
-                    list1.Add(SetNormalColor(LanguageManager.Instance.GetLanguage(2296, "Lv." + mCareerData.needlevel)));
+                    needList.Add(SetNormalColor(LanguageManager.Instance.GetLanguage(mCareerData.taskDesLid)));
+                    needList.Add(SetNormalColor(LanguageManager.Instance.GetLanguage(2296, "Lv." + mCareerData.needlevel)));
                 }
             }
             // This is padded to three like the pet list. The entries fill mLabNeedTaskNameFlag,
             // then mLabNeedTaskName, then mLabNeedmasterLevel. The status entry is only added when
             // the flag label exists, so without it every line moves one label up.
-            for(int i = list1.Count; i < 3; i++) {
-                list1.Add(string.Empty);
+            for(int i = needList.Count; i < 3; i++) {
+                needList.Add(string.Empty);
             }
             Utils.SetActive(mLabNeedmasterLevel, true);
             Utils.SetActive(mLabNeedTaskName, true);
             if(mLabNeedTaskNameFlag != null) { Utils.SetActive(mLabNeedTaskNameFlag, true); }
-            mLabNeedmasterLevel.text = list1[2];
-            mLabNeedTaskName.text = list1[1];
-            if(mLabNeedTaskNameFlag != null) { mLabNeedTaskNameFlag.text = list1[0]; }
+            mLabNeedmasterLevel.text = needList[2];
+            mLabNeedTaskName.text = needList[1];
+            if(mLabNeedTaskNameFlag != null) { mLabNeedTaskNameFlag.text = needList[0]; }
             mLabNeedGold.text = string.Empty + mCareerData.gold.ToString("N0");
         }
         // The promote particle is taken from pool key 1000 once and reused. It is handed to
