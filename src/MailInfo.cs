@@ -134,15 +134,15 @@ public class MailInfo
 		{
 			if (this.isGMMail)
 			{
-				int num = value.IndexOf('[');
-				if (num >= 0)
+				int startIndex = value.IndexOf('[');
+				if (startIndex >= 0)
 				{
-					int num2 = value.IndexOf(']');
-					string text = value.Substring(0, num);
-					string text2 = value.Substring(num + 1, num2 - text.ToCharArray().Length - 1);
-					string text3 = value.Substring(num2 + 1);
-					value = text + text3;
-					this.url = "http://" + text2;
+					int endIndex = value.IndexOf(']');
+					string textBefore = value.Substring(0, startIndex);
+					string link = value.Substring(startIndex + 1, endIndex - textBefore.ToCharArray().Length - 1);
+					string textAfter = value.Substring(endIndex + 1);
+					value = textBefore + textAfter;
+					this.url = "http://" + link;
 				}
 			}
 			this.mInfo = GameUtils.ReplaceToEnSymbol(value);
