@@ -76,10 +76,10 @@ public class MailManager : IGameData
                 {
                     continue;
                 }
-                int num = 0;
-                if (nums.TryGetValue(current.mailType, out num))
+                int count = 0;
+                if (nums.TryGetValue(current.mailType, out count))
                 {
-                    nums[current.mailType] = num + 1;
+                    nums[current.mailType] = count + 1;
                 }
                 else
                 {
@@ -97,7 +97,7 @@ public class MailManager : IGameData
     /// </summary>
     public int GetAllNewMaillSum()
     {
-        int num = 0;
+        int sum = 0;
         Dictionary<MailType, int> nums = new Dictionary<MailType, int>();
         using (Dictionary<long, MailInfo>.ValueCollection.Enumerator enumerator = this.mDicMail.Values.GetEnumerator())
         {
@@ -112,10 +112,10 @@ public class MailManager : IGameData
                 {
                     continue;
                 }
-                int num1 = 0;
-                if (nums.TryGetValue(current.mailType, out num1))
+                int count = 0;
+                if (nums.TryGetValue(current.mailType, out count))
                 {
-                    nums[current.mailType] = num1 + 1;
+                    nums[current.mailType] = count + 1;
                 }
                 else
                 {
@@ -125,9 +125,9 @@ public class MailManager : IGameData
         }
         foreach (KeyValuePair<MailType, int> keyValuePair in nums)
         {
-            num += nums[keyValuePair.Key];
+            sum += nums[keyValuePair.Key];
         }
-        return num;
+        return sum;
     }
 
     /// <summary>
@@ -365,11 +365,11 @@ public class MailManager : IGameData
         }
         // List.Sort is unstable, so mails with equal flag and sendTime may come out in any order.
         mailInfos.Sort((MailInfo a, MailInfo b) => {
-            int num = (a.isShowNewFlag ? 0 : 1);
-            int num1 = (b.isShowNewFlag ? 0 : 1);
-            if (num != num1)
+            int aOrder = (a.isShowNewFlag ? 0 : 1);
+            int bOrder = (b.isShowNewFlag ? 0 : 1);
+            if (aOrder != bOrder)
             {
-                return num.CompareTo(num1);
+                return aOrder.CompareTo(bOrder);
             }
             return b.sendTime.CompareTo(a.sendTime);
         });
