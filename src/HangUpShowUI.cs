@@ -131,10 +131,10 @@ public class HangUpShowUI : BetterScrollObject
                 Utils.SetActive(mLabOpenDes, false);
                 Utils.SetActive(mSprLine, false);
      
-                List<int> list1 = Utils.GetIntListByComma(nowData.defaultAwardPreview);
-                for (int i = 0; i < list1.Count; ++i)
+                List<int> awardIdList = Utils.GetIntListByComma(nowData.defaultAwardPreview);
+                for (int i = 0; i < awardIdList.Count; ++i)
                 {
-                    ItemInfo item = ItemInfo.NewItemInfo(list1[i], 0);
+                    ItemInfo item = ItemInfo.NewItemInfo(awardIdList[i], 0);
                     if (item != null)
                     {
                         listBag.Add(item);
