@@ -36,15 +36,15 @@ public class LevelManager : IGameData
         Instance = this;
         // Chapter and world map lists are built once from config here and are never cleared by
         // Clear, so calling Init twice duplicates every entry.
-        var list = LoaderManager.Instance.GetAllConfigData<ChapterMapData>();
-        foreach (var i in list)
+        var chapterMapDataList = LoaderManager.Instance.GetAllConfigData<ChapterMapData>();
+        foreach (var i in chapterMapDataList)
         {
             var mdata = new ChapterMapInfo(i);
             mListChapterMapInfo.Add(mdata);
         }
 
-        var list2 = LoaderManager.Instance.GetAllConfigData<WorldMapData>();
-        foreach (var i in list2)
+        var worldMapDataList = LoaderManager.Instance.GetAllConfigData<WorldMapData>();
+        foreach (var i in worldMapDataList)
         {
             var worldmap = new WorldMapInfo(i);
             mListWorldMapInfo.Add(worldmap);
