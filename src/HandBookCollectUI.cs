@@ -69,9 +69,9 @@ public class HandBookCollectUI : BetterScrollObject
 			// The award id packs two parts: the thousands hold the collection key passed to
 			// GetPartnerCollectInfo, the remainder the milestone index checked by HasGet; e.g. id
 			// 2005 gives key 2 and milestone 5.
-			int num = partnerCollectAwardData.id / 1000;
-			int num2 = partnerCollectAwardData.id % 1000;
-			PartnerCollectInfo partnerCollectInfo = HandBookManager.Instance.GetPartnerCollectInfo(num);
+			int race = partnerCollectAwardData.id / 1000;
+			int milestone = partnerCollectAwardData.id % 1000;
+			PartnerCollectInfo partnerCollectInfo = HandBookManager.Instance.GetPartnerCollectInfo(race);
 			// Three states: not enough collected shows a greyed award, already claimed shows only
 			// the claimed marker, otherwise the award is live and clickable.
 			if (partnerCollectInfo.num < partnerCollectAwardData.needNum)
@@ -80,7 +80,7 @@ public class HandBookCollectUI : BetterScrollObject
 				Utils.SetGrey(mTrAward, true);
 				Utils.SetActive(mTrHasAward, false);
 			}
-			else if (partnerCollectInfo.HasGet(num2))
+			else if (partnerCollectInfo.HasGet(milestone))
 			{
 				Utils.SetActive(mTrAward, false);
 				Utils.SetActive(mTrHasAward, true);
