@@ -1449,17 +1449,17 @@ public class UIChatScrollView : MonoBehaviour
 	{
 		if((int)movement == 0)
 		{
-			Vector3 vector3 = Vector3.zero;
+			Vector3 offset = Vector3.zero;
 			///NOTES： 是否第一个item已经显示出来
 			if(curIndex == 0)
 			{
 				ChatObjData cod = chatObjData[curIndex];
 				Vector3 maxDelta = mPanel.transform.worldToLocalMatrix.MultiplyPoint3x4(mPanel.worldCorners[0]);
-				vector3.x = Mathf.Min(0, maxDelta.x - (cod.go.transform.localPosition.x + cod.bounds.Value.min.x));
+				offset.x = Mathf.Min(0, maxDelta.x - (cod.go.transform.localPosition.x + cod.bounds.Value.min.x));
 
-				if(vector3.x < 0)
+				if(offset.x < 0)
 				{
-    				return vector3;
+    				return offset;
 				}
 			}
 			
@@ -1468,27 +1468,27 @@ public class UIChatScrollView : MonoBehaviour
 			{
 				ChatObjData cod = chatObjData[chatObjData.size - 1];
 				Vector3 maxDelta = mPanel.transform.worldToLocalMatrix.MultiplyPoint3x4(mPanel.worldCorners[2]);
-				vector3.x = Mathf.Max(0, maxDelta.x - (cod.go.transform.localPosition.x + cod.bounds.Value.max.x));
-				if(vector3.x > 0)
+				offset.x = Mathf.Max(0, maxDelta.x - (cod.go.transform.localPosition.x + cod.bounds.Value.max.x));
+				if(offset.x > 0)
 				{
-					return vector3;
+					return offset;
 				}
 			}
-			return vector3;
+			return offset;
 		}
 		else
 		{
-			Vector3 vector3 = Vector3.zero;
+			Vector3 offset = Vector3.zero;
 			///NOTES： 是否第一个item已经显示出来
 			if(curIndex == 0)
 			{
 				ChatObjData cod = chatObjData[curIndex];
 				Vector3 maxDelta = mPanel.transform.worldToLocalMatrix.MultiplyPoint3x4(mPanel.worldCorners[2]);
-				vector3.y = Mathf.Max(0, maxDelta.y - (cod.go.transform.localPosition.y + cod.bounds.Value.max.y));
+				offset.y = Mathf.Max(0, maxDelta.y - (cod.go.transform.localPosition.y + cod.bounds.Value.max.y));
 				
-				if(vector3.y > 0)
+				if(offset.y > 0)
 				{
-					return vector3;
+					return offset;
 				}
 			}
 			
@@ -1497,14 +1497,14 @@ public class UIChatScrollView : MonoBehaviour
 			{
 				ChatObjData cod = chatObjData[chatObjData.size - 1];
 				Vector3 maxDelta = mPanel.transform.worldToLocalMatrix.MultiplyPoint3x4(mPanel.worldCorners[0]);
-				vector3.y = Mathf.Min(0, maxDelta.y - (cod.go.transform.localPosition.y + cod.bounds.Value.min.y));
+				offset.y = Mathf.Min(0, maxDelta.y - (cod.go.transform.localPosition.y + cod.bounds.Value.min.y));
 				
-				if(vector3.y < 0)
+				if(offset.y < 0)
 				{
-					return vector3;
+					return offset;
 				}
 			}
-			return vector3;
+			return offset;
 		}
 	}
 
