@@ -290,26 +290,26 @@ public class HandBookPartnerWindow : MyWindow
 		{
 			return;
 		}
-		List<int> list2 = new List<int>();
-		list2.Clear();
-		foreach (PartnerGrowthData current in allConfigData)
+		List<int> growthIdList = new List<int>();
+		growthIdList.Clear();
+		foreach (PartnerGrowthData growthData in allConfigData)
 		{
-			if (current.type == this.mPartnerInfo.baseGrowthPool)
+			if (growthData.type == this.mPartnerInfo.baseGrowthPool)
 			{
-				list2.Add(current.id);
+				growthIdList.Add(growthData.id);
 			}
 		}
 		// The range runs from the growth for the lowest id in this companion's base growth pool up
 		// to maxGrow, e.g. "12~20". Min throws if the pool has no entries.
 		this.mLabGrowth.text = string.Concat(new object[]
 		{
-			this.mPartnerInfo.GetGrowByBaseGrowth(list2.Min()),
+			this.mPartnerInfo.GetGrowByBaseGrowth(growthIdList.Min()),
 			"~",
 			this.mPartnerInfo.maxGrow
 		});
-		foreach (SetHandBookAttr current2 in this.mListSetAttr)
+		foreach (SetHandBookAttr setAttr in this.mListSetAttr)
 		{
-			current2.RefreshUI(this.mPartnerInfo);
+			setAttr.RefreshUI(this.mPartnerInfo);
 		}
 		this.mWuxingBh.SetPartnerInfo(this.mPartnerInfo);
 		this.mGridWuxing.Reposition();
@@ -478,20 +478,20 @@ public class HandBookPartnerWindow : MyWindow
 	{
 		CombinItemData configData = LoaderManager.Instance.GetConfigData<CombinItemData>(this.mPartnerInfo.combinId);
 		string needMaterial = configData.needMaterial;
-		char[] separator = DraviLix.WinUtils.defineSemicolonSplitChar;
+		char[] pairSeparator = DraviLix.WinUtils.defineSemicolonSplitChar;
 		// needMaterial is a list of "itemId,count" pairs separated by semicolons; entries with
 		// fewer than two fields are skipped.
-		string[] array = needMaterial.Split(separator, StringSplitOptions.RemoveEmptyEntries);
+		string[] pairs = needMaterial.Split(pairSeparator, StringSplitOptions.RemoveEmptyEntries);
 		List<ItemInfo> list = new List<ItemInfo>();
 		list.Clear();
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < pairs.Length; i++)
 		{
-			char[] separator2 = DraviLix.WinUtils.defineCommaSplitChar;
-			string[] array2 = array[i].Split(separator2, StringSplitOptions.RemoveEmptyEntries);
-			if (array2.Length >= 2)
+			char[] fieldSeparator = DraviLix.WinUtils.defineCommaSplitChar;
+			string[] fields = pairs[i].Split(fieldSeparator, StringSplitOptions.RemoveEmptyEntries);
+			if (fields.Length >= 2)
 			{
-				ItemInfo itemInfo = ItemInfo.NewItemInfo(int.Parse(array2[0]), 0L);
-				itemInfo.count = int.Parse(array2[1]);
+				ItemInfo itemInfo = ItemInfo.NewItemInfo(int.Parse(fields[0]), 0L);
+				itemInfo.count = int.Parse(fields[1]);
 				list.Add(itemInfo);
 			}
 		}
@@ -518,17 +518,17 @@ public class HandBookPartnerWindow : MyWindow
 		}
 		CombinItemData configData = LoaderManager.Instance.GetConfigData<CombinItemData>(this.mPartnerInfo.combinId);
 		string needMaterial = configData.needMaterial;
-		char[] separator = DraviLix.WinUtils.defineSemicolonSplitChar;
-		string[] array = needMaterial.Split(separator, StringSplitOptions.RemoveEmptyEntries);
+		char[] pairSeparator = DraviLix.WinUtils.defineSemicolonSplitChar;
+		string[] pairs = needMaterial.Split(pairSeparator, StringSplitOptions.RemoveEmptyEntries);
 		List<ItemInfo> list = new List<ItemInfo>();
 		list.Clear();
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < pairs.Length; i++)
 		{
-			char[] separator2 = DraviLix.WinUtils.defineCommaSplitChar;
-			string[] array2 = array[i].Split(separator2, StringSplitOptions.RemoveEmptyEntries);
+			char[] fieldSeparator = DraviLix.WinUtils.defineCommaSplitChar;
+			string[] fields = pairs[i].Split(fieldSeparator, StringSplitOptions.RemoveEmptyEntries);
 			// Checks each required material against the bag; the first shortfall shows a notice
 			// and nothing is sent.
-			if (array2.Length >= 2 && BagManager.Instance.GetItemCountByConfigID(int.Parse(array2[0]), DraviLix.Place.BAG) < int.Parse(array2[1]))
+			if (fields.Length >= 2 && BagManager.Instance.GetItemCountByConfigID(int.Parse(fields[0]), DraviLix.Place.BAG) < int.Parse(fields[1]))
 			{
 				GameNotice.ShowNotice(157, null, null, null, new object[0]);
 				return;
