@@ -342,13 +342,13 @@ public class GameTargetWindow : MyWindow {
 		// needMaterial lists "id,count" pairs split by semicolons, e.g. "1001,5;1002,2" gives two
 		// slots needing 5 and 2. Pairs with fewer than two fields are skipped, and text that is
 		// not a number makes int.Parse throw.
-		string[] array = data.needMaterial.Split(WinUtils.defineSemicolonSplitChar, StringSplitOptions.RemoveEmptyEntries);
+		string[] pairs = data.needMaterial.Split(WinUtils.defineSemicolonSplitChar, StringSplitOptions.RemoveEmptyEntries);
 		mListIteminfo.Clear();
-		for(int i=0; i<array.Length; i++) {
-			string[] array2 = array[i].Split(WinUtils.defineCommaSplitChar, StringSplitOptions.RemoveEmptyEntries);
-			if(array2.Length >= 2) {
-				ItemInfo info = ItemInfo.NewItemInfo(int.Parse(array2[0]), 0);
-				info.count = int.Parse(array2[1]);
+		for(int i=0; i<pairs.Length; i++) {
+			string[] fields = pairs[i].Split(WinUtils.defineCommaSplitChar, StringSplitOptions.RemoveEmptyEntries);
+			if(fields.Length >= 2) {
+				ItemInfo info = ItemInfo.NewItemInfo(int.Parse(fields[0]), 0);
+				info.count = int.Parse(fields[1]);
 				mListIteminfo.Add(info);
 			}
 		}
@@ -389,13 +389,13 @@ public class GameTargetWindow : MyWindow {
 	/// </summary>
 	public void OnClickCombin() {
 		CombinItemData data = LoaderManager.Instance.GetConfigData<CombinItemData>(mPartnerInfo.combinId);
-		string[] array = data.needMaterial.Split(WinUtils.defineSemicolonSplitChar, StringSplitOptions.RemoveEmptyEntries);
+		string[] pairs = data.needMaterial.Split(WinUtils.defineSemicolonSplitChar, StringSplitOptions.RemoveEmptyEntries);
 		List<ItemInfo> needList = new List<ItemInfo>();
 		needList.Clear();
-		for(int i=0; i<array.Length; i++) {
-			string[] array2 = array[i].Split(WinUtils.defineCommaSplitChar, StringSplitOptions.RemoveEmptyEntries);
-			if(array2.Length >= 2) {
-				if(BagManager.Instance.GetItemCountByConfigID(int.Parse(array2[0]), Place.BAG) < int.Parse(array2[1])) {
+		for(int i=0; i<pairs.Length; i++) {
+			string[] fields = pairs[i].Split(WinUtils.defineCommaSplitChar, StringSplitOptions.RemoveEmptyEntries);
+			if(fields.Length >= 2) {
+				if(BagManager.Instance.GetItemCountByConfigID(int.Parse(fields[0]), Place.BAG) < int.Parse(fields[1])) {
 					GameNotice.ShowNotice(157);
 					return;
 				}
