@@ -781,11 +781,11 @@ public class EquipInfo : BagObjectInfo
 
             mSumAttributeSet.SetAttributeSet(mStrengthenAttributeSet);
             System.Collections.Generic.List<EquipSpecialInfo> specialInfoList = GetSpecialInfoList();
-            foreach (EquipSpecialInfo item2 in specialInfoList)
+            foreach (EquipSpecialInfo specialInfo in specialInfoList)
             {
-                if (item2.isAddAttribute)
+                if (specialInfo.isAddAttribute)
                 {
-                    mSumAttributeSet.AddAttributeValue(item2.addAttr, item2.addValue);
+                    mSumAttributeSet.AddAttributeValue(specialInfo.addAttr, specialInfo.addValue);
                 }
             }
 
@@ -924,18 +924,18 @@ public class EquipInfo : BagObjectInfo
     /// </summary>
     public bool isTaskNeed(int id)
     {
-        System.Collections.Generic.List<int> intListByComma = Utils.GetIntListByComma(mEquipData.taskNeed_blue);
-        System.Collections.Generic.List<int> intListByComma2 = Utils.GetIntListByComma(mEquipData.taskNeed_green);
-        foreach (int item in intListByComma)
+        System.Collections.Generic.List<int> blueIdList = Utils.GetIntListByComma(mEquipData.taskNeed_blue);
+        System.Collections.Generic.List<int> greenIdList = Utils.GetIntListByComma(mEquipData.taskNeed_green);
+        foreach (int blueId in blueIdList)
         {
-            if (item == id && quality == 2)
+            if (blueId == id && quality == 2)
             {
                 return true;
             }
         }
-        foreach (int item2 in intListByComma2)
+        foreach (int greenId in greenIdList)
         {
-            if (item2 == id && quality == 1)
+            if (greenId == id && quality == 1)
             {
                 return true;
             }
