@@ -176,10 +176,10 @@ public class ActivityManager : IGameData
         List<ActivityInfo> list = new List<ActivityInfo>();
         for (int i = 0; i < ids.Count; ++i)
         {
-            ActivityInfo info1 = GetActivityInfo((DraviLix.LivenessActivityType)ids[i]);
-            if (info1 == null)
+            ActivityInfo activityInfo = GetActivityInfo((DraviLix.LivenessActivityType)ids[i]);
+            if (activityInfo == null)
                 continue;
-            list.Add(info1);
+            list.Add(activityInfo);
         }
         list.Sort(CommonSortCompare);
         return list;
