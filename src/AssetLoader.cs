@@ -155,10 +155,10 @@ public class AssetLoader : MonoBehaviour {
             }
         }
         if (pendingDownloads.Count > 0 && processingDownloads.Count < maxDownloads) {
-            DownloadInfo info2 = pendingDownloads[0];
+            DownloadInfo nextDownload = pendingDownloads[0];
             pendingDownloads.RemoveAt(0);
-            processingDownloads.Add(info2);
-            DownAndUpLoad(info2);
+            processingDownloads.Add(nextDownload);
+            DownAndUpLoad(nextDownload);
         }
     }
 
