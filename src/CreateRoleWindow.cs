@@ -320,11 +320,11 @@ public class CreateRoleWindow : MyWindow
 
         if (listdata != null && listdata.Count > 0)
         {
-            int index1 = UnityEngine.Random.Range(0, listdata.Count);
-            int index2 = UnityEngine.Random.Range(0, listdata.Count);
-            string name1 = LanguageManager.Instance.GetLanguage(listdata[index1].familyName);
-            string name2 = LanguageManager.Instance.GetLanguage(listdata[index2].name);
-            mInputUser.value = name1 + name2;
+            int familyNameIndex = UnityEngine.Random.Range(0, listdata.Count);
+            int nameIndex = UnityEngine.Random.Range(0, listdata.Count);
+            string familyName = LanguageManager.Instance.GetLanguage(listdata[familyNameIndex].familyName);
+            string givenName = LanguageManager.Instance.GetLanguage(listdata[nameIndex].name);
+            mInputUser.value = familyName + givenName;
         }
         else
         {
