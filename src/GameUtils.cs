@@ -4437,29 +4437,29 @@ public class GameUtils
 		string resstring = string.Empty;
 		
 		while (!string.IsNullOrEmpty(_str)) {
-			int index = _str.LastIndexOf ("[-]");
-			if (index < 0) {
+			int closeTagIndex = _str.LastIndexOf ("[-]");
+			if (closeTagIndex < 0) {
 				resstring = _str + resstring;
 				break;
 			}
 			
 			// Looks for the "]" that closes the colour tag in front of the closing "[-]"; the tag
 			// "[rrggbb]" is eight characters, so its '[' must sit seven positions before that "]".
-			int index1 = _str.LastIndexOf ("]", index - 1);
+			int colourTagEnd = _str.LastIndexOf ("]", closeTagIndex - 1);
 			//判断是前面是[ff0000]fdafda的类型,前面的"[ff0000]"至少长度为8
-			if (index1 >= 7 && _str [index1 - 7] == '[') {
+			if (colourTagEnd >= 7 && _str [colourTagEnd - 7] == '[') {
 				// Text after the closing "[-]" is moved to the front of the result before the
 				// coloured text, so pieces are added in right-to-left order.
-				if (_str.Length - index - 3 > 0) {
-					resstring = _str.Substring (index + 3, _str.Length - index - 3) + resstring;
+				if (_str.Length - closeTagIndex - 3 > 0) {
+					resstring = _str.Substring (closeTagIndex + 3, _str.Length - closeTagIndex - 3) + resstring;
 				}
-				if (index - index1 - 1 > 0) {
-					resstring = _str.Substring (index1 + 1, index - index1 - 1) + resstring;
+				if (closeTagIndex - colourTagEnd - 1 > 0) {
+					resstring = _str.Substring (colourTagEnd + 1, closeTagIndex - colourTagEnd - 1) + resstring;
 				}
 				// The string is cut back to just before the opening tag and the loop continues
 				// with the earlier part. Example: "a[ff0000]b[-]c" gives "c", then "b", then "a",
 				// so the result is "abc".
-				_str = _str.Substring (0, index1 - 7);
+				_str = _str.Substring (0, colourTagEnd - 7);
 			} else {
 				resstring = _str + resstring;
 				break;
