@@ -599,14 +599,14 @@ public class GuildManager : IGameData
         // activity view setting is 1. Both notice infos and both activity configs (19 and 20) must
         // exist, or this throws. A missing NPC award record counts as zero uses.
         GuildInfo guild = GuildManager.Instance.GetMyGuild();
-        TimeNoticeInfo info = TimeNoticeManager.Instance.FindTimeNoticeInfo(TimeNoticeActivityType.guildfire);
-        TimeNoticeInfo info2 = TimeNoticeManager.Instance.FindTimeNoticeInfo(TimeNoticeActivityType.guildrobber);
+        TimeNoticeInfo bonfireNotice = TimeNoticeManager.Instance.FindTimeNoticeInfo(TimeNoticeActivityType.guildfire);
+        TimeNoticeInfo robberNotice = TimeNoticeManager.Instance.FindTimeNoticeInfo(TimeNoticeActivityType.guildrobber);
 
-        ActivityData data1 = LoaderManager.Instance.GetConfigData<ActivityData>(19);
-        ActivityData data2 = LoaderManager.Instance.GetConfigData<ActivityData>(20);
+        ActivityData bonfireData = LoaderManager.Instance.GetConfigData<ActivityData>(19);
+        ActivityData robberData = LoaderManager.Instance.GetConfigData<ActivityData>(20);
         NpcAwardInfo award = NpcManager.Instance.FindNpcAwardInfo(15);
         int awardtime = award != null ? award.awardCount : 0;
-        return ((info.inTime && MyTeamInfo.Instance.guild_BonfireExpTimes < data1.count) || (info2.inTime && awardtime < data2.count)) && GameSetting.GuildActivityIsLook == 1;
+        return ((bonfireNotice.inTime && MyTeamInfo.Instance.guild_BonfireExpTimes < bonfireData.count) || (robberNotice.inTime && awardtime < robberData.count)) && GameSetting.GuildActivityIsLook == 1;
 
     }
 
