@@ -412,8 +412,8 @@ public class LiveSkillWindow : MyWindow
             // actual completion.
             mLeftCaijiTime -= GameTime.fixDeltaTime;
 
-            float value1 = (float)(MyTeamInfo.Instance.progressBarCD - MyTeamInfo.Instance.leftProgressTime) / (float)MyTeamInfo.Instance.progressBarCD;
-            mBarProgress.value = value1;
+            float progress = (float)(MyTeamInfo.Instance.progressBarCD - MyTeamInfo.Instance.leftProgressTime) / (float)MyTeamInfo.Instance.progressBarCD;
+            mBarProgress.value = progress;
             if (minfo == null)
             {
                 minfo = mSkillInfo.GetCollectionItemList(mNpcInfo.npcID);
