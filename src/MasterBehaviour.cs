@@ -546,10 +546,10 @@ public class MasterBehaviour : PlayerBehaviour
                     }
                     else
                     {
-                        StoryTalkInfo info2 = StoryTalkInfo.NewNpcTalk(npcinfo, rotateAction);
-                        if (info2 != null)
+                        StoryTalkInfo talkInfo = StoryTalkInfo.NewNpcTalk(npcinfo, rotateAction);
+                        if (talkInfo != null)
                         {
-                            UIManager.Instance.OpenWindowByParam<NpcTalkWindow>(info2, true);
+                            UIManager.Instance.OpenWindowByParam<NpcTalkWindow>(talkInfo, true);
                         }
                     }
                 }
