@@ -272,7 +272,9 @@ public static class Game
     public static MultiTeamInfo MyTeam(int members)
     {
         MultiTeamInfo team = null;
-        Assert.True(Until(() => (team = MultiTeamManager.Instance.GetMyMultiTeamInfo()) != null && team.teamlist.Count == members), members + " in my team");
+        // The place in the team comes after the team's list (sUserAttr _teampos): who leads walks by itself.
+        Assert.True(Until(() => (team = MultiTeamManager.Instance.GetMyMultiTeamInfo()) != null && team.teamlist.Count == members
+            && MyTeamInfo.Instance.teamPos > 0), members + " in my team");
         return team;
     }
 
