@@ -358,9 +358,7 @@ public class GuideManager:IGameData
                     MasterWindow.MasterWndPage page = mMasterWindow.getCurMasterWndPage;
                     if (page == MasterWindow.MasterWndPage.Mounts)
                     {
-                        // The child path, including its trailing space, must match the page's
-                        // object name exactly, or pageObject is null.
-                        Transform pageObject = mMasterWindow.transform.FindChild("page/MwMountsPage(Clone) ");
+                        Transform pageObject = mMasterWindow.transform.FindChild("page/MwMountsPage(Clone)");
                         MwMountsPage mountPage = pageObject.GetComponent<MwMountsPage>();
                         if (mountPage != null)
                         {
