@@ -306,18 +306,23 @@ public class LiveSkillInfo
 	}
 
 	/// <summary>
-	/// When several entries share the npc id, the last match wins. With no match, the previous
-	/// call's cdata is reused.
+	/// When several entries share the npc id, the last match wins. Returns null when no entry
+	/// has the npc id.
 	/// </summary>
 	public BagObjectInfo GetCollectionItemList(int _npcid)
 	{
 		List<CollectionNPCData> allConfigData = LoaderManager.Instance.GetAllConfigData<CollectionNPCData>();
+		this.cdata = null;
 		for (int i = 0; i < allConfigData.Count; i++)
 		{
 			if (allConfigData[i].npcid == _npcid)
 			{
 				this.cdata = allConfigData[i];
 			}
+		}
+		if (this.cdata == null)
+		{
+			return null;
 		}
 		BagObjectInfo result = ItemInfo.NewItemInfo(this.cdata.id, 0L);
 		return result;
