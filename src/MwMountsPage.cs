@@ -162,7 +162,7 @@ public class MwMountsPage : UnityEngine.MonoBehaviour {
         OnRefreshCurMountInfo();
     }
     public void OnClearRegisterEvent() {
-        if (mCurMountInfo != null) {
+        if (mPartnerInfo != null) {
             BagManager.Instance.actionBagChange -= OnBagChange;
             MountManager.Instance.actionMountUpdate -= OnMountUpdate;
             MountManager.Instance.actionMountAttributeUpdate -= OnMountAttributeUpdate;
