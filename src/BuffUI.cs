@@ -157,9 +157,9 @@ public class BuffUI : MonoBehaviour
                 }
 
                 // Cards 1 to 4 show fixed text. Higher ids have an expiry that Update counts down.
+                Utils.SetActive(mLabValue,true);
                 if (MyTeamInfo.Instance.petCard <= 4)
                 {
-                    Utils.SetActive(mLabValue,true);
                     mLabValue.text = LanguageManager.Instance.GetLanguage(buffData.numberId, LanguageManager.Instance.GetLanguage(239));
                 }
             }

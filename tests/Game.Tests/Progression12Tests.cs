@@ -670,6 +670,11 @@ public class Progression12Tests
         Town();
         int cards = Count(20305);
         Assert.Equal(0, MyTeamInfo.Instance.petCard);
+        // The buff window seen once without a card: its card row hides the value line.
+        Assert.Equal("ok", Do("click TownWindow/left/buff/MasterBuffUI(Clone).OnClickBuff"));
+        Assert.True(Until(() => Open<BuffWindow>() != null), "buff window");
+        Assert.Equal("ok", Do("click BuffWindow.OnClickClose"));
+        Assert.True(Until(() => Open<BuffWindow>() == null), "closed");
         MasterPage<MwPetCardPage>(5);
         // No card yet: card 1 (for good) is taken at once; card 5 (two hours) replaces it once confirmed.
         foreach (int card in new[] { 1, 5 })
@@ -692,6 +697,9 @@ public class Progression12Tests
         Assert.Equal("ok", Do("click TownWindow/left/buff/MasterBuffUI(Clone).OnClickBuff"));
         Assert.True(Until(() => Open<BuffWindow>() != null), "buff window");
         Assert.Contains("mLabName: Metal", Do("show BuffWindow"));
+        BuffUI row = System.Array.Find(Open<BuffWindow>().GetComponentsInChildren<BuffUI>(), r => r.Buff == BuffType.card);
+        Assert.True(row.mLabValue.gameObject.activeSelf, "the card's time left is shown");   // card 5 lasts two hours
+        Assert.True(Until(() => row.mLabValue.text.StartsWith("Lasts: 01:")), "counted down: " + row.mLabValue.text);
         Assert.Equal("ok", Do("click BuffWindow.OnClickClose"));
     }
 
