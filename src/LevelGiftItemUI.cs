@@ -78,7 +78,7 @@ public class LevelGiftItemUI : BetterScrollObject
             }
             else
             {
-                // Empty slots are passed null, which LevelGiftUI leaves unchanged.
+                // Empty slots are passed null, which LevelGiftUI shows as an empty slot.
                 mListFinalItemUI[i].SetItem(null, 1);
             }
         }

@@ -20,9 +20,13 @@ public class LevelGiftUI : MonoBehaviour
     {
         mInfo = _info;
         count = _count;
-        // A null item only clears the stored data; the icon keeps its previous look.
+        // A null item is an empty slot: the icon, rarity, count and pet quality are hidden.
+        Utils.SetActive(mSprIcon, _info != null);
+        Utils.SetActive(mSprRare, _info != null);
         if (_info == null)
         {
+            Utils.SetActive(mLabNum, false);
+            Utils.SetActive(mSprPetQuality, false);
             return;
         }
         GameUtils.SetBagItemIcon(mSprIcon, _info);
