@@ -51,6 +51,10 @@ public class ColosseumPetsWindow : MyWindow
 
     protected override void OnCloseWindow()
     {
+        for (int i = 0; i < mListPets.Count; i++)
+        {
+            mListPets[i].ReleaseCamera();
+        }
     }
 
     public void OnClickClose()
