@@ -115,9 +115,11 @@ public class ActivityBuyExpWindow : MyWindow
 
     public void Input()
     {
-        // The typed value is turned into a delta against count so RefreshNum can clamp it.
-        // int.Parse throws on text that is not a number.
-        int num = int.Parse(mInput.value)-count;
+        // The typed value is turned into a delta against count so RefreshNum can clamp it; text
+        // that is not a number counts as 0, which the clamp lifts to 1.
+        int typed;
+        int.TryParse(mInput.value, out typed);
+        int num = typed-count;
         RefreshNum(num);
     }
 
