@@ -720,7 +720,7 @@ public class AuctionRechargePage : MonoBehaviour
         mListOnceBuyInfo = BuyGoldManager.Instance.GetOnceBuyInfo();
         GiftBuyInfo _info = null;
         // _info ends as the last entry in the list, and that entry drives the button state below.
-        // An empty list leaves it null.
+        // An empty list leaves it null and the button as it was.
         foreach (GiftBuyInfo _gitfInfo in mListOnceBuyInfo)
         {
             _info = _gitfInfo;
@@ -814,6 +814,10 @@ public class AuctionRechargePage : MonoBehaviour
                     }
                 }
             }
+        }
+        if (_info == null)
+        {
+            return;
         }
         // Only the last entry of the once-buy list decides the button. If a type 1 offer costs
         // more than the lifetime recharge, the button jumps to the buy tab. If the reward bit is
