@@ -209,6 +209,7 @@ public class PetShopWindow : MyWindow
         {
             ItemInfo _info = ItemInfo.NewItemInfo(GameParamData.Instance.grapItemID);
             mItemUI.SetItem(_info, 1);
+            Utils.SetActive(mTrItem, true);
         }
     }
     void OnClickChallengeItem(BagObjectInfo _info)
