@@ -47,6 +47,9 @@ public class GuildShopUI : BetterScrollObject
         {
             mLabName.text = itemInfo.item.name;
             mSprIcon.spriteName = itemInfo.item.icon;
+            mLabCost.text = itemInfo.costValue.ToString();
+            mLabLimitType.text = itemInfo.buyLimitStr;
+            mLabLimitNum.text = itemInfo.leftCount.ToString();
         }
     }
 
