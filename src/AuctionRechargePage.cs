@@ -763,6 +763,7 @@ public class AuctionRechargePage : MonoBehaviour
 
                 // The first entry after sorting is what the equipment tips panel shows.
                 EquipInfo _abe = _list[0] as EquipInfo;
+                _abe.attributeID = string.Empty;
                 for (int i = 0; i < _abe.attributeCount; i++)
                 {
                     if (i == _abe.attributeCount - 1)

@@ -424,6 +424,11 @@ public class Economy7Tests
         Assert.Equal("ok", Do("click " + Recharge + "/getOnceBtn.OnClick"));
         Assert.Equal(BuyPage.buy, page.currentPage);
         Leave<AuctionHouseWindow>();
+        // Shown again, the plate keeps its two attribute ids.
+        Progression13Tests.Gift(OperateActivity.firstcost);
+        Assert.True(Until(() => Open<AuctionHouseWindow>() != null), "first recharge again");
+        Assert.Equal("300030000,300031000", ((EquipInfo)BuyGoldManager.Instance.GetOnceBuyInfo()[0].Award.awardItemList[0]).attributeID);
+        Leave<AuctionHouseWindow>();
     }
 
     static int Seconds(string hms)
