@@ -726,7 +726,7 @@ public class AuctionRechargePage : MonoBehaviour
             _info = _gitfInfo;
             if (_gitfInfo.Award != null)
             {
-                List<BagObjectInfo> _list = _gitfInfo.Award.awardItemList;
+                List<BagObjectInfo> _list = new List<BagObjectInfo>(_gitfInfo.Award.awardItemList);
                 foreach (BagObjectInfo _one in _list)
                 {
                     if (_one.itemType == ItemType.equip)
