@@ -502,10 +502,8 @@ public class MallSellWindow : MyWindow {
             }
 
             OnRefreshItemTips();
-            // When the list holds only non-sellable entries and nothing was selected,
-            // mNowBagObjectInfo is null here and this line dereferences it.
-            mCurSellNum = mMallSellOpenType == MallSellOpenType.sell ? 1 : mNowBagObjectInfo.count;
-            if (mNowBagObjectInfo.minMallPrice > 0) {
+            mCurSellNum = mMallSellOpenType == MallSellOpenType.sell || mNowBagObjectInfo == null ? 1 : mNowBagObjectInfo.count;
+            if (mNowBagObjectInfo != null && mNowBagObjectInfo.minMallPrice > 0) {
                 // The minimum price is minMallPrice scaled by qualityCoeff percent, then rounded
                 // down to a multiple of 100. Example: 1,234 * 90 / 100 = 1,110, /100*100 = 1,100.
                 // The same formula appears in every min-price check below and must stay the same
@@ -692,8 +690,8 @@ public class MallSellWindow : MyWindow {
     public void OnItemPriceChange() {
         var _price = mInputItemPrice.value;
         _price = _price.Replace(",", string.Empty);
-        // Commas from the "N0" format are removed first. Any other non-digit makes the price 0,
-        // which later blocks the sale.
+        // Commas from the "N0" format are removed first. Any other non-digit, or no digit at all,
+        // makes the price 0, which later blocks the sale.
         for (int i = 0; i < _price.Length; i++) {
             if (_price[i] < '0' || _price[i] > '9') {
                 _price = "0";
@@ -701,7 +699,7 @@ public class MallSellWindow : MyWindow {
             }
         }
 
-        if (_price != "0") {
+        if (_price != "0" && _price != string.Empty) {
             // Over 10 digits cannot fit in an int, so the price goes straight to tradeMaxPrice.
             // Shorter values are compared as long before the int parse, so 10-digit values above
             // the int range also cap to tradeMaxPrice and never reach int.Parse.
@@ -924,6 +922,9 @@ public class MallSellWindow : MyWindow {
     public void OnInptSumbit() {
         var _price = mInputPartnerPrice.value;
         _price = _price.Replace(",", string.Empty);
+        if (_price == string.Empty) {
+            _price = "0";
+        }
         for (int i = 0; i < _price.Length; i++) {
             if (_price[i] < '0' || _price[i] > '9') {
                 _price = "0";

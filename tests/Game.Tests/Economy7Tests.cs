@@ -511,6 +511,18 @@ public class Economy7Tests
             Assert.True(Until(() => MyTeamInfo.Instance.GetPartnerInfo(rabbit) != null && Open<PetShopBuyWindow>() == null), "rabbit bought");
             Assert.Equal(mall - 32, MyTeamInfo.Instance.mallMoney);
             Leave<PetShopWindow>();
+
+            // The market's sell window offers the rabbit on its partner page; a cleared price, submitted, is the minimum (0).
+            house = OpenMarket();
+            Assert.Equal("ok", Do("click " + Mall + ".OnClickChangePage page/AuctionMallPage(Clone)/btn/sell"));
+            Press<MallSellPlaceItemUI>(house, d => ((MallSellInfo)d).isEmpty, "OnClickSellMallItem");
+            Assert.True(Until(() => Open<MallSellWindow>() != null), "sell window");
+            Assert.Equal("ok", Do("click MallSellWindow.OnClickChangePage mListCommonPageBtn3"));
+            Assert.Equal("ok", Do("type MallSellWindow.mInputPartnerPrice "));
+            Assert.Equal("ok", Do("click MallSellWindow.OnInptSumbit"));
+            Assert.Equal("0", Open<MallSellWindow>().mInputPartnerPrice.value);
+            Leave<MallSellWindow>();
+            Leave<AuctionHouseWindow>();
             breeder.net.SendMsgToServer(new PetShopGetReq { petShopID = offer });
             breeder.Expect("sPetShopGet");
 
