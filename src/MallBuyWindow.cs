@@ -333,11 +333,6 @@ public class MallBuyWindow : MyWindow
                 OnChangeNum(10);
             }
         }
-        else
-        {
-            // On release the count goes up by 1 again after the press step.
-            OnChangeNum(1);
-        }
         limitTime = 0.2f;
         pressTime = 0;
     }
@@ -355,11 +350,6 @@ public class MallBuyWindow : MyWindow
             {
                 OnChangeNum(-1);
             }
-        }
-        else
-        {
-            // On release the count goes down by 1 again after the press step.
-            OnChangeNum(-1);
         }
         limitTime = 0.2f;
         pressTime = 0;
@@ -444,12 +434,11 @@ public class MallBuyWindow : MyWindow
     void OnChangeNum(int _addval)
     {
         // If the new total would exceed mallMoney, the count drops to as many as the player can
-        // afford, e.g. 350 money at price 100 gives 3. This bound skips the clamp, so it can be 0
-        // or above mMaxNum.
+        // afford, e.g. 350 money at price 100 gives 3, kept within 1 and mMaxNum.
         if ((mNowNum + _addval) * mMallItemInfo.price > MyTeamInfo.Instance.mallMoney)
         {
             // A price of 0 would divide by zero here.
-            mNowNum = MyTeamInfo.Instance.mallMoney / mMallItemInfo.price;
+            mNowNum = Mathf.Clamp(MyTeamInfo.Instance.mallMoney / mMallItemInfo.price, 1, mMaxNum);
         }
         else
         {

@@ -169,6 +169,19 @@ public class Economy7Tests
             Assert.Equal(mall + 5, MyTeamInfo.Instance.mallMoney);
             trader.net.SendMsgToServer(new MallGetReq { mallid = theirs });
             trader.Expect("sMallGet");
+
+            // My old cap, listed by the trader above my mall money: a tap on plus leaves the count at 1, not 0.
+            trader.Expect("sMallSale");   // my buy, told to the trader
+            long dear = ListCap(trader, 1000000);
+            ToArmour(house);
+            Assert.Equal("ok", Do("click AuctionHouseWindow/" + ListingRow(house, dear) + ".OnClickItem"));
+            Assert.True(Until(() => Open<MallBuyWindow>() != null), "buy window");
+            Assert.Equal("ok", Do("click MallBuyWindow.OnClickAddOne AddLis true"));
+            Assert.Equal("ok", Do("click MallBuyWindow.OnClickAddOne AddLis false"));
+            Assert.Equal("1", Open<MallBuyWindow>().mLabSumNum.text);
+            Leave<MallBuyWindow>();
+            trader.net.SendMsgToServer(new MallGetReq { mallid = dear });
+            trader.Expect("sMallGet");
         }
         Leave<AuctionHouseWindow>();
     }
