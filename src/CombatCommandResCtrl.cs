@@ -922,15 +922,17 @@ public class CombatCommandResCtrl
 			}
 		}
 
+		// A command that GoOn starts here and that ends at once raises actionTurnFinish itself, so
+		// it is raised here only when the queue was already empty.
+		bool lastCommand = mQuTurn.Count <= 0;
 		if(mTurnCtrlList.Count == 0)
 		{
 			GoOn();
 		}
 
-		// actionTurnFinish fires only when both the queue and the active list are empty; GoOn
-		// above has just tried to start the next command, so this fires after the last command
-		// ends.
-		if(mQuTurn.Count <= 0 && mTurnCtrlList.Count <= 0 && actionTurnFinish != null)
+		// actionTurnFinish fires only when both the queue and the active list are empty, after
+		// the last command ends.
+		if(lastCommand && mQuTurn.Count <= 0 && mTurnCtrlList.Count <= 0 && actionTurnFinish != null)
 		{
 			actionTurnFinish(mTurnCount);
 		}
