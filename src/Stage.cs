@@ -168,17 +168,15 @@ public class Stage : FSMBase
             {                
                 DependenciesAsset(mainfest.dependencies[i], (eq) =>
                 {
-                    if (eq == AssetLoader.EResult.Success)
-                    {
-                        assetcount++;
-                        if (_progress != null)
-                            _progress((float)assetcount / (float)mainfest.dependencies.Count);
+                    // A failed download counts too; the completion logs each bundle it lacks.
+                    assetcount++;
+                    if (_progress != null)
+                        _progress((float)assetcount / (float)mainfest.dependencies.Count);
 
-                        if (assetcount == mainfest.dependencies.Count)
-                        {
-                            if (_complete != null)
-                                _complete(mainfest);
-                        }
+                    if (assetcount == mainfest.dependencies.Count)
+                    {
+                        if (_complete != null)
+                            _complete(mainfest);
                     }
                 });
             }
