@@ -238,10 +238,9 @@ public class WinCtrl : WinBehaviour, IUITarget
                 OnInitState();
                 OnReadyStart();
             });
+            // Only on the last call, so the demon assist offset is applied once.
+            InitEnterShowPos();
         }
-        // Runs on every call, not just the last, so the demon assist offset is applied once per
-        // finished part.
-        InitEnterShowPos();
     }
 
     protected override void OnRegisterEvent()
