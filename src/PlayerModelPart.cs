@@ -75,7 +75,6 @@ using UnityEngine;
             if(sr.Length > 0)
             {
                 Vector3[] vRanges = new Vector3[6];
-                Matrix4x4 m = sr[0].transform.localToWorldMatrix;
                 Bounds bs = sr[0].bounds;
                 vRanges[0] = bs.center + new Vector3(bs.extents.x / 2, 0, 0);
                 vRanges[1] = bs.center - new Vector3(bs.extents.x / 2, 0, 0);
@@ -83,12 +82,6 @@ using UnityEngine;
                 vRanges[3] = bs.center - new Vector3(0, bs.extents.y / 2, 0);
                 vRanges[4] = bs.center + new Vector3(0, 0, bs.extents.z / 2);
                 vRanges[5] = bs.center - new Vector3(0, 0, bs.extents.z / 2);
-                for (int i = 0; i < vRanges.Length; i++)
-                {
-                    // bounds is already in world space, so this transform is applied a second
-                    // time.
-                    vRanges[i] = m.MultiplyPoint3x4(vRanges[i]);
-                }
                 return vRanges;
             }
             return null;
