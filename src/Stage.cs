@@ -287,6 +287,7 @@ public class Stage : FSMBase
                 DestroyImmediate(this.gameObject);
                 Stage stage = MainGame.Instance.CreateStage(e.stageType.ToString());
                 stage.levelInfo = e.levelInfo;
+                stage.sceneName = e.sceneName;
                 stage.lastStage = curstagetype;
                 stage.stageArgs = e.stageArgs;
             }
