@@ -428,6 +428,7 @@ public class MachingWindow : MyWindow
             GameNotice.ShowNotice(4);
             mbComBin = false;
             aotostate = false;
+            makestate = false;
             mColMake.enabled = true;
 
 

@@ -446,6 +446,7 @@ public class RecicleWindow : MyWindow
             GameNotice.ShowNotice(4);
             mbComBin = false;
             aotostate = false;
+            makestate = false;
             mColMake.enabled = true;
             IsComBinOp();
             return false;
