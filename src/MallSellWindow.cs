@@ -674,10 +674,14 @@ public class MallSellWindow : MyWindow {
 
     public void OnItemNumChang() {
         if (!string.IsNullOrEmpty(mInputItemSellNum.value)) {
+            // Commas from the "N0" format are removed first; any other non-digit counts as 0,
+            // which is lifted to 1.
+            int _num;
+            int.TryParse(mInputItemSellNum.value.Replace(",", string.Empty), out _num);
             if (mNowBagObjectInfo.itemType == ItemType.equip) {
                 mCurSellNum = 1;
-            } else if (int.Parse(mInputItemSellNum.value) < BagManager.Instance.GetItemCountByID(mNowBagObjectInfo.id)) {
-                mCurSellNum = Mathf.Max(int.Parse(mInputItemSellNum.value), 1);
+            } else if (_num < BagManager.Instance.GetItemCountByID(mNowBagObjectInfo.id)) {
+                mCurSellNum = Mathf.Max(_num, 1);
             } else {
                 mCurSellNum = BagManager.Instance.GetItemCountByID(mNowBagObjectInfo.id);
             }
