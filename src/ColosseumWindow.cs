@@ -360,9 +360,9 @@ public class ColosseumWindow : MyWindow
     private void SendRankReq()
     {
         RankReq req = new RankReq();
-        // Ranking type 11 is requested. The local or world choice in mSubRankType is not sent with
-        // it.
+        // Ranking type 11 is requested, for the local or world board chosen in mSubRankType.
         req.type = 11;
+        req.subtype = (int)mSubRankType;
         NetworkManager.Instance.SendMsgToServer(req);
     }
     #endregion

@@ -233,6 +233,17 @@ public class Progression5Tests
         Assert.True(Game.Until(() => pa.GetDailyBonusAck().group == 0), "bonus claimed");
         Assert.Equal(gold + AwardGold(LoaderManager.Instance.GetConfigData<PitData>(me.group).daily_bonus), MyTeamInfo.Instance.gold);
 
+        // The rank page asks for the board of the tab chosen: local (subtype 0), then world (1); then the fight page again.
+        int subtype = -1;
+        Action<int, int, int, List<RankInfo>> seenRank = (t, s, r, l) => subtype = s;
+        RankManager.Instance.actionRankUpdate += seenRank;
+        Assert.Equal("ok", Game.Do("click ColosseumWindow.OnClickChangePage mListCommonPageBtn2"));
+        Assert.True(Game.Until(() => subtype == 0), "local ranking");
+        Assert.Equal("ok", Game.Do("click ColosseumWindow.OnClickChangePageRank mListCommonPageBtnRank1"));
+        Assert.True(Game.Until(() => subtype == 1), "world ranking");
+        RankManager.Instance.actionRankUpdate -= seenRank;
+        Assert.Equal("ok", Game.Do("click ColosseumWindow.OnClickChangePage mListCommonPageBtn"));
+
         // The formation: the strongest pets (up to PitFightNumData's 2 at level 1), saved on close.
         List<FormPosInfo> form = null;
         Action<List<FormPosInfo>> seenForm = l => form = l;
